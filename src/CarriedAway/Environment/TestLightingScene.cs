@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace CarriedAway.Environment
+{
+    /// <summary>
+    /// Marks the environment as a test scene before applying its lighting.
+    /// </summary>
+    public class TestLightingScene : MonoBehaviour
+    {
+        public EnvironmentSettings sceneLightSettings;
+
+        private void Start()
+        {
+            // Set before Apply so it is already in effect when the settings are applied.
+            EnvironmentPS.testScene = true;
+
+            sceneLightSettings.Apply();
+        }
+
+    }
+}

@@ -1,0 +1,42 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace CarriedAway.Lang
+{
+	/// <summary>
+	/// Runs in the editor as well, so text previews the current language.
+	/// </summary>
+	[ExecuteInEditMode]
+	public class LanguageString : MonoBehaviour
+	{
+		private Text mText;
+
+		public StringSet.LanguageKey languageKey;
+
+		/// <summary>
+		/// Looks up the Text component once, on first access, and searches child objects as well.
+		/// </summary>
+		private Text mCachedText
+		{
+			get
+			{
+				if( mText == null )
+				{
+					mText = GetComponentInChildren<Text>( );
+				}
+
+				return mText;
+			}
+		}
+
+		void Awake( )
+		{
+			Refresh( );
+		}
+
+		public void Refresh( )
+		{
+			mCachedText.text = languageKey.Get( );
+		}
+	}
+}

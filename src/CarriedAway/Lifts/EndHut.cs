@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace CarriedAway.Lifts {
+    /// <summary>
+    /// End-of-line hut. All behaviour comes from Hut.
+    /// </summary>
+    public class EndHut : Hut {
+       
+    }
+}

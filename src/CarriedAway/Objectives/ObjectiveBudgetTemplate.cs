@@ -1,0 +1,82 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace CarriedAway.Objectives
+{
+	/// <summary>
+	/// Same layout as the rider template, with up to 6 digits for the budget.
+	/// </summary>
+	public class ObjectiveBudgetTemplate : ObjectiveTemplate
+	{
+
+		public InputField input;
+		public Button plus;
+		public Button minus;
+
+		protected override void Start()
+		{
+			base.Start();
+			input.contentType = InputField.ContentType.IntegerNumber;
+			input.characterLimit = 6;
+			input.onEndEdit.AddListener(endEdit);
+			plus.onClick.AddListener(increaseRiderCount);
+			minus.onClick.AddListener(decreaseRiderCount);
+
+			// Plus, minus and the number field appear only on the editor list copy.
+			activateInputs(!isInPanel);
+			getSetting();
+		}
+
+		protected override void onBuildEnter()
+		{
+			base.onBuildEnter();
+			activateInputs(false);
+		}
+		protected override void onMapEditorEnter()
+		{
+			base.onMapEditorEnter();
+			activateInputs(true);
+		}
+
+		private void increaseRiderCount()
+		{
+			BudgetObjective.IncreaseBudget();
+			getSetting();
+		}
+
+		private void decreaseRiderCount()
+		{
+			BudgetObjective.DecreaseBudget();
+			getSetting();
+		}
+
+		private void endEdit(string value)
+		{
+			// int.Parse throws on an empty or minus-only entry; the 6-character limit caps input
+			// at 999999.
+			int v = int.Parse(value);
+			BudgetObjective.SetBudget(v);
+		}
+
+		private void getSetting()
+		{
+			setValue(BudgetObjective.TotalBudget);
+			ObjectiveController.instance.UpdateUI();
+		}
+
+		private void setValue(int value)
+		{
+			// A negative budget shows as an empty field.
+			string valueString = value < 0 ? string.Empty : value.ToString();
+			input.text = valueString;
+		}
+
+
+		private void activateInputs(bool value)
+		{
+			plus.gameObject.SetActive(value);
+			minus.gameObject.SetActive(value);
+			input.gameObject.SetActive(value);
+		}
+	}
+}

@@ -1,0 +1,88 @@
+using UnityEngine;
+
+/// <summary>
+/// Lighting preset asset that is copied into RenderSettings when applied.
+/// </summary>
+[CreateAssetMenu(menuName = "Lighting Settings")]
+public class SceneLightingSettings : ScriptableObject
+{
+    public Material skybox;
+    public float skyBoxRotationSpeed;
+
+    public UnityEngine.Rendering.AmbientMode ambientSource;
+
+    [Header("Ambient Source = TriColour (Gradient)")]
+    [ColorUsage(false, true, 0f, 1f, 0.123f, 3f)]
+    public Color skyColour;
+    [ColorUsage(false, true, 0f, 1f, 0.123f, 3f)]
+    public Color equatorColour;
+    [ColorUsage(false, true, 0f, 1f, 0.123f, 3f)]
+    public Color groundColour;
+
+    [Header("Ambient Source = Skybox")]
+    [Range(0, 8)]
+    public float ambientIntensity;
+
+    [Header("Ambient Source = Flat (Colour)")]
+    public Color ambientColour;
+
+    public UnityEngine.Rendering.DefaultReflectionMode reflectionSource;
+    public ReflectionResolution reflectionResolution;
+    [Range(0, 1)]
+    public float reflectionIntensity;
+    [Range(1, 5)]
+    public int reflectionBounces;
+
+    public bool fog;
+    public Color fogColour;
+    public FogMode fogMode;
+    public float fogStartDistance;
+    public float fogEndDistance;
+    public float fogDensity;
+
+    public void Apply()
+    {
+        //Skybox
+        RenderSettings.skybox = skybox;
+
+        //Ambient
+        RenderSettings.ambientMode = ambientSource;
+
+        // Each ambient mode uses its own fields; the fields for the other modes are left as they
+        // were.
+        switch (ambientSource)
+        {
+            case UnityEngine.Rendering.AmbientMode.Skybox:
+                RenderSettings.ambientIntensity = ambientIntensity;
+                break;
+
+            case UnityEngine.Rendering.AmbientMode.Trilight:
+                RenderSettings.ambientSkyColor = skyColour;
+                RenderSettings.ambientEquatorColor = equatorColour;
+                RenderSettings.ambientGroundColor = groundColour;
+                break;
+
+            case UnityEngine.Rendering.AmbientMode.Flat:
+                // In flat mode Unity takes the ambient colour from the sky colour slot.
+                RenderSettings.ambientSkyColor = ambientColour;
+                break;
+        }
+
+        //Reflection
+        RenderSettings.defaultReflectionMode = reflectionSource;
+        // The enum value is cast straight to a pixel size, so its values must match valid
+        // reflection resolutions.
+        RenderSettings.defaultReflectionResolution = (int)reflectionResolution;
+        RenderSettings.reflectionIntensity = reflectionIntensity;
+        RenderSettings.reflectionBounces = reflectionBounces;
+
+        //Fog
+        RenderSettings.fogColor = fogColour;
+        // All fog values are written whether fog is on or off. The fog flag itself is not applied
+        // here.
+        RenderSettings.fogMode = fogMode;
+        RenderSettings.fogStartDistance = fogStartDistance;
+        RenderSettings.fogEndDistance = fogEndDistance;
+        RenderSettings.fogDensity = fogDensity;
+    }
+}
