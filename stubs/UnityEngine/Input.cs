@@ -8,6 +8,8 @@ namespace UnityEngine {
     Numlock=300, CapsLock, ScrollLock, RightShift, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt, RightCommand=309, RightApple=309, LeftCommand=310, LeftApple=310, LeftWindows, RightWindows, AltGr, Help=315, Print, SysReq, Break, Menu,
     Mouse0=323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6 }
   public class Input {
+    // Host hook: the frame loop calls this at the start of each frame (keys pressed last frame stop being "down").
+    internal static void NextFrame() { }
     public static bool GetKey(KeyCode k)=>false; public static bool GetKey(string k)=>false; public static bool GetKeyDown(KeyCode k)=>false; public static bool GetKeyDown(string k)=>false; public static bool GetKeyUp(KeyCode k)=>false; public static bool GetKeyUp(string k)=>false;
     public static bool GetMouseButton(int b)=>false; public static bool GetMouseButtonDown(int b)=>false; public static bool GetMouseButtonUp(int b)=>false; public static Vector3 mousePosition=>default; public static Vector2 mouseScrollDelta=>default;
     public static float GetAxis(string a)=>0; public static float GetAxisRaw(string a)=>0; public static bool GetButton(string b)=>false; public static bool GetButtonDown(string b)=>false; public static bool GetButtonUp(string b)=>false;
