@@ -52,7 +52,7 @@ namespace UnityEngine {
   public class Collision { public GameObject gameObject=>null; public Collider collider=>null; public Transform transform=>null; public Vector3 relativeVelocity=>default; public ContactPoint[] contacts=>null; public Rigidbody rigidbody=>null; }
   public class Physics2D {
     // Host hook: the frame loop calls this once per fixed step, after FixedUpdate.
-    internal static void Simulate(float dt) { }
+    internal static void Step(float dt) { }
     public static Vector2 gravity {get;set;} public static bool queriesHitTriggers {get;set;} public static bool autoSimulation {get;set;} public static int velocityIterations {get;set;} public static int positionIterations {get;set;} public const int DefaultRaycastLayers=-5; public const int AllLayers=-1;
     public static Collider2D OverlapCircle(Vector2 p, float r)=>null; public static Collider2D OverlapCircle(Vector2 p, float r, int m)=>null; public static Collider2D[] OverlapCircleAll(Vector2 p, float r)=>null; public static Collider2D[] OverlapCircleAll(Vector2 p, float r, int m)=>null; public static int OverlapCircleNonAlloc(Vector2 p, float r, Collider2D[] res)=>0; public static int OverlapCircleNonAlloc(Vector2 p, float r, Collider2D[] res, int m)=>0;
     public static Collider2D OverlapBox(Vector2 p, Vector2 s, float a)=>null; public static Collider2D OverlapBox(Vector2 p, Vector2 s, float a, int m)=>null; public static Collider2D[] OverlapBoxAll(Vector2 p, Vector2 s, float a)=>null; public static Collider2D[] OverlapBoxAll(Vector2 p, Vector2 s, float a, int m)=>null;
