@@ -39,7 +39,7 @@ public class OAuth {
     {
 
         //Format the request url
-        string fullURL = this.buildURL(url, args);
+        string fullURL = buildURL(url, args);
 
         //Send a web request
         WWW result = new WWW(fullURL);
@@ -49,7 +49,7 @@ public class OAuth {
 
     }
 
-    string buildURL(string url, Dictionary<string, string> args)
+    public static string buildURL(string url, Dictionary<string, string> args)
     {
         //Create the string builder and set the base URL
         System.Text.StringBuilder builder = new System.Text.StringBuilder(url);
@@ -66,7 +66,7 @@ public class OAuth {
         foreach (KeyValuePair<string, string> arg in args)
         {
             //Append a '&' between arguments
-            builder.AppendFormat("{0}={1}{2}", arg.Key, arg.Value, (i < (count - 1)) ? "&" : string.Empty);
+            builder.AppendFormat("{0}={1}{2}", arg.Key, System.Uri.EscapeDataString(arg.Value ?? string.Empty), (i < (count - 1)) ? "&" : string.Empty);
 
             //Increment
             ++i;
