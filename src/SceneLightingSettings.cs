@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Lighting preset asset that is copied into RenderSettings when applied.
+/// Lighting preset asset that is copied into RenderSettings when applied. It also names the
+/// ambient sound of the environment and turns its skybox.
 /// </summary>
 [CreateAssetMenu(menuName = "Lighting Settings")]
 public class SceneLightingSettings : ScriptableObject
@@ -39,6 +40,10 @@ public class SceneLightingSettings : ScriptableObject
     public float fogStartDistance;
     public float fogEndDistance;
     public float fogDensity;
+
+    [Header("Ambient sound")]
+    public string playSFXEvent;
+    public string stopSFXEvent;
 
     public void Apply()
     {
@@ -84,5 +89,35 @@ public class SceneLightingSettings : ScriptableObject
         RenderSettings.fogStartDistance = fogStartDistance;
         RenderSettings.fogEndDistance = fogEndDistance;
         RenderSettings.fogDensity = fogDensity;
+    }
+
+    /// <summary>
+    /// Starts the ambient sound on the listening camera. A style without one stays silent.
+    /// </summary>
+    public void PlaySFX()
+    {
+        if (string.IsNullOrEmpty(playSFXEvent))
+        {
+            return;
+        }
+        AkSoundEngine.PostEvent(playSFXEvent, Camera.main.gameObject);
+    }
+
+    public void StopSFX()
+    {
+        if (string.IsNullOrEmpty(stopSFXEvent))
+        {
+            return;
+        }
+        AkSoundEngine.PostEvent(stopSFXEvent, Camera.main.gameObject);
+    }
+
+    /// <summary>
+    /// Call every frame: turns the skybox about the vertical axis by skyBoxRotationSpeed degrees
+    /// a second.
+    /// </summary>
+    public void RotateSkyBox()
+    {
+        skybox.SetFloat("_Rotation", Time.time * skyBoxRotationSpeed % 360f);
     }
 }

@@ -4,15 +4,11 @@ using System.Linq;
 using CarriedAway.Core;
 using CarriedAway.Lifts;
 using CarriedAway.Sandbox;
-using CarriedAway.Sandbox.Level;
-using CarriedAway.Sandbox.Tooltip;
-using CarriedAway.Sandbox.UI;
 using CarriedAway.InputControls;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Color = UnityEngine.Color;
 using CarriedAway.Utilities;
-using CarriedAway.LevelCompletion;
 using UnityEngine.UI;
 
 namespace CarriedAway.Builder

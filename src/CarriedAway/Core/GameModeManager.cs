@@ -1,5 +1,4 @@
 using CarriedAway.Sandbox;
-using CarriedAway.StateMachine;
 using CarriedAway.Tutorials;
 using System.Collections.Generic;
 using UnityEngine;

@@ -21,7 +21,7 @@ namespace CarriedAway.Environment
 		/// </summary>
 		private void Start()
 		{
-			if ( !testScene && CameraController.GetMode() == MODE.MODE_2D)
+			if ( !testScene && CameraController.GetMode() == CameraController.CameraMode.TwoD)
 			{
 				turnOff();
 			}

@@ -11,7 +11,7 @@ namespace CarriedAway.Environment
         public bool enabled;
 
         public MountainStyleSettings styleSettings;
-        public EnvironmentSettings environmentStyle;
+        public SceneLightingSettings environmentStyle;
 
         /// <summary>
         /// Both mountain layers must get the new settings before they are regenerated, otherwise

@@ -7,7 +7,7 @@ namespace CarriedAway.Environment
     /// </summary>
     public class TestLightingScene : MonoBehaviour
     {
-        public EnvironmentSettings sceneLightSettings;
+        public SceneLightingSettings sceneLightSettings;
 
         private void Start()
         {

@@ -286,7 +286,7 @@ namespace CarriedAway.Highlighting
             if (!selectable) return;
 
             //check for buildability
-            if(type == ItemType.Debris)
+            if(type == ItemType.mapItem)
             {
                 if (!BuildEditMode.CanHighlight)
                     return;
@@ -394,7 +394,7 @@ namespace CarriedAway.Highlighting
 
             if (!selectable) return;
 
-            if (type == ItemType.Debris)
+            if (type == ItemType.mapItem)
             {
                 if (!BuildEditMode.CanHighlight)
                     return;

@@ -7,7 +7,6 @@ using CarriedAway.InputControls;
 using CarriedAway.UI;
 using System.Collections.Generic;
 using CarriedAway.Sandbox;
-using CarriedAway.Modding;
 using CarriedAway.Lang;
 
 namespace CarriedAway.MainMenu
@@ -134,7 +133,7 @@ namespace CarriedAway.MainMenu
         {
             // The quit prompt listens at Medium priority; while the workshop is open,
             // workshopInputEvents listens at High and consumes the same cancel control.
-            if (InputManager.GetControl(InputControl.CancelCurrentOperation))
+            if (InputManager.GetControl(InputControl.CancelCurrentOperation, InputEventType.DOWN))
             {
                 YesNoDialog yesNo = UIPopupManager.GiveMeYesNoBox();
                 yesNo.title = quitAreYouSureSting.Get();
@@ -231,7 +230,7 @@ namespace CarriedAway.MainMenu
 
         void workshopInputEvents()
         {
-            if(InputManager.GetControl(InputControl.CancelCurrentOperation))
+            if(InputManager.GetControl(InputControl.CancelCurrentOperation, InputEventType.DOWN))
             {
                 GoToHomeScreen();
                 // Marks the cancel as used, which keeps the lower-priority quit prompt from also

@@ -4,7 +4,6 @@ using CarriedAway.InputControls;
 using CarriedAway.Selection;
 using UnityEngine;
 using System.Collections.Generic;
-using CarriedAway.Levels;
 using CarriedAway.UI;
 
 namespace CarriedAway.Riders

@@ -49,7 +49,7 @@ namespace CarriedAway.UI
             }
             else
             {
-                if (CameraController.CurrentMode == CameraMode.Mode2D)
+                if (CameraController.CurrentMode == CameraController.CameraMode.TwoD)
                     instance.mapEditorToolBox2d.SetActive(true);
                 else
                     instance.mapEditorToolBox3d.SetActive(true);

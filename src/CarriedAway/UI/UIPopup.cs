@@ -1,0 +1,24 @@
+using UnityEngine;
+
+namespace CarriedAway.UI
+{
+    /// <summary>
+    /// A dialog that UIPopupManager hands out. The caller fills in its fields, then calls OnShow.
+    /// </summary>
+    public class UIPopup : MonoBehaviour
+    {
+        /// <summary>
+        /// Shows the popup in front of the other UI. Subclasses copy their fields into the UI here.
+        /// </summary>
+        public virtual void OnShow()
+        {
+            gameObject.SetActive(true);
+            transform.SetAsLastSibling();
+        }
+
+        public void Hide()
+        {
+            gameObject.SetActive(false);
+        }
+    }
+}
