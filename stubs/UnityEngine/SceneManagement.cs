@@ -2,10 +2,34 @@
 using System; using System.Collections; using System.Collections.Generic;
 namespace UnityEngine.Rendering { public enum AmbientMode { Skybox=0, Trilight=1, Flat=3, Custom=4 } public enum DefaultReflectionMode { Skybox, Custom } public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly } }
 namespace UnityEngine.SceneManagement {
-  public struct Scene { public string name=>null; public int buildIndex=>0; public string path=>null; public bool isLoaded=>false; public bool IsValid()=>false; public UnityEngine.GameObject[] GetRootGameObjects()=>null; public int rootCount=>0; public static bool operator==(Scene a, Scene b)=>true; public static bool operator!=(Scene a, Scene b)=>true; public override bool Equals(object o)=>true; public override int GetHashCode()=>0; }
+  public struct Scene {
+    internal string n; internal int i;
+    public string name => n; public int buildIndex => i; public bool IsValid() => n != null;
+    public static bool operator ==(Scene a, Scene b) => a.n == b.n; public static bool operator !=(Scene a, Scene b) => a.n != b.n;
+    public override bool Equals(object o) => o is Scene s && s == this; public override int GetHashCode() => (n ?? "").GetHashCode();
+  }
   public enum LoadSceneMode { Single, Additive }
-  public class SceneManager { public static void LoadScene(string n){} public static void LoadScene(int i){} public static void LoadScene(string n, LoadSceneMode m){} public static void LoadScene(int i, LoadSceneMode m){} public static UnityEngine.AsyncOperation LoadSceneAsync(string n)=>null; public static UnityEngine.AsyncOperation LoadSceneAsync(int i)=>null; public static UnityEngine.AsyncOperation LoadSceneAsync(string n, LoadSceneMode m)=>null; public static UnityEngine.AsyncOperation LoadSceneAsync(int i, LoadSceneMode m)=>null; public static UnityEngine.AsyncOperation UnloadSceneAsync(string n)=>null; public static UnityEngine.AsyncOperation UnloadSceneAsync(int i)=>null; public static Scene GetActiveScene()=>default; public static bool SetActiveScene(Scene s)=>false; public static Scene GetSceneByName(string n)=>default; public static Scene GetSceneAt(int i)=>default; public static Scene GetSceneByBuildIndex(int i)=>default; public static int sceneCount=>0; public static int sceneCountInBuildSettings=>0;
-    public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded; public static event UnityEngine.Events.UnityAction<Scene> sceneUnloaded; public static event UnityEngine.Events.UnityAction<Scene, Scene> activeSceneChanged; }
+  // Scenes are built by the host: it registers, by name, what each scene holds. Loading happens at the end of the frame,
+  // destroying all but DontDestroyOnLoad objects first.
+  public class SceneManager {
+    static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
+    static Scene active;
+    public static void HostRegister(string name, Action build) => scenes.Add((name, build));
+    public static Scene GetActiveScene() => active;
+    public static void LoadScene(string n) => LoadScene(scenes.FindIndex(s => s.name == n));
+    public static void LoadScene(int i)
+    {
+      if (i < 0 || i >= scenes.Count) { Debug.LogError("Scene " + i + " couldn't be loaded because it has not been added to the build settings"); return; }
+      EngineHost.endOfFrame += () => HostLoadNow(i);
+    }
+    // Builds scene i at once (the host's first scene, or a load requested during the frame).
+    public static void HostLoadNow(int i)
+    {
+      EngineHost.ClearScene(); active = new Scene { n = scenes[i].name, i = i }; scenes[i].build();
+      sceneLoaded?.Invoke(active, LoadSceneMode.Single);
+    }
+    public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
+  }
 }
 namespace UnityEngine.Serialization { [AttributeUsage(AttributeTargets.Field, AllowMultiple=true)] public class FormerlySerializedAsAttribute : Attribute { public FormerlySerializedAsAttribute(string s){} public string oldName=>null; } }
 namespace UnityEngine.Assertions { public static class Assert { public static void IsTrue(bool c){} public static void IsTrue(bool c, string m){} public static void IsFalse(bool c){} public static void IsFalse(bool c, string m){} public static void IsNotNull(object o){} public static void IsNotNull(object o, string m){} public static void IsNull(object o){} public static void IsNull(object o, string m){} public static void AreEqual<T>(T a, T b){} public static void AreEqual<T>(T a, T b, string m){} public static void AreNotEqual<T>(T a, T b){} public static void AreNotEqual<T>(T a, T b, string m){} public static void AreApproximatelyEqual(float a, float b){} public static void AreApproximatelyEqual(float a, float b, string m){} public static void AreApproximatelyEqual(float a, float b, float t){} public static bool raiseExceptions; } }
