@@ -1,20 +1,126 @@
 // Stand-in for the Unity engine: Platform. Plain implementations that let the game's scripts run here.
-using System; using System.Collections; using System.Collections.Generic;
+using System; using System.Collections; using System.Collections.Generic; using System.Globalization; using System.IO; using System.Net.Http; using System.Reflection;
+using System.Runtime.CompilerServices; using System.Text; using System.Text.Json; using System.Text.Json.Nodes; using System.Threading.Tasks;
 namespace UnityEngine {
-  public struct Resolution { public int width {get;set;} public int height {get;set;} public int refreshRate {get;set;} public override string ToString()=>null; }
-  public sealed class Screen { public static int width=>0; public static int height=>0; public static float dpi=>0; public static Resolution currentResolution=>default; public static Resolution[] resolutions=>null; public static bool fullScreen {get;set;} public static FullScreenMode fullScreenMode {get;set;} public static void SetResolution(int w, int h, bool f){} public static void SetResolution(int w, int h, bool f, int r){} public static void SetResolution(int w, int h, FullScreenMode m){} public static int sleepTimeout {get;set;} }
-  public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
-  public sealed class Application { public static string persistentDataPath=>null; public static string dataPath=>null; public static string streamingAssetsPath=>null; public static string temporaryCachePath=>null; public static RuntimePlatform platform=>default; public static void Quit(){} public static bool isPlaying=>false; public static bool isEditor=>false; public static bool isFocused=>false; public static string version=>null; public static string productName=>null; public static string companyName=>null; public static int targetFrameRate {get;set;} public static bool runInBackground {get;set;} public static void OpenURL(string u){} public static SystemLanguage systemLanguage=>default; public static string unityVersion=>null; public static string identifier=>null; public static bool isMobilePlatform=>false; public static event Action<string,string,LogType> logMessageReceived; public static event Func<bool> wantsToQuit; public static event Action quitting; }
-  public enum RuntimePlatform { OSXEditor=0, OSXPlayer=1, WindowsPlayer=2, WindowsEditor=7, IPhonePlayer=8, Android=11, LinuxPlayer=13, LinuxEditor=16, WebGLPlayer=17 }
-  public enum SystemLanguage { English=10 } public enum LogType { Error, Assert, Warning, Log, Exception }
-  public sealed class PlayerPrefs { public static int GetInt(string k)=>0; public static int GetInt(string k, int d)=>0; public static void SetInt(string k, int v){} public static float GetFloat(string k)=>0; public static float GetFloat(string k, float d)=>0; public static void SetFloat(string k, float v){} public static string GetString(string k)=>null; public static string GetString(string k, string d)=>null; public static void SetString(string k, string v){} public static bool HasKey(string k)=>false; public static void DeleteKey(string k){} public static void DeleteAll(){} public static void Save(){} }
-  public static class JsonUtility { public static string ToJson(object o)=>null; public static string ToJson(object o, bool p)=>null; public static T FromJson<T>(string j)=>default; public static object FromJson(string j, Type t)=>null; public static void FromJsonOverwrite(string j, object o){} }
-  public class Debug { public static void Log(object m){} public static void Log(object m, Object c){} public static void LogFormat(string f, params object[] a){} public static void LogFormat(Object c, string f, params object[] a){} public static void LogError(object m){} public static void LogError(object m, Object c){} public static void LogErrorFormat(string f, params object[] a){} public static void LogWarning(object m){} public static void LogWarning(object m, Object c){} public static void LogWarningFormat(string f, params object[] a){} public static void LogException(Exception e){} public static void LogAssertion(object m){}
-    public static void DrawLine(Vector3 a, Vector3 b){} public static void DrawLine(Vector3 a, Vector3 b, Color c){} public static void DrawLine(Vector3 a, Vector3 b, Color c, float d){} public static void DrawLine(Vector3 a, Vector3 b, Color c, float d, bool t){} public static void DrawRay(Vector3 a, Vector3 b){} public static void DrawRay(Vector3 a, Vector3 b, Color c){} public static void DrawRay(Vector3 a, Vector3 b, Color c, float d){} public static void Break(){} public static bool isDebugBuild=>false; public static void Assert(bool c){} }
-  public sealed class Cursor { public static void SetCursor(Texture2D t, Vector2 h, CursorMode m){} public static bool visible {get;set;} public static CursorLockMode lockState {get;set;} }
-  public enum CursorMode { Auto, ForceSoftware } public enum CursorLockMode { None, Locked, Confined }
-  public class WWW : CustomYieldInstruction, IDisposable { public WWW(string u){} public WWW(string u, WWWForm f){} public WWW(string u, byte[] d){} public WWW(string u, byte[] d, Dictionary<string,string> h){} public string text=>null; public byte[] bytes=>null; public string error=>null; public bool isDone=>false; public float progress=>0; public Texture2D texture=>null; public string url=>null; public Dictionary<string,string> responseHeaders=>null; public void LoadImageIntoTexture(Texture2D t){} public void Dispose(){} public override bool keepWaiting=>false; public static string EscapeURL(string s)=>null; }
-  public sealed class WWWForm { public void AddField(string f, string v){} public void AddField(string f, int v){} public void AddBinaryData(string f, byte[] c){} public Dictionary<string,string> headers=>null; public byte[] data=>null; }
-  public sealed class SystemInfo { public static string deviceUniqueIdentifier=>null; public static string operatingSystem=>null; public static string graphicsDeviceName=>null; public static int systemMemorySize=>0; public static string processorType=>null; public static int graphicsMemorySize=>0; public static string deviceModel=>null; public static bool SupportsRenderTextureFormat(RenderTextureFormat f)=>false; }
-  public interface ISerializationCallbackReceiver { void OnBeforeSerialize(); void OnAfterDeserialize(); }
+  public struct Resolution { public int width {get;set;} public int height {get;set;} public int refreshRate {get;set;} public override string ToString()=>width+" x "+height+" @ "+refreshRate+"Hz"; }
+  // A 1920x1080 display at 60 Hz until the game sets another resolution.
+  public sealed class Screen {
+    static Resolution current=Make(1920, 1080, 60); static Resolution Make(int width, int height, int refreshRate)=>new Resolution{width=width, height=height, refreshRate=refreshRate};
+    public static int width=>current.width; public static int height=>current.height; public static Resolution currentResolution=>current; public static bool fullScreen {get; private set;}=true;
+    public static Resolution[] resolutions=>new[]{ Make(1280, 720, 60), Make(1366, 768, 60), Make(1600, 900, 60), Make(1920, 1080, 60), Make(2560, 1440, 60) };
+    public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate){ current=Make(width, height, preferredRefreshRate>0 ? preferredRefreshRate : 60); fullScreen=fullscreen; }
+  }
+  public sealed class Application {
+    // The folder named by the environment variable GAME_DATA (default ./gamedata), made absolute and created.
+    public static string persistentDataPath { get { string folder=Environment.GetEnvironmentVariable("GAME_DATA"); string path=Path.TrimEndingDirectorySeparator(Path.GetFullPath(string.IsNullOrEmpty(folder) ? "gamedata" : folder)); Directory.CreateDirectory(path); return path; } }
+    // A data folder inside persistentDataPath, so what the game puts beside it (its recordings folder) stays under GAME_DATA.
+    public static string dataPath=>persistentDataPath+"/Game_Data";
+    public static RuntimePlatform platform=>RuntimePlatform.LinuxPlayer;
+    public static void Quit()=>EngineHost.quitRequested=true;
+  }
+  public enum RuntimePlatform { OSXEditor=0, OSXPlayer=1, LinuxPlayer=13 }
+  // One JSON object in persistentDataPath/PlayerPrefs.json, read when first needed and written on every change.
+  public sealed class PlayerPrefs {
+    static JsonObject prefs; static string file;
+    static JsonObject Prefs { get { string path=Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); if(prefs==null||file!=path){ file=path; prefs=File.Exists(path) ? JsonNode.Parse(File.ReadAllText(path)).AsObject() : new JsonObject(); } return prefs; } }
+    public static int GetInt(string key, int defaultValue=0)=>Prefs[key] is JsonValue value && value.TryGetValue(out int result) ? result : defaultValue;
+    public static string GetString(string key)=>Prefs[key] is JsonValue value && value.TryGetValue(out string result) ? result : "";
+    public static void SetInt(string key, int value){ Prefs[key]=value; Save(); } public static void SetString(string key, string value){ Prefs[key]=value; Save(); }
+    public static void Save(){ JsonObject all=Prefs; File.WriteAllText(file, all.ToJsonString()); }
+  }
+  // Unity's rules: public and [SerializeField] fields (not readonly, not [NonSerialized]) of the object given and of nested
+  // [Serializable] classes and structs; arrays and List<T> of those; enums as numbers; no properties, no dictionaries.
+  // Fields referring to engine objects are left out. Fields missing from the JSON keep their values.
+  public static class JsonUtility {
+    const int MaxDepth=10;
+    public static string ToJson(object obj) {
+      if(obj==null) return "";
+      var buffer=new MemoryStream(); using(var writer=new Utf8JsonWriter(buffer)) WriteObject(writer, obj, obj.GetType(), 0);
+      return Encoding.UTF8.GetString(buffer.ToArray());
+    }
+    public static T FromJson<T>(string json) {
+      if(typeof(Object).IsAssignableFrom(typeof(T))) throw new ArgumentException("Cannot deserialize JSON to new instances of type '"+typeof(T).Name+".'");
+      if(string.IsNullOrEmpty(json)) return default;
+      object target=Create(typeof(T)); ReadObject(JsonNode.Parse(json).AsObject(), target, typeof(T)); return (T)target;
+    }
+    public static void FromJsonOverwrite(string json, object objectToOverwrite){ if(!string.IsNullOrEmpty(json)) ReadObject(JsonNode.Parse(json).AsObject(), objectToOverwrite, objectToOverwrite.GetType()); }
+
+    // Base class fields first; the engine's own base classes (MonoBehaviour, ScriptableObject...) add none.
+    static IEnumerable<FieldInfo> Fields(Type type) {
+      var levels=new Stack<Type>();
+      for(Type t=type; t!=null&&t!=typeof(object)&&t!=typeof(ValueType)&&!(t.Namespace=="UnityEngine"&&typeof(Object).IsAssignableFrom(t)); t=t.BaseType) levels.Push(t);
+      foreach(Type t in levels) foreach(FieldInfo f in t.GetFields(BindingFlags.Instance|BindingFlags.Public|BindingFlags.NonPublic|BindingFlags.DeclaredOnly))
+        if(!f.IsInitOnly&&!f.IsDefined(typeof(NonSerializedAttribute), false)&&(f.IsPublic||f.IsDefined(typeof(SerializeField), false))&&Serializable(f.FieldType)) yield return f;
+    }
+    static Type Element(Type t)=>t.IsSZArray ? t.GetElementType() : t.IsGenericType&&t.GetGenericTypeDefinition()==typeof(List<>) ? t.GetGenericArguments()[0] : null;
+    static bool Serializable(Type t) {
+      Type element=Element(t); if(element!=null) return Element(element)==null&&Serializable(element);
+      return t.IsPrimitive||t.IsEnum||t==typeof(string)||(t.IsDefined(typeof(SerializableAttribute), false)&&!t.IsAbstract&&!t.ContainsGenericParameters
+        &&!typeof(Object).IsAssignableFrom(t)&&!typeof(Delegate).IsAssignableFrom(t)&&t.Namespace?.StartsWith("System")!=true);
+    }
+    static object Create(Type t)=>t.IsValueType||t.GetConstructor(BindingFlags.Instance|BindingFlags.Public|BindingFlags.NonPublic, Type.EmptyTypes)!=null ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
+
+    static void WriteObject(Utf8JsonWriter w, object obj, Type type, int depth) {
+      w.WriteStartObject(); foreach(FieldInfo f in Fields(type)){ w.WritePropertyName(f.Name); WriteValue(w, f.GetValue(obj), f.FieldType, depth); } w.WriteEndObject();
+    }
+    // A null string is written as "", a null list as [], a null nested object as a new one (as Unity does).
+    static void WriteValue(Utf8JsonWriter w, object value, Type type, int depth) {
+      Type element=Element(type);
+      if(element!=null){ w.WriteStartArray(); if(value!=null) foreach(object item in (IEnumerable)value) WriteValue(w, item, element, depth); w.WriteEndArray(); }
+      else if(type==typeof(string)) w.WriteStringValue((string)value??"");
+      else if(type==typeof(bool)) w.WriteBooleanValue((bool)value);
+      else if(type==typeof(float)||type==typeof(double)){ double d=Convert.ToDouble(value); if(!double.IsFinite(d)) w.WriteStringValue(d.ToString(CultureInfo.InvariantCulture)); else if(type==typeof(float)) w.WriteNumberValue((float)value); else w.WriteNumberValue(d); }
+      else if(type==typeof(ulong)) w.WriteNumberValue((ulong)value);
+      else if(type.IsEnum||type.IsPrimitive) w.WriteNumberValue(Convert.ToInt64(value));
+      else if(depth<MaxDepth) WriteObject(w, value??Create(type), type, depth+1);
+      else { w.WriteStartObject(); w.WriteEndObject(); }
+    }
+    static void ReadObject(JsonObject json, object target, Type type) {
+      foreach(FieldInfo f in Fields(type)) if(json.TryGetPropertyValue(f.Name, out JsonNode node)&&node!=null) f.SetValue(target, ReadValue(node, f.FieldType, f.GetValue(target)));
+    }
+    static object ReadValue(JsonNode node, Type type, object existing) {
+      Type element=Element(type);
+      if(element!=null) {
+        if(node is not JsonArray array) return existing;
+        IList list=(IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+        foreach(JsonNode item in array) list.Add(item!=null ? ReadValue(item, element, null) : element.IsValueType ? Activator.CreateInstance(element) : null);
+        if(!type.IsArray) return list; Array result=Array.CreateInstance(element, list.Count); list.CopyTo(result, 0); return result;
+      }
+      if(node is JsonObject obj){ if(type.IsPrimitive||type.IsEnum||type==typeof(string)) return existing; object target=existing??Create(type); ReadObject(obj, target, type); return target; }
+      if(node is not JsonValue) return existing;
+      JsonElement v=node.GetValue<JsonElement>();
+      if(type==typeof(string)) return v.ValueKind==JsonValueKind.String ? v.GetString() : v.GetRawText();
+      if(type==typeof(bool)) return v.ValueKind==JsonValueKind.True;
+      if(type==typeof(float)||type==typeof(double)) return Convert.ChangeType(v.ValueKind==JsonValueKind.String ? double.Parse(v.GetString(), CultureInfo.InvariantCulture) : v.GetDouble(), type);
+      if(type.IsEnum) return Enum.ToObject(type, v.GetInt64());
+      if(type.IsPrimitive) return Convert.ChangeType(v.GetDecimal(), type);
+      return existing;
+    }
+  }
+  // Writes to stdout; warnings and errors carry a prefix.
+  public class Debug {
+    public static void Log(object message)=>Console.WriteLine(message?.ToString()??"Null");
+    public static void LogFormat(string format, params object[] args)=>Log(string.Format(CultureInfo.InvariantCulture, format, args)); public static void LogFormat(Object context, string format, params object[] args)=>LogFormat(format, args);
+    public static void LogWarning(object message)=>Log("Warning: "+(message?.ToString()??"Null"));
+    public static void LogError(object message)=>Log("Error: "+(message?.ToString()??"Null")); public static void LogErrorFormat(string format, params object[] args)=>LogError(string.Format(CultureInfo.InvariantCulture, format, args));
+    public static void LogException(Exception exception)=>LogError(exception);
+    public static void DrawLine(Vector3 start, Vector3 end, Color color){}
+  }
+  // Nothing is drawn here, so there is no cursor to change.
+  public sealed class Cursor { public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode){} }
+  public enum CursorMode { Auto }
+  // A GET through HttpClient, whose default handler follows the http_proxy setting; as a yield instruction it waits until the answer is in.
+  public class WWW : CustomYieldInstruction {
+    static readonly HttpClient client=new HttpClient(new HttpClientHandler());
+    readonly Task request; byte[] body=new byte[0]; string failure; Texture2D image;
+    public WWW(string url){ request=Fetch(url); }
+    async Task Fetch(string url) {
+      try { using HttpResponseMessage response=await client.GetAsync(url).ConfigureAwait(false); body=await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false); if(!response.IsSuccessStatusCode) failure=(int)response.StatusCode+" "+response.ReasonPhrase; }
+      catch(Exception e){ failure=e.Message; }
+    }
+    public bool isDone=>request.IsCompleted; public override bool keepWaiting=>!request.IsCompleted;
+    public byte[] bytes { get { request.Wait(); return body; } } public string text=>Encoding.UTF8.GetString(bytes); public string error { get { request.Wait(); return failure; } }
+    // Images are not decoded here: a finished download gives a blank texture.
+    public Texture2D texture { get { request.Wait(); return image??=new Texture2D(8, 8); } }
+  }
 }
