@@ -161,20 +161,11 @@ namespace UnityEngine {
     public Quaternion rotation { get => parentT == null ? lr : parentT.rotation * lr; set => lr = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
     public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
     public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
-    public Vector3 lossyScale => parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
-    public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-    public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
-    public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
+    public Vector3 lossyScale => parentT == null ? ls : Mul(parentT.lossyScale, ls);
+    public Vector3 forward => rotation * Vector3.forward;
     public Transform parent { get => parentT; set => SetParent(value); }
     public Transform root => parentT == null ? this : parentT.root;
     public int childCount => children.Count;
-    public Transform GetChild(int i) => children[i];
-    public Transform Find(string n)
-    {
-      Transform t = this;
-      foreach (var part in n.Split('/')) { t = t.children.FirstOrDefault(c => c.go.name == part && !c.destroyed); if (t == null) return null; }
-      return t;
-    }
     public void SetParent(Transform p) => SetParent(p, true);
     public void SetParent(Transform p, bool worldPositionStays)
     {
@@ -189,19 +180,11 @@ namespace UnityEngine {
       }
       Cloner.ApplyActivation(go, before);
     }
-    public void SetAsLastSibling() { if (parentT != null) { parentT.children.Remove(this); parentT.children.Add(this); } }
-    public void SetAsFirstSibling() => SetSiblingIndex(0);
-    public void SetSiblingIndex(int i) { if (parentT != null) { parentT.children.Remove(this); parentT.children.Insert(Math.Clamp(i, 0, parentT.children.Count), this); } }
-    public int GetSiblingIndex() => parentT == null ? 0 : parentT.children.IndexOf(this);
     public void Translate(Vector3 v) => Translate(v, Space.Self);
     public void Translate(Vector3 v, Space s) => position += s == Space.Self ? TransformDirection(v) : v;
     public void Rotate(Vector3 e) => lr = lr * Quaternion.Euler(e);
     public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-    public void Rotate(Vector3 axis, float angle) => lr = lr * Quaternion.AngleAxis(angle, axis);
-    public void RotateAround(Vector3 p, Vector3 axis, float a) { var q = Quaternion.AngleAxis(a, axis); position = p + q * (position - p); rotation = q * rotation; }
-    public void LookAt(Transform t) => LookAt(t.position);
-    public void LookAt(Vector3 t) { if (t != position) rotation = Quaternion.LookRotation(t - position); }
-    public Vector3 TransformPoint(Vector3 v) { var l = lp + lr * Vector3.Scale(ls, v); return parentT == null ? l : parentT.TransformPoint(l); }
+    public Vector3 TransformPoint(Vector3 v) { var l = lp + lr * Mul(ls, v); return parentT == null ? l : parentT.TransformPoint(l); }
     public Vector3 InverseTransformPoint(Vector3 v)
     {
       var l = Quaternion.Inverse(lr) * ((parentT == null ? v : parentT.InverseTransformPoint(v)) - lp);
@@ -209,9 +192,8 @@ namespace UnityEngine {
     }
     public Vector3 TransformDirection(Vector3 v) => rotation * v;
     public Vector3 InverseTransformDirection(Vector3 v) => Quaternion.Inverse(rotation) * v;
-    public void DetachChildren() { foreach (var c in children.ToList()) c.SetParent(null); }
-    public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
     public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
+    static Vector3 Mul(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
   }
   public enum Space { World, Self }
   // UI layout is not computed: a RectTransform keeps its values, and its anchored position is its local position.
@@ -222,16 +204,6 @@ namespace UnityEngine {
     public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
     public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
     public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-    public Vector2 offsetMin { get => anchoredPosition - Vector2.Scale(sizeDelta, pivot); set { var d = value - offsetMin; sizeDelta -= d; anchoredPosition += Vector2.Scale(d, Vector2.one - pivot); } }
-    public Vector2 offsetMax { get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); set { var d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); } }
-    public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
-    public void GetWorldCorners(Vector3[] c)
-    {
-      var r = rect; c[0] = TransformPoint(new Vector3(r.xMin, r.yMin)); c[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-      c[2] = TransformPoint(new Vector3(r.xMax, r.yMax)); c[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-    }
-    public void SetSizeWithCurrentAnchors(RectTransform.Axis a, float s) => sizeDelta = a == Axis.Horizontal ? new Vector2(s, sizeDelta.y) : new Vector2(sizeDelta.x, s);
-    public enum Axis { Horizontal, Vertical }
   }
   public class YieldInstruction { }
   public sealed class Coroutine : YieldInstruction {
