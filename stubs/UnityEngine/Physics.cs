@@ -47,7 +47,7 @@ namespace UnityEngine {
     internal readonly Vector2[] points; internal readonly bool closed; internal readonly float radius; internal Vector2 min, max;
     internal Shape2D(Vector2[] points, bool closed, float radius) {
       this.points = points; this.closed = closed; this.radius = radius; min = max = points[0];
-      foreach (Vector2 p in points) { min = Vector2.Min(min, p); max = Vector2.Max(max, p); }
+      foreach (Vector2 p in points) { min = new Vector2(Mathf.Min(min.x, p.x), Mathf.Min(min.y, p.y)); max = new Vector2(Mathf.Max(max.x, p.x), Mathf.Max(max.y, p.y)); }
       min -= new Vector2(radius, radius); max += new Vector2(radius, radius);
     }
     int Segments => closed ? points.Length : Math.Max(points.Length - 1, 1);
@@ -81,7 +81,7 @@ namespace UnityEngine {
   // 3D colliders: bounds, ray hits (distance along a unit direction) and sphere overlap from their shapes in world space.
   public class Collider : Component {
     public bool enabled {get;set;} = true;
-    public Bounds bounds { get { List<Vector3> p = Corners(); Vector3 min = p[0], max = p[0]; foreach (Vector3 q in p) { min = Vector3.Min(min, q); max = Vector3.Max(max, q); } return new Bounds((min + max) / 2, max - min); } }
+    public Bounds bounds { get { List<Vector3> p = Corners(); var b = new Bounds(p[0], Vector3.zero); foreach (Vector3 q in p) b.Encapsulate(q); return b; } }
     internal virtual List<Vector3> Corners() => new List<Vector3> { transform.position };
     internal virtual bool Raycast(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal) { distance = 0; normal = Vector3.zero; return false; }
     internal virtual bool OverlapsSphere(Vector3 centre, float radius) => false;
@@ -99,7 +99,7 @@ namespace UnityEngine {
         if (Vector3.Dot(n, direction) >= 0) continue;
         Vector3 p = Vector3.Cross(direction, e2), s = origin - a, q = Vector3.Cross(s, e1); float det = Vector3.Dot(e1, p);
         float u = Vector3.Dot(s, p) / det, v = Vector3.Dot(direction, q) / det, d = Vector3.Dot(e2, q) / det;
-        if (u >= 0 && v >= 0 && u + v <= 1 && d >= 0 && d < distance) { distance = d; normal = n.normalized; }
+        if (u >= 0 && v >= 0 && u + v <= 1 && d >= 0 && d < distance) { distance = d; normal = Vector3.Normalize(n); }
       }
       return distance < float.PositiveInfinity;
     }
@@ -108,7 +108,7 @@ namespace UnityEngine {
       for (int i = 0; i + 2 < t.Length && w.Length > 0; i += 3) {
         Vector3 a = w[t[i]], b = w[t[i + 1]], c = w[t[i + 2]], n = Vector3.Cross(b - a, c - a);
         if (n.sqrMagnitude > 1e-12f) {
-          n = n.normalized; float h = Vector3.Dot(centre - a, n); Vector3 p = centre - n * h;
+          n = Vector3.Normalize(n); float h = Vector3.Dot(centre - a, n); Vector3 p = centre - n * h;
           if (Mathf.Abs(h) <= radius && Vector3.Dot(Vector3.Cross(b - a, p - a), n) >= 0 && Vector3.Dot(Vector3.Cross(c - b, p - b), n) >= 0 && Vector3.Dot(Vector3.Cross(a - c, p - c), n) >= 0) return true;
         }
         if (SegmentDistance(centre, a, b) <= radius || SegmentDistance(centre, b, c) <= radius || SegmentDistance(centre, c, a) <= radius) return true;
@@ -120,12 +120,13 @@ namespace UnityEngine {
     public Vector3 size {get;set;} = new Vector3(1, 1, 1); public Vector3 center {get;set;}
     internal override List<Vector3> Corners() {
       var corners = new List<Vector3>();
-      for (int i = 0; i < 8; i++) corners.Add(transform.TransformPoint(center + Vector3.Scale(size / 2, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1))));
+      for (int i = 0; i < 8; i++) corners.Add(transform.TransformPoint(center + new Vector3(size.x * ((i & 1) - 0.5f), size.y * ((i & 2) / 2 - 0.5f), size.z * ((i & 4) / 4 - 0.5f))));
       return corners;
     }
     // Slab test in the box's own space; a ray starting inside the box does not hit it, as in Unity.
     internal override bool Raycast(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal) {
-      Vector3 o = transform.InverseTransformPoint(origin), d = transform.InverseTransformPoint(origin + direction) - o, low = center - size / 2, high = center + size / 2;
+      Vector3 local = transform.InverseTransformPoint(origin), along = transform.InverseTransformPoint(origin + direction) - local, lowCorner = center - size / 2, highCorner = center + size / 2;
+      float[] o = { local.x, local.y, local.z }, d = { along.x, along.y, along.z }, low = { lowCorner.x, lowCorner.y, lowCorner.z }, high = { highCorner.x, highCorner.y, highCorner.z }, n = new float[3];
       float near = float.NegativeInfinity, far = float.PositiveInfinity; int axis = 0; distance = 0; normal = Vector3.zero;
       for (int i = 0; i < 3; i++) {
         if (d[i] == 0) { if (o[i] < low[i] || o[i] > high[i]) return false; continue; }
@@ -134,19 +135,22 @@ namespace UnityEngine {
         far = Mathf.Min(far, Mathf.Max(t1, t2));
       }
       if (near > far || near < 0) return false;
-      Vector3 n = Vector3.zero; n[axis] = -Mathf.Sign(d[axis]);
-      distance = near; normal = transform.TransformDirection(n).normalized; return true;
+      n[axis] = -Mathf.Sign(d[axis]);
+      distance = near; normal = Vector3.Normalize(transform.TransformDirection(new Vector3(n[0], n[1], n[2]))); return true;
     }
-    internal override bool OverlapsSphere(Vector3 centre, float radius) => Vector3.Distance(transform.TransformPoint(Vector3.Max(center - size / 2, Vector3.Min(center + size / 2, transform.InverseTransformPoint(centre)))), centre) <= radius;
+    internal override bool OverlapsSphere(Vector3 centre, float radius) {
+      Vector3 p = transform.InverseTransformPoint(centre), low = center - size / 2, high = center + size / 2;
+      return Vector3.Distance(transform.TransformPoint(new Vector3(Mathf.Clamp(p.x, low.x, high.x), Mathf.Clamp(p.y, low.y, high.y), Mathf.Clamp(p.z, low.z, high.z))), centre) <= radius;
+    }
   }
   public sealed class SphereCollider : Collider {
     public float radius {get;set;} = 0.5f; public Vector3 center {get;set;}
     Vector3 WorldCentre => transform.TransformPoint(center);
-    float WorldRadius { get { Vector3 s = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)); } }
+    float WorldRadius { get { Vector3 s = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z))); } }
     internal override List<Vector3> Corners() => new List<Vector3> { WorldCentre - Vector3.one * WorldRadius, WorldCentre + Vector3.one * WorldRadius };
     internal override bool Raycast(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal) {
       Vector3 m = origin - WorldCentre; float b = Vector3.Dot(m, direction), c = Vector3.Dot(m, m) - WorldRadius * WorldRadius;
-      distance = -b - Mathf.Sqrt(Mathf.Max(b * b - c, 0)); normal = (origin + direction * distance - WorldCentre).normalized;
+      distance = -b - Mathf.Sqrt(Mathf.Max(b * b - c, 0)); normal = Vector3.Normalize(origin + direction * distance - WorldCentre);
       return c > 0 && b < 0 && b * b >= c;
     }
     internal override bool OverlapsSphere(Vector3 centre, float radius) => Vector3.Distance(centre, WorldCentre) <= radius + WorldRadius;
@@ -174,7 +178,7 @@ namespace UnityEngine {
   // the connected anchor (a plain positional constraint), and reports the correction as a force.
   public class Joint2D : Behaviour {
     public Rigidbody2D connectedBody {get;set;}
-    public Vector2 reactionForce => reaction;
+    public Vector2 reactionForce => enabled ? reaction : Vector2.zero;
     internal Vector2 reaction; internal Rigidbody2D body;
     internal virtual void Drive(float dt) {}
     internal virtual void Solve(float dt) {}
@@ -322,7 +326,7 @@ namespace UnityEngine {
       hits.Sort((x, y) => x.distance.CompareTo(y.distance));
       return hits.ToArray();
     }
-    static Shape2D Sweep(Vector2 origin, Vector2 end, float fraction, float radius) => new Shape2D(new[] { origin, Vector2.LerpUnclamped(origin, end, fraction) }, false, radius);
+    static Shape2D Sweep(Vector2 origin, Vector2 end, float fraction, float radius) => new Shape2D(new[] { origin, origin + (end - origin) * fraction }, false, radius);
     static Collider2D First(List<Collider2D> found) => found.Count > 0 ? found[0] : null;
 
     public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask) => First(Overlapping(new Shape2D(new[] { point }, false, radius), layerMask));
@@ -342,7 +346,7 @@ namespace UnityEngine {
     static IEnumerable<Collider> Colliders(int layerMask) { foreach (Collider c in Object.FindObjectsOfType<Collider>()) if (c.enabled && (layerMask & 1 << c.gameObject.layer) != 0) yield return c; }
     // All hits of the ray within maxDistance, nearest first.
     static List<RaycastHit> Hits(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) {
-      var hits = new List<RaycastHit>(); direction = direction.normalized;
+      var hits = new List<RaycastHit>(); direction = Vector3.Normalize(direction);
       foreach (Collider c in Colliders(layerMask))
         if (c.Raycast(origin, direction, out float distance, out Vector3 normal) && distance <= maxDistance) hits.Add(new RaycastHit { collider = c, distance = distance, point = origin + direction * distance, normal = normal });
       hits.Sort((x, y) => x.distance.CompareTo(y.distance));
@@ -356,5 +360,4 @@ namespace UnityEngine {
     public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction) => Hits(origin, direction, Mathf.Infinity, DefaultRaycastLayers).ToArray();
   }
 
-  internal static class Messages { internal static void Send(GameObject go, string message, object arg) {} } // TEMP until core
 }
