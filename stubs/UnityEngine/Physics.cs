@@ -204,11 +204,11 @@ namespace UnityEngine {
     internal override void Drive(float dt) {
       float a = body.InverseMass, b = connectedBody == null ? 0 : connectedBody.InverseMass;
       if (!useMotor || a + b == 0) return;
-      Vector2 axis = transform.right, other = connectedBody == null ? Vector2.zero : connectedBody.velocity;
+      Vector2 axis = transform.rotation * Vector3.right, other = connectedBody == null ? Vector2.zero : connectedBody.velocity;
       float impulse = Mathf.Clamp((motor.motorSpeed - Vector2.Dot(other - body.velocity, axis)) / (a + b), -motor.maxMotorTorque * dt, motor.maxMotorTorque * dt);
       body.velocity -= axis * impulse * a; if (connectedBody != null) connectedBody.velocity += axis * impulse * b;
     }
-    internal override void Solve(float dt) { Vector2 axis = Physics2D.Rotate(transform.right, body.stepTurn), error = Error(); Apply(error - axis * Vector2.Dot(error, axis), dt); }
+    internal override void Solve(float dt) { Vector2 axis = Physics2D.Rotate(transform.rotation * Vector3.right, body.stepTurn), error = Error(); Apply(error - axis * Vector2.Dot(error, axis), dt); }
   }
   public sealed class RelativeJoint2D : Joint2D { public float angularOffset {get;set;} public float correctionScale {get;set;} = 0.3f; public float maxTorque {get;set;} = 10000; }
   public class Effector2D : Behaviour {}
@@ -251,7 +251,9 @@ namespace UnityEngine {
       for (int i = 0; i < 4; i++) foreach (Joint2D j in joints) j.Solve(dt);
       // Parents first, so each body ends at its own place even when it is the child of another body.
       bodies.Sort((x, y) => Depth(x.transform).CompareTo(Depth(y.transform)));
-      foreach (Rigidbody2D rb in bodies) { rb.transform.position = new Vector3(rb.stepPosition.x, rb.stepPosition.y, rb.stepStart.z); rb.transform.rotation = Quaternion.Euler(0, 0, rb.stepTurn) * rb.stepRotation; }
+      foreach (Rigidbody2D rb in bodies)
+        if (rb.stepTurn != 0 || rb.stepPosition.x != rb.stepStart.x || rb.stepPosition.y != rb.stepStart.y || !rb.transform.position.Equals(rb.stepStart))
+        { rb.transform.position = new Vector3(rb.stepPosition.x, rb.stepPosition.y, rb.stepStart.z); rb.transform.rotation = Quaternion.Euler(0, 0, rb.stepTurn) * rb.stepRotation; }
       FindContacts(jointed);
     }
     static int Depth(Transform t) { int depth = 0; for (Transform p = t.parent; p != null; p = p.parent) depth++; return depth; }
