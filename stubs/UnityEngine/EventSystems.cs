@@ -1,17 +1,66 @@
-// Stand-in for the Unity engine: UnityEngine.EventSystems. Plain implementations that let the game's scripts run here.
-using System; using System.Collections; using System.Collections.Generic;
+// Stand-in for the Unity engine: UnityEngine.EventSystems (selection, pointer events, UI raycasts), with the host's side of a pointer click and of typing.
+using System; using System.Collections.Generic; using UnityEngine.UI;
 namespace UnityEngine.EventSystems {
-  public abstract class UIBehaviour : UnityEngine.MonoBehaviour { protected virtual void Awake(){} protected virtual void OnEnable(){} protected virtual void Start(){} protected virtual void OnDisable(){} protected virtual void OnDestroy(){} public virtual bool IsActive()=>false; }
-  public class BaseEventData { public BaseEventData(EventSystem e){} public UnityEngine.GameObject selectedObject {get;set;} public void Use(){} public bool used=>false; }
-  public class PointerEventData : BaseEventData { public PointerEventData(EventSystem e):base(e){} public enum InputButton { Left, Right, Middle }
-    public UnityEngine.Vector2 position {get;set;} public UnityEngine.Vector2 delta {get;set;} public UnityEngine.Vector2 pressPosition {get;set;} public InputButton button {get;set;} public int clickCount {get;set;} public float clickTime {get;set;} public UnityEngine.GameObject pointerEnter {get;set;} public UnityEngine.GameObject pointerPress {get;set;} public UnityEngine.GameObject pointerDrag {get;set;} public RaycastResult pointerCurrentRaycast {get;set;} public RaycastResult pointerPressRaycast {get;set;} public int pointerId {get;set;} public bool dragging {get;set;} public UnityEngine.Vector2 scrollDelta {get;set;} }
-  public struct RaycastResult { public UnityEngine.GameObject gameObject {get;set;} public float distance; public UnityEngine.Vector3 worldPosition; public UnityEngine.Vector3 worldNormal; public UnityEngine.Vector2 screenPosition; public int depth; public int sortingLayer; public int sortingOrder; public bool isValid=>false; public BaseRaycaster module; }
-  public abstract class BaseRaycaster : UIBehaviour {}
-  public class EventSystem : UIBehaviour { public static EventSystem current {get;set;} public UnityEngine.GameObject currentSelectedGameObject=>null; public void SetSelectedGameObject(UnityEngine.GameObject g){} public void SetSelectedGameObject(UnityEngine.GameObject g, BaseEventData d){} public bool IsPointerOverGameObject()=>false; public bool IsPointerOverGameObject(int id)=>false; public void RaycastAll(PointerEventData d, System.Collections.Generic.List<RaycastResult> r){} public bool alreadySelecting=>false; public UnityEngine.GameObject firstSelectedGameObject {get;set;} public bool sendNavigationEvents {get;set;} public int pixelDragThreshold {get;set;} }
+  public abstract class UIBehaviour : MonoBehaviour { protected virtual void OnEnable() {} protected virtual void OnDisable() {} public virtual bool IsActive() => isActiveAndEnabled; }
+  public class BaseEventData { public BaseEventData(EventSystem e) {} }
+  public class PointerEventData : BaseEventData { public PointerEventData(EventSystem e) : base(e) {} public Vector2 position {get;set;} }
+  public struct RaycastResult { public GameObject gameObject {get;set;} }
   public interface IEventSystemHandler {}
   public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData e); } public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData e); }
   public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData e); } public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData e); }
-  public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData e); } public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData e); } public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData e); }
-  public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData e); } public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData e); } public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData e); } public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData e); } public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData e); }
-  public static class ExecuteEvents { }
+  public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData e); } public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData e); }
+  public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData e); }
+  public class EventSystem : UIBehaviour {
+    static readonly List<EventSystem> enabledSystems = new List<EventSystem>();
+    public static EventSystem current => enabledSystems.Count > 0 ? enabledSystems[0] : null;
+    protected override void OnEnable() { base.OnEnable(); enabledSystems.Add(this); }
+    protected override void OnDisable() { enabledSystems.Remove(this); base.OnDisable(); }
+    bool selecting;
+    public GameObject currentSelectedGameObject {get; private set;}
+    // The old selection gets OnDeselect, the new one OnSelect.
+    public void SetSelectedGameObject(GameObject g) {
+      if (selecting || g == currentSelectedGameObject) return;
+      selecting = true; var data = new BaseEventData(this);
+      Send<IDeselectHandler>(currentSelectedGameObject, h => h.OnDeselect(data));
+      currentSelectedGameObject = g; Send<ISelectHandler>(g, h => h.OnSelect(data));
+      selecting = false;
+    }
+    // The UI under a screen point: active, enabled graphics that are raycast targets under enabled canvases, whose screen rectangle holds the point.
+    public void RaycastAll(PointerEventData data, List<RaycastResult> results) {
+      foreach (Graphic g in FindObjectsOfType<Graphic>()) {
+        if (g.raycastTarget && UnderEnabledCanvases(g.transform) && ScreenRect(g.transform).Contains(data.position)) results.Add(new RaycastResult { gameObject = g.gameObject });
+      }
+    }
+    static bool UnderEnabledCanvases(Transform t) { bool any = false; for (; t != null; t = t.parent) { var c = t.GetComponent<Canvas>(); if (c != null) { if (!c.enabled) return false; any = true; } } return any; }
+    // A UI object's rectangle in screen pixels, for overlay canvases: a top canvas fills the screen and each child is placed
+    // in its parent's rectangle by its anchors, anchored position, size and pivot, as in Unity (scale and rotation are ignored).
+    internal static Rect ScreenRect(Transform t) {
+      var rt = t as RectTransform; Transform parent = t.parent;
+      if (rt == null || parent == null || t.GetComponent<Canvas>() != null && parent.GetComponentInParent<Canvas>() == null) return new Rect(0, 0, Screen.width, Screen.height);
+      Rect p = ScreenRect(parent);
+      float x0 = p.x + p.width * rt.anchorMin.x, x1 = p.x + p.width * rt.anchorMax.x, y0 = p.y + p.height * rt.anchorMin.y, y1 = p.y + p.height * rt.anchorMax.y;
+      float w = x1 - x0 + rt.sizeDelta.x, h = y1 - y0 + rt.sizeDelta.y;
+      return new Rect(x0 + (x1 - x0) * rt.pivot.x + rt.anchoredPosition.x - w * rt.pivot.x, y0 + (y1 - y0) * rt.pivot.y + rt.anchoredPosition.y - h * rt.pivot.y, w, h);
+    }
+    // Sends an event to the handlers on one GameObject, skipping disabled behaviours, as Unity's ExecuteEvents does.
+    static void Send<T>(GameObject go, Action<T> call) { if (go == null) return; foreach (T h in go.GetComponents<T>()) if (!(h is Behaviour b) || b.isActiveAndEnabled) call(h); }
+
+    // The host's side: a left click on a UI object, as Unity's input module delivers it: pointer enter, a press (which
+    // moves the selection: a Selectable selects itself), release, click, exit. Buttons then fire onClick, toggles flip,
+    // input fields take the focus. Returns false when the object is inactive or not interactable.
+    public static bool HostClick(GameObject go) {
+      if (go == null || !go.activeInHierarchy) return false;
+      var selectable = go.GetComponent<Selectable>(); if (selectable != null && !selectable.IsInteractable()) return false;
+      var data = new PointerEventData(current) { position = Input.mousePosition };
+      Send<IPointerEnterHandler>(go, h => h.OnPointerEnter(data));
+      if (current != null && current.currentSelectedGameObject != go) current.SetSelectedGameObject(null);
+      Send<IPointerDownHandler>(go, h => h.OnPointerDown(data)); Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
+      Send<IPointerClickHandler>(go, h => h.OnPointerClick(data)); Send<IPointerExitHandler>(go, h => h.OnPointerExit(data));
+      return true;
+    }
+    // The host's side: clicking a dropdown, then the item at index in its list.
+    public static bool HostChooseDropdown(Dropdown d, int index) { if (d == null || !HostClick(d.gameObject)) return false; d.value = index; return true; }
+    // The host's side: typing into the focused input field; '\n' is Enter, which ends the edit (onEndEdit).
+    public static void HostType(string text) { foreach (InputField f in FindObjectsOfType<InputField>()) if (f.isFocused) { f.Type(text); return; } }
+  }
 }

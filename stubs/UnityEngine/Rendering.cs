@@ -1,111 +1,194 @@
-// Stand-in for the Unity engine: Rendering. Plain implementations that let the game's scripts run here.
-using System; using System.Collections; using System.Collections.Generic;
+// Stand-in for the Unity engine: Rendering. Nothing is drawn: cameras project points, and meshes, renderers, materials, textures and effects keep their data.
+using System; using System.Collections.Generic; using System.IO; using System.IO.Compression; using System.Buffers.Binary; using System.Text;
 namespace UnityEngine {
-  public class Texture : Object { public int width {get;set;} public int height {get;set;} public FilterMode filterMode {get;set;} public TextureWrapMode wrapMode {get;set;} }
-  public enum FilterMode { Point, Bilinear, Trilinear } public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-  public enum TextureFormat { Alpha8=1, ARGB4444=2, RGB24=3, RGBA32=4, ARGB32=5, RGB565=7, BGRA32=14 }
+  public class Texture : Object { public int width {get; internal set;} public int height {get; internal set;} public FilterMode filterMode {get;set;} }
+  public enum FilterMode { Point, Bilinear, Trilinear }
+  public enum TextureFormat { RGB24=3, RGBA32=4 }
   public sealed class Texture2D : Texture {
-    public Texture2D(int w, int h){} public Texture2D(int w, int h, TextureFormat f, bool mip){} public Texture2D(int w, int h, TextureFormat f, bool mip, bool linear){}
-    public void SetPixel(int x, int y, Color c){} public Color GetPixel(int x, int y)=>default; public void SetPixels(Color[] c){} public Color[] GetPixels()=>null; public void SetPixels32(Color32[] c){} public Color32[] GetPixels32()=>null;
-    public void Apply(){} public void Apply(bool mip){} public void ReadPixels(Rect r, int x, int y){} public void ReadPixels(Rect r, int x, int y, bool mip){} public byte[] GetRawTextureData()=>null; public void LoadRawTextureData(byte[] d){} public bool Resize(int w, int h)=>false;
-    public TextureFormat format=>default; public static Texture2D whiteTexture=>null; public static Texture2D blackTexture=>null;
+    // Pixels row by row from the bottom row up, as Unity numbers them.
+    Color[] pixels; TextureFormat format;
+    public Texture2D(int w, int h) : this(w, h, TextureFormat.RGBA32, true) {}
+    public Texture2D(int w, int h, TextureFormat f, bool mip) { format = f; Reinit(w, h); }
+    internal void Reinit(int w, int h) { width = w; height = h; pixels = new Color[w * h]; }
+    public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
+    public Color GetPixel(int x, int y) => pixels[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)];
+    public void Apply() {}
+    // Reads from a blank screen: the area read turns opaque black.
+    public void ReadPixels(Rect r, int x, int y) { for (int j = 0; j < (int)r.height; j++) for (int i = 0; i < (int)r.width; i++) SetPixel(x + i, y + j, new Color(0, 0, 0, 1)); }
+    public byte[] GetRawTextureData() {
+      int n = format == TextureFormat.RGB24 ? 3 : 4; var data = new byte[pixels.Length * n];
+      for (int i = 0; i < pixels.Length; i++) { Color c = pixels[i]; data[i*n] = ImageConversion.Byte(c.r); data[i*n+1] = ImageConversion.Byte(c.g); data[i*n+2] = ImageConversion.Byte(c.b); if (n == 4) data[i*n+3] = ImageConversion.Byte(c.a); }
+      return data;
+    }
+    internal Color[] Pixels => pixels;
   }
-  public static class ImageConversion { public static byte[] EncodeToPNG(this Texture2D t)=>null; public static byte[] EncodeToJPG(this Texture2D t)=>null; public static byte[] EncodeToJPG(this Texture2D t, int q)=>null; public static bool LoadImage(this Texture2D t, byte[] d)=>false; }
-  public sealed class RenderTexture : Texture { public RenderTexture(int w, int h, int d){} public static RenderTexture active {get;set;} public static RenderTexture GetTemporary(int w, int h, int d)=>null; public static void ReleaseTemporary(RenderTexture t){} public bool Create()=>false; public void Release(){} }
-  public sealed class Sprite : Object { public static Sprite Create(Texture2D t, Rect r, Vector2 p)=>null; public static Sprite Create(Texture2D t, Rect r, Vector2 p, float ppu)=>null; public Texture2D texture=>null; public Rect rect=>default; public Bounds bounds=>default; }
-  public class Shader : Object { public static Shader Find(string n)=>null; public static int PropertyToID(string n)=>0; }
+  public static class ImageConversion {
+    public static byte[] EncodeToPNG(this Texture2D t) => Png(t.width, t.height, t.Pixels);
+    // Takes the size from a PNG header; the pixels stay blank.
+    public static bool LoadImage(this Texture2D t, byte[] data) {
+      if (data == null || data.Length < 24 || data[0] != 137 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') return false;
+      t.Reinit(BinaryPrimitives.ReadInt32BigEndian(data.AsSpan(16)), BinaryPrimitives.ReadInt32BigEndian(data.AsSpan(20))); return true;
+    }
+    internal static byte Byte(float v) => (byte)Math.Round(Math.Clamp(v, 0f, 1f) * 255);
+    // A plain PNG encoder: 8-bit RGBA, no filtering, one zlib-compressed IDAT chunk.
+    internal static byte[] Png(int w, int h, Color[] pixels) {
+      var raw = new MemoryStream();
+      for (int y = h - 1; y >= 0; y--) { raw.WriteByte(0); for (int x = 0; x < w; x++) { Color c = pixels[y * w + x]; raw.WriteByte(Byte(c.r)); raw.WriteByte(Byte(c.g)); raw.WriteByte(Byte(c.b)); raw.WriteByte(Byte(c.a)); } }
+      var packed = new MemoryStream(); using (var z = new ZLibStream(packed, CompressionLevel.Fastest, true)) raw.WriteTo(z);
+      var png = new MemoryStream(); png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+      var header = new byte[13]; BinaryPrimitives.WriteInt32BigEndian(header, w); BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), h); header[8] = 8; header[9] = 6;
+      Chunk(png, "IHDR", header); Chunk(png, "IDAT", packed.ToArray()); Chunk(png, "IEND", new byte[0]);
+      return png.ToArray();
+    }
+    static void Chunk(Stream s, string type, byte[] body) {
+      var typed = new byte[4 + body.Length]; Encoding.ASCII.GetBytes(type).CopyTo(typed, 0); body.CopyTo(typed, 4);
+      var number = new byte[4]; BinaryPrimitives.WriteInt32BigEndian(number, body.Length); s.Write(number); s.Write(typed);
+      uint crc = 0xFFFFFFFF; foreach (byte b in typed) { crc ^= b; for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1; }
+      BinaryPrimitives.WriteUInt32BigEndian(number, ~crc); s.Write(number);
+    }
+  }
+  public sealed class RenderTexture : Texture { public RenderTexture(int w, int h, int depth) { width = w; height = h; } public static RenderTexture active {get;set;} }
+  public sealed class Sprite : Object {
+    Vector2 normalizedPivot;
+    public Texture2D texture {get; private set;} public Rect rect {get; private set;}
+    public static Sprite Create(Texture2D t, Rect r, Vector2 pivot) => new Sprite { texture = t, rect = r, normalizedPivot = pivot };
+    // In world units at Unity's default 100 pixels per unit, around the pivot.
+    public Bounds bounds => new Bounds(new Vector3((0.5f - normalizedPivot.x) * rect.width, (0.5f - normalizedPivot.y) * rect.height, 0) / 100f, new Vector3(rect.width, rect.height, 0) / 100f);
+  }
+  public class Shader : Object { public static Shader Find(string n) => new Shader { name = n }; }
   public class Material : Object {
-    public Material(Shader s){} public Material(Material m){} public Color color {get;set;} public Shader shader {get;set;} public Texture mainTexture {get;set;} public int renderQueue {get;set;}
-    public void SetColor(string n, Color c){} public void SetColor(int n, Color c){} public Color GetColor(string n)=>default; public void SetFloat(string n, float v){} public float GetFloat(string n)=>0; public void SetInt(string n, int v){} public int GetInt(string n)=>0; public void SetTexture(string n, Texture t){} public Texture GetTexture(string n)=>null; public void SetVector(string n, Vector4 v){}
-    public void SetTextureScale(string n, Vector2 v){} public void SetTextureOffset(string n, Vector2 v){} public Vector2 GetTextureScale(string n)=>default; public Vector2 GetTextureOffset(string n)=>default; public Vector2 mainTextureScale {get;set;} public Vector2 mainTextureOffset {get;set;} public void EnableKeyword(string k){} public void DisableKeyword(string k){} public bool IsKeywordEnabled(string k)=>false; public void SetOverrideTag(string t, string v){} public bool HasProperty(string n)=>false;
+    internal Renderer owner; // the renderer this copy was made for by Renderer.material(s)
+    Dictionary<string, Color> colors = new(); Dictionary<string, float> floats = new(); Dictionary<string, Texture> textures = new();
+    Dictionary<string, Vector2> textureScales = new(), textureOffsets = new(); HashSet<string> keywords = new();
+    public Material(Shader s) { shader = s; name = s != null ? s.name : ""; colors["_Color"] = Color.white; }
+    public Material(Material m) { shader = m.shader; name = m.name; renderQueue = m.renderQueue; colors = new(m.colors); floats = new(m.floats); textures = new(m.textures); textureScales = new(m.textureScales); textureOffsets = new(m.textureOffsets); keywords = new(m.keywords); }
+    public Shader shader {get;} public int renderQueue {get;set;} = 2000;
+    public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
+    public Texture mainTexture { get => textures.GetValueOrDefault("_MainTex"); set => textures["_MainTex"] = value; }
+    public Vector2 mainTextureScale { get => textureScales.TryGetValue("_MainTex", out var v) ? v : Vector2.one; set => SetTextureScale("_MainTex", value); }
+    public bool HasProperty(string n) => colors.ContainsKey(n) || floats.ContainsKey(n) || textures.ContainsKey(n);
+    public void SetColor(string n, Color c) => colors[n] = c; public Color GetColor(string n) => colors.GetValueOrDefault(n);
+    public void SetFloat(string n, float v) => floats[n] = v; public float GetFloat(string n) => floats.GetValueOrDefault(n);
+    public void SetTextureScale(string n, Vector2 v) => textureScales[n] = v; public void SetTextureOffset(string n, Vector2 v) => textureOffsets[n] = v;
+    public void EnableKeyword(string k) => keywords.Add(k); public void DisableKeyword(string k) => keywords.Remove(k); public bool IsKeywordEnabled(string k) => keywords.Contains(k);
   }
-  public sealed class Font : Object {} public sealed class AudioClip : Object { public float length=>0; }
+  public sealed class Font : Object {} public sealed class AudioClip : Object {}
   public sealed class Mesh : Object {
-    public Vector3[] vertices {get;set;} public int[] triangles {get;set;} public Vector2[] uv {get;set;} public Vector2[] uv2 {get;set;} public Vector3[] normals {get;set;} public Color[] colors {get;set;} public Color32[] colors32 {get;set;} public Vector4[] tangents {get;set;} public Bounds bounds {get;set;} public int vertexCount=>0; public int subMeshCount {get;set;}
-    public void Clear(){} public void RecalculateNormals(){} public void RecalculateBounds(){} public void RecalculateTangents(){} public void SetVertices(List<Vector3> v){} public void SetTriangles(int[] t, int s){} public void SetTriangles(List<int> t, int s){} public void SetUVs(int c, List<Vector2> u){} public void SetColors(List<Color> c){} public void SetNormals(List<Vector3> n){} public int[] GetTriangles(int s)=>null; public void MarkDynamic(){} public void UploadMeshData(bool b){} public void CombineMeshes(CombineInstance[] c){}
+    internal MeshFilter owner; // the filter this copy was made for by MeshFilter.mesh
+    Vector3[] mVertices = new Vector3[0], mNormals = new Vector3[0]; int[] mTriangles = new int[0]; Vector2[] mUv = new Vector2[0]; Color[] mColors = new Color[0];
+    // As in Unity, arrays are copied in and out: changing a returned array changes nothing until it is assigned back.
+    static T[] Copy<T>(T[] a) => a == null ? new T[0] : (T[])a.Clone();
+    public Vector3[] vertices { get => Copy(mVertices); set => mVertices = Copy(value); }
+    public int[] triangles { get => Copy(mTriangles); set { mTriangles = Copy(value); RecalculateBounds(); } }
+    public Vector2[] uv { get => Copy(mUv); set => mUv = Copy(value); } public Vector3[] normals { get => Copy(mNormals); set => mNormals = Copy(value); } public Color[] colors { get => Copy(mColors); set => mColors = Copy(value); }
+    public Bounds bounds {get;set;} public int vertexCount => mVertices.Length;
+    public void Clear() { mVertices = new Vector3[0]; mNormals = new Vector3[0]; mTriangles = new int[0]; mUv = new Vector2[0]; mColors = new Color[0]; bounds = new Bounds(); }
+    public void RecalculateBounds() { var b = new Bounds(mVertices.Length > 0 ? mVertices[0] : Vector3.zero, Vector3.zero); foreach (Vector3 v in mVertices) b.Encapsulate(v); bounds = b; }
+    // Each vertex normal is the sum of the normals of its triangles, weighted by their area (front faces wind clockwise).
+    public void RecalculateNormals() {
+      var n = new Vector3[mVertices.Length];
+      for (int i = 0; i + 2 < mTriangles.Length; i += 3) { int a = mTriangles[i], b = mTriangles[i+1], c = mTriangles[i+2]; Vector3 f = Vector3.Cross(mVertices[b] - mVertices[a], mVertices[c] - mVertices[a]); n[a] += f; n[b] += f; n[c] += f; }
+      for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized; mNormals = n;
+    }
+    internal Mesh CopyFor(MeshFilter f) => new Mesh { owner = f, name = name + " Instance", mVertices = mVertices, mNormals = mNormals, mTriangles = mTriangles, mUv = mUv, mColors = mColors, bounds = bounds };
   }
-  public struct CombineInstance { public Mesh mesh {get;set;} public Matrix4x4 transform {get;set;} }
+  public sealed class MeshFilter : Component {
+    public Mesh sharedMesh {get;set;}
+    // Reading mesh gives this filter its own copy of a shared mesh, made once, as in Unity.
+    public Mesh mesh { get { if (sharedMesh == null) sharedMesh = new Mesh { owner = this }; else if (sharedMesh.owner != this) sharedMesh = sharedMesh.CopyFor(this); return sharedMesh; } set { sharedMesh = value; if (value != null) value.owner = this; } }
+  }
   public class Renderer : Component {
-    public bool enabled {get;set;} public Bounds bounds=>default; public Material material {get;set;} public Material sharedMaterial {get;set;} public Material[] materials {get;set;} public Material[] sharedMaterials {get;set;} public int sortingOrder {get;set;} public string sortingLayerName {get;set;} public int sortingLayerID {get;set;}
-    public UnityEngine.Rendering.ShadowCastingMode shadowCastingMode {get;set;} public bool receiveShadows {get;set;} public bool isVisible=>false; public void SetPropertyBlock(MaterialPropertyBlock b){} public void GetPropertyBlock(MaterialPropertyBlock b){}
+    Material[] shared = new Material[0];
+    public bool enabled {get;set;} = true; public int sortingOrder {get;set;}
+    public Material sharedMaterial { get => shared.Length > 0 ? shared[0] : null; set { var m = shared.Length > 0 ? (Material[])shared.Clone() : new Material[1]; m[0] = value; shared = m; } }
+    public Material[] sharedMaterials { get => (Material[])shared.Clone(); set => shared = (Material[])value.Clone(); }
+    // Unity's rule: reading material(s) gives this renderer its own copies of its shared materials, made once.
+    public Material[] materials { get { shared = Array.ConvertAll(shared, m => m == null || m.owner == this ? m : new Material(m) { name = m.name + " (Instance)", owner = this }); return (Material[])shared.Clone(); } }
+    public Material material { get { var m = materials; return m.Length > 0 ? m[0] : null; } set => sharedMaterial = value; }
+    // World bounds: the mesh (or sprite, or line) bounds carried through the transform.
+    public Bounds bounds => WorldBounds();
+    internal virtual Bounds WorldBounds() { var f = GetComponent<MeshFilter>(); return ToWorld(f != null && f.sharedMesh != null ? f.sharedMesh.bounds : new Bounds()); }
+    internal Bounds ToWorld(Bounds b) {
+      var w = new Bounds(transform.TransformPoint(b.center), Vector3.zero);
+      for (int i = 0; i < 8; i++) w.Encapsulate(transform.TransformPoint(b.center + Vector3.Scale(b.extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
+      return w;
+    }
   }
-  public sealed class MaterialPropertyBlock { public void SetColor(string n, Color c){} public void SetFloat(string n, float f){} public void Clear(){} }
-  public sealed class MeshRenderer : Renderer {} public sealed class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh {get;set;} }
-  public sealed class SpriteRenderer : Renderer { public Sprite sprite {get;set;} public Color color {get;set;} public bool flipX {get;set;} public bool flipY {get;set;} public Vector2 size {get;set;} }
+  public sealed class MeshRenderer : Renderer {} public sealed class ParticleSystemRenderer : Renderer {}
+  public sealed class SpriteRenderer : Renderer { public Sprite sprite {get;set;} internal override Bounds WorldBounds() => ToWorld(sprite != null ? sprite.bounds : new Bounds()); }
   public sealed class LineRenderer : Renderer {
-    public int positionCount {get;set;} public void SetPosition(int i, Vector3 p){} public Vector3 GetPosition(int i)=>default; public void SetPositions(Vector3[] p){} public int GetPositions(Vector3[] p)=>0;
-    public float startWidth {get;set;} public float endWidth {get;set;} public float widthMultiplier {get;set;} public AnimationCurve widthCurve {get;set;} public Color startColor {get;set;} public Color endColor {get;set;} public Gradient colorGradient {get;set;} public bool useWorldSpace {get;set;} public bool loop {get;set;} public int numCapVertices {get;set;} public int numCornerVertices {get;set;} public LineTextureMode textureMode {get;set;} public LineAlignment alignment {get;set;}
-    public void SetWidth(float a, float b){} public void SetColors(Color a, Color b){} public void SetVertexCount(int c){} public void Simplify(float t){}
+    Vector3[] positions = new Vector3[0]; // world positions
+    public int positionCount { get => positions.Length; set { var p = positions; Array.Resize(ref p, value); positions = p; } }
+    public void SetPositions(Vector3[] p) { var n = (Vector3[])positions.Clone(); Array.Copy(p, n, Math.Min(p.Length, n.Length)); positions = n; }
+    public float widthMultiplier {get;set;} = 1; public Color startColor {get;set;} = Color.white; public Color endColor {get;set;} = Color.white; public Gradient colorGradient {get;set;}
+    internal override Bounds WorldBounds() { if (positions.Length == 0) return ToWorld(new Bounds()); var b = new Bounds(positions[0], Vector3.zero); foreach (Vector3 p in positions) b.Encapsulate(p); return b; }
   }
-  public enum LineTextureMode { Stretch, Tile, DistributePerSegment, RepeatPerSegment } public enum LineAlignment { View, TransformZ, Local=1 }
-  public sealed class TrailRenderer : Renderer { public float time {get;set;} public void Clear(){} }
-  public sealed class MeshFilter : Component { public Mesh mesh {get;set;} public Mesh sharedMesh {get;set;} }
-  public sealed class Projector : Behaviour { public float orthographicSize {get;set;} public bool orthographic {get;set;} public Material material {get;set;} public float nearClipPlane {get;set;} public float farClipPlane {get;set;} public float fieldOfView {get;set;} public float aspectRatio {get;set;} public int ignoreLayers {get;set;} }
-  public sealed class Light : Behaviour { public Color color {get;set;} public float intensity {get;set;} public LightShadows shadows {get;set;} public float shadowStrength {get;set;} public LightType type {get;set;} public float range {get;set;} }
-  public enum LightShadows { None, Hard, Soft } public enum LightType { Spot, Directional, Point, Area }
+  public sealed class Projector : Behaviour { public float orthographicSize {get;set;} }
   public sealed class ParticleSystem : Component {
-    public void Play(){} public void Play(bool c){} public void Stop(){} public void Stop(bool c){} public void Stop(bool c, ParticleSystemStopBehavior b){} public void Pause(){} public void Clear(){} public void Clear(bool c){} public void Emit(int n){} public void Simulate(float t){}
-    public bool isPlaying=>false; public bool isStopped=>false; public bool isPaused=>false; public bool isEmitting=>false; public int particleCount=>0; public float time {get;set;}
-    public MainModule main=>default; public ShapeModule shape=>default; public EmissionModule emission=>default; public VelocityOverLifetimeModule velocityOverLifetime=>default; public ColorOverLifetimeModule colorOverLifetime=>default;
-    public struct MainModule { public MinMaxCurve startSpeed {get;set;} public float startSpeedMultiplier {get;set;} public MinMaxCurve startSize {get;set;} public float startSizeMultiplier {get;set;} public MinMaxCurve startLifetime {get;set;} public float startLifetimeMultiplier {get;set;} public MinMaxGradient startColor {get;set;} public float duration {get;set;} public bool loop {get;set;} public float simulationSpeed {get;set;} public ParticleSystemSimulationSpace simulationSpace {get;set;} public int maxParticles {get;set;} public MinMaxCurve gravityModifier {get;set;} public bool prewarm {get;set;} public MinMaxCurve startRotation {get;set;} public bool playOnAwake {get;set;} public ParticleSystemScalingMode scalingMode {get;set;} }
-    public struct ShapeModule { public bool enabled {get;set;} public float radius {get;set;} public float angle {get;set;} public Vector3 scale {get;set;} public Vector3 position {get;set;} public Vector3 rotation {get;set;} public float arc {get;set;} public ParticleSystemShapeType shapeType {get;set;} public float length {get;set;} }
-    public struct EmissionModule { public bool enabled {get;set;} public MinMaxCurve rateOverTime {get;set;} public float rateOverTimeMultiplier {get;set;} public MinMaxCurve rateOverDistance {get;set;} public float rateOverDistanceMultiplier {get;set;} }
-    public struct VelocityOverLifetimeModule { public bool enabled {get;set;} public MinMaxCurve x {get;set;} public MinMaxCurve y {get;set;} public MinMaxCurve z {get;set;} }
-    public struct ColorOverLifetimeModule { public bool enabled {get;set;} public MinMaxGradient color {get;set;} }
-    public struct MinMaxCurve { public MinMaxCurve(float c){} public MinMaxCurve(float a, float b){} public float constant {get;set;} public float constantMin {get;set;} public float constantMax {get;set;} public ParticleSystemCurveMode mode {get;set;} public static implicit operator MinMaxCurve(float c)=>default; }
-    public struct MinMaxGradient { public MinMaxGradient(Color c){} public MinMaxGradient(Color a, Color b){} public Color color {get;set;} public Color colorMin {get;set;} public Color colorMax {get;set;} public static implicit operator MinMaxGradient(Color c)=>default; }
+    Vector3 shapePosition, shapeScale = Vector3.one; MinMaxCurve startSpeed = 5;
+    public bool isPlaying {get; private set;} public bool isStopped => !isPlaying; public void Play() => isPlaying = true; public void Stop() => isPlaying = false;
+    // Like Unity's modules, a module is a handle: setting its values changes the system.
+    public MainModule main => new MainModule { system = this }; public ShapeModule shape => new ShapeModule { system = this };
+    public struct MainModule { internal ParticleSystem system; public MinMaxCurve startSpeed { get => system.startSpeed; set => system.startSpeed = value; } }
+    public struct MinMaxCurve { public float constant; public static implicit operator MinMaxCurve(float c) => new MinMaxCurve { constant = c }; }
+    public struct ShapeModule { internal ParticleSystem system; public Vector3 position { get => system.shapePosition; set => system.shapePosition = value; } public Vector3 scale { get => system.shapeScale; set => system.shapeScale = value; } }
   }
-  public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting } public enum ParticleSystemSimulationSpace { Local, World, Custom } public enum ParticleSystemScalingMode { Hierarchy, Local, Shape } public enum ParticleSystemShapeType { Sphere, Hemisphere, Cone, Box, Circle=10, Edge=12 } public enum ParticleSystemCurveMode { Constant, Curve, TwoCurves, TwoConstants }
-  public sealed class ParticleSystemRenderer : Renderer { public Material trailMaterial {get;set;} public ParticleSystemRenderMode renderMode {get;set;} public float lengthScale {get;set;} public float velocityScale {get;set;} }
-  public enum ParticleSystemRenderMode { Billboard, Stretch, HorizontalBillboard, VerticalBillboard, Mesh }
   public sealed class Animator : Behaviour {
-    public void SetTrigger(string n){} public void SetTrigger(int id){} public void ResetTrigger(string n){} public void SetBool(string n, bool v){} public bool GetBool(string n)=>false; public void SetFloat(string n, float v){} public float GetFloat(string n)=>0; public void SetInteger(string n, int v){} public int GetInteger(string n)=>0;
-    public void Play(string s){} public void Play(string s, int l){} public void Play(string s, int l, float t){} public float speed {get;set;} public static int StringToHash(string s)=>0; public RuntimeAnimatorController runtimeAnimatorController {get;set;} public AnimatorStateInfo GetCurrentAnimatorStateInfo(int l)=>default; public void Rebind(){} public void Update(float dt){} public AnimatorUpdateMode updateMode {get;set;} public bool applyRootMotion {get;set;}
+    // Parameters set by the game; no state machine runs, so a trigger stays set.
+    readonly Dictionary<string, object> parameters = new();
+    public void SetTrigger(string n) => parameters[n] = true; public bool GetBool(string n) => parameters.TryGetValue(n, out var v) && v is bool b && b;
   }
-  public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
-  public class RuntimeAnimatorController : Object {} public struct AnimatorStateInfo { public float normalizedTime=>0; public bool IsName(string n)=>false; public float length=>0; }
-  public sealed class Animation : Behaviour, IEnumerable { public bool Play()=>false; public bool Play(string s)=>false; public void Stop(){} public void Stop(string s){} public bool isPlaying=>false; public AnimationClip clip {get;set;} public bool IsPlaying(string s)=>false; public void Rewind(){} public void Sample(){} public AnimationState this[string n]=>null; public IEnumerator GetEnumerator()=>null; }
-  public sealed class AnimationClip : Object { public float length=>0; } public sealed class AnimationState { public float time {get;set;} public float speed {get;set;} public float normalizedTime {get;set;} public float length=>0; }
-  public sealed class AudioSource : Behaviour {
-    public AudioClip clip {get;set;} public float volume {get;set;} public float pitch {get;set;} public bool loop {get;set;} public bool playOnAwake {get;set;} public bool isPlaying=>false; public bool mute {get;set;} public float time {get;set;} public float spatialBlend {get;set;} public float panStereo {get;set;} public float priority {get;set;} public bool ignoreListenerPause {get;set;} public bool ignoreListenerVolume {get;set;}
-    public void Play(){} public void Play(ulong d){} public void PlayDelayed(float d){} public void PlayOneShot(AudioClip c){} public void PlayOneShot(AudioClip c, float v){} public void Stop(){} public void Pause(){} public void UnPause(){} public static void PlayClipAtPoint(AudioClip c, Vector3 p){} public static void PlayClipAtPoint(AudioClip c, Vector3 p, float v){}
-  }
-  public sealed class AudioListener : Behaviour { public static float volume {get;set;} public static bool pause {get;set;} }
-  public enum CameraClearFlags { Skybox=1, Color=2, SolidColor=2, Depth=3, Nothing=4 }
+  public sealed class Animation : Behaviour { public bool isPlaying {get; private set;} public bool Play() => isPlaying = true; public void Stop() => isPlaying = false; }
+  public sealed class AudioSource : Behaviour { public AudioClip clip {get;set;} public float pitch {get;set;} = 1; public bool playOnAwake {get;set;} = true; public bool isPlaying {get; private set;} public void Play() => isPlaying = true; public void Stop() => isPlaying = false; }
+  public sealed class AudioListener : Behaviour { public static float volume {get;set;} = 1; }
   public sealed class Camera : Behaviour {
-    public static Camera main=>null; public static Camera current=>null; public static Camera[] allCameras=>null; public static int allCamerasCount=>0;
-    public float fieldOfView {get;set;} public float orthographicSize {get;set;} public bool orthographic {get;set;} public float nearClipPlane {get;set;} public float farClipPlane {get;set;} public float aspect {get;set;} public float depth {get;set;} public int cullingMask {get;set;} public Color backgroundColor {get;set;} public CameraClearFlags clearFlags {get;set;}
-    public RenderTexture targetTexture {get;set;} public Rect rect {get;set;} public Rect pixelRect {get;set;} public int pixelWidth=>0; public int pixelHeight=>0; public DepthTextureMode depthTextureMode {get;set;} public bool allowHDR {get;set;} public bool allowMSAA {get;set;} public bool useOcclusionCulling {get;set;} public RenderingPath renderingPath {get;set;}
-    public Matrix4x4 projectionMatrix {get;set;} public Matrix4x4 worldToCameraMatrix {get;set;} public Matrix4x4 cameraToWorldMatrix=>default;
-    public Vector3 ScreenToWorldPoint(Vector3 p)=>default; public Vector3 WorldToScreenPoint(Vector3 p)=>default; public Vector3 WorldToViewportPoint(Vector3 p)=>default; public Vector3 ViewportToWorldPoint(Vector3 p)=>default; public Vector3 ScreenToViewportPoint(Vector3 p)=>default; public Vector3 ViewportToScreenPoint(Vector3 p)=>default;
-    public Ray ScreenPointToRay(Vector3 p)=>default; public Ray ViewportPointToRay(Vector3 p)=>default; public void Render(){} public void CopyFrom(Camera c){} public void ResetAspect(){} public void ResetProjectionMatrix(){}
+    // FindObjectsOfType gives the enabled cameras: the first one whose GameObject is tagged "MainCamera", else the first enabled camera.
+    public static Camera main { get { Camera first = null; foreach (Camera c in FindObjectsOfType<Camera>()) { if (c.CompareTag("MainCamera")) return c; if (first == null) first = c; } return first; } }
+    public float fieldOfView {get;set;} = 60; public bool orthographic {get;set;} public float orthographicSize {get;set;} = 5; public float nearClipPlane {get;set;} = 0.3f; public float farClipPlane {get;set;} = 1000;
+    public int cullingMask {get;set;} = -1; public RenderTexture targetTexture {get;set;}
+    public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width; public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height; public float aspect => (float)pixelWidth / pixelHeight;
+    // View space here: x right, y up, z forward along the camera transform (Unity's worldToCameraMatrix flips this z). Scale is ignored.
+    Vector3 ToView(Vector3 world) => Quaternion.Inverse(transform.rotation) * (world - transform.position);
+    float HalfHeight(float depth) => orthographic ? orthographicSize : depth * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+    // Viewport points run from (0,0) bottom left to (1,1) top right; z is the depth in world units in front of the camera.
+    public Vector3 WorldToViewportPoint(Vector3 p) { Vector3 v = ToView(p); float h = HalfHeight(v.z); return new Vector3(0.5f + v.x / (2 * h * aspect), 0.5f + v.y / (2 * h), v.z); }
+    public Vector3 ViewportToWorldPoint(Vector3 p) { float h = HalfHeight(p.z); return transform.position + transform.rotation * new Vector3((p.x - 0.5f) * 2 * h * aspect, (p.y - 0.5f) * 2 * h, p.z); }
+    public Vector3 WorldToScreenPoint(Vector3 p) { Vector3 v = WorldToViewportPoint(p); return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z); }
+    public Vector3 ScreenToWorldPoint(Vector3 p) => ViewportToWorldPoint(new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z));
+    // From the near plane: along the view direction for an orthographic camera, away from the camera position for a perspective one.
+    public Ray ScreenPointToRay(Vector3 p) { Vector3 o = ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane)); return new Ray(o, orthographic ? transform.forward : o - transform.position); }
+    public void Render() {} // nothing is drawn
   }
-  public enum DepthTextureMode { None=0, Depth=1, DepthNormals=2, MotionVectors=4 } public enum RenderingPath { UsePlayerSettings=-1, VertexLit, Forward, DeferredLighting, DeferredShading }
-  public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-  public sealed class Canvas : Behaviour { public RenderMode renderMode {get;set;} public Camera worldCamera {get;set;} public float scaleFactor {get;set;} public int sortingOrder {get;set;} public bool overrideSorting {get;set;} public float planeDistance {get;set;} public Canvas rootCanvas=>null; public static void ForceUpdateCanvases(){} public bool pixelPerfect {get;set;} }
-  public sealed class CanvasGroup : Behaviour { public float alpha {get;set;} public bool interactable {get;set;} public bool blocksRaycasts {get;set;} }
-  public class RectTransformUtility { public static bool ScreenPointToLocalPointInRectangle(RectTransform r, Vector2 p, Camera c, out Vector2 l){l=default;return false;} public static bool RectangleContainsScreenPoint(RectTransform r, Vector2 p)=>false; public static bool RectangleContainsScreenPoint(RectTransform r, Vector2 p, Camera c)=>false; public static Vector2 WorldToScreenPoint(Camera c, Vector3 p)=>default; }
-  public class GUIStyle { public GUIStyle(){} public GUIStyle(GUIStyle o){} public TextAnchor alignment {get;set;} public Font font {get;set;} public int fontSize {get;set;} public GUIStyleState normal {get;set;} public FontStyle fontStyle {get;set;} public bool wordWrap {get;set;} public bool richText {get;set;} }
-  public class GUIStyleState { public Color textColor {get;set;} public Texture2D background {get;set;} }
-  public sealed class GUISkin : Object { public GUIStyle window {get;set;} public GUIStyle label {get;set;} public GUIStyle box {get;set;} public GUIStyle button {get;set;} public Font font {get;set;} }
-  public class GUIContent { public GUIContent(){} public GUIContent(string t){} public string text {get;set;} }
-  public class GUI { public static GUISkin skin {get;set;} public static Color color {get;set;} public static Color contentColor {get;set;} public static Color backgroundColor {get;set;} public static int depth {get;set;} public static bool enabled {get;set;}
-    public static void Label(Rect r, string t){} public static void Label(Rect r, string t, GUIStyle s){} public static void Label(Rect r, GUIContent c){} public static void Label(Rect r, Texture t){} public static void Box(Rect r, string t){} public static bool Button(Rect r, string t)=>false; public static void DrawTexture(Rect r, Texture t){} public static void BeginGroup(Rect r){} public static void BeginGroup(Rect r, GUIStyle s){} public static void BeginGroup(Rect r, string t){} public static void EndGroup(){} public static string TextField(Rect r, string t)=>null; }
-  public class GUILayout { public static void Label(string t, params GUILayoutOption[] o){} public static bool Button(string t, params GUILayoutOption[] o)=>false; }
-  public sealed class GUILayoutOption {}
+  public sealed class Canvas : Behaviour {}
+  // OnGUI draws nothing: GUI calls are accepted and styles keep their values.
+  public class GUIStyle {
+    public GUIStyle() {} public GUIStyle(GUIStyle o) { alignment = o.alignment; font = o.font; fontSize = o.fontSize; normal.textColor = o.normal.textColor; }
+    public TextAnchor alignment {get;set;} public Font font {get;set;} public int fontSize {get;set;} public GUIStyleState normal {get;} = new GUIStyleState();
+  }
+  public class GUIStyleState { public Color textColor {get;set;} }
+  public sealed class GUISkin : Object { public GUIStyle window {get;} = new GUIStyle(); public GUIStyle label {get;} = new GUIStyle(); }
+  public class GUI { static GUISkin mSkin; public static GUISkin skin => mSkin ??= new GUISkin(); public static void Label(Rect r, string t, GUIStyle s) {} public static void BeginGroup(Rect r, GUIStyle s) {} public static void EndGroup() {} }
   public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-  public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
   public enum ShadowQuality { Disable, HardOnly, All } public enum ShadowResolution { Low, Medium, High, VeryHigh } public enum ShadowProjection { CloseFit, StableFit }
-  public sealed class QualitySettings { public static ShadowQuality shadows {get;set;} public static ShadowResolution shadowResolution {get;set;} public static ShadowProjection shadowProjection {get;set;} public static float shadowDistance {get;set;} public static int shadowCascades {get;set;} public static int antiAliasing {get;set;} public static string[] names=>null; public static void SetQualityLevel(int l){} public static void SetQualityLevel(int l, bool a){} public static int GetQualityLevel()=>0; public static int vSyncCount {get;set;} public static float lodBias {get;set;} public static int pixelLightCount {get;set;} public static AnisotropicFiltering anisotropicFiltering {get;set;} public static int masterTextureLimit {get;set;} public static bool softParticles {get;set;} public static bool realtimeReflectionProbes {get;set;} public static bool billboardsFaceCameraPosition {get;set;} }
-  public enum AnisotropicFiltering { Disable, Enable, ForceEnable }
+  public sealed class QualitySettings {
+    static int level = 5;
+    public static ShadowQuality shadows {get;set;} public static ShadowResolution shadowResolution {get;set;} public static ShadowProjection shadowProjection {get;set;} public static float shadowDistance {get;set;} public static int shadowCascades {get;set;} public static int antiAliasing {get;set;}
+    public static string[] names => new[] { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
+    public static int GetQualityLevel() => level; public static void SetQualityLevel(int l) => level = Math.Clamp(l, 0, names.Length - 1);
+  }
   public enum FogMode { Linear=1, Exponential, ExponentialSquared }
-  public sealed class RenderSettings : Object { public static Color ambientSkyColor {get;set;} public static Color ambientEquatorColor {get;set;} public static Color ambientGroundColor {get;set;} public static Color ambientLight {get;set;} public static float ambientIntensity {get;set;} public static UnityEngine.Rendering.AmbientMode ambientMode {get;set;} public static Material skybox {get;set;} public static float reflectionIntensity {get;set;} public static int reflectionBounces {get;set;} public static bool fog {get;set;} public static FogMode fogMode {get;set;} public static Color fogColor {get;set;} public static float fogDensity {get;set;} public static float fogStartDistance {get;set;} public static float fogEndDistance {get;set;} public static int defaultReflectionResolution {get;set;} public static UnityEngine.Rendering.DefaultReflectionMode defaultReflectionMode {get;set;} public static Light sun {get;set;} public static Texture customReflection {get;set;} }
-  public sealed class Gizmos { public static Color color {get;set;} public static Matrix4x4 matrix {get;set;} public static void DrawLine(Vector3 a, Vector3 b){} public static void DrawSphere(Vector3 c, float r){} public static void DrawWireSphere(Vector3 c, float r){} public static void DrawCube(Vector3 c, Vector3 s){} public static void DrawWireCube(Vector3 c, Vector3 s){} public static void DrawRay(Vector3 a, Vector3 b){} public static void DrawIcon(Vector3 c, string n){} }
-  public static class ScreenCapture { public static void CaptureScreenshot(string f){} public static void CaptureScreenshot(string f, int s){} public static Texture2D CaptureScreenshotAsTexture()=>null; public static Texture2D CaptureScreenshotAsTexture(int s)=>null; }
-  public sealed class StaticBatchingUtility { public static void Combine(GameObject r){} public static void Combine(GameObject[] g, GameObject r){} }
+  public sealed class RenderSettings : Object {
+    public static Color ambientSkyColor {get;set;} public static Color ambientEquatorColor {get;set;} public static Color ambientGroundColor {get;set;} public static float ambientIntensity {get;set;} public static UnityEngine.Rendering.AmbientMode ambientMode {get;set;}
+    public static Material skybox {get;set;} public static float reflectionIntensity {get;set;} public static int reflectionBounces {get;set;} public static int defaultReflectionResolution {get;set;} public static UnityEngine.Rendering.DefaultReflectionMode defaultReflectionMode {get;set;}
+    public static FogMode fogMode {get;set;} public static Color fogColor {get;set;} public static float fogDensity {get;set;} public static float fogStartDistance {get;set;} public static float fogEndDistance {get;set;}
+  }
+  public static class ScreenCapture {
+    // Writes a blank (opaque black) PNG of the screen size times superSize; a relative path is taken from the working folder.
+    public static void CaptureScreenshot(string path, int superSize) {
+      int s = Math.Max(1, superSize), w = Screen.width * s, h = Screen.height * s; var blank = new Color[w * h]; Array.Fill(blank, new Color(0, 0, 0, 1));
+      File.WriteAllBytes(Path.GetFullPath(path), ImageConversion.Png(w, h, blank));
+    }
+  }
+  public sealed class StaticBatchingUtility { public static void Combine(GameObject root) {} } // batching only speeds up drawing
   public enum RenderTextureFormat { ARGB32, Depth, ARGBHalf, Default=7 }
-  public sealed class Graphics { public static void Blit(Texture s, RenderTexture d){} public static void Blit(Texture s, RenderTexture d, Material m){} public static void DrawMesh(Mesh m, Matrix4x4 x, Material mt, int l){} }
-  public sealed class GL { public static void PushMatrix(){} public static void PopMatrix(){} public static void Clear(bool d, bool c, Color col){} }
-  // attributes
-  [AttributeUsage(AttributeTargets.Method)] public class ImageEffectOpaque : Attribute {} [AttributeUsage(AttributeTargets.Class)] public class ImageEffectAllowedInSceneView : Attribute {}
 }

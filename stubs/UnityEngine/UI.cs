@@ -1,39 +1,101 @@
-// Stand-in for the Unity engine: UnityEngine.UI. Plain implementations that let the game's scripts run here.
-using System; using System.Collections; using System.Collections.Generic;
+// Stand-in for the Unity engine: UnityEngine.UI. The widgets keep their values and fire their UnityEvents as in Unity; nothing is drawn.
+using System; using System.Collections.Generic;
 namespace UnityEngine.UI {
   using UnityEngine; using UnityEngine.Events; using UnityEngine.EventSystems;
-  public abstract class Graphic : UIBehaviour { public virtual Color color {get;set;} public virtual bool raycastTarget {get;set;} public RectTransform rectTransform=>null; public virtual Material material {get;set;} public Canvas canvas=>null; public virtual void SetAllDirty(){} public virtual void SetVerticesDirty(){} public virtual void CrossFadeAlpha(float a, float d, bool i){} public virtual void CrossFadeColor(Color c, float d, bool i, bool a){} public virtual void SetNativeSize(){} }
-  public abstract class MaskableGraphic : Graphic { public bool maskable {get;set;} }
-  public class Text : MaskableGraphic { public virtual string text {get;set;} public Font font {get;set;} public int fontSize {get;set;} public FontStyle fontStyle {get;set;} public TextAnchor alignment {get;set;} public bool supportRichText {get;set;} public bool resizeTextForBestFit {get;set;} public float lineSpacing {get;set;} public HorizontalWrapMode horizontalOverflow {get;set;} public VerticalWrapMode verticalOverflow {get;set;} public float preferredWidth=>0; public float preferredHeight=>0; }
-  public enum HorizontalWrapMode { Wrap, Overflow } public enum VerticalWrapMode { Truncate, Overflow }
-  public class Image : MaskableGraphic { public enum Type { Simple, Sliced, Tiled, Filled } public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-    public Sprite sprite {get;set;} public Sprite overrideSprite {get;set;} public float fillAmount {get;set;} public Type type {get;set;} public FillMethod fillMethod {get;set;} public bool fillClockwise {get;set;} public int fillOrigin {get;set;} public bool preserveAspect {get;set;} public override void SetNativeSize(){} }
-  public class RawImage : MaskableGraphic { public Texture texture {get;set;} public Rect uvRect {get;set;} }
-  public class Selectable : UIBehaviour { public bool interactable {get;set;} public Graphic targetGraphic {get;set;} public Image image {get;set;} public ColorBlock colors {get;set;} public Navigation navigation {get;set;} public virtual void Select(){} public Transition transition {get;set;} public enum Transition { None, ColorTint, SpriteSwap, Animation } public Animator animator=>null; public virtual void OnPointerEnter(PointerEventData e){} public virtual void OnPointerExit(PointerEventData e){} public virtual void OnPointerDown(PointerEventData e){} public virtual void OnPointerUp(PointerEventData e){} public virtual void OnSelect(BaseEventData e){} public virtual void OnDeselect(BaseEventData e){} public static System.Collections.Generic.List<Selectable> allSelectables=>null; }
-  public struct ColorBlock { public Color normalColor {get;set;} public Color highlightedColor {get;set;} public Color pressedColor {get;set;} public Color disabledColor {get;set;} public Color selectedColor {get;set;} public float colorMultiplier {get;set;} public float fadeDuration {get;set;} public static ColorBlock defaultColorBlock=>default; }
-  public struct Navigation { public Mode mode {get;set;} public enum Mode { None=0, Horizontal=1, Vertical=2, Automatic=3, Explicit=4 } public static Navigation defaultNavigation=>default; }
-  public class Button : Selectable { public class ButtonClickedEvent : UnityEvent {} public ButtonClickedEvent onClick {get;set;} }
-  public class Toggle : Selectable { public class ToggleEvent : UnityEvent<bool> {} public bool isOn {get;set;} public ToggleEvent onValueChanged {get;set;} public ToggleGroup group {get;set;} public Graphic graphic {get;set;} public void SetIsOnWithoutNotify(bool v){} }
-  public class ToggleGroup : UIBehaviour { public bool allowSwitchOff {get;set;} public void NotifyToggleOn(Toggle t){} public void RegisterToggle(Toggle t){} public void UnregisterToggle(Toggle t){} public bool AnyTogglesOn()=>false; public System.Collections.Generic.IEnumerable<Toggle> ActiveToggles()=>null; public void SetAllTogglesOff(){} }
-  public class Slider : Selectable { public class SliderEvent : UnityEvent<float> {} public float value {get;set;} public float minValue {get;set;} public float maxValue {get;set;} public bool wholeNumbers {get;set;} public float normalizedValue {get;set;} public SliderEvent onValueChanged {get;set;} public RectTransform fillRect {get;set;} public RectTransform handleRect {get;set;} public void SetValueWithoutNotify(float v){} }
-  public class Scrollbar : Selectable { public class ScrollEvent : UnityEvent<float> {} public float value {get;set;} public float size {get;set;} public ScrollEvent onValueChanged {get;set;} public int numberOfSteps {get;set;} }
-  public class ScrollRect : UIBehaviour { public class ScrollRectEvent : UnityEvent<Vector2> {} public RectTransform content {get;set;} public RectTransform viewport {get;set;} public Scrollbar verticalScrollbar {get;set;} public Scrollbar horizontalScrollbar {get;set;} public float verticalNormalizedPosition {get;set;} public float horizontalNormalizedPosition {get;set;} public Vector2 normalizedPosition {get;set;} public bool horizontal {get;set;} public bool vertical {get;set;} public float scrollSensitivity {get;set;} public ScrollRectEvent onValueChanged {get;set;} public Vector2 velocity {get;set;} public void StopMovement(){} }
-  public class InputField : Selectable { public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom } public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline } public enum CharacterValidation { None, Integer, Decimal, Alphanumeric, Name, EmailAddress }
-    public class SubmitEvent : UnityEvent<string> {} public class OnChangeEvent : UnityEvent<string> {} public delegate char OnValidateInput(string text, int charIndex, char addedChar);
-    public string text {get;set;} public int characterLimit {get;set;} public ContentType contentType {get;set;} public LineType lineType {get;set;} public CharacterValidation characterValidation {get;set;} public Graphic placeholder {get;set;} public Text textComponent {get;set;} public SubmitEvent onEndEdit {get;set;} public OnChangeEvent onValueChanged {get;set;} public OnValidateInput onValidateInput {get;set;} public bool isFocused=>false; public bool readOnly {get;set;} public int caretPosition {get;set;}
-    public void ActivateInputField(){} public void DeactivateInputField(){} public void MoveTextEnd(bool s){} public void ForceLabelUpdate(){} public void SetTextWithoutNotify(string s){} }
-  public class Dropdown : Selectable { public class OptionData { public OptionData(){} public OptionData(string t){} public OptionData(Sprite i){} public OptionData(string t, Sprite i){} public string text {get;set;} public Sprite image {get;set;} }
-    public class OptionDataList { public System.Collections.Generic.List<OptionData> options {get;set;} } public class DropdownEvent : UnityEvent<int> {}
-    public System.Collections.Generic.List<OptionData> options {get;set;} public int value {get;set;} public Text captionText {get;set;} public Text itemText {get;set;} public Image captionImage {get;set;} public RectTransform template {get;set;} public DropdownEvent onValueChanged {get;set;}
-    public void AddOptions(System.Collections.Generic.List<OptionData> o){} public void AddOptions(System.Collections.Generic.List<string> o){} public void AddOptions(System.Collections.Generic.List<Sprite> o){} public void ClearOptions(){} public void RefreshShownValue(){} public void Show(){} public void Hide(){} public void SetValueWithoutNotify(int v){} }
-  public abstract class LayoutGroup : UIBehaviour { public RectOffset padding {get;set;} public TextAnchor childAlignment {get;set;} }
-  public class RectOffset { public int left, right, top, bottom; }
-  public class GridLayoutGroup : LayoutGroup { public enum Corner { UpperLeft, UpperRight, LowerLeft, LowerRight } public enum Axis { Horizontal, Vertical } public enum Constraint { Flexible, FixedColumnCount, FixedRowCount } public Vector2 cellSize {get;set;} public Vector2 spacing {get;set;} public Constraint constraint {get;set;} public int constraintCount {get;set;} public Corner startCorner {get;set;} public Axis startAxis {get;set;} }
-  public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup { public float spacing {get;set;} public bool childForceExpandWidth {get;set;} public bool childForceExpandHeight {get;set;} public bool childControlWidth {get;set;} public bool childControlHeight {get;set;} }
-  public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup {} public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup {}
-  public class LayoutElement : UIBehaviour { public float minWidth {get;set;} public float minHeight {get;set;} public float preferredWidth {get;set;} public float preferredHeight {get;set;} public float flexibleWidth {get;set;} public float flexibleHeight {get;set;} public bool ignoreLayout {get;set;} }
-  public class ContentSizeFitter : UIBehaviour {} public class CanvasScaler : UIBehaviour { public float scaleFactor {get;set;} public Vector2 referenceResolution {get;set;} }
-  public class Mask : UIBehaviour { public bool showMaskGraphic {get;set;} } public class RectMask2D : UIBehaviour {} public class Outline : UIBehaviour { public Color effectColor {get;set;} } public class Shadow : UIBehaviour { public Color effectColor {get;set;} }
-  public class GraphicRaycaster : UnityEngine.EventSystems.BaseRaycaster { public void Raycast(PointerEventData d, System.Collections.Generic.List<RaycastResult> r){} }
-  public static class LayoutRebuilder { public static void ForceRebuildLayoutImmediate(RectTransform r){} public static void MarkLayoutForRebuild(RectTransform r){} }
+  public abstract class Graphic : UIBehaviour { public Color color {get;set;} = Color.white; public bool raycastTarget {get;set;} = true; public RectTransform rectTransform => transform as RectTransform; }
+  public abstract class MaskableGraphic : Graphic {}
+  public class Text : MaskableGraphic { string shown = ""; public string text { get => shown; set => shown = value ?? ""; } public Font font {get;set;} public int fontSize {get;set;} = 14; public TextAnchor alignment {get;set;} }
+  public class Image : MaskableGraphic {
+    float fill = 1;
+    public Sprite sprite {get;set;} public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
+    // The sprite's size in pixels, one canvas unit a pixel.
+    public void SetNativeSize() { if (sprite == null || rectTransform == null) return; rectTransform.anchorMax = rectTransform.anchorMin; rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height); }
+  }
+  public class Selectable : UIBehaviour, IPointerDownHandler, ISelectHandler, IDeselectHandler {
+    public bool interactable {get;set;} = true; public bool IsInteractable() => interactable;
+    public virtual void Select() { if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject); }
+    // As in Unity, pressing an interactable selectable selects it.
+    public virtual void OnPointerDown(PointerEventData e) { if (IsInteractable()) Select(); }
+    public virtual void OnSelect(BaseEventData e) {} public virtual void OnDeselect(BaseEventData e) {}
+  }
+  public class Button : Selectable, IPointerClickHandler {
+    [Serializable] public class ButtonClickedEvent : UnityEvent {}
+    public ButtonClickedEvent onClick {get;set;} = new ButtonClickedEvent();
+    public void OnPointerClick(PointerEventData e) { if (IsActive() && IsInteractable()) onClick.Invoke(); }
+  }
+  public class Toggle : Selectable, IPointerClickHandler {
+    [Serializable] public class ToggleEvent : UnityEvent<bool> {}
+    bool on; ToggleGroup toggleGroup;
+    public ToggleEvent onValueChanged {get;set;} = new ToggleEvent();
+    public ToggleGroup group { get => toggleGroup; set { toggleGroup = value; if (value != null && on && IsActive()) value.NotifyToggleOn(this); } }
+    // As in Unity: turning on turns the rest of the group off, and in a group that may not be all off the last one stays on.
+    // onValueChanged fires whenever the value is set to something new.
+    public bool isOn { get => on; set {
+      if (on == value) return; on = value;
+      if (toggleGroup != null && toggleGroup.isActiveAndEnabled && IsActive() && (on || !toggleGroup.AnyTogglesOn() && !toggleGroup.allowSwitchOff)) { on = true; toggleGroup.NotifyToggleOn(this); }
+      onValueChanged.Invoke(on);
+    } }
+    public void OnPointerClick(PointerEventData e) { if (IsActive() && IsInteractable()) isOn = !isOn; }
+  }
+  public class ToggleGroup : UIBehaviour {
+    public bool allowSwitchOff {get;set;}
+    // The group's toggles are the active, enabled toggles that name it, as Unity registers them.
+    public void NotifyToggleOn(Toggle toggle) { foreach (Toggle t in FindObjectsOfType<Toggle>()) if (t.group == this && t != toggle) t.isOn = false; }
+    public bool AnyTogglesOn() => Array.Exists(FindObjectsOfType<Toggle>(), t => t.group == this && t.isOn);
+  }
+  public class Slider : Selectable {
+    [Serializable] public class SliderEvent : UnityEvent<float> {}
+    float current, min, max = 1;
+    public SliderEvent onValueChanged {get;set;} = new SliderEvent();
+    // Kept within the range (also when the range changes); onValueChanged fires when the value changes.
+    public float value { get => current; set => Set(value); }
+    public float minValue { get => min; set { min = value; Set(current); } } public float maxValue { get => max; set { max = value; Set(current); } }
+    void Set(float v) { v = Mathf.Clamp(v, min, max); if (v == current) return; current = v; onValueChanged.Invoke(v); }
+  }
+  public class Scrollbar : Selectable { float current; public float value { get => current; set => current = Mathf.Clamp01(value); } }
+  public class ScrollRect : UIBehaviour { public Scrollbar verticalScrollbar {get;set;} }
+  public class InputField : Selectable, IPointerClickHandler {
+    public enum ContentType { Standard, Autocorrected, IntegerNumber }
+    [Serializable] public class SubmitEvent : UnityEvent<string> {} [Serializable] public class OnChangeEvent : UnityEvent<string> {}
+    string current = "";
+    public SubmitEvent onEndEdit {get;set;} = new SubmitEvent(); public OnChangeEvent onValueChanged {get;set;} = new OnChangeEvent();
+    public int characterLimit {get;set;} public ContentType contentType {get;set;} public Graphic placeholder {get;set;} public Text textComponent {get;set;}
+    public bool isFocused {get; private set;}
+    // As in Unity: cut to the character limit, integer fields keep digits and a leading '-'; onValueChanged fires.
+    public string text { get => current; set {
+      if (current == value) return; string v = value ?? "";
+      if (contentType == ContentType.IntegerNumber) { string kept = ""; for (int i = 0; i < v.Length && (characterLimit <= 0 || i < characterLimit); i++) if (Accepts(kept, v[i])) kept += v[i]; v = kept; }
+      else if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
+      Show(v);
+    } }
+    bool Accepts(string before, char c) => contentType != ContentType.IntegerNumber || c >= '0' && c <= '9' || c == '-' && before.Length == 0;
+    // The text component shows the text; the placeholder shows while it is empty.
+    void Show(string v) { current = v; if (textComponent != null) textComponent.text = v; if (placeholder != null) placeholder.enabled = v.Length == 0; onValueChanged.Invoke(v); }
+    public void ActivateInputField() { if (IsActive() && IsInteractable()) isFocused = true; }
+    public void DeactivateInputField() { if (!isFocused) return; isFocused = false; onEndEdit.Invoke(current); }
+    // Typed characters go in one by one (each fires onValueChanged); '\n' or '\r' is Enter, which ends the edit.
+    internal void Type(string typed) {
+      foreach (char c in typed) {
+        if (!isFocused) return;
+        if (c == '\n' || c == '\r') DeactivateInputField();
+        else if ((characterLimit <= 0 || current.Length < characterLimit) && Accepts(current, c)) Show(current + c);
+      }
+    }
+    public void OnPointerClick(PointerEventData e) => ActivateInputField();
+    public override void OnSelect(BaseEventData e) => ActivateInputField(); public override void OnDeselect(BaseEventData e) => DeactivateInputField();
+    protected override void OnDisable() { DeactivateInputField(); base.OnDisable(); }
+  }
+  public class Dropdown : Selectable {
+    public class OptionData { public OptionData(string t) { text = t; } public string text {get;set;} }
+    [Serializable] public class DropdownEvent : UnityEvent<int> {}
+    int current;
+    public List<OptionData> options {get; private set;} = new List<OptionData>();
+    public Text captionText {get;set;} public DropdownEvent onValueChanged {get;set;} = new DropdownEvent();
+    // As in Unity: kept within the options; when it changes the caption shows the chosen option and onValueChanged fires.
+    public int value { get => current; set { if (value == current || options.Count == 0) return; current = Mathf.Clamp(value, 0, options.Count - 1); RefreshShownValue(); onValueChanged.Invoke(current); } }
+    public void RefreshShownValue() { if (captionText != null) captionText.text = options.Count > 0 ? options[Mathf.Clamp(current, 0, options.Count - 1)].text ?? "" : ""; }
+    public void AddOptions(List<string> o) { foreach (string s in o) options.Add(new OptionData(s)); RefreshShownValue(); }
+    public void ClearOptions() { options.Clear(); current = 0; RefreshShownValue(); }
+  }
+  public class GridLayoutGroup : UIBehaviour { public Vector2 cellSize {get;set;} = new Vector2(100, 100); public Vector2 spacing {get;set;} }
 }
