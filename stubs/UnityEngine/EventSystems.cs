@@ -28,9 +28,10 @@ namespace UnityEngine.EventSystems {
     // The UI under a screen point: active, enabled graphics that are raycast targets under enabled canvases, whose screen rectangle holds the point.
     public void RaycastAll(PointerEventData data, List<RaycastResult> results) {
       foreach (Graphic g in FindObjectsOfType<Graphic>()) {
-        if (g.raycastTarget && UnderEnabledCanvases(g.transform) && ScreenRect(g.transform).Contains(data.position)) results.Add(new RaycastResult { gameObject = g.gameObject });
+        if (g.raycastTarget && UnderEnabledCanvases(g.transform) && Holds(ScreenRect(g.transform), data.position)) results.Add(new RaycastResult { gameObject = g.gameObject });
       }
     }
+    static bool Holds(Rect r, Vector2 p) => p.x >= r.x && p.x < r.x + r.width && p.y >= r.y && p.y < r.y + r.height;
     static bool UnderEnabledCanvases(Transform t) { bool any = false; for (; t != null; t = t.parent) { var c = t.GetComponent<Canvas>(); if (c != null) { if (!c.enabled) return false; any = true; } } return any; }
     // A UI object's rectangle in screen pixels, for overlay canvases: a top canvas fills the screen and each child is placed
     // in its parent's rectangle by its anchors, anchored position, size and pivot, as in Unity (scale and rotation are ignored).

@@ -8,8 +8,7 @@ namespace UnityEngine {
     // Pixels row by row from the bottom row up, as Unity numbers them.
     Color[] pixels; TextureFormat format;
     public Texture2D(int w, int h) : this(w, h, TextureFormat.RGBA32, true) {}
-    public Texture2D(int w, int h, TextureFormat f, bool mip) { format = f; Reinit(w, h); }
-    internal void Reinit(int w, int h) { width = w; height = h; pixels = new Color[w * h]; }
+    public Texture2D(int w, int h, TextureFormat f, bool mip) { format = f; width = w; height = h; pixels = new Color[w * h]; }
     public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
     public Color GetPixel(int x, int y) => pixels[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)];
     public void Apply() {}
@@ -24,11 +23,6 @@ namespace UnityEngine {
   }
   public static class ImageConversion {
     public static byte[] EncodeToPNG(this Texture2D t) => Png(t.width, t.height, t.Pixels);
-    // Takes the size from a PNG header; the pixels stay blank.
-    public static bool LoadImage(this Texture2D t, byte[] data) {
-      if (data == null || data.Length < 24 || data[0] != 137 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') return false;
-      t.Reinit(BinaryPrimitives.ReadInt32BigEndian(data.AsSpan(16)), BinaryPrimitives.ReadInt32BigEndian(data.AsSpan(20))); return true;
-    }
     internal static byte Byte(float v) => (byte)Math.Round(Math.Clamp(v, 0f, 1f) * 255);
     // A plain PNG encoder: 8-bit RGBA, no filtering, one zlib-compressed IDAT chunk.
     internal static byte[] Png(int w, int h, Color[] pixels) {
@@ -88,7 +82,7 @@ namespace UnityEngine {
     public void RecalculateNormals() {
       var n = new Vector3[mVertices.Length];
       for (int i = 0; i + 2 < mTriangles.Length; i += 3) { int a = mTriangles[i], b = mTriangles[i+1], c = mTriangles[i+2]; Vector3 f = Vector3.Cross(mVertices[b] - mVertices[a], mVertices[c] - mVertices[a]); n[a] += f; n[b] += f; n[c] += f; }
-      for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized; mNormals = n;
+      for (int i = 0; i < n.Length; i++) n[i] = Vector3.Normalize(n[i]); mNormals = n;
     }
     internal Mesh CopyFor(MeshFilter f) => new Mesh { owner = f, name = name + " Instance", mVertices = mVertices, mNormals = mNormals, mTriangles = mTriangles, mUv = mUv, mColors = mColors, bounds = bounds };
   }
@@ -110,7 +104,7 @@ namespace UnityEngine {
     internal virtual Bounds WorldBounds() { var f = GetComponent<MeshFilter>(); return ToWorld(f != null && f.sharedMesh != null ? f.sharedMesh.bounds : new Bounds()); }
     internal Bounds ToWorld(Bounds b) {
       var w = new Bounds(transform.TransformPoint(b.center), Vector3.zero);
-      for (int i = 0; i < 8; i++) w.Encapsulate(transform.TransformPoint(b.center + Vector3.Scale(b.extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
+      Vector3 e = b.extents; for (int i = 0; i < 8; i++) w.Encapsulate(transform.TransformPoint(b.center + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z)));
       return w;
     }
   }
@@ -190,5 +184,4 @@ namespace UnityEngine {
     }
   }
   public sealed class StaticBatchingUtility { public static void Combine(GameObject root) {} } // batching only speeds up drawing
-  public enum RenderTextureFormat { ARGB32, Depth, ARGBHalf, Default=7 }
 }

@@ -18,15 +18,17 @@ namespace UnityEngine.UI {
     public virtual void OnPointerDown(PointerEventData e) { if (IsInteractable()) Select(); }
     public virtual void OnSelect(BaseEventData e) {} public virtual void OnDeselect(BaseEventData e) {}
   }
+  // The widgets' events are read-only (Instantiate leaves read-only fields alone), so a clone starts without the
+  // listeners added at run time, as in Unity.
   public class Button : Selectable, IPointerClickHandler {
-    [Serializable] public class ButtonClickedEvent : UnityEvent {}
-    public ButtonClickedEvent onClick {get;set;} = new ButtonClickedEvent();
+    public class ButtonClickedEvent : UnityEvent {}
+    public ButtonClickedEvent onClick {get;} = new ButtonClickedEvent();
     public void OnPointerClick(PointerEventData e) { if (IsActive() && IsInteractable()) onClick.Invoke(); }
   }
   public class Toggle : Selectable, IPointerClickHandler {
-    [Serializable] public class ToggleEvent : UnityEvent<bool> {}
+    public class ToggleEvent : UnityEvent<bool> {}
     bool on; ToggleGroup toggleGroup;
-    public ToggleEvent onValueChanged {get;set;} = new ToggleEvent();
+    public ToggleEvent onValueChanged {get;} = new ToggleEvent();
     public ToggleGroup group { get => toggleGroup; set { toggleGroup = value; if (value != null && on && IsActive()) value.NotifyToggleOn(this); } }
     // As in Unity: turning on turns the rest of the group off, and in a group that may not be all off the last one stays on.
     // onValueChanged fires whenever the value is set to something new.
@@ -44,9 +46,9 @@ namespace UnityEngine.UI {
     public bool AnyTogglesOn() => Array.Exists(FindObjectsOfType<Toggle>(), t => t.group == this && t.isOn);
   }
   public class Slider : Selectable {
-    [Serializable] public class SliderEvent : UnityEvent<float> {}
+    public class SliderEvent : UnityEvent<float> {}
     float current, min, max = 1;
-    public SliderEvent onValueChanged {get;set;} = new SliderEvent();
+    public SliderEvent onValueChanged {get;} = new SliderEvent();
     // Kept within the range (also when the range changes); onValueChanged fires when the value changes.
     public float value { get => current; set => Set(value); }
     public float minValue { get => min; set { min = value; Set(current); } } public float maxValue { get => max; set { max = value; Set(current); } }
@@ -56,9 +58,9 @@ namespace UnityEngine.UI {
   public class ScrollRect : UIBehaviour { public Scrollbar verticalScrollbar {get;set;} }
   public class InputField : Selectable, IPointerClickHandler {
     public enum ContentType { Standard, Autocorrected, IntegerNumber }
-    [Serializable] public class SubmitEvent : UnityEvent<string> {} [Serializable] public class OnChangeEvent : UnityEvent<string> {}
+    public class SubmitEvent : UnityEvent<string> {} public class OnChangeEvent : UnityEvent<string> {}
     string current = "";
-    public SubmitEvent onEndEdit {get;set;} = new SubmitEvent(); public OnChangeEvent onValueChanged {get;set;} = new OnChangeEvent();
+    public SubmitEvent onEndEdit {get;} = new SubmitEvent(); public OnChangeEvent onValueChanged {get;} = new OnChangeEvent();
     public int characterLimit {get;set;} public ContentType contentType {get;set;} public Graphic placeholder {get;set;} public Text textComponent {get;set;}
     public bool isFocused {get; private set;}
     // As in Unity: cut to the character limit, integer fields keep digits and a leading '-'; onValueChanged fires.
@@ -87,10 +89,10 @@ namespace UnityEngine.UI {
   }
   public class Dropdown : Selectable {
     public class OptionData { public OptionData(string t) { text = t; } public string text {get;set;} }
-    [Serializable] public class DropdownEvent : UnityEvent<int> {}
+    public class DropdownEvent : UnityEvent<int> {}
     int current;
     public List<OptionData> options {get; private set;} = new List<OptionData>();
-    public Text captionText {get;set;} public DropdownEvent onValueChanged {get;set;} = new DropdownEvent();
+    public Text captionText {get;set;} public DropdownEvent onValueChanged {get;} = new DropdownEvent();
     // As in Unity: kept within the options; when it changes the caption shows the chosen option and onValueChanged fires.
     public int value { get => current; set { if (value == current || options.Count == 0) return; current = Mathf.Clamp(value, 0, options.Count - 1); RefreshShownValue(); onValueChanged.Invoke(current); } }
     public void RefreshShownValue() { if (captionText != null) captionText.text = options.Count > 0 ? options[Mathf.Clamp(current, 0, options.Count - 1)].text ?? "" : ""; }
