@@ -85,7 +85,7 @@ namespace UnityEngine {
   }
   public class ScriptableObject : Object {
     public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-    public static ScriptableObject CreateInstance(Type t) { var so = (ScriptableObject)Activator.CreateInstance(t, true); EngineHost.assets.Add(so); Messages.Call(so, "Awake"); Messages.Call(so, "OnEnable"); return so; }
+    public static ScriptableObject CreateInstance(Type t) { var so = (ScriptableObject)Activator.CreateInstance(t, true); EngineHost.assets.Add(so); Cloner.InitSerialized(so); Messages.Call(so, "Awake"); Messages.Call(so, "OnEnable"); return so; }
   }
   public sealed class GameObject : Object {
     internal readonly List<Component> components = new List<Component>();
@@ -118,7 +118,7 @@ namespace UnityEngine {
     {
       if (t == typeof(RectTransform)) { if (!(tr is RectTransform)) ReplaceTransform(new RectTransform()); return tr; }
       if (t.Namespace != null && t.Namespace.StartsWith("UnityEngine.UI") && !(tr is RectTransform)) ReplaceTransform(new RectTransform());
-      var c = (Component)Activator.CreateInstance(t, true); c.go = this; components.Add(c);
+      var c = (Component)Activator.CreateInstance(t, true); c.go = this; components.Add(c); Cloner.InitSerialized(c);
       if (c is MonoBehaviour mb) { EngineHost.behaviours.Add(mb); if (activeInHierarchy && !IsAsset) Cloner.Wake(mb); }
       return c;
     }
@@ -388,7 +388,18 @@ namespace UnityEngine {
     {
       for (var x = t; x != null && x != typeof(Object) && x != typeof(object); x = x.BaseType)
         foreach (var f in x.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-          if (!f.IsInitOnly && (all || IsEngine(x) || ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && Serializable(f.FieldType)))) yield return f;
+          if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (all || IsEngine(x) || ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && Serializable(f.FieldType)))) yield return f;
+    }
+    // As Unity's loader does for a new component or asset: serialized fields of serializable class types, arrays and lists are never null.
+    internal static void InitSerialized(object o)
+    {
+      foreach (var f in Fields(o.GetType(), false))
+      {
+        var t = f.FieldType;
+        if (f.GetValue(o) != null || t == typeof(string) || t.IsValueType || typeof(Object).IsAssignableFrom(t) || IsEngine(f.DeclaringType)) continue;
+        if (t.IsArray) f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
+        else if (!t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null) f.SetValue(o, Activator.CreateInstance(t));
+      }
     }
     static bool Serializable(Type t)
     {
