@@ -30,9 +30,9 @@ public static class ScreenUtility
     {
         screenPosition1.y = Screen.height - screenPosition1.y;
         screenPosition2.y = Screen.height - screenPosition2.y;
-        Vector3 topLeft = Vector3.Min(screenPosition1, screenPosition2);
-        Vector3 bottomRight = Vector3.Max(screenPosition1, screenPosition2);
-        return new Rect(topLeft.x, topLeft.y, bottomRight.x - topLeft.x, bottomRight.y - topLeft.y);
+        float left = Mathf.Min(screenPosition1.x, screenPosition2.x);
+        float top = Mathf.Min(screenPosition1.y, screenPosition2.y);
+        return new Rect(left, top, Mathf.Abs(screenPosition1.x - screenPosition2.x), Mathf.Abs(screenPosition1.y - screenPosition2.y));
     }
 
     /// <summary>
@@ -50,27 +50,21 @@ public static class ScreenUtility
     /// </summary>
     public static void DrawScreenRectBorder(Rect rect, float thickness, Color color)
     {
-        DrawScreenRect(new Rect(rect.xMin, rect.yMin, rect.width, thickness), color);
-        DrawScreenRect(new Rect(rect.xMin, rect.yMin, thickness, rect.height), color);
-        DrawScreenRect(new Rect(rect.xMax - thickness, rect.yMin, thickness, rect.height), color);
-        DrawScreenRect(new Rect(rect.xMin, rect.yMax - thickness, rect.width, thickness), color);
+        DrawScreenRect(new Rect(rect.x, rect.y, rect.width, thickness), color);
+        DrawScreenRect(new Rect(rect.x, rect.y, thickness, rect.height), color);
+        DrawScreenRect(new Rect(rect.x + rect.width - thickness, rect.y, thickness, rect.height), color);
+        DrawScreenRect(new Rect(rect.x, rect.y + rect.height - thickness, rect.width, thickness), color);
     }
 
     /// <summary>
     /// The viewport box between two screen points, reaching from the near to the far clip plane,
-    /// so it contains the viewport point of every object seen inside the screen rectangle.
+    /// so it contains the viewport point of every object seen inside the screen rectangle. Viewport
+    /// x and y run from 0 to 1 across the camera's pixels.
     /// </summary>
     public static Bounds GetBounds(Camera camera, Vector3 screenPosition1, Vector3 screenPosition2)
     {
-        Vector3 viewportPosition1 = camera.ScreenToViewportPoint(screenPosition1);
-        Vector3 viewportPosition2 = camera.ScreenToViewportPoint(screenPosition2);
-        Vector3 min = Vector3.Min(viewportPosition1, viewportPosition2);
-        Vector3 max = Vector3.Max(viewportPosition1, viewportPosition2);
-        min.z = camera.nearClipPlane;
-        max.z = camera.farClipPlane;
-
-        Bounds bounds = new Bounds();
-        bounds.SetMinMax(min, max);
-        return bounds;
+        Vector3 min = new Vector3(Mathf.Min(screenPosition1.x, screenPosition2.x) / camera.pixelWidth, Mathf.Min(screenPosition1.y, screenPosition2.y) / camera.pixelHeight, camera.nearClipPlane);
+        Vector3 max = new Vector3(Mathf.Max(screenPosition1.x, screenPosition2.x) / camera.pixelWidth, Mathf.Max(screenPosition1.y, screenPosition2.y) / camera.pixelHeight, camera.farClipPlane);
+        return new Bounds((min + max) * 0.5f, max - min);
     }
 }

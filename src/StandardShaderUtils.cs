@@ -17,7 +17,8 @@ public static class StandardShaderUtils
         Transparent
     }
 
-    // Values of UnityEngine.Rendering.BlendMode and RenderQueue.
+    // Values of UnityEngine.Rendering.BlendMode and RenderQueue. The shader reads the blend and
+    // depth-write properties as floats.
     private const int blendZero = 0;
     private const int blendOne = 1;
     private const int blendSrcAlpha = 5;
@@ -36,36 +37,36 @@ public static class StandardShaderUtils
         switch (blendMode)
         {
             case BlendMode.Opaque:
-                material.SetInt("_SrcBlend", blendOne);
-                material.SetInt("_DstBlend", blendZero);
-                material.SetInt("_ZWrite", 1);
+                material.SetFloat("_SrcBlend", blendOne);
+                material.SetFloat("_DstBlend", blendZero);
+                material.SetFloat("_ZWrite", 1);
                 material.DisableKeyword("_ALPHATEST_ON");
                 material.DisableKeyword("_ALPHABLEND_ON");
                 material.DisableKeyword("_ALPHAPREMULTIPLY_ON");
                 material.renderQueue = -1;
                 break;
             case BlendMode.Cutout:
-                material.SetInt("_SrcBlend", blendOne);
-                material.SetInt("_DstBlend", blendZero);
-                material.SetInt("_ZWrite", 1);
+                material.SetFloat("_SrcBlend", blendOne);
+                material.SetFloat("_DstBlend", blendZero);
+                material.SetFloat("_ZWrite", 1);
                 material.EnableKeyword("_ALPHATEST_ON");
                 material.DisableKeyword("_ALPHABLEND_ON");
                 material.DisableKeyword("_ALPHAPREMULTIPLY_ON");
                 material.renderQueue = queueAlphaTest;
                 break;
             case BlendMode.Fade:
-                material.SetInt("_SrcBlend", blendSrcAlpha);
-                material.SetInt("_DstBlend", blendOneMinusSrcAlpha);
-                material.SetInt("_ZWrite", 0);
+                material.SetFloat("_SrcBlend", blendSrcAlpha);
+                material.SetFloat("_DstBlend", blendOneMinusSrcAlpha);
+                material.SetFloat("_ZWrite", 0);
                 material.DisableKeyword("_ALPHATEST_ON");
                 material.EnableKeyword("_ALPHABLEND_ON");
                 material.DisableKeyword("_ALPHAPREMULTIPLY_ON");
                 material.renderQueue = queueTransparent;
                 break;
             case BlendMode.Transparent:
-                material.SetInt("_SrcBlend", blendOne);
-                material.SetInt("_DstBlend", blendOneMinusSrcAlpha);
-                material.SetInt("_ZWrite", 0);
+                material.SetFloat("_SrcBlend", blendOne);
+                material.SetFloat("_DstBlend", blendOneMinusSrcAlpha);
+                material.SetFloat("_ZWrite", 0);
                 material.DisableKeyword("_ALPHATEST_ON");
                 material.DisableKeyword("_ALPHABLEND_ON");
                 material.EnableKeyword("_ALPHAPREMULTIPLY_ON");

@@ -4,15 +4,12 @@ using UnityEngine;
 namespace CarriedAway.Environment
 {
     /// <summary>
-    /// Fades the scene's fog in for the 3D view and out for the flat view. The fade runs on the
-    /// fog density, in real time, so it keeps step with the camera moves and ignores pause.
+    /// Fades the scene's fog in for the 3D view and out for the flat view, by moving the fog
+    /// density between 0 and the density the lighting settings gave. The fade runs in real time,
+    /// so it keeps step with the camera moves and ignores pause.
     /// </summary>
     public class EnvironmentManager : SingletonA<EnvironmentManager>
     {
-        /// <summary>
-        /// The density the lighting settings asked for, restored once the fog is off so that the
-        /// next fade in reaches it again.
-        /// </summary>
         private float mFullDensity;
         private bool mFading;
 
@@ -28,32 +25,19 @@ namespace CarriedAway.Environment
 
         private void fade(bool fogOn, float seconds)
         {
-            if (!mFading)
+            // Outside a fade a density above 0 is the full one, as the lighting settings wrote it.
+            if (!mFading && RenderSettings.fogDensity > 0f)
             {
-                if (!RenderSettings.fog)
-                {
-                    if (!fogOn)
-                    {
-                        return;
-                    }
-                    mFullDensity = RenderSettings.fogDensity;
-                    RenderSettings.fogDensity = 0f;
-                    RenderSettings.fog = true;
-                }
-                else
-                {
-                    mFullDensity = RenderSettings.fogDensity;
-                }
+                mFullDensity = RenderSettings.fogDensity;
             }
             StopAllCoroutines();
-            StartCoroutine(fadeFog(fogOn, seconds));
+            StartCoroutine(fadeFog(fogOn ? mFullDensity : 0f, seconds));
         }
 
-        private IEnumerator fadeFog(bool fogOn, float seconds)
+        private IEnumerator fadeFog(float targetDensity, float seconds)
         {
             mFading = true;
             float startDensity = RenderSettings.fogDensity;
-            float targetDensity = fogOn ? mFullDensity : 0f;
             float elapsed = 0f;
             while (elapsed < seconds)
             {
@@ -61,8 +45,7 @@ namespace CarriedAway.Environment
                 RenderSettings.fogDensity = Mathf.Lerp(startDensity, targetDensity, elapsed / seconds);
                 yield return null;
             }
-            RenderSettings.fog = fogOn;
-            RenderSettings.fogDensity = mFullDensity;
+            RenderSettings.fogDensity = targetDensity;
             mFading = false;
         }
     }

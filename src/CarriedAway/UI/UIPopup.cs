@@ -8,12 +8,11 @@ namespace CarriedAway.UI
     public class UIPopup : MonoBehaviour
     {
         /// <summary>
-        /// Shows the popup in front of the other UI. Subclasses copy their fields into the UI here.
+        /// Shows the popup. Subclasses copy their fields into the UI here.
         /// </summary>
         public virtual void OnShow()
         {
             gameObject.SetActive(true);
-            transform.SetAsLastSibling();
         }
 
         public void Hide()
