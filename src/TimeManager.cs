@@ -7,8 +7,8 @@ using UnityEngine;
 public static class TimeManager
 {
     public const float normalSpeed = 1f;
-    public const float minSpeed = 0.5f;
-    public const float maxSpeed = 4f;
+    private const float minSpeed = 0.5f;
+    private const float maxSpeed = 4f;
 
     private static float mSpeed = normalSpeed;
     private static bool mPaused;
