@@ -114,10 +114,14 @@ public class SceneLightingSettings : ScriptableObject
 
     /// <summary>
     /// Call every frame: turns the skybox about the vertical axis by skyBoxRotationSpeed degrees
-    /// a second.
+    /// a second. A style without a skybox has nothing to turn.
     /// </summary>
     public void RotateSkyBox()
     {
+        if (skybox == null)
+        {
+            return;
+        }
         skybox.SetFloat("_Rotation", Time.time * skyBoxRotationSpeed % 360f);
     }
 }
