@@ -16,6 +16,7 @@ namespace UnityEngine {
     // A data folder inside persistentDataPath, so what the game puts beside it (its recordings folder) stays under GAME_DATA.
     public static string dataPath=>persistentDataPath+"/Game_Data";
     public static RuntimePlatform platform=>RuntimePlatform.LinuxPlayer;
+    public static string version=>System.Reflection.Assembly.GetEntryAssembly()?.GetName().Version?.ToString(2) ?? "1.0";
     public static void Quit()=>EngineHost.quitRequested=true;
   }
   public enum RuntimePlatform { OSXEditor=0, OSXPlayer=1, LinuxPlayer=13 }

@@ -161,7 +161,7 @@ namespace UnityEngine {
   }
   public class GUIStyleState { public Color textColor {get;set;} }
   public sealed class GUISkin : Object { public GUIStyle window {get;} = new GUIStyle(); public GUIStyle label {get;} = new GUIStyle(); }
-  public class GUI { static GUISkin mSkin; public static GUISkin skin => mSkin ??= new GUISkin(); public static void Label(Rect r, string t, GUIStyle s) {} public static void BeginGroup(Rect r, GUIStyle s) {} public static void EndGroup() {} }
+  public class GUI { static GUISkin mSkin; public static GUISkin skin => mSkin ??= new GUISkin(); public static void Label(Rect r, string t, GUIStyle s) {} public static void BeginGroup(Rect r, GUIStyle s) {} public static void EndGroup() {} public static Color color { get; set; } = Color.white; public static void DrawTexture(Rect r, Texture t) {} }
   public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
   public enum ShadowQuality { Disable, HardOnly, All } public enum ShadowResolution { Low, Medium, High, VeryHigh } public enum ShadowProjection { CloseFit, StableFit }
   public sealed class QualitySettings {
