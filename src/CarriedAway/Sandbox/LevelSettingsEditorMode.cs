@@ -5,7 +5,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using CarriedAway.Builder;
 using CarriedAway.Environment;
-using CarriedAway.Lang.StringSet;
+using static CarriedAway.Lang.StringSet;
 using CarriedAway;
 namespace CarriedAway.Sandbox
 {

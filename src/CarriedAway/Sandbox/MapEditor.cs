@@ -7,13 +7,11 @@ using CarriedAway.Core;
 using CarriedAway.UI;
 using CarriedAway.InputControls;
 using CarriedAway.CameraControls;
-using CarriedAway.Settings;
 using CarriedAway.Selection;
 using CarriedAway.Builder;
 using CarriedAway.LevelSelect;
 using CarriedAway.TerrainGeneration;
 using CarriedAway.Steam.Workshop;
-using CarriedAway.Sandbox.UndoCommands;
 using CarriedAway.MainMenu;
 
 namespace CarriedAway.Sandbox

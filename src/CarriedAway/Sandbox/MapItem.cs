@@ -4,7 +4,6 @@ using CarriedAway.Selection;
 using CarriedAway.Environment;
 using CarriedAway.Builder;
 using CarriedAway.Core;
-using CarriedAway.Audio;
 using CarriedAway.CameraControls;
 using CarriedAway.Highlighting;
 using CarriedAway.Lang;

@@ -5,13 +5,10 @@ using System;
 using CarriedAway.Builder;
 using CarriedAway.Environment;
 using CarriedAway.LevelSelect;
-using CarriedAway.Textures;
-using CarriedAway.Utils;
 using CarriedAway.Lifts;
 using CarriedAway.Lang;
 using CarriedAway.Analytics;
 using CarriedAway.Objectives;
-using CarriedAway.GameGalleryFramework;
 using CarriedAway.Sandbox;
 using CarriedAway.Tutorials;
 

@@ -240,7 +240,7 @@ namespace CarriedAway.Sandbox
 			{
 				// A Hard point ends the current run; i-- then revisits it so the same point also
 				// starts the next run, joining runs without a gap.
-				if (mSlopePointTypes[i] == SlopePointType.Normal || (mSlopePointTypes[i] == SlopePointType.Hard && list.Count == 0))
+				if (mSlopePointTypes[i] == SlopePointType.Curve || (mSlopePointTypes[i] == SlopePointType.Hard && list.Count == 0))
 				{
 					list.Add(mSlopePoints[i]);
 				}

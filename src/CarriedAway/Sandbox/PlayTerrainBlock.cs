@@ -1,4 +1,3 @@
-using CarriedAway.Settings;
 using CarriedAway.Utilities;
 using System;
 using System.Collections.Generic;

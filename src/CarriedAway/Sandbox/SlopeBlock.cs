@@ -214,7 +214,7 @@ namespace CarriedAway.Sandbox
 
                 // The first point of a run is always taken, even when it is Hard; otherwise the
                 // Hard point that just closed a run could never start the next one.
-                if (this.mAllPointTypes[i] == SlopePointType.SoftNext || (this.mAllPointTypes[i] == SlopePointType.Hard && curveSet.Count == 0))
+                if (this.mAllPointTypes[i] == SlopePointType.Curve || (this.mAllPointTypes[i] == SlopePointType.Hard && curveSet.Count == 0))
                 {
                     curveSet.Add(this.mAllPoints[i]);
                 }
@@ -436,7 +436,7 @@ namespace CarriedAway.Sandbox
         public void TogglePointAt(int index)
         {
             UndoManager.AddUndoPoint();
-            this.slopePointTypes[index] = this.slopePointTypes[index] == SlopePointType.SoftNext ? SlopePointType.Hard : SlopePointType.SoftNext;
+            this.slopePointTypes[index] = this.slopePointTypes[index] == SlopePointType.Curve ? SlopePointType.Hard : SlopePointType.Curve;
             this.pointsUpdated();
             this.playTerrainMoveSFX();
         }

@@ -50,7 +50,7 @@ namespace CarriedAway.Sandbox
         /// </summary>
         public void SetType(SlopePointType type)
         {
-            if(type == SlopePointType.SoftNext)
+            if(type == SlopePointType.Curve)
             {
                 // Setting .material creates a material instance for each handle, so colouring one
                 // handle does not recolour the others.

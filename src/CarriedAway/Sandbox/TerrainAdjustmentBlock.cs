@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
-using CarriedAway.Lang.StringSet;
+using static CarriedAway.Lang.StringSet;
 using CarriedAway.TerrainGeneration;
 using CarriedAway.UI;
 using UnityEngine;

@@ -181,7 +181,7 @@ namespace CarriedAway.Selection
 
             if (InputManager.GetControl(InputControl.SelectAll, InputEventType.DOWN, false, false))
             {
-                if (CameraController.CurrentMode == ControllerMode.selection)
+                if (CameraController.CurrentMode == CameraController.CameraMode.TwoD)
                 {
                     SelectAll();
                 }

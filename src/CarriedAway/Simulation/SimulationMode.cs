@@ -1,6 +1,5 @@
 using UnityEngine;
 using CarriedAway.UI;
-using CarriedAway.Debug;
 using CarriedAway.InputControls;
 using CarriedAway.Core;
 

@@ -192,7 +192,7 @@ namespace CarriedAway.UI
          // Fills the new MapSave from the downloaded data after onDisk is assigned.
          downloaded.FromDisk(newMapSave);
 
-         MapEditor.instance.Load(newMapSave, GameModeType.Builder);
+         MapEditor.instance.Load(newMapSave, GameModeType.Builder, true);
       }
    }
 }
