@@ -176,7 +176,8 @@ namespace CarriedAway.Sandbox
         private static int steepnessMaterial(Vector3 a, Vector3 b, Vector3 c, int nMaterials)
         {
             // The face normal of a clockwise triangle; its angle from up is the slope.
-            float slope = Vector3.Angle(Vector3.Cross(b - a, c - a), Vector3.up);
+            Vector3 normal = Vector3.Cross(b - a, c - a);
+            float slope = Mathf.Atan2(Mathf.Sqrt(normal.x * normal.x + normal.z * normal.z), normal.y) * Mathf.Rad2Deg;
             int material = 0;
             for (int i = 0; mThresholds != null && i < mThresholds.Count && i < nMaterials; i++)
             {

@@ -112,7 +112,7 @@ namespace CarriedAway.TerrainGeneration
         {
             float du = (u - centreX) / width;
             float dv = (v - centreZ) / depth;
-            return peak * Mathf.Exp(-(du * du + dv * dv) / 2);
+            return peak * (float)System.Math.Exp(-(du * du + dv * dv) / 2);
         }
     }
 }
