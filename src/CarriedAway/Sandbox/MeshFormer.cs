@@ -6,7 +6,7 @@ namespace CarriedAway.Sandbox
     /// <summary>
     /// Builds terrain meshes in one of two ways: a template grid of nx by nz vertices filled one
     /// vertex at a time, or a free list of triangles. Every triangle takes the steepness material
-    /// that matches its slope, one submesh per material.
+    /// that matches its slope.
     /// </summary>
     public static class MeshFormer
     {
@@ -43,7 +43,7 @@ namespace CarriedAway.Sandbox
         }
 
         /// <summary>
-        /// Puts the grid's mesh on the parent's object, two triangles per cell. With reduceVerts
+        /// Puts the grid's mesh under the parent, two triangles per cell. With reduceVerts
         /// the cells share their corner vertices; without it every triangle has its own three, so
         /// each face is shaded flat. The distortion is already in the vertices, and no grid lines
         /// are drawn, so parallelDistortion and showMeshGrid change nothing here.
@@ -104,7 +104,7 @@ namespace CarriedAway.Sandbox
         }
 
         /// <summary>
-        /// Puts the triangles made since BeginMesh on the parent's object, without a collider.
+        /// Puts the triangles made since BeginMesh under the parent, without a collider.
         /// </summary>
         public static void FormMesh(Transform parent)
         {
@@ -119,16 +119,17 @@ namespace CarriedAway.Sandbox
         }
 
         /// <summary>
-        /// UVs are the world X and Z seen from above for grids, and X and Y seen from the front for
-        /// free triangles, one unit per texture repeat.
+        /// Each steepness material gets its own child object holding the triangles of that
+        /// material, on the parent's layer. UVs are the world X and Z seen from above for grids,
+        /// and X and Y seen from the front for free triangles, one unit per texture repeat.
         /// </summary>
         private static void form(Transform parent, List<Vector3> vertices, List<int> triangles, bool uvFromAbove, bool addCollider)
         {
             int nMaterials = mMaterials == null ? 1 : Mathf.Max(1, mMaterials.Count);
-            List<List<int>> subMeshes = new List<List<int>>();
+            List<List<int>> parts = new List<List<int>>();
             for (int i = 0; i < nMaterials; i++)
             {
-                subMeshes.Add(new List<int>());
+                parts.Add(new List<int>());
             }
 
             for (int i = 0; i < triangles.Count; i += 3)
@@ -136,10 +137,10 @@ namespace CarriedAway.Sandbox
                 Vector3 a = vertices[triangles[i]];
                 Vector3 b = vertices[triangles[i + 1]];
                 Vector3 c = vertices[triangles[i + 2]];
-                List<int> subMesh = subMeshes[steepnessMaterial(a, b, c, nMaterials)];
-                subMesh.Add(triangles[i]);
-                subMesh.Add(triangles[i + 1]);
-                subMesh.Add(triangles[i + 2]);
+                List<int> part = parts[steepnessMaterial(a, b, c, nMaterials)];
+                part.Add(triangles[i]);
+                part.Add(triangles[i + 1]);
+                part.Add(triangles[i + 2]);
             }
 
             Vector2[] uvs = new Vector2[vertices.Count];
@@ -149,27 +150,33 @@ namespace CarriedAway.Sandbox
                 uvs[i] = uvFromAbove ? new Vector2(v.x, v.z) : new Vector2(v.x, v.y);
             }
 
-            Mesh mesh = new Mesh();
-            mesh.vertices = vertices.ToArray();
-            mesh.uv = uvs;
-            mesh.subMeshCount = nMaterials;
             for (int i = 0; i < nMaterials; i++)
             {
-                mesh.SetTriangles(subMeshes[i], i);
-            }
-            mesh.RecalculateNormals();
-            mesh.RecalculateBounds();
+                if (parts[i].Count == 0)
+                {
+                    continue;
+                }
 
-            GameObject go = parent.gameObject;
-            go.AddComponent<MeshFilter>().mesh = mesh;
-            MeshRenderer meshRenderer = go.AddComponent<MeshRenderer>();
-            if (mMaterials != null)
-            {
-                meshRenderer.sharedMaterials = mMaterials.ToArray();
-            }
-            if (addCollider)
-            {
-                go.AddComponent<MeshCollider>().sharedMesh = mesh;
+                Mesh mesh = new Mesh();
+                mesh.vertices = vertices.ToArray();
+                mesh.uv = uvs;
+                mesh.triangles = parts[i].ToArray();
+                mesh.RecalculateNormals();
+                mesh.RecalculateBounds();
+
+                GameObject go = new GameObject(string.Format("Steepness {0}", i));
+                go.transform.SetParent(parent, false);
+                go.layer = parent.gameObject.layer;
+                go.AddComponent<MeshFilter>().sharedMesh = mesh;
+                MeshRenderer meshRenderer = go.AddComponent<MeshRenderer>();
+                if (mMaterials != null && i < mMaterials.Count)
+                {
+                    meshRenderer.sharedMaterial = mMaterials[i];
+                }
+                if (addCollider)
+                {
+                    go.AddComponent<MeshCollider>().sharedMesh = mesh;
+                }
             }
         }
 
