@@ -21,7 +21,11 @@ namespace CarriedAway.GIF
 
             gameObject.SetActive(true);
             // The options panel stores the folder the first time it opens.
-            string folder = PlayerPrefs.GetString("SaveFolder", Application.persistentDataPath + "/Recordings/");
+            string folder = PlayerPrefs.GetString("SaveFolder");
+            if (folder == string.Empty)
+            {
+                folder = Application.persistentDataPath + "/Recordings/";
+            }
             recorder.SaveCapturedFrames(folder);
         }
 
