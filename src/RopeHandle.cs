@@ -146,7 +146,7 @@ using CarriedAway.Builder;
 
             // Release is checked even when other subscribers have unsubscribed all or cleared this
             // frame, so a drag can never get stuck on.
-            if (InputManager.GetControl(InputControl.DrawAndBuild, InputEventType.UP, overrideUnsuscribeAll: true, overrideClearThisFrame: true))
+            if (InputManager.GetControl(InputControl.DrawAndBuild, InputEventType.UP, ignoreModifiers: true, ignoreUI: true))
             {
                 if (dragging)
                 {
@@ -249,7 +249,7 @@ using CarriedAway.Builder;
         {
             // Twenty points on the collider's outline, handed to the highlighter. An exception
             // from the highlighter is swallowed by the caller.
-            return MathUtility.CircleAroundCentre(transform.position, mRadius, segments: 20).ConvertAll(e => (Vector3)e);
+            return MathUtility.CircleAroundCentre(transform.position, mRadius, 1, numberOfPoints: 20).ConvertAll(e => (Vector3)e);
         }
 
         void findLifts()

@@ -5,18 +5,12 @@ using UnityEngine;
 using CarriedAway.Utilities;
 using UnityEngine.Events;
 using CarriedAway.Lang;
-using CarriedAway.Guides;
 using CarriedAway.Sandbox;
-using CarriedAway._Debugging;
 using CarriedAway.UI;
 using UnityEngine.SceneManagement;
-using CarriedAway.UI.Level;
 using CarriedAway.Selection;
 using CarriedAway.InputControls;
 using CarriedAway.Simulation;
-using CarriedAway.Characters;
-using CarriedAway.AI;
-using CarriedAway.Scores;
 using CarriedAway.Core;
 
 namespace CarriedAway.Builder

@@ -4,15 +4,11 @@ using System.Linq;
 using CarriedAway.Core;
 using CarriedAway.Lifts;
 using CarriedAway.Sandbox;
-using CarriedAway.Sandbox.Level;
-using CarriedAway.Sandbox.Tooltip;
-using CarriedAway.Sandbox.UI;
 using CarriedAway.InputControls;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Color = UnityEngine.Color;
 using CarriedAway.Utilities;
-using CarriedAway.LevelCompletion;
 using UnityEngine.UI;
 
 namespace CarriedAway.Builder
@@ -270,7 +266,7 @@ namespace CarriedAway.Builder
 			// Loading happens after SetActive, so the handle it repositions already exists.
 			Load();
 
-			if (GameModeManager.CurrentGameModeType == GameModeType.Menu)
+			if (GameModeManager.CurrentGameModeType == GameModeType.MainMenu)
 				Finish();
 		}
 

@@ -45,7 +45,7 @@ namespace CarriedAway.Builder {
 			} else {
 				totalAngle = (fullCircleCount)*360 + angle;
 			}
-			this.pointsAroundCircle = MathUtility.PositionsAroundWheel(ropeEnter, ropeExit, position, radius, totalAngle, clockwise ? 1 : -1);
+			this.pointsAroundCircle = MathUtility.PositionsAroundWheel(ropeEnter, ropeExit, position, radius, totalAngle, clockwise ? 1 : -1, 10);
 		}
 		
 		/// <summary>

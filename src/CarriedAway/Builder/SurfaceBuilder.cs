@@ -1,8 +1,6 @@
 using UnityEngine;
-using CarriedAway.Drawing;
 using CarriedAway.InputControls;
 using CarriedAway.Analytics;
-using CarriedAway.Debug;
 using CarriedAway.Tutorials;
 
 namespace CarriedAway.Builder {
