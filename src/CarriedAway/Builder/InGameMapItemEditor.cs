@@ -250,7 +250,7 @@ namespace CarriedAway.Builder{
                 mapItems.Add(o);
             }
 
-            foreach (HutItemOnDisk mi in saveItems.hutItemsOnDisk)
+            foreach (MapItemOnDisk mi in saveItems.hutItemsOnDisk)
             {
                 MapItem mi_prefab = MapItemResourceManager.GetMapItem(mi.type2);
 

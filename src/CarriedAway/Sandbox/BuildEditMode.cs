@@ -920,7 +920,7 @@ namespace CarriedAway.Sandbox {
                 placedItem.Load(itemSave);
                 mMapItems.Add(placedItem);
             }
-            foreach(HutItemOnDisk hutItemSave in items.hutItemsOnDisk) {
+            foreach(MapItemOnDisk hutItemSave in items.hutItemsOnDisk) {
                 MapItem hutItemPrefab = GetMapItem(hutItemSave.type2);
                 if (hutItemPrefab == null) {
                     Debug.LogFormat("Map item:{0} could not be found!", hutItemSave.type2);

@@ -530,20 +530,6 @@ namespace CarriedAway.Sandbox
         }
 
         /// <summary>
-        /// Same sequence as the MapItemOnDisk overload, for hut saves.
-        /// </summary>
-        public virtual void Load(HutItemOnDisk save)
-        {
-            SetScale(save.scale);
-            SetPosition(save.position, ItemPlaceMode.Load);
-            UpdatePositionNextFixedUpate();
-            SetRotation(save.rotation);
-            isThisAMapItemThatWasCreatedInBuilderInsteadOfMapEditor = save.isThisAMapItemThatWasCreatedInBuilderInsteadOfMapEditor;
-            objectInteraction.creationType = isThisAMapItemThatWasCreatedInBuilderInsteadOfMapEditor ? GameModeType.Builder : GameModeType.MapEditor;
-            OnBeingPlaced(loaded: true);
-        }
-
-        /// <summary>
         /// Light to indicate we have been placed, so we can reroute the behaviour if
         /// we are placed, this can be overriden by the class of the deliverer and
         /// continue calling the base when we need this piece of the spagetthi.

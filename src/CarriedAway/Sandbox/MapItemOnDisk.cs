@@ -37,6 +37,6 @@ namespace CarriedAway.Sandbox
     public class MapItemsSave
     {
         public List<MapItemOnDisk> mapItemsOnDisk = new List<MapItemOnDisk>();
-        public List<HutItemOnDisk> hutItemsOnDisk = new List<HutItemOnDisk>();
+        public List<MapItemOnDisk> hutItemsOnDisk = new List<MapItemOnDisk>();
     }
 }
