@@ -23,7 +23,7 @@ namespace CarriedAway.Builder
         protected bool firstFrame = true;
 
         private bool mDeleted;
-        private Vector2 mLastSoundPosition;
+        private bool mWasValid = true;
 
         /// <summary>
         /// Setting places the joint; while it is being edited the place is first limited by the
@@ -200,25 +200,32 @@ namespace CarriedAway.Builder
         }
 
         /// <summary>
-        /// Links stretched past their maximum length turn red, and a click sounds each time the
-        /// joint lands on a new spot.
+        /// Links stretched past their maximum length turn red, and the error sound plays when the
+        /// joint or an attached item goes from a valid place to an invalid one.
         /// </summary>
         protected void updateColoursAndSFX()
         {
+            bool valid = !MapCollision(false);
+
             foreach (GraphItem item in connectedItems)
             {
                 Link link = item as Link;
                 if (link != null && link.transform.localScale.y > link.properties.maxLength + 0.001f)
                 {
                     link.SetColour(Color.red);
+                    valid = false;
+                }
+                else if (item.MapCollision(false))
+                {
+                    valid = false;
                 }
             }
 
-            if (mLastSoundPosition != position)
+            if (mWasValid && !valid)
             {
-                mLastSoundPosition = position;
-                AkSoundEngine.PostEvent("Play_GUI_Hover", gameObject);
+                AkSoundEngine.PostEvent("Play_ToolSelect_Error", gameObject);
             }
+            mWasValid = valid;
         }
 
         /// <summary>
