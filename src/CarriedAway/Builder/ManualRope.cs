@@ -266,7 +266,7 @@ namespace CarriedAway.Builder
 			// Loading happens after SetActive, so the handle it repositions already exists.
 			Load();
 
-			if (GameModeManager.CurrentGameModeType == GameModeType.Menu)
+			if (GameModeManager.CurrentGameModeType == GameModeType.MainMenu)
 				Finish();
 		}
 
