@@ -52,24 +52,25 @@ namespace CarriedAway.Sandbox
                 AkSoundEngine.PostEvent("Play_GUI_Click", gameObject);
             }
 
-            // Every category's item container sits under the same parent.
+            // Every category's item container sits under the same parent, the scroll view's
+            // content, and only this one stays shown.
             foreach (Transform items in thisItemsParent.parent)
             {
                 items.gameObject.SetActive(items == thisItemsParent);
             }
-            thisScrollView.GetComponent<ScrollRect>().content = thisItemsParent.GetComponent<RectTransform>();
         }
 
         /// <summary>
-        /// Sizes the item container to its buttons, the same way the bar sizes the category row:
-        /// count times (cell plus spacing) plus one spacing.
+        /// Sizes the item container to its buttons, the same way the bar sizes the category row
+        /// (count times (cell plus spacing) plus one spacing), and to the scroll view's height.
         /// </summary>
         public void SetTemplateSize()
         {
             GridLayoutGroup grid = thisItemsParent.GetComponent<GridLayoutGroup>();
             RectTransform rect = thisItemsParent.GetComponent<RectTransform>();
+            float height = thisScrollView.GetComponent<RectTransform>().sizeDelta.y;
             int count = thisItemsParent.childCount;
-            rect.sizeDelta = new Vector2(count * (grid.cellSize.x + grid.spacing.x) + grid.spacing.x, rect.sizeDelta.y);
+            rect.sizeDelta = new Vector2(count * (grid.cellSize.x + grid.spacing.x) + grid.spacing.x, height);
         }
     }
 }
