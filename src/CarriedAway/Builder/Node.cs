@@ -62,8 +62,11 @@ namespace CarriedAway.Builder
         public override void Awake()
         {
             base.Awake();
-            CircleCollider2D circle = mCollider as CircleCollider2D;
-            mRadius = circle != null ? circle.radius * transform.lossyScale.x : mCollider.bounds.extents.x;
+            CircleCollider2D circle = GetComponent<CircleCollider2D>();
+            if (circle != null)
+            {
+                mRadius = circle.radius * transform.lossyScale.x;
+            }
         }
 
         public override void Start()
