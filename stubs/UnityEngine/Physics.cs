@@ -2,7 +2,7 @@
 using System; using System.Collections; using System.Collections.Generic;
 namespace UnityEngine {
   public struct RaycastHit { public Vector3 point {get; internal set;} public Vector3 normal {get; internal set;} public float distance {get; internal set;} public Collider collider {get; internal set;} }
-  public struct RaycastHit2D { public Collider2D collider {get; internal set;} internal float distance; }
+  public struct RaycastHit2D { public Collider2D collider {get; internal set;} public Vector2 point {get; internal set;} public Vector2 normal {get; internal set;} internal float distance; }
   public struct ContactPoint2D { public float normalImpulse {get; internal set;} }
   public struct ContactPoint { public Vector3 point {get; internal set;} }
   public struct LayerMask {
@@ -68,6 +68,14 @@ namespace UnityEngine {
       Vector2 best = points[0];
       for (int i = 0; i < Segments; i++) { Vector2 c = ClosestOnSegment(p, points[i], End(i)); if ((c - p).sqrMagnitude < (best - p).sqrMagnitude) best = c; }
       return best + (p - best).normalized * radius;
+    }
+    // The outward normal at a point on the outline: across the nearest segment (from the centre for a circle), facing against the cast.
+    internal Vector2 Normal(Vector2 p, Vector2 direction) {
+      int nearest = 0;
+      for (int i = 1; i < Segments; i++) if ((ClosestOnSegment(p, points[i], End(i)) - p).sqrMagnitude < (ClosestOnSegment(p, points[nearest], End(nearest)) - p).sqrMagnitude) nearest = i;
+      Vector2 a = points[nearest], b = End(nearest), n = a == b ? p - a : new Vector2(a.y - b.y, b.x - a.x);
+      n = n.normalized;
+      return Vector2.Dot(n, direction) > 0 ? -n : n;
     }
     internal Vector2 Centre() { Vector2 sum = Vector2.zero; foreach (Vector2 p in points) sum += p; return sum / points.Length; }
     static Vector2 ClosestOnSegment(Vector2 p, Vector2 a, Vector2 b) { Vector2 ab = b - a; float l = Vector2.Dot(ab, ab); return l > 0 ? a + ab * Mathf.Clamp01(Vector2.Dot(p - a, ab) / l) : a; }
@@ -323,7 +331,8 @@ namespace UnityEngine {
         float low = 0, high = 1;
         if (Sweep(origin, end, 0, radius).Overlaps(shape)) high = 0;
         else for (int i = 0; i < 30; i++) { float middle = (low + high) / 2; if (Sweep(origin, end, middle, radius).Overlaps(shape)) high = middle; else low = middle; }
-        hits.Add(new RaycastHit2D { collider = c, distance = high * length });
+        Vector2 point = origin + (end - origin) * high;
+        hits.Add(new RaycastHit2D { collider = c, distance = high * length, point = point, normal = shape.Normal(point, end - origin) });
       }
       hits.Sort((x, y) => x.distance.CompareTo(y.distance));
       return hits.ToArray();
@@ -341,6 +350,7 @@ namespace UnityEngine {
     public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction) => Cast(origin, 0, direction, Mathf.Infinity, DefaultRaycastLayers);
     public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction) => Cast(origin, radius, direction, Mathf.Infinity, DefaultRaycastLayers);
     public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask) => Cast(start, 0, end - start, Vector2.Distance(start, end), layerMask);
+    public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask) { RaycastHit2D[] hits = LinecastAll(start, end, layerMask); return hits.Length > 0 ? hits[0] : default; }
   }
 
   public class Physics {
