@@ -73,6 +73,8 @@ public static class Program
         Console.WriteLine("--- screen (frame " + Time.frameCount + ")");
         foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
             Print(t, 0);
+        foreach (string label in GUI.labels)
+            Console.WriteLine("GUI label \"" + label + "\"");
         Console.WriteLine("---");
     }
 

@@ -492,7 +492,7 @@ namespace UnityEngine {
         ForEachLive(mb => Messages.Call(mb, "Update"));
         RunCoroutines("update");
         ForEachLive(mb => Messages.Call(mb, "LateUpdate"));
-        ForEachLive(mb => Messages.Call(mb, "OnGUI"));
+        GUI.labels.Clear(); ForEachLive(mb => Messages.Call(mb, "OnGUI"));
         RunCoroutines("end");
         EndFrame();
       }

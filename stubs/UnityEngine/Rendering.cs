@@ -154,14 +154,14 @@ namespace UnityEngine {
     public void Render() {} // nothing is drawn
   }
   public sealed class Canvas : Behaviour {}
-  // OnGUI draws nothing: GUI calls are accepted and styles keep their values.
+  // OnGUI draws nothing: GUI calls are accepted and styles keep their values; the labels of the last OnGUI pass are kept for the host to print.
   public class GUIStyle {
     public GUIStyle() {} public GUIStyle(GUIStyle o) { alignment = o.alignment; font = o.font; fontSize = o.fontSize; normal.textColor = o.normal.textColor; }
     public TextAnchor alignment {get;set;} public Font font {get;set;} public int fontSize {get;set;} public GUIStyleState normal {get;} = new GUIStyleState();
   }
   public class GUIStyleState { public Color textColor {get;set;} }
   public sealed class GUISkin : Object { public GUIStyle window {get;} = new GUIStyle(); public GUIStyle label {get;} = new GUIStyle(); }
-  public class GUI { static GUISkin mSkin; public static GUISkin skin => mSkin ??= new GUISkin(); public static void Label(Rect r, string t, GUIStyle s) {} public static void BeginGroup(Rect r, GUIStyle s) {} public static void EndGroup() {} public static Color color { get; set; } = Color.white; public static void DrawTexture(Rect r, Texture t) {} }
+  public class GUI { static GUISkin mSkin; public static GUISkin skin => mSkin ??= new GUISkin(); public static readonly List<string> labels = new List<string>(); public static void Label(Rect r, string t, GUIStyle s) => labels.Add(t); public static void BeginGroup(Rect r, GUIStyle s) {} public static void EndGroup() {} public static Color color { get; set; } = Color.white; public static void DrawTexture(Rect r, Texture t) {} }
   public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
   public enum ShadowQuality { Disable, HardOnly, All } public enum ShadowResolution { Low, Medium, High, VeryHigh } public enum ShadowProjection { CloseFit, StableFit }
   public sealed class QualitySettings {
