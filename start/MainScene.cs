@@ -177,7 +177,7 @@ public static class MainScene
         var mapEditorCanvas = Add<Canvas>(mapEditor.transform, "MapEditorCanvas").transform;
         Button(mapEditorCanvas, "ToBuilderButton", "Build", modes.ToBuilder);
         Button(mapEditorCanvas, "MainMenuButton", "Main menu", modes.ToMainMenu);
-        grid.sandboxToggle = Add<Image>(mapEditorCanvas, "GridToggleSandbox");
+        grid.sandboxToggle = Icon(mapEditorCanvas, "GridToggleSandbox");
 
         var buildEdit = Add<BuildEditMode>(mapEditor.transform, "BuildEditMode");
         buildEdit.mapEditor = mapEditor;
@@ -251,7 +251,7 @@ public static class MainScene
         builder.snapshotParent = Node("Snapshots", builder.snapshotMenu.transform).transform;
         builder.snapshotTemplate = SnapshotPrefab();
         builder.copyParent = Node("CopyParent", map.transform).transform;
-        grid.builderToggle = Add<Image>(builderCanvas, "GridToggleBuilder");
+        grid.builderToggle = Icon(builderCanvas, "GridToggleBuilder");
         var mapItemEditor = Add<InGameMapItemEditor>(builder.transform, "InGameMapItems");
         mapItemEditor.mapItemParent = Add<GridLayoutGroup>(builderCanvas, "MapItemButtons").transform;
         mapItemEditor.mapItemBuilder = Node("BuilderMapItems", map.transform).transform;
@@ -322,13 +322,20 @@ public static class MainScene
         return Node(name, parent).AddComponent<T>();
     }
 
-    // UI texts do not catch the pointer, so the world under them stays reachable.
+    // UI texts and images do not catch the pointer (no layout places them), so the world under them stays reachable.
     static Text Label(Transform parent, string name, string text)
     {
         var label = Add<Text>(parent, name);
         label.text = text;
         label.raycastTarget = false;
         return label;
+    }
+
+    static Image Icon(Transform parent, string name)
+    {
+        var icon = Add<Image>(parent, name);
+        icon.raycastTarget = false;
+        return icon;
     }
 
     // The scene's inspector wiring: a button with its label, calling one of the game's public methods
@@ -357,7 +364,7 @@ public static class MainScene
             var category = prefab.AddComponent<CategoryButton>();
             category.toggleComp = prefab.AddComponent<Toggle>();
             category.labelText = Label(prefab.transform, "Label", "");
-            category.iconImage = Add<Image>(prefab.transform, "Icon");
+            category.iconImage = Icon(prefab.transform, "Icon");
             prefab.AddComponent<MouseOverTooltip>();
         }).GetComponent<CategoryButton>();
     }
