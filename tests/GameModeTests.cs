@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using CarriedAway.Core;
 using UnityEngine;
 using Xunit;
@@ -11,16 +9,14 @@ public class GameModeTests
     [Fact]
     public void ButtonsAndKeysSwitchTheGameModes()
     {
-        Environment.SetEnvironmentVariable("GAME_DATA", Path.Combine(Path.GetTempPath(), "carried-away-tests-" + Guid.NewGuid()));
-        MainScene.Load();
+        TestGame.Start();
         void Step(string lines, GameModeType expected)
         {
-            foreach (string line in lines.Split(';'))
-                Assert.True(Program.Run(line));
+            TestGame.Run(lines);
             Assert.Equal(expected, GameModeManager.CurrentGameModeType);
             Assert.Equal(0, EngineHost.exceptionCount);
         }
-        Step("frames 5", GameModeType.MainMenu);
+        Step("frames 1", GameModeType.MainMenu);
         Step("ui SandboxButton;frames 75", GameModeType.MapEditor);
         Step("key Tab;frames 5", GameModeType.Builder);
         Step("ui PlayButton;frames 5", GameModeType.Simulation);
