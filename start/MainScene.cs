@@ -297,6 +297,8 @@ public static class MainScene
         mainMenu.credits = Label(home, "Credits", "A game about building ski lifts.").gameObject;
         mainMenu.credits.SetActive(false);
 
+        BuilderScene.Build(managers, map.transform, builder, levelSettings, mapItemEditor);
+
         foreach (var root in roots)
         {
             if (root.GetComponent<GameMode>() == null)

@@ -73,11 +73,25 @@ namespace CarriedAway.Builder
         private void OnEnable()
         {
             EventManager.StartListening(GameEvent.BuildModeEntering, getMapCollider);
+            EventManager.StartListening(GameEvent.FoundationCreated, addPlacedFoundations);
         }
 
         private void OnDisable()
         {
             EventManager.StopListening(GameEvent.BuildModeEntering, getMapCollider);
+            EventManager.StopListening(GameEvent.FoundationCreated, addPlacedFoundations);
+        }
+
+        // A foundation map item placed in build mode (its placing event) joins the graph at once, as the anchors
+        // found on a load do.
+        void addPlacedFoundations()
+        {
+            foreach (MapItem item in InGameMapItemEditor.MapItems)
+            {
+                Foundation foundation = item.GetComponentInChildren<Foundation>();
+                if (foundation != null && foundation.isFixed && !nodes.Contains(foundation))
+                    AddGraphItem(foundation, false);
+            }
         }
 
         void getMapCollider()

@@ -21,8 +21,10 @@ namespace CarriedAway.Builder
             this.labelText.text = snapshot.label;
             this.loadButton.onClick.RemoveAllListeners();
             this.loadButton.onClick.AddListener(() => {
-                Graph.Load(snapshot.graphSave);
+                // The map items (the anchors placed in build mode among them) come first, so the graph's links find
+                // their joints, as on entering the builder and in an undo.
                 InGameMapItemEditor.Load(snapshot.inGameMapItemSave);
+                Graph.Load(snapshot.graphSave);
                 var huts = LiftManager.GetStartHuts();
                 // The same rope saves are passed to the manual rope of every start hut.
                 huts.ForEach(e => {
