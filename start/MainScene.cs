@@ -296,6 +296,7 @@ public static class MainScene
         mainMenu.returnToHomescreenButton.SetActive(false);
         mainMenu.credits = Label(home, "Credits", "A game about building ski lifts.").gameObject;
         mainMenu.credits.SetActive(false);
+        OptionsScene.Build(Root, input, managers.GetComponent<CursorManager>(), home, mainMenu.homeScreenButtons.transform);
 
         foreach (var root in roots)
         {

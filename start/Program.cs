@@ -44,8 +44,24 @@ public static class Program
                 Press(KeyCode.Mouse0 + (words.Length > 3 ? int.Parse(words[3]) : 0));
                 break;
             case "ui":
-                var target = Resources.FindObjectsOfTypeAll<Selectable>().FirstOrDefault(s => s.name == words[1] && s.gameObject.activeInHierarchy);
-                if (target == null || !EventSystem.HostClick(target.gameObject))
+                var shown = Resources.FindObjectsOfTypeAll<Selectable>().Where(s => s.gameObject.activeInHierarchy).ToList();
+                var target = shown.FirstOrDefault(s => s.name == words[1]);
+                if (target == null)
+                {
+                    // Else the element labelled with that text (in it or beside it, as in a row).
+                    string label = line.Trim().Substring(3);
+                    bool Says(Component c) => c.GetComponent<Text>() != null && c.GetComponent<Text>().text == label;
+                    target = shown.FirstOrDefault(s => s.GetComponentsInChildren<Text>().Any(Says) || s.transform.parent != null && s.transform.parent.Cast<Transform>().Any(Says));
+                }
+                // A value after the name: the dropdown item or the slider position chosen with the pointer.
+                if (target != null && target.name == words[1] && words.Length > 2)
+                {
+                    if (target is Dropdown dropdown)
+                        EventSystem.HostChooseDropdown(dropdown, int.Parse(words[2]));
+                    else
+                        ((Slider)target).value = F(2);
+                }
+                else if (target == null || !EventSystem.HostClick(target.gameObject))
                     Console.WriteLine("no active UI element named " + words[1]);
                 EngineHost.Tick();
                 break;
@@ -73,6 +89,7 @@ public static class Program
         Console.WriteLine("--- screen (frame " + Time.frameCount + ")");
         foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
             Print(t, 0);
+        Console.WriteLine("Cursor " + (Cursor.texture != null ? Cursor.texture.name : "none"));
         foreach (string label in GUI.labels)
             Console.WriteLine("GUI label \"" + label + "\"");
         Console.WriteLine("---");

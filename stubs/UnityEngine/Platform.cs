@@ -108,7 +108,7 @@ namespace UnityEngine {
     public static void DrawLine(Vector3 start, Vector3 end, Color color){}
   }
   // Nothing is drawn here, so there is no cursor to change.
-  public sealed class Cursor { public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode){} }
+  public sealed class Cursor { public static Texture2D texture {get; private set;} public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode){ Cursor.texture=texture; } }
   public enum CursorMode { Auto }
   // A GET through HttpClient, whose default handler follows the http_proxy setting; as a yield instruction it waits until the answer is in.
   public class WWW : CustomYieldInstruction {

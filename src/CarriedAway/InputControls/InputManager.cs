@@ -89,14 +89,15 @@ namespace CarriedAway.InputControls
 		{
 			get
 			{
-				return Input.GetKey (KeyCode.LeftShift) || Input.GetKey (KeyCode.RightShift);
+				// Ctrl, as KeyBinding.ToString and rebinding take primaryModifier (they had Shift here).
+				return Input.GetKey (KeyCode.LeftControl) || Input.GetKey (KeyCode.RightControl);
 			}
 		}
 		public static bool SecondaryModifier
 		{
 			get
 			{
-				return Input.GetKey (KeyCode.LeftControl) || Input.GetKey (KeyCode.RightControl);
+				return Input.GetKey (KeyCode.LeftShift) || Input.GetKey (KeyCode.RightShift);
 			}
 		}
 

@@ -14,7 +14,8 @@ namespace CarriedAway.Lang
 		public StringSet.LanguageKey languageKey;
 
 		/// <summary>
-		/// Looks up the Text component once, on first access, and searches child objects as well.
+		/// Looks up the Text component once, on first access, and searches child objects as well,
+		/// inactive ones too: UpdateAll refreshes strings on hidden UI whose Awake has not run.
 		/// </summary>
 		private Text mCachedText
 		{
@@ -22,7 +23,7 @@ namespace CarriedAway.Lang
 			{
 				if( mText == null )
 				{
-					mText = GetComponentInChildren<Text>( );
+					mText = GetComponentInChildren<Text>( true );
 				}
 
 				return mText;

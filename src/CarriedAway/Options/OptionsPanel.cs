@@ -261,8 +261,9 @@ namespace CarriedAway.Options
         {
             closeInnerPanels();
             panelLabel.text = controlsString.Get();
-            InputManager.instance.DisplayControlBox();
+            // Shown first: the rows' texts are looked up among active objects only.
             controlsPanel.SetActive(true);
+            InputManager.instance.DisplayControlBox();
         }
 
         void openRecorderPanel()
@@ -329,10 +330,8 @@ namespace CarriedAway.Options
             currentResolution.height = mScreenHeight;
             currentResolution.refreshRate = mScreenRefreshRate;
 
-            // The window dropdown stores index 0 as fullscreen, matching setResolutionFromTab
-            // where value 0 means fullscreen. This read defaults to 0, but loadSettings defaults
-            // the same key from the current screen state, where 1 means fullscreen.
-            int currentScreenMode = PlayerPrefs.GetInt("screenFullScreen", 0);
+            // Stored as 1 = full screen (dropdown index 0), as loadSettings and MainMenuController read it.
+            int currentScreenMode = PlayerPrefs.GetInt("screenFullScreen", 1) == 1 ? 0 : 1;
             windowDropdown.value = currentScreenMode;
             windowDropdown.captionText.text = windowDropdown.options[windowDropdown.value].text;
             
@@ -1050,7 +1049,7 @@ namespace CarriedAway.Options
             PlayerPrefs.SetInt("screenWidth", mScreenWidth);
             PlayerPrefs.SetInt("screenHeight", mScreenHeight);
             PlayerPrefs.SetInt("screenRefresh", mScreenRefreshRate);
-            PlayerPrefs.SetInt("screenFullScreen", windowDropdown.value);
+            PlayerPrefs.SetInt("screenFullScreen", windowDropdown.value == 0 ? 1 : 0);
 
             // graphics
             PlayerPrefs.SetInt("AntiAliasing", AADropdown.value);
@@ -1084,8 +1083,6 @@ namespace CarriedAway.Options
                 PlayerPrefs.GetInt("screenHeight", Screen.currentResolution.height);
             mScreenRefreshRate =
                 PlayerPrefs.GetInt("screenRefresh", Screen.currentResolution.refreshRate);
-            // A stored value counts as fullscreen only when it equals 1. Yet saveSettings writes
-            // the window dropdown index, whose index 0 is treated as fullscreen elsewhere.
             mFullScreen = PlayerPrefs.GetInt("screenFullScreen", Screen.fullScreen ? 1 : 0) == 1;
         }
         #endregion
