@@ -299,6 +299,7 @@ public static class MainScene
         OptionsScene.Build(Root, input, managers.GetComponent<CursorManager>(), home, mainMenu.homeScreenButtons.transform);
 
         BuilderScene.Build(managers, map.transform, builder, levelSettings, mapItemEditor);
+        CameraScene.Build(Root);
 
         foreach (var root in roots)
         {

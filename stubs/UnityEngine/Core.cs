@@ -489,12 +489,31 @@ namespace UnityEngine {
           Physics2D.Step(Time.fixedDeltaTime); inFixed = false;
           RunCoroutines("fixed");
         }
+        MouseMessages();
         ForEachLive(mb => Messages.Call(mb, "Update"));
         RunCoroutines("update");
         ForEachLive(mb => Messages.Call(mb, "LateUpdate"));
         GUI.labels.Clear(); ForEachLive(mb => Messages.Call(mb, "OnGUI"));
         RunCoroutines("end");
         EndFrame();
+      }
+    }
+    // OnMouseOver/OnMouseExit/OnMouseDown, as Unity sends them before Update: to the object whose 3D collider the main
+    // camera's ray through the mouse meets first, and apart from it to the 2D collider under the point where the ray meets z = 0.
+    static readonly GameObject[] mouseOver = new GameObject[2];
+    static void MouseMessages()
+    {
+      var camera = Camera.main; if (camera == null) return;
+      Ray ray = camera.ScreenPointToRay(Input.mousePosition);
+      var hits = new GameObject[2];
+      if (Physics.Raycast(ray, out RaycastHit hit, Mathf.Infinity, -5)) hits[0] = hit.collider.gameObject;
+      if (ray.direction.z != 0) hits[1] = Physics2D.OverlapCircle(ray.GetPoint(-ray.origin.z / ray.direction.z), 0, -5)?.gameObject;
+      for (int i = 0; i < 2; i++)
+      {
+        if (mouseOver[i] != hits[i] && mouseOver[i] != null) Messages.Send(mouseOver[i], "OnMouseExit", null);
+        mouseOver[i] = hits[i]; if (hits[i] == null) continue;
+        Messages.Send(hits[i], "OnMouseOver", null);
+        if (Input.GetMouseButtonDown(0)) Messages.Send(hits[i], "OnMouseDown", null);
       }
     }
     internal static void EndFrame()

@@ -106,6 +106,7 @@ namespace CarriedAway.Selection
         void inputControls()
         {
             ObjectsCanBeSelected = true;
+            checkObjectUnderMouse();
 
             // With no registered types or with selection turned off, nothing below runs, so the
             // toolbox state and box input are left untouched for that frame.
