@@ -1,8 +1,13 @@
 using System.IO;
 using System.Linq;
+using CarriedAway.Builder;
+using CarriedAway.CameraControls;
 using CarriedAway.Core;
+using CarriedAway.Highlighting;
 using CarriedAway.InputControls;
 using CarriedAway.Lang;
+using CarriedAway.Selection;
+using CarriedAway.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -87,6 +92,77 @@ public class ControlsTests
         LanguageManager.CurrentLanguage = Language.english;
         TestGame.Run("key Escape");
         Assert.Equal("Options", Label("OptionsButton"));
+        Done();
+    }
+
+    // The camera on a sandbox map: D pans the flat view, C tweens to 3D (the OrthoBlocker goes), a right drag orbits
+    // it with the eye cursor, and C tweens back to the flat view as it was left.
+    [Fact]
+    public void TheCameraPansTurnsTo3DOrbitsAndComesBack()
+    {
+        TestGame.Start();
+        var camera = Camera.main.transform;
+        TestGame.Run("ui SandboxButton;frames 100");
+        float startX = camera.position.x;
+        TestGame.Run("down D;frames 10;up D");
+        Vector3 flat = camera.position;
+        Assert.True(flat.x > startX + 4);
+        TestGame.Run("key C;frames 45");
+        Assert.Equal(CameraController.CameraMode.ThreeD, CameraController.CurrentMode);
+        Assert.False(OrthoBlocker.instance.gameObject.activeSelf);
+        float yaw = camera.eulerAngles.y;
+        TestGame.Run("mouse 960 540;down Mouse1;mouse 1000 540");
+        Assert.Equal("Eye", Cursor.texture.name);
+        Assert.Equal(yaw + 16, camera.eulerAngles.y, 1);
+        TestGame.Run("up Mouse1;key C;frames 45");
+        Assert.Equal(CameraController.CameraMode.TwoD, CameraController.CurrentMode);
+        Assert.True(OrthoBlocker.instance.gameObject.activeSelf);
+        Assert.Equal(flat.x, camera.position.x, 1);
+        TestGame.Run("key Escape;ui YesButton;frames 75");
+        Done();
+    }
+
+    // Hovering a built plank outlines it (ObjectHighlighter) with the building cursor; once the selection box has
+    // gathered the parts, the box around the object under the mouse (UISelection) shows, and goes when the mouse leaves.
+    [Fact]
+    public void HoveringAPartOutlinesItAndFramesIt()
+    {
+        TestGame.Start();
+        TestGame.Run("ui SandboxButton;frames 75;ui MapItemMaxPlus;key Tab;frames 30;ui MapItemButton;world 5 10;key Mouse0");
+        TestGame.Run("ui PlankTool;world 5 1;down Mouse0;world 7 3;up Mouse0;world 6 2");
+        Assert.True(ObjectHighlighter.instance.GetComponent<LineRenderer>().enabled);
+        Assert.Equal("Building", Cursor.texture.name);
+        TestGame.Run("ui SelectButton;world 4 0;down Mouse0;world 8 4;up Mouse0;world 6 2");
+        Assert.Same(Graph.links[0].objectInteraction, SelectionBox.objectUnderMouse);
+        var box = Object.FindObjectOfType<UISelection>().GetComponentInChildren<Image>(true).gameObject;
+        Assert.True(box.activeSelf);
+        TestGame.Run("world 20 20");
+        Assert.Null(SelectionBox.objectUnderMouse);
+        Assert.False(box.activeSelf);
+        Assert.False(ObjectHighlighter.instance.GetComponent<LineRenderer>().enabled);
+        TestGame.Run("key Escape;ui YesButton;frames 75");
+        Done();
+    }
+
+    // A focused text field keeps the game's keys from acting (D does not pan) until a click on the map ends the focus;
+    // the action blocker pauses the game while shown, and Escape hides it and runs on.
+    [Fact]
+    public void TextFocusAndTheBlockerHoldTheGameBack()
+    {
+        TestGame.Start();
+        var camera = Camera.main.transform;
+        TestGame.Run("ui SandboxButton;frames 100;ui LevelNameInput");
+        float x = camera.position.x;
+        TestGame.Run("down D;frames 10;up D");
+        Assert.Equal(x, camera.position.x);
+        TestGame.Run("click 960 200;down D;frames 10;up D");
+        Assert.NotEqual(x, camera.position.x);
+        ActionBlocker.Show();
+        Assert.Equal(0, Time.timeScale);
+        TestGame.Run("key Escape");
+        Assert.False(ActionBlocker.instance.gameObject.activeSelf);
+        Assert.Equal(1, Time.timeScale);
+        TestGame.Run("key Escape;ui YesButton;frames 75");
         Done();
     }
 }

@@ -25,6 +25,11 @@ namespace UnityEngine.EventSystems {
       currentSelectedGameObject = g; Send<ISelectHandler>(g, h => h.OnSelect(data));
       selecting = false;
     }
+    // As Unity's input module does each frame: a left press where no UI is under the pointer clears the selection.
+    void Update() {
+      if (!Input.GetMouseButtonDown(0)) return; var hits = new List<RaycastResult>(); RaycastAll(new PointerEventData(this) { position = Input.mousePosition }, hits);
+      if (hits.Count == 0) SetSelectedGameObject(null);
+    }
     // The UI under a screen point: active, enabled graphics that are raycast targets under enabled canvases, whose screen rectangle holds the point.
     public void RaycastAll(PointerEventData data, List<RaycastResult> results) {
       foreach (Graphic g in FindObjectsOfType<Graphic>()) {
