@@ -199,7 +199,7 @@ public static class MainScene
         buildEdit.marker = Add<Projector>(buildEdit.transform, "Marker");
         buildEdit.marker.gameObject.SetActive(false);
         buildEdit.toolBox = Node("ToolBox", mapEditorCanvas);
-        buildEdit.scaleAmount = 0.1f;
+        buildEdit.scaleAmount = 1.1f;
         buildEdit.rotateAmount = 5;
         buildEdit.paddingAroundZZero = 1;
         buildEdit.minPaintBrushRadius = 1;
@@ -255,6 +255,7 @@ public static class MainScene
         var mapItemEditor = Add<InGameMapItemEditor>(builder.transform, "InGameMapItems");
         mapItemEditor.mapItemParent = Add<GridLayoutGroup>(builderCanvas, "MapItemButtons").transform;
         mapItemEditor.mapItemBuilder = Node("BuilderMapItems", map.transform).transform;
+        MapEditorScene.Build(mapEditor, buildEdit, terrain, levelSettings, popups, mapItemEditor, mapEditorCanvas);
         var surface = Add<SurfaceBuilder>(builder.transform, "SurfaceBuilder");
         surface.marker = Node("SurfaceMarker", surface.transform);
         surface.innerMarker = Node("SurfaceInnerMarker", surface.transform);
@@ -365,7 +366,7 @@ public static class MainScene
             category.toggleComp = prefab.AddComponent<Toggle>();
             category.labelText = Label(prefab.transform, "Label", "");
             category.iconImage = Icon(prefab.transform, "Icon");
-            prefab.AddComponent<MouseOverTooltip>();
+            prefab.AddComponent<MouseOverTooltip>().tooltipText = MapEditorScene.Tooltip(prefab.transform);
         }).GetComponent<CategoryButton>();
     }
 

@@ -44,7 +44,8 @@ public static class Program
                 Press(KeyCode.Mouse0 + (words.Length > 3 ? int.Parse(words[3]) : 0));
                 break;
             case "ui":
-                var target = Resources.FindObjectsOfTypeAll<Selectable>().FirstOrDefault(s => s.name == words[1] && s.gameObject.activeInHierarchy);
+                var target = Resources.FindObjectsOfTypeAll<Selectable>().FirstOrDefault(s => s.name == words[1] && s.gameObject.activeInHierarchy)
+                    ?? Resources.FindObjectsOfTypeAll<Selectable>().FirstOrDefault(s => s.gameObject.activeInHierarchy && s.GetComponentInChildren<Text>()?.text == words[1]);
                 if (target == null || !EventSystem.HostClick(target.gameObject))
                     Console.WriteLine("no active UI element named " + words[1]);
                 EngineHost.Tick();

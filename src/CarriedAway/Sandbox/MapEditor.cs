@@ -160,6 +160,8 @@ namespace CarriedAway.Sandbox
 			if(string.IsNullOrEmpty(currentMapSave.levelNameNonTranslated))
 			{
 				currentMapSave.levelNameNonTranslated = MapEditor.autosaveFilename;
+				// save() takes the name from the level-name label, so the label gets it too (as in SaveAsButton).
+				LevelSettingsEditorMode.instance.levelName.text = currentMapSave.levelNameNonTranslated;
 			}
 
 			// A failed save is logged and swallowed so MapEditorExiting still fires and the mode

@@ -1,0 +1,216 @@
+// The map editor's part of the first scene: its map-item prefabs, catalogue and dialog templates, the second
+// mesh and style presets, the resource-cap rows and the editor's buttons (the scene's inspector wiring).
+using System.Linq;
+using CarriedAway.Builder;
+using CarriedAway.Environment;
+using CarriedAway.Highlighting;
+using CarriedAway.Lang;
+using CarriedAway.Sandbox;
+using CarriedAway.Tooltip;
+using CarriedAway.Tutorials;
+using CarriedAway.UI;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+public static class MapEditorScene
+{
+    public static void Build(MapEditor mapEditor, BuildEditMode buildEdit, TerrainAdjustmentBlock terrain, LevelSettingsEditorMode levelSettings,
+        UIPopupManager popups, InGameMapItemEditor mapItemEditor, Transform canvas)
+    {
+        // Map items: two scenery items and one limited game item, in the one category.
+        var category = Resources.LoadAll<MapItemCategory>("Categories").First();
+        MapItemPrefab("Tree", MapItemType.tree1, category, false);
+        MapItemPrefab("Rock", MapItemType.rock1, category, false);
+        MapItemPrefab("Star", MapItemType.collectable1, category, true);
+        buildEdit.itemTemplate = EngineHost.Prefab("ItemButton", prefab =>
+        {
+            var button = prefab.AddComponent<ItemButton>();
+            button.toggle = prefab.AddComponent<Toggle>();
+            button.labelText = Label(prefab.transform, "Label", "");
+            button.iconImage = Icon(prefab.transform, "Icon");
+            prefab.AddComponent<MouseOverTooltip>().tooltipText = Tooltip(prefab.transform);
+        }).GetComponent<ItemButton>();
+        buildEdit.clearSceneryItemsAreYouSureString = new StringSet.LanguageKey("clearScenery", "ui");
+        buildEdit.clearGameItemsAreYouSureString = new StringSet.LanguageKey("clearGameItems", "ui");
+        // The limited item gets a button in the builder too.
+        mapItemEditor.mapItemButton ??= EngineHost.Prefab("MapItemButtonInGame", prefab =>
+        {
+            var button = prefab.AddComponent<ItemButtonInGame>();
+            prefab.AddComponent<Button>();
+            button.icon = Icon(prefab.transform, "Icon");
+            button.labelText = Label(prefab.transform, "Label", "");
+            prefab.AddComponent<UIAnchor>();
+            prefab.AddComponent<MouseOverTooltip>().tooltipText = Tooltip(prefab.transform);
+        });
+
+        var tools = Node("MapEditorTools", canvas);
+        Button(tools, "SaveButton", "Save", mapEditor.SaveButton);
+        Button(tools, "SaveAsButton", "Save as", mapEditor.SaveAsButton);
+        Button(tools, "LoadButton", "Load", mapEditor.LoadButton);
+        Button(tools, "UndoButton", "Undo", mapEditor.Undo);
+        Button(tools, "RedoButton", "Redo", mapEditor.Redo);
+        Button(tools, "ClearSceneryButton", "Clear scenery", buildEdit.ClearSceneryItems);
+        Button(tools, "ClearGameItemsButton", "Clear game items", buildEdit.ClearGameItems);
+        Button(tools, "ScaleUpButton", "Bigger", buildEdit.SelectedObjectsScalePositive);
+        Button(tools, "ScaleDownButton", "Smaller", buildEdit.SelectedObjectsScaleNegative);
+        Button(tools, "RotateXButton", "Rotate +X", buildEdit.SelectedObjectsRotatePositiveX);
+        Button(tools, "RotateBackXButton", "Rotate -X", buildEdit.SelectedObjectsRotateNegativeX);
+        Button(tools, "RotateYButton", "Rotate +Y", buildEdit.SelectedObjectsRotatePositiveY);
+        Button(tools, "RotateBackYButton", "Rotate -Y", buildEdit.SelectedObjectsRotateNegativeY);
+        Button(tools, "RotateZButton", "Rotate +Z", buildEdit.SelectedObjectsRotatePositiveZ);
+        Button(tools, "RotateBackZButton", "Rotate -Z", buildEdit.SelectedObjectsRotateNegativeZ);
+        Button(tools, "FlipXButton", "Flip X", buildEdit.SelectedObjectsFlipX);
+        Button(tools, "FlipYButton", "Flip Y", buildEdit.SelectedObjectsFlipY);
+        Button(tools, "FlipZButton", "Flip Z", buildEdit.SelectedObjectsFlipZ);
+        Button(tools, "MoveButton", "Move", buildEdit.ButtonMove);
+        Button(tools, "DeleteButton", "Delete", buildEdit.SelectedObjectsDelete);
+
+        // Terrain: the edit and lock toggles call their handlers, as the inspector wires them; slope points.
+        terrain.slope1EditToggle.onValueChanged.AddListener(on => terrain.Slope1EditToggleOnValueChanged());
+        terrain.slope2EditToggle.onValueChanged.AddListener(on => terrain.Slope2EditToggleOnValueChanged());
+        terrain.slope2LockToSlope1Toggle.onValueChanged.AddListener(on => terrain.Slope2LockToSlope1ToggleOnValueChanged());
+        terrain.downslopeLockAreYouSureString = new StringSet.LanguageKey("lockDownSlope", "ui");
+        Button(tools, "RandomSeedButton", "New mountain", terrain.RandomSeed);
+        var slopePoint = EngineHost.Prefab("SlopePoint", prefab =>
+        {
+            prefab.AddComponent<SlopeLinePoint>();
+            prefab.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+            prefab.AddComponent<BoxCollider>();
+        }).GetComponent<SlopeLinePoint>();
+        terrain.slope1.lineCurvePointTemplate = slopePoint;
+        terrain.slope2.lineCurvePointTemplate = slopePoint;
+
+        // Level settings: the presets beyond the first share its terrain and style parts; captions; cycle buttons; cap rows.
+        var meshes = Resources.LoadAll<SceneMeshSettings>("MeshSettings");
+        foreach (var mesh in meshes.Where(mesh => mesh.foreground == null))
+        {
+            mesh.foreground = meshes[0].foreground;
+            mesh.background = meshes[0].background;
+        }
+        var styles = Resources.LoadAll<StyleSettings>("StyleSettings");
+        foreach (var style in styles.Where(style => style.styleSettings == null))
+        {
+            style.styleSettings = styles[0].styleSettings;
+            style.environmentStyle = styles[0].environmentStyle;
+        }
+        levelSettings.meshSettingsInput.captionText = Label(levelSettings.meshSettingsInput.transform, "Caption", "");
+        levelSettings.styleSettingsInput.captionText = Label(levelSettings.styleSettingsInput.transform, "Caption", "");
+        Button(tools, "CycleMeshButton", "Next terrain", levelSettings.CycleMeshSettings);
+        Button(tools, "CycleStyleButton", "Next style", levelSettings.CycleStyleSettings);
+        levelSettings.mapItemsLanguageString = new StringSet.LanguageKey("mapItemCaps", "ui");
+        levelSettings.maxResourceMapItemTextInputTemplate = EngineHost.Prefab("MapItemCapRow", prefab =>
+        {
+            var row = prefab.AddComponent<ResourceMapItemTextBox>();
+            row.icon = Icon(prefab.transform, "Icon");
+            row.label = Label(prefab.transform, "Label", "");
+            row.input = Add<InputField>(prefab.transform, "MapItemCapInput");
+            row.input.textComponent = Label(row.input.transform, "Text", "");
+            row.plus = Button(prefab.transform, "MapItemCapPlus", "+", null);
+            row.minus = Button(prefab.transform, "MapItemCapMinus", "-", null);
+        }).GetComponent<ResourceMapItemTextBox>();
+        levelSettings.maxResourceGraphItemTextInputTemplate = EngineHost.Prefab("GraphItemCapRow", prefab =>
+        {
+            var row = prefab.AddComponent<ResourceGraphItemMaxTextBox>();
+            row.icon = Icon(prefab.transform, "Icon");
+            row.label = Label(prefab.transform, "Label", "");
+            row.input = Add<InputField>(prefab.transform, "GraphItemCapInput");
+            row.input.textComponent = Label(row.input.transform, "Text", "");
+            row.plus = Button(prefab.transform, "GraphItemCapPlus", "+", null);
+            row.minus = Button(prefab.transform, "GraphItemCapMinus", "-", null);
+        }).GetComponent<ResourceGraphItemMaxTextBox>();
+
+        // The load and save dialogs.
+        popups.loadDialogPrefab = EngineHost.Prefab("LoadDialog", prefab =>
+        {
+            var dialog = prefab.AddComponent<LoadDialog>();
+            dialog.titleText = Label(prefab.transform, "Title", "");
+            dialog.button1 = Button(prefab.transform, "LoadDialogButton1", "", null);
+            dialog.button1Text = dialog.button1.GetComponentInChildren<Text>();
+            dialog.button2 = Button(prefab.transform, "LoadDialogButton2", "", null);
+            dialog.button2Text = dialog.button2.GetComponentInChildren<Text>();
+            dialog.fileParent = Node("Files", prefab.transform);
+            // An entry is named after its file, so `ui NAME` picks it.
+            dialog.fileTemplate = EngineHost.Prefab("File", file =>
+            {
+                file.AddComponent<Button>();
+                Label(file.transform, "Text", "");
+            });
+        }).GetComponent<LoadDialog>();
+        popups.saveDialogPrefab = EngineHost.Prefab("SaveDialog", prefab =>
+        {
+            var dialog = prefab.AddComponent<SaveDialog>();
+            dialog.fileNameInput = Add<InputField>(prefab.transform, "FileNameInput");
+            dialog.fileNameInput.textComponent = Label(dialog.fileNameInput.transform, "Text", "");
+            dialog.button1 = Button(prefab.transform, "SaveDialogButton1", "", null);
+            dialog.button1Text = dialog.button1.GetComponentInChildren<Text>();
+            dialog.button2 = Button(prefab.transform, "SaveDialogButton2", "", null);
+            dialog.button2Text = dialog.button2.GetComponentInChildren<Text>();
+        }).GetComponent<SaveDialog>();
+    }
+
+    // A map item: picked by its 3D collider on the mapItemCollider layer, shown by a unit cube.
+    static void MapItemPrefab(string name, MapItemType type, MapItemCategory category, bool limited)
+    {
+        var prefab = EngineHost.Prefab(name, item =>
+        {
+            var mapItem = item.AddComponent<MapItem>();
+            mapItem.type = type;
+            mapItem.category = category;
+            mapItem.languageKey = new StringSet.LanguageKey(name.ToLowerInvariant(), "items");
+            mapItem.limitedResource = limited;
+            item.AddComponent<ObjectInteraction>();
+            var cube = new Mesh { vertices = new[] { new Vector3(-0.5f, 0, -0.5f), new Vector3(0.5f, 1, 0.5f) } };
+            cube.RecalculateBounds();
+            item.AddComponent<MeshFilter>().sharedMesh = cube;
+            item.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+            item.AddComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
+            item.layer = LayerMask.NameToLayer("mapItemCollider");
+        });
+        Resources.HostRegister("MapItems/" + name, prefab);
+    }
+
+    static Transform Node(string name, Transform parent)
+    {
+        var node = new GameObject(name);
+        node.transform.SetParent(parent, false);
+        return node.transform;
+    }
+
+    static T Add<T>(Transform parent, string name) where T : Component
+    {
+        return Node(name, parent).gameObject.AddComponent<T>();
+    }
+
+    static Text Label(Transform parent, string name, string text)
+    {
+        var label = Add<Text>(parent, name);
+        label.text = text;
+        label.raycastTarget = false;
+        return label;
+    }
+
+    static Image Icon(Transform parent, string name)
+    {
+        var icon = Add<Image>(parent, name);
+        icon.raycastTarget = false;
+        return icon;
+    }
+
+    // A tooltip's text, shown while the pointer is over its button.
+    public static Text Tooltip(Transform parent)
+    {
+        var tooltip = Label(parent, "Tooltip", "");
+        tooltip.gameObject.SetActive(false);
+        return tooltip;
+    }
+
+    static Button Button(Transform parent, string name, string label, UnityAction action)
+    {
+        var button = Add<Button>(parent, name);
+        Label(button.transform, "Text", label);
+        if (action != null)
+            button.onClick.AddListener(action);
+        return button;
+    }
+}
