@@ -31,6 +31,11 @@ public static class MapEditorScene
             button.iconImage = Icon(prefab.transform, "Icon");
             prefab.AddComponent<MouseOverTooltip>().tooltipText = Tooltip(prefab.transform);
         }).GetComponent<ItemButton>();
+        // The paint brush starts at radius 2 and density 0.5 (six items a stroke).
+        buildEdit.paintBrushRadiusInput.maxValue = buildEdit.maxPaintBrushRadius;
+        buildEdit.paintBrushRadiusInput.value = 2;
+        buildEdit.paintBrushDensityInput.maxValue = buildEdit.maxPaintBrushDensity;
+        buildEdit.paintBrushDensityInput.value = 0.5f;
         buildEdit.clearSceneryItemsAreYouSureString = new StringSet.LanguageKey("clearScenery", "ui");
         buildEdit.clearGameItemsAreYouSureString = new StringSet.LanguageKey("clearGameItems", "ui");
         // The limited item gets a button in the builder too.

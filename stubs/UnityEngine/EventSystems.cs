@@ -43,8 +43,9 @@ namespace UnityEngine.EventSystems {
       float w = x1 - x0 + rt.sizeDelta.x, h = y1 - y0 + rt.sizeDelta.y;
       return new Rect(x0 + (x1 - x0) * rt.pivot.x + rt.anchoredPosition.x - w * rt.pivot.x, y0 + (y1 - y0) * rt.pivot.y + rt.anchoredPosition.y - h * rt.pivot.y, w, h);
     }
-    // Sends an event to the handlers on one GameObject, skipping disabled behaviours, as Unity's ExecuteEvents does.
-    static void Send<T>(GameObject go, Action<T> call) { if (go == null) return; foreach (T h in go.GetComponents<T>()) if (!(h is Behaviour b) || b.isActiveAndEnabled) call(h); }
+    // Sends an event to the handlers on one GameObject, skipping disabled behaviours, as Unity's ExecuteEvents does
+    // (which also logs a handler's exception and goes on).
+    static void Send<T>(GameObject go, Action<T> call) { if (go == null) return; foreach (T h in go.GetComponents<T>()) if (!(h is Behaviour b) || b.isActiveAndEnabled) try { call(h); } catch (Exception e) { EngineHost.exceptionCount++; Debug.LogException(e); } }
 
     // The host's side: a left click on a UI object, as Unity's input module delivers it: pointer enter, a press (which
     // moves the selection: a Selectable selects itself), release, click, exit. Buttons then fire onClick, toggles flip,
