@@ -255,7 +255,7 @@ public static class MainScene
         var mapItemEditor = Add<InGameMapItemEditor>(builder.transform, "InGameMapItems");
         mapItemEditor.mapItemParent = Add<GridLayoutGroup>(builderCanvas, "MapItemButtons").transform;
         mapItemEditor.mapItemBuilder = Node("BuilderMapItems", map.transform).transform;
-        MapEditorScene.Build(mapEditor, buildEdit, terrain, levelSettings, popups, mapItemEditor, mapEditorCanvas);
+        MapEditorScene.Build(mapEditor, buildEdit, terrain, levelSettings, popups, mapEditorCanvas);
         var surface = Add<SurfaceBuilder>(builder.transform, "SurfaceBuilder");
         surface.marker = Node("SurfaceMarker", surface.transform);
         surface.innerMarker = Node("SurfaceInnerMarker", surface.transform);
@@ -297,6 +297,9 @@ public static class MainScene
         mainMenu.returnToHomescreenButton.SetActive(false);
         mainMenu.credits = Label(home, "Credits", "A game about building ski lifts.").gameObject;
         mainMenu.credits.SetActive(false);
+        OptionsScene.Build(Root, input, managers.GetComponent<CursorManager>(), home, mainMenu.homeScreenButtons.transform);
+
+        BuilderScene.Build(managers, map.transform, builder, levelSettings, mapItemEditor);
 
         foreach (var root in roots)
         {

@@ -1,13 +1,12 @@
 // The map editor's part of the first scene: its map-item prefabs, catalogue and dialog templates, the second
-// mesh and style presets, the resource-cap rows and the editor's buttons (the scene's inspector wiring).
+// mesh and style presets and the editor's buttons (the scene's inspector wiring).
 using System.Linq;
-using CarriedAway.Builder;
 using CarriedAway.Environment;
 using CarriedAway.Highlighting;
 using CarriedAway.Lang;
 using CarriedAway.Sandbox;
+using CarriedAway.Selection;
 using CarriedAway.Tooltip;
-using CarriedAway.Tutorials;
 using CarriedAway.UI;
 using UnityEngine;
 using UnityEngine.Events;
@@ -16,13 +15,12 @@ using UnityEngine.UI;
 public static class MapEditorScene
 {
     public static void Build(MapEditor mapEditor, BuildEditMode buildEdit, TerrainAdjustmentBlock terrain, LevelSettingsEditorMode levelSettings,
-        UIPopupManager popups, InGameMapItemEditor mapItemEditor, Transform canvas)
+        UIPopupManager popups, Transform canvas)
     {
-        // Map items: two scenery items and one limited game item, in the one category.
+        // Map items: two, in the one category (the limited foundation item comes with the builder's scene).
         var category = Resources.LoadAll<MapItemCategory>("Categories").First();
-        MapItemPrefab("Tree", MapItemType.tree1, category, false);
-        MapItemPrefab("Rock", MapItemType.rock1, category, false);
-        MapItemPrefab("Star", MapItemType.collectable1, category, true);
+        MapItemPrefab("Tree", MapItemType.tree1, category);
+        MapItemPrefab("Rock", MapItemType.rock1, category);
         buildEdit.itemTemplate = EngineHost.Prefab("ItemButton", prefab =>
         {
             var button = prefab.AddComponent<ItemButton>();
@@ -38,17 +36,6 @@ public static class MapEditorScene
         buildEdit.paintBrushDensityInput.value = 0.5f;
         buildEdit.clearSceneryItemsAreYouSureString = new StringSet.LanguageKey("clearScenery", "ui");
         buildEdit.clearGameItemsAreYouSureString = new StringSet.LanguageKey("clearGameItems", "ui");
-        // The limited item gets a button in the builder too.
-        mapItemEditor.mapItemButton ??= EngineHost.Prefab("MapItemButtonInGame", prefab =>
-        {
-            var button = prefab.AddComponent<ItemButtonInGame>();
-            prefab.AddComponent<Button>();
-            button.icon = Icon(prefab.transform, "Icon");
-            button.labelText = Label(prefab.transform, "Label", "");
-            prefab.AddComponent<UIAnchor>();
-            prefab.AddComponent<MouseOverTooltip>().tooltipText = Tooltip(prefab.transform);
-        });
-
         var tools = Node("MapEditorTools", canvas);
         Button(tools, "SaveButton", "Save", mapEditor.SaveButton);
         Button(tools, "SaveAsButton", "Save as", mapEditor.SaveAsButton);
@@ -69,6 +56,12 @@ public static class MapEditorScene
         Button(tools, "FlipYButton", "Flip Y", buildEdit.SelectedObjectsFlipY);
         Button(tools, "FlipZButton", "Flip Z", buildEdit.SelectedObjectsFlipZ);
         Button(tools, "MoveButton", "Move", buildEdit.ButtonMove);
+        // The selection tool's button, whose image is tinted while the tool (or the additive key) is on.
+        var select = Button(tools, "SelectButton", "Select", null);
+        var selectImage = select.gameObject.AddComponent<Image>();
+        selectImage.raycastTarget = false;
+        select.gameObject.AddComponent<SelectionTool>();
+        Resources.FindObjectsOfTypeAll<SelectionBox>().First().selectionToolImage = selectImage;
         Button(tools, "DeleteButton", "Delete", buildEdit.SelectedObjectsDelete);
 
         // Terrain: the edit and lock toggles call their handlers, as the inspector wires them; slope points.
@@ -104,26 +97,6 @@ public static class MapEditorScene
         Button(tools, "CycleMeshButton", "Next terrain", levelSettings.CycleMeshSettings);
         Button(tools, "CycleStyleButton", "Next style", levelSettings.CycleStyleSettings);
         levelSettings.mapItemsLanguageString = new StringSet.LanguageKey("mapItemCaps", "ui");
-        levelSettings.maxResourceMapItemTextInputTemplate = EngineHost.Prefab("MapItemCapRow", prefab =>
-        {
-            var row = prefab.AddComponent<ResourceMapItemTextBox>();
-            row.icon = Icon(prefab.transform, "Icon");
-            row.label = Label(prefab.transform, "Label", "");
-            row.input = Add<InputField>(prefab.transform, "MapItemCapInput");
-            row.input.textComponent = Label(row.input.transform, "Text", "");
-            row.plus = Button(prefab.transform, "MapItemCapPlus", "+", null);
-            row.minus = Button(prefab.transform, "MapItemCapMinus", "-", null);
-        }).GetComponent<ResourceMapItemTextBox>();
-        levelSettings.maxResourceGraphItemTextInputTemplate = EngineHost.Prefab("GraphItemCapRow", prefab =>
-        {
-            var row = prefab.AddComponent<ResourceGraphItemMaxTextBox>();
-            row.icon = Icon(prefab.transform, "Icon");
-            row.label = Label(prefab.transform, "Label", "");
-            row.input = Add<InputField>(prefab.transform, "GraphItemCapInput");
-            row.input.textComponent = Label(row.input.transform, "Text", "");
-            row.plus = Button(prefab.transform, "GraphItemCapPlus", "+", null);
-            row.minus = Button(prefab.transform, "GraphItemCapMinus", "-", null);
-        }).GetComponent<ResourceGraphItemMaxTextBox>();
 
         // The load and save dialogs.
         popups.loadDialogPrefab = EngineHost.Prefab("LoadDialog", prefab =>
@@ -155,7 +128,7 @@ public static class MapEditorScene
     }
 
     // A map item: picked by its 3D collider on the mapItemCollider layer, shown by a unit cube.
-    static void MapItemPrefab(string name, MapItemType type, MapItemCategory category, bool limited)
+    static void MapItemPrefab(string name, MapItemType type, MapItemCategory category)
     {
         var prefab = EngineHost.Prefab(name, item =>
         {
@@ -163,7 +136,6 @@ public static class MapEditorScene
             mapItem.type = type;
             mapItem.category = category;
             mapItem.languageKey = new StringSet.LanguageKey(name.ToLowerInvariant(), "items");
-            mapItem.limitedResource = limited;
             item.AddComponent<ObjectInteraction>();
             var cube = new Mesh { vertices = new[] { new Vector3(-0.5f, 0, -0.5f), new Vector3(0.5f, 1, 0.5f) } };
             cube.RecalculateBounds();

@@ -68,7 +68,7 @@ public class MapEditorTests
         Assert.InRange(top, 14, 16);
         TestGame.Run("down LeftControl;key Mouse0;up LeftControl");
         Assert.Equal(SlopePointType.Curve, TerrainEditMode.Save().upSlopePointTypes[0]);
-        TestGame.Run("down LeftShift;key Mouse1;up LeftShift");
+        TestGame.Run("key Mouse1");
         Assert.Empty(TerrainEditMode.Save().upSlopeSlopePoints);
         TestGame.Run(ToMenu);
         Assert.Equal(0, EngineHost.exceptionCount);
@@ -80,14 +80,14 @@ public class MapEditorTests
         TestGame.Start();
         TestGame.Run(NewMap);
         var before = LevelSettingsEditorMode.Save();
-        TestGame.Run("ui LevelNameInput;type Peak;ui CycleMeshButton;ui CycleStyleButton;ui MapItemCapPlus;ui MapItemCapPlus;ui MapItemCapMinus");
+        TestGame.Run("ui LevelNameInput;type Peak;ui CycleMeshButton;ui CycleStyleButton;ui MapItemMaxPlus;ui MapItemMaxPlus;ui MapItemMaxMinus");
         var settings = LevelSettingsEditorMode.Save();
         Assert.Equal("Peak", settings.levelName);
         Assert.NotEqual(before.meshSettings, settings.meshSettings);
         Assert.NotEqual(before.styleSettings, settings.styleSettings);
-        Assert.Equal(1, MapItemResourceManager.GetResourceAmount(MapItemType.collectable1));
+        Assert.Equal(1, MapItemResourceManager.GetResourceAmount(MapItemType.foundation01));
         TestGame.Run(ToMenu);
-        Assert.Contains("\"maxMapItemResources\":[{\"type\":1000,\"amount\":1}]", File.ReadAllText(SaveFile("Peak")));
+        Assert.Contains("\"maxMapItemResources\":[{\"type\":5001,\"amount\":1}]", File.ReadAllText(SaveFile("Peak")));
         Assert.Equal(0, EngineHost.exceptionCount);
     }
 
