@@ -4,6 +4,7 @@ using System.Linq;
 using CarriedAway.Environment;
 using CarriedAway.Highlighting;
 using CarriedAway.Lang;
+using CarriedAway.Objectives;
 using CarriedAway.Sandbox;
 using CarriedAway.Selection;
 using CarriedAway.Tooltip;
@@ -97,6 +98,26 @@ public static class MapEditorScene
         Button(tools, "CycleMeshButton", "Next terrain", levelSettings.CycleMeshSettings);
         Button(tools, "CycleStyleButton", "Next style", levelSettings.CycleStyleSettings);
         levelSettings.mapItemsLanguageString = new StringSet.LanguageKey("mapItemCaps", "ui");
+
+        // Objectives: the budget goal, set in the objectives panel (its rows come from the template).
+        var objectives = Resources.FindObjectsOfTypeAll<ObjectiveController>().First();
+        Button(tools, "ObjectivesButton", "Objectives", objectives.ToggleObjectivePanel);
+        var budget = objectives.gameObject.AddComponent<BudgetObjective>();
+        budget.settings = Resources.LoadAll<ObjectiveSettings>("Objectives").First();
+        budget.objectiveTemplate = EngineHost.Prefab("BudgetObjectiveRow", prefab =>
+        {
+            var row = prefab.AddComponent<ObjectiveBudgetTemplate>();
+            row.toggleObjective = Add<Toggle>(prefab.transform, "BudgetIsObjective");
+            row.toggleMedal = Add<Toggle>(prefab.transform, "BudgetIsMedal");
+            row.label = Label(prefab.transform, "Label", "");
+            row.icon = Icon(prefab.transform, "Icon");
+            row.tooltip = prefab.AddComponent<MouseOverTooltip>();
+            row.tooltip.tooltipText = Tooltip(prefab.transform);
+            row.input = Add<InputField>(prefab.transform, "BudgetInput");
+            row.input.textComponent = Label(row.input.transform, "Text", "");
+            row.plus = Button(prefab.transform, "BudgetPlus", "+", null);
+            row.minus = Button(prefab.transform, "BudgetMinus", "-", null);
+        }).GetComponent<ObjectiveBudgetTemplate>();
 
         // The load and save dialogs.
         popups.loadDialogPrefab = EngineHost.Prefab("LoadDialog", prefab =>

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using CarriedAway.Core;
+using CarriedAway.Objectives;
 using CarriedAway.Sandbox;
 using CarriedAway.TerrainGeneration;
 using UnityEngine;
@@ -75,7 +76,7 @@ public class MapEditorTests
     }
 
     [Fact]
-    public void LevelSettingsTakeNamePresetsAndMapItemCaps()
+    public void LevelSettingsTakeNamePresetsCapsAndObjectives()
     {
         TestGame.Start();
         TestGame.Run(NewMap);
@@ -86,6 +87,10 @@ public class MapEditorTests
         Assert.NotEqual(before.meshSettings, settings.meshSettings);
         Assert.NotEqual(before.styleSettings, settings.styleSettings);
         Assert.Equal(1, MapItemResourceManager.GetResourceAmount(MapItemType.foundation01));
+        TestGame.Run("ui ObjectivesButton;ui BudgetPlus;ui BudgetPlus;ui SaveButton;ui BudgetMinus");
+        Assert.Equal(100, BudgetObjective.TotalBudget);
+        TestGame.Run("ui LoadButton;ui Peak.json;ui LoadDialogButton2;ui ObjectivesButton");
+        Assert.Equal(200, BudgetObjective.TotalBudget);
         TestGame.Run(ToMenu);
         Assert.Contains("\"maxMapItemResources\":[{\"type\":5001,\"amount\":1}]", File.ReadAllText(SaveFile("Peak")));
         Assert.Equal(0, EngineHost.exceptionCount);
