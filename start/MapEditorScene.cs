@@ -109,6 +109,8 @@ public static class MapEditorScene
             var row = prefab.AddComponent<ObjectiveBudgetTemplate>();
             row.toggleObjective = Add<Toggle>(prefab.transform, "BudgetIsObjective");
             row.toggleMedal = Add<Toggle>(prefab.transform, "BudgetIsMedal");
+            row.toggleObjective.onValueChanged.HostAddPersistentListener(row, nameof(ObjectiveTemplate.UpdateObjectives));
+            row.toggleMedal.onValueChanged.HostAddPersistentListener(row, nameof(ObjectiveTemplate.UpdateObjectives));
             row.label = Label(prefab.transform, "Label", "");
             row.icon = Icon(prefab.transform, "Icon");
             row.tooltip = prefab.AddComponent<MouseOverTooltip>();

@@ -87,8 +87,9 @@ public class MapEditorTests
         Assert.NotEqual(before.meshSettings, settings.meshSettings);
         Assert.NotEqual(before.styleSettings, settings.styleSettings);
         Assert.Equal(1, MapItemResourceManager.GetResourceAmount(MapItemType.foundation01));
-        TestGame.Run("ui ObjectivesButton;ui BudgetPlus;ui BudgetPlus;ui SaveButton;ui BudgetMinus");
+        TestGame.Run("ui ObjectivesButton;ui BudgetIsObjective;ui BudgetPlus;ui BudgetPlus;ui SaveButton;ui BudgetMinus");
         Assert.Equal(100, BudgetObjective.TotalBudget);
+        Assert.True(Resources.FindObjectsOfTypeAll<BudgetObjective>()[0].isObjective);
         TestGame.Run("ui LoadButton;ui Peak.json;ui LoadDialogButton2;ui ObjectivesButton");
         Assert.Equal(200, BudgetObjective.TotalBudget);
         TestGame.Run(ToMenu);

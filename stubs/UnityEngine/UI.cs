@@ -22,13 +22,13 @@ namespace UnityEngine.UI {
   // listeners added at run time, as in Unity.
   public class Button : Selectable, IPointerClickHandler {
     public class ButtonClickedEvent : UnityEvent {}
-    public ButtonClickedEvent onClick {get;} = new ButtonClickedEvent();
+    public ButtonClickedEvent onClick {get; private set;} = new ButtonClickedEvent();
     public void OnPointerClick(PointerEventData e) { if (IsActive() && IsInteractable()) onClick.Invoke(); }
   }
   public class Toggle : Selectable, IPointerClickHandler {
     public class ToggleEvent : UnityEvent<bool> {}
     bool on; ToggleGroup toggleGroup;
-    public ToggleEvent onValueChanged {get;} = new ToggleEvent();
+    public ToggleEvent onValueChanged {get; private set;} = new ToggleEvent();
     public ToggleGroup group { get => toggleGroup; set { toggleGroup = value; if (value != null && on && IsActive()) value.NotifyToggleOn(this); } }
     // As in Unity: turning on turns the rest of the group off, and in a group that may not be all off the last one stays on.
     // onValueChanged fires whenever the value is set to something new.
@@ -48,7 +48,7 @@ namespace UnityEngine.UI {
   public class Slider : Selectable {
     public class SliderEvent : UnityEvent<float> {}
     float current, min, max = 1;
-    public SliderEvent onValueChanged {get;} = new SliderEvent();
+    public SliderEvent onValueChanged {get; private set;} = new SliderEvent();
     // Kept within the range (also when the range changes); onValueChanged fires when the value changes.
     public float value { get => current; set => Set(value); }
     public float minValue { get => min; set { min = value; Set(current); } } public float maxValue { get => max; set { max = value; Set(current); } }
@@ -60,7 +60,7 @@ namespace UnityEngine.UI {
     public enum ContentType { Standard, Autocorrected, IntegerNumber }
     public class SubmitEvent : UnityEvent<string> {} public class OnChangeEvent : UnityEvent<string> {}
     string current = "";
-    public SubmitEvent onEndEdit {get;} = new SubmitEvent(); public OnChangeEvent onValueChanged {get;} = new OnChangeEvent();
+    public SubmitEvent onEndEdit {get; private set;} = new SubmitEvent(); public OnChangeEvent onValueChanged {get; private set;} = new OnChangeEvent();
     public int characterLimit {get;set;} public ContentType contentType {get;set;} public Graphic placeholder {get;set;} public Text textComponent {get;set;}
     public bool isFocused {get; private set;}
     // As in Unity: cut to the character limit, integer fields keep digits and a leading '-'; onValueChanged fires.
@@ -92,7 +92,7 @@ namespace UnityEngine.UI {
     public class DropdownEvent : UnityEvent<int> {}
     int current;
     public List<OptionData> options {get; private set;} = new List<OptionData>();
-    public Text captionText {get;set;} public DropdownEvent onValueChanged {get;} = new DropdownEvent();
+    public Text captionText {get;set;} public DropdownEvent onValueChanged {get; private set;} = new DropdownEvent();
     // As in Unity: kept within the options; when it changes the caption shows the chosen option and onValueChanged fires.
     public int value { get => current; set { if (value == current || options.Count == 0) return; current = Mathf.Clamp(value, 0, options.Count - 1); RefreshShownValue(); onValueChanged.Invoke(current); } }
     public void RefreshShownValue() { if (captionText != null) captionText.text = options.Count > 0 ? options[Mathf.Clamp(current, 0, options.Count - 1)].text ?? "" : ""; }
