@@ -6,6 +6,7 @@ using CarriedAway.Core;
 using CarriedAway.Highlighting;
 using CarriedAway.InputControls;
 using CarriedAway.Lang;
+using CarriedAway.Sandbox;
 using CarriedAway.Selection;
 using CarriedAway.UI;
 using UnityEngine;
@@ -122,13 +123,19 @@ public class ControlsTests
         Done();
     }
 
-    // Hovering a built plank outlines it (ObjectHighlighter) with the building cursor; once the selection box has
-    // gathered the parts, the box around the object under the mouse (UISelection) shows, and goes when the mouse leaves.
+    // Hovering a placed tree lights its emission until the mouse leaves. In the builder, hovering a built plank outlines
+    // it (ObjectHighlighter) with the building cursor; once the selection box has gathered the parts, the box around the
+    // object under the mouse (UISelection) shows, and goes when the mouse leaves.
     [Fact]
-    public void HoveringAPartOutlinesItAndFramesIt()
+    public void HoveringItemsAndPartsHighlightsThem()
     {
         TestGame.Start();
-        TestGame.Run("ui SandboxButton;frames 75;ui MapItemMaxPlus;key Tab;frames 30;ui MapItemButton;world 5 10;key Mouse0");
+        TestGame.Run("ui SandboxButton;frames 110;ui Tree;world 5 2;key Mouse0;key Escape;world 5 0.15");
+        var tree = Assert.Single(BuildEditMode.allItems).GetComponent<Renderer>().material;
+        Assert.True(tree.IsKeywordEnabled("_EMISSION"));
+        TestGame.Run("world 20 20");
+        Assert.False(tree.IsKeywordEnabled("_EMISSION"));
+        TestGame.Run("ui MapItemMaxPlus;key Tab;frames 30;ui MapItemButton;world 5 10;key Mouse0");
         TestGame.Run("ui PlankTool;world 5 1;down Mouse0;world 7 3;up Mouse0;world 6 2");
         Assert.True(ObjectHighlighter.instance.GetComponent<LineRenderer>().enabled);
         Assert.Equal("Building", Cursor.texture.name);

@@ -54,7 +54,8 @@ namespace UnityEngine {
     internal Renderer owner; // the renderer this copy was made for by Renderer.material(s)
     Dictionary<string, Color> colors = new(); Dictionary<string, float> floats = new(); Dictionary<string, Texture> textures = new();
     Dictionary<string, Vector2> textureScales = new(), textureOffsets = new(); HashSet<string> keywords = new();
-    public Material(Shader s) { shader = s; name = s != null ? s.name : ""; colors["_Color"] = Color.white; }
+    // A new material has its shader's colours: the Standard shader's also has an emission colour (black).
+    public Material(Shader s) { shader = s; name = s != null ? s.name : ""; colors["_Color"] = Color.white; if (name == "Standard") colors["_EmissionColor"] = Color.black; }
     public Material(Material m) { shader = m.shader; name = m.name; renderQueue = m.renderQueue; colors = new(m.colors); floats = new(m.floats); textures = new(m.textures); textureScales = new(m.textureScales); textureOffsets = new(m.textureOffsets); keywords = new(m.keywords); }
     public Shader shader {get;} public int renderQueue {get;set;} = 2000;
     public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
