@@ -119,6 +119,7 @@ public static class BuilderScene
             item.graphType = graph;
             item.properties = Resources.LoadAll<GraphItemProperties>("Builder").First(p => p.name == name);
             item.objectInteraction = prefab.AddComponent<ObjectInteraction>();
+            item.objectInteraction.type = ItemType.graphItem;
             item.label = new StringSet.LanguageKey(name.ToLowerInvariant(), "parts");
         });
     }

@@ -159,7 +159,7 @@ public static class MapEditorScene
             mapItem.type = type;
             mapItem.category = category;
             mapItem.languageKey = new StringSet.LanguageKey(name.ToLowerInvariant(), "items");
-            item.AddComponent<ObjectInteraction>();
+            item.AddComponent<ObjectInteraction>().selectionColour = Color.yellow;
             var cube = new Mesh { vertices = new[] { new Vector3(-0.5f, 0, -0.5f), new Vector3(0.5f, 1, 0.5f) } };
             cube.RecalculateBounds();
             item.AddComponent<MeshFilter>().sharedMesh = cube;
