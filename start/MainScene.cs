@@ -169,7 +169,7 @@ public static class MainScene
         var modes = Root("GameModeManager").AddComponent<GameModeManager>();
         var mapEditor = Root("MapEditor").AddComponent<MapEditor>();
         mapEditor.type = GameModeType.MapEditor;
-        mapEditor.mainMenuMap = Asset<MapSave>("MainMenu", "MainMenu");
+        mapEditor.mainMenuMap = Resources.HostLoadAsset<MapSave>("Scene/MainMenu.MapSave.json");
         mapEditor.foreground = foreground;
         mapEditor.backgroundMountains = mountains;
         mapEditor.pisteMap = pisteMap;

@@ -67,6 +67,23 @@ public class ControlsTests
         Done();
     }
 
+    // Clearing the save data through the yes/no dialog takes back a level's completion, on disk too.
+    [Fact]
+    public void ClearDataResetsTheLevels()
+    {
+        TestGame.Start();
+        var level = Resources.LoadAll<MapSave>("Levels").First();
+        level.LevelComplete();
+        TestGame.Run("ui OptionsButton;ui OtherButton;ui ClearDataButton;ui YesButton;ui CancelButton");
+        Assert.False(level.completed);
+        var reloaded = ScriptableObject.CreateInstance<MapSave>();
+        level.completed = true;
+        reloaded.LoadFromDisk(level.folderName, level.saveName);
+        Assert.False(reloaded.completed);
+        level.completed = false;
+        Done();
+    }
+
     // The main menu's screen settings: a resolution and a quality level, applied and saved.
     [Fact]
     public void MenuScreenSettingsApplyAndSave()

@@ -251,6 +251,12 @@ namespace UnityEngine {
     static readonly Dictionary<string, ScriptableObject> loaded = new Dictionary<string, ScriptableObject>();
     public static string folder = Path.Combine(AppContext.BaseDirectory, "Resources");
     public static void HostRegister(string path, Object asset) => registered.Add((path ?? "", asset));
+    // An asset the scene refers to directly (not under Resources, so LoadAll does not find it): a JSON file in the output folder.
+    public static T HostLoadAsset<T>(string file) where T : ScriptableObject
+    {
+      var so = ScriptableObject.CreateInstance<T>(); so.name = Path.GetFileName(file).Split('.')[0];
+      JsonUtility.FromJsonOverwrite(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, file)), so); return so;
+    }
     public static T[] LoadAll<T>(string p) where T : Object => LoadAll(p, typeof(T)).Cast<T>().ToArray();
     public static Object[] LoadAll(string p, Type t)
     {
@@ -391,14 +397,15 @@ namespace UnityEngine {
           if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (all || IsEngine(x) || ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && Serializable(f.FieldType)))) yield return f;
     }
     // As Unity's loader does for a new component or asset: serialized fields of serializable class types, arrays and lists are never null.
-    internal static void InitSerialized(object o)
+    internal static void InitSerialized(object o, int depth = 0)
     {
+      if (depth > 7) return;
       foreach (var f in Fields(o.GetType(), false))
       {
         var t = f.FieldType;
         if (f.GetValue(o) != null || t == typeof(string) || t.IsValueType || typeof(Object).IsAssignableFrom(t) || IsEngine(f.DeclaringType)) continue;
         if (t.IsArray) f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
-        else if (!t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null) f.SetValue(o, Activator.CreateInstance(t));
+        else if (!t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null) { var n = Activator.CreateInstance(t); InitSerialized(n, depth + 1); f.SetValue(o, n); }
       }
     }
     static bool Serializable(Type t)

@@ -59,7 +59,8 @@ namespace UnityEngine {
       return t.IsPrimitive||t.IsEnum||t==typeof(string)||(t.IsDefined(typeof(SerializableAttribute), false)&&!t.IsAbstract&&!t.ContainsGenericParameters
         &&!typeof(Object).IsAssignableFrom(t)&&!typeof(Delegate).IsAssignableFrom(t)&&t.Namespace?.StartsWith("System")!=true);
     }
-    static object Create(Type t)=>t.IsValueType||t.GetConstructor(BindingFlags.Instance|BindingFlags.Public|BindingFlags.NonPublic, Type.EmptyTypes)!=null ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
+    // A new object's serialized lists and nested objects are never null, as with Unity's serializer.
+    static object Create(Type t){ object o=t.IsValueType||t.GetConstructor(BindingFlags.Instance|BindingFlags.Public|BindingFlags.NonPublic, Type.EmptyTypes)!=null ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t); if(!t.IsValueType) Cloner.InitSerialized(o); return o; }
 
     static void WriteObject(Utf8JsonWriter w, object obj, Type type, int depth) {
       w.WriteStartObject(); foreach(FieldInfo f in Fields(type)){ w.WritePropertyName(f.Name); WriteValue(w, f.GetValue(obj), f.FieldType, depth); } w.WriteEndObject();
