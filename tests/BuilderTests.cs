@@ -46,4 +46,20 @@ public class BuilderTests
         TestGame.Run(ToMenu);
         Assert.Equal(0, EngineHost.exceptionCount);
     }
+
+    // A snapshot loaded after Clear, then over the construction, joins its links to the new foundation map item, not to
+    // the old one that is destroyed at the frame's end; the save made on leaving keeps the foundation's place.
+    [Fact]
+    public void ALoadedSnapshotKeepsTheFoundation()
+    {
+        TestGame.Start();
+        TestGame.Run(ToBuilder + ";" + PlaceFoundation + ";ui PlankTool;world 5 1;down Mouse0;world 7 3;up Mouse0");
+        TestGame.Run("ui SnapshotButton;ui SnapshotName;type kept;ui SaveSnapshotButton;ui ClearButton;ui LoadSnapshotButton;ui LoadSnapshotButton;frames 2");
+        Assert.IsType<Foundation>(Graph.links[0].node1);
+        Assert.True(Graph.links[0].node1);
+        TestGame.Run("ui DeleteSnapshotButton;key Tab;frames 5");
+        Assert.True(Vector2.Distance(new Vector2(5, 1), MapEditor.currentMapSave.levelSave.graphSave.links[0].node1.position) < 0.01f);
+        TestGame.Run(ToMenu);
+        Assert.Equal(0, EngineHost.exceptionCount);
+    }
 }

@@ -558,6 +558,9 @@ namespace CarriedAway.Builder{
         {
             foreach (MapItem mi in mapItems)
             {
+                // Out of the scene at once (Destroy waits for the frame's end), so a graph load in this frame finds
+                // only the new anchors.
+                mi.gameObject.SetActive(false);
                 mi.Delete();
             }
 
