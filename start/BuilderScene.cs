@@ -38,7 +38,8 @@ public static class BuilderScene
             Part<Wheel>("Wheel", GraphItemType.Wheel, GraphType.Tower, 0.6f),
         });
 
-        // The part buttons and the editing buttons (a scene's inspector wiring of InGameEditor's public methods).
+        // The part buttons (the parts with a key binding: bolts come with the links, anchors are foundation map items)
+        // and the editing buttons (a scene's inspector wiring of InGameEditor's public methods).
         var canvas = builder.GetComponentInChildren<Canvas>(true).transform;
         var parts = new GameObject("PartButtons").AddComponent<RectTransform>();
         parts.SetParent(canvas, false);
@@ -46,8 +47,7 @@ public static class BuilderScene
         {
             ("Plank", GraphItemType.Plank, GraphType.Tower), ("Log", GraphItemType.Log, GraphType.Tower),
             ("Rope", GraphItemType.Rope, GraphType.Tower), ("Support", GraphItemType.Support, GraphType.Tower),
-            ("Wheel", GraphItemType.Wheel, GraphType.Tower), ("Bolt", GraphItemType.Bolt, GraphType.Tower),
-            ("Foundation", GraphItemType.Foundation, GraphType.Tower), ("Jump", GraphItemType.Jump, GraphType.Jump),
+            ("Wheel", GraphItemType.Wheel, GraphType.Tower), ("Jump", GraphItemType.Jump, GraphType.Jump),
         })
             PartButton(parts, name + "Tool", type, graph);
         foreach (var (name, action) in new (string, UnityAction)[]
@@ -58,6 +58,9 @@ public static class BuilderScene
             ("FlipHorizontal", () => builder.Flip(true)), ("FlipVertical", () => builder.Flip(false)),
         })
             Button(canvas, name + "Button", name, action);
+        // The grid's icon in the builder is its toggle button (the choice is kept in PlayerPrefs "grid").
+        var grid = map.GetComponentInChildren<Grid>(true);
+        grid.builderToggle.gameObject.AddComponent<Button>().onClick.AddListener(grid.toggle);
         var select = Button(canvas, "SelectButton", "Select", null);
         select.gameObject.AddComponent<Image>().raycastTarget = false;
         select.gameObject.AddComponent<SelectionTool>();

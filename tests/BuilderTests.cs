@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using CarriedAway.Builder;
 using CarriedAway.Sandbox;
@@ -59,6 +60,59 @@ public class BuilderTests
         Assert.True(Graph.links[0].node1);
         TestGame.Run("ui DeleteSnapshotButton;key Tab;frames 5");
         Assert.True(Vector2.Distance(new Vector2(5, 1), MapEditor.currentMapSave.levelSave.graphSave.links[0].node1.position) < 0.01f);
+        TestGame.Run(ToMenu);
+        Assert.Equal(0, EngineHost.exceptionCount);
+    }
+    // With the grid on (PlayerPrefs "grid" 0) a dragged joint ends on the nearest grid point; its toggle turns snapping
+    // off and saves 1. With the jump tool, a press on the ground marker fixes a jump bolt on the slope.
+    [Fact]
+    public void JointsSnapToTheGridAndJumpsStartOnTheGround()
+    {
+        TestGame.Start();
+        TestGame.Run(ToBuilder + ";" + PlaceFoundation + ";ui PlankTool;world 5 1;down Mouse0;world 7.3 3.2;up Mouse0");
+        Assert.Contains(Graph.nodes, node => node.position == new Vector2(7, 3));
+        TestGame.Run("ui GridToggleBuilder;world 7 3;down Mouse0;world 8.6 4.3;up Mouse0");
+        Assert.Equal(1, PlayerPrefs.GetInt("grid"));
+        Assert.Contains(Graph.nodes, node => Vector2.Distance(node.position, new Vector2(8.6f, 4.3f)) < 0.01f);
+        TestGame.Run("ui GridToggleBuilder;ui JumpTool;world 12 0.5");
+        Vector3 marker = SurfaceBuilder.instance.marker.transform.position;
+        TestGame.Run(FormattableString.Invariant($"mouse {marker.x} {marker.y};down Mouse0;world 14 2;up Mouse0"));
+        var jump = Assert.Single(Graph.links.OfType<Jump>());
+        Assert.True(jump.node1 is JumpNode && jump.node1.isFixed && Mathf.Abs(jump.node1.position.y) < 0.5f);
+        TestGame.Run(ToMenu);
+        Assert.Equal(0, EngineHost.exceptionCount);
+    }
+
+    // Selected joints dragged with the right button move together; a second drag cancelled with Escape puts them back.
+    [Fact]
+    public void SelectedJointsAreMovedTogetherOrPutBack()
+    {
+        TestGame.Start();
+        TestGame.Run(ToBuilder + ";" + PlaceFoundation + ";ui PlankTool;world 5 1;down Mouse0;world 7 3;up Mouse0;world 7 3;down Mouse0;world 9 3;up Mouse0");
+        TestGame.Run("ui SelectButton;world 6.5 2.5;down Mouse0;world 9.5 3.5;up Mouse0;world 7 3;down Mouse1;world 6 3;up Mouse1");
+        Assert.Contains(Graph.nodes, node => node.position == new Vector2(8, 3));
+        TestGame.Run("ui SelectButton;world 5.5 2.5;down Mouse0;world 8.5 3.5;up Mouse0;world 6 3;down Mouse1;world 5 3");
+        Assert.Contains(Graph.nodes, node => node.position == new Vector2(7, 3));
+        TestGame.Run("key Escape;up Mouse1");
+        Assert.Contains(Graph.nodes, node => node.position == new Vector2(8, 3));
+        Assert.DoesNotContain(Graph.nodes, node => node.position == new Vector2(7, 3));
+        TestGame.Run(ToMenu);
+        Assert.Equal(0, EngineHost.exceptionCount);
+    }
+
+    // Cut takes the selected plank away (its bolt shared with another plank stays) and pastes it where clicked.
+    [Fact]
+    public void ACutPlankIsPastedElsewhere()
+    {
+        TestGame.Start();
+        TestGame.Run(ToBuilder + ";" + PlaceFoundation + ";ui PlankTool;world 5 1;down Mouse0;world 7 3;up Mouse0;world 7 3;down Mouse0;world 9 3;up Mouse0");
+        TestGame.Run("ui SelectButton;world 7.5 2.5;down Mouse0;world 9.5 3.5;up Mouse0;ui CutButton");
+        Assert.Single(Graph.links);
+        TestGame.Run("world 3 6;key Mouse0;key Mouse1");
+        Assert.Equal(2, Graph.links.Count);
+        Assert.Contains(Graph.nodes, node => node.position == new Vector2(7, 3));
+        Assert.Contains(Graph.nodes, node => node.position == new Vector2(4, 6));
+        Assert.DoesNotContain(Graph.nodes, node => node.position == new Vector2(9, 3));
         TestGame.Run(ToMenu);
         Assert.Equal(0, EngineHost.exceptionCount);
     }
