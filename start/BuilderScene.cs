@@ -28,6 +28,9 @@ public static class BuilderScene
         jump.GetComponent<Jump>().secondaryCollider = Child(jump, "SecondaryCollider").AddComponent<BoxCollider2D>();
         var foundation = Part<Foundation>("Foundation", GraphItemType.Foundation, GraphType.Tower, 0.4f);
         FoundationRenderers(foundation);
+        // Wheels are on the layer the manual ropes sweep for the wheels they wrap around.
+        var wheel = Part<Wheel>("Wheel", GraphItemType.Wheel, GraphType.Tower, 0.6f);
+        wheel.layer = LayerMask.NameToLayer("entities");
         map.GetComponentInChildren<ResourceManager>(true).resources.AddRange(new[]
         {
             bolt, jumpBolt, jump, foundation,
@@ -35,7 +38,7 @@ public static class BuilderScene
             Part<Plank>("Log", GraphItemType.Log, GraphType.Tower, 0),
             Part<Plank>("Rope", GraphItemType.Rope, GraphType.Tower, 0),
             Part<Plank>("Support", GraphItemType.Support, GraphType.Tower, 0),
-            Part<Wheel>("Wheel", GraphItemType.Wheel, GraphType.Tower, 0.6f),
+            wheel,
         });
 
         // The part buttons (the parts with a key binding: bolts come with the links, anchors are foundation map items)

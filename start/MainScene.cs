@@ -300,6 +300,7 @@ public static class MainScene
         OptionsScene.Build(Root, input, managers.GetComponent<CursorManager>(), home, mainMenu.homeScreenButtons.transform);
 
         BuilderScene.Build(managers, map.transform, builder, levelSettings, mapItemEditor);
+        LiftScene.Build();
 
         foreach (var root in roots)
         {

@@ -236,8 +236,8 @@ namespace CarriedAway.Builder
 			mWheels = new List<ManualRopeWheel>();
 			mLines = new List<ManualRopeLine>();
 
-			// Build mode events are wired in Awake and never removed, so they still arrive while
-			// the object is disabled. BuildModeDirty instead follows enable and disable.
+			// Build mode events are wired in Awake and removed only in OnDestroy, so they still
+			// arrive while the object is disabled. BuildModeDirty instead follows enable and disable.
 			EventManager.StartListening(GameEvent.BuildModeEntering, buildModeEntering);
 			EventManager.StartListening(GameEvent.BuildModeExiting, buildModeExiting);
 
@@ -250,6 +250,12 @@ namespace CarriedAway.Builder
 		private void OnEnable()
 		{
 			EventManager.StartListening(GameEvent.BuildModeDirty, wheelsChanged);
+		}
+
+		private void OnDestroy()
+		{
+			EventManager.StopListening(GameEvent.BuildModeEntering, buildModeEntering);
+			EventManager.StopListening(GameEvent.BuildModeExiting, buildModeExiting);
 		}
 
 		private void OnDisable()

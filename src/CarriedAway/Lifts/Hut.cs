@@ -29,6 +29,14 @@ namespace CarriedAway.Lifts
             // Huts placed in builder mode count as player-made; only those stay selectable in
             // build mode.
             userCreated = GameModeManager.CurrentGameModeType == GameModeType.Builder;
+            LiftManager.AddHut(this);
+        }
+
+        protected virtual void OnDestroy()
+        {
+            LiftManager.RemoveHut(this);
+            EventManager.StopListening(GameEvent.BuildModeEntering, onBuildEnter);
+            EventManager.StopListening(GameEvent.MapEditorEntering, onMapEditorEnter);
         }
 
         public virtual void Init()
