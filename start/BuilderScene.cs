@@ -80,7 +80,7 @@ public static class BuilderScene
             prefab.AddComponent<UIAnchor>();
             Tooltip(prefab);
         });
-        Resources.HostRegister("Builder/Foundation", EngineHost.Prefab("FoundationItem", prefab =>
+        Resources.HostRegister("MapItems/Foundation", EngineHost.Prefab("FoundationItem", prefab =>
         {
             prefab.AddComponent<MeshRenderer>().sharedMaterial = Blank();
             prefab.AddComponent<ObjectInteraction>();

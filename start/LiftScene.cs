@@ -36,12 +36,12 @@ public static class LiftScene
 
         startHut = HutItem<StartHut>("StartHut", MapItemType.startHut, category, hut =>
         {
-            hut.handleStartOffset = new Vector3(1, 0, 0);
+            hut.handleStartOffset = new Vector3(2, 0, 0);
             var lift = hut.lift = Child(hut.gameObject, "Lift").AddComponent<Lift>();
             lift.startHut = hut;
             lift.settings = liftSettings;
             lift.ropeType = RopeType.Manual;
-            var rope = lift.rope = Child(lift.gameObject, "MotorRope").AddComponent<MotorRope>();
+            var rope = lift.rope = Child(lift.gameObject, "Rope").AddComponent<MotorRope>();
             rope.ropeSettings = ropeSettings;
             rope.mStartHut = hut;
             var line = Child(lift.gameObject, "ManualRope").AddComponent<LineRenderer>();
@@ -53,11 +53,12 @@ public static class LiftScene
             manualRope.ropeSettings = ropeSettings;
             manualRope.ropeHandlePrefab = ropeHandle;
         });
-        endHut = HutItem<EndHut>("EndHut", MapItemType.endHut, category, hut => { });
+        // The rope arrives at the end hut from the left.
+        endHut = HutItem<EndHut>("EndHut", MapItemType.endHut, category, hut => hut.exitTransform.localPosition = new Vector3(-2, 2, 0));
     }
 
     // A hut map item, never scaled (only flipped): picked like the map editor's items (a unit box on the mapItemCollider layer), its motor (a slider
-    // joint on a kinematic body) and its rope exit one unit up; placing or loading one tells the rope handles (LiftEdited).
+    // joint on a kinematic body) two units up and its rope exit beside it; placing or loading one tells the rope handles (LiftEdited).
     static GameObject HutItem<T>(string name, MapItemType type, MapItemCategory category, System.Action<T> wire) where T : Hut
     {
         var prefab = EngineHost.Prefab(name, item =>
@@ -77,12 +78,12 @@ public static class LiftScene
             item.layer = LayerMask.NameToLayer("mapItemCollider");
             var hut = item.AddComponent<T>();
             var motor = Child(item, "Motor");
-            motor.transform.localPosition = new Vector3(0, 1, 0);
+            motor.transform.localPosition = new Vector3(0, 2, 0);
             motor.AddComponent<Rigidbody2D>().isKinematic = true;
             hut.motor = motor.AddComponent<SliderJoint2D>();
             hut.motorTransform = motor.transform;
             hut.exitTransform = Child(item, "Exit").transform;
-            hut.exitTransform.localPosition = new Vector3(0, 1, 0);
+            hut.exitTransform.localPosition = new Vector3(2, 2, 0);
             wire(hut);
         });
         Resources.HostRegister("MapItems/" + name, prefab);
