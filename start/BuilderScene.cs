@@ -28,6 +28,9 @@ public static class BuilderScene
         jump.GetComponent<Jump>().secondaryCollider = Child(jump, "SecondaryCollider").AddComponent<BoxCollider2D>();
         var foundation = Part<Foundation>("Foundation", GraphItemType.Foundation, GraphType.Tower, 0.4f);
         FoundationRenderers(foundation);
+        // Wheels are on the layer the manual ropes sweep for the wheels they wrap around.
+        var wheel = Part<Wheel>("Wheel", GraphItemType.Wheel, GraphType.Tower, 0.6f);
+        wheel.layer = LayerMask.NameToLayer("entities");
         map.GetComponentInChildren<ResourceManager>(true).resources.AddRange(new[]
         {
             bolt, jumpBolt, jump, foundation,
@@ -35,10 +38,11 @@ public static class BuilderScene
             Part<Plank>("Log", GraphItemType.Log, GraphType.Tower, 0),
             Part<Plank>("Rope", GraphItemType.Rope, GraphType.Tower, 0),
             Part<Plank>("Support", GraphItemType.Support, GraphType.Tower, 0),
-            Part<Wheel>("Wheel", GraphItemType.Wheel, GraphType.Tower, 0.6f),
+            wheel,
         });
 
-        // The part buttons and the editing buttons (a scene's inspector wiring of InGameEditor's public methods).
+        // The part buttons (the parts with a key binding: bolts come with the links, anchors are foundation map items)
+        // and the editing buttons (a scene's inspector wiring of InGameEditor's public methods).
         var canvas = builder.GetComponentInChildren<Canvas>(true).transform;
         var parts = new GameObject("PartButtons").AddComponent<RectTransform>();
         parts.SetParent(canvas, false);
@@ -46,8 +50,7 @@ public static class BuilderScene
         {
             ("Plank", GraphItemType.Plank, GraphType.Tower), ("Log", GraphItemType.Log, GraphType.Tower),
             ("Rope", GraphItemType.Rope, GraphType.Tower), ("Support", GraphItemType.Support, GraphType.Tower),
-            ("Wheel", GraphItemType.Wheel, GraphType.Tower), ("Bolt", GraphItemType.Bolt, GraphType.Tower),
-            ("Foundation", GraphItemType.Foundation, GraphType.Tower), ("Jump", GraphItemType.Jump, GraphType.Jump),
+            ("Wheel", GraphItemType.Wheel, GraphType.Tower), ("Jump", GraphItemType.Jump, GraphType.Jump),
         })
             PartButton(parts, name + "Tool", type, graph);
         foreach (var (name, action) in new (string, UnityAction)[]
@@ -58,6 +61,9 @@ public static class BuilderScene
             ("FlipHorizontal", () => builder.Flip(true)), ("FlipVertical", () => builder.Flip(false)),
         })
             Button(canvas, name + "Button", name, action);
+        // The grid's icon in the builder is its toggle button (the choice is kept in PlayerPrefs "grid").
+        var grid = map.GetComponentInChildren<Grid>(true);
+        grid.builderToggle.gameObject.AddComponent<Button>().onClick.AddListener(grid.toggle);
         var select = Button(canvas, "SelectButton", "Select", null);
         select.gameObject.AddComponent<Image>().raycastTarget = false;
         select.gameObject.AddComponent<SelectionTool>();
@@ -74,7 +80,7 @@ public static class BuilderScene
             prefab.AddComponent<UIAnchor>();
             Tooltip(prefab);
         });
-        Resources.HostRegister("Builder/Foundation", EngineHost.Prefab("FoundationItem", prefab =>
+        Resources.HostRegister("MapItems/Foundation", EngineHost.Prefab("FoundationItem", prefab =>
         {
             prefab.AddComponent<MeshRenderer>().sharedMaterial = Blank();
             prefab.AddComponent<ObjectInteraction>();

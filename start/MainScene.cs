@@ -301,6 +301,7 @@ public static class MainScene
 
         BuilderScene.Build(managers, map.transform, builder, levelSettings, mapItemEditor);
         CameraScene.Build(Root);
+        LiftScene.Build();
 
         foreach (var root in roots)
         {
