@@ -170,6 +170,8 @@ namespace CarriedAway.Riders
             {
                 AkSoundEngine.PostEvent("Play_NPC_Impact", gameObject);
             }
+            // The health bar shows what is left (nothing else calls SetHealth).
+            healthBar.SetHealth((float)mHealth / settings.health);
         }
 
         //From our settings, apply the weight to all the body parts

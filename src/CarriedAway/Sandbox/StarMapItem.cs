@@ -1,5 +1,6 @@
 using UnityEngine;
 using CarriedAway.Objectives;
+using CarriedAway.Core;
 
 namespace CarriedAway.Sandbox
 {
@@ -19,6 +20,13 @@ namespace CarriedAway.Sandbox
                 AkSoundEngine.PostEvent("Play_Build_Star", this.gameObject);
             }
             base.OnBeingPlaced(false);
+        }
+
+        // A rider touching the star in the run collects it (nothing else calls StarCollected).
+        void OnTriggerEnter2D(Collider2D col)
+        {
+            if (GameModeManager.CurrentGameModeType == GameModeType.Simulation && col.CompareTag("rider"))
+                CollectStars.StarCollected();
         }
 
         public override void Delete()

@@ -1,0 +1,295 @@
+// The simulation's part of the first scene: the riders' poses and the rider map item (a ragdoll of six limbs on the
+// body), the chairs and rope links the lift makes in a run, the end hut's chair delete zone, the finish (end zone) and
+// star map items, the five objectives with their rows, the level-complete screen with its medals and buttons, the
+// replay capture, and the menu's buttons that open the campaign levels. Settings are JSON under src/Resources/
+// (Riders/, Objectives/, Levels/).
+using System.Linq;
+using CarriedAway.Builder;
+using CarriedAway.Core;
+using CarriedAway.GIF;
+using CarriedAway.Highlighting;
+using CarriedAway.Lang;
+using CarriedAway.Leaderboards;
+using CarriedAway.Lifts;
+using CarriedAway.Objectives;
+using CarriedAway.Riders;
+using CarriedAway.Sandbox;
+using CarriedAway.Simulation;
+using CarriedAway.Tooltip;
+using FlashbackVideoRecorder;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+public static class SimulationScene
+{
+    public static void Build(GameObject managers, GameModeManager modes, InGameEditor builder, SimulationMode simulation, Transform homeButtons)
+    {
+        managers.AddComponent<PoseController>().poses = Resources.LoadAll<Pose>("Riders/Poses").ToList();
+        managers.AddComponent<Leaderboard>();
+        var category = Resources.LoadAll<MapItemCategory>("Lifts").First();
+
+        // The objectives (the budget one comes with the map editor's part); every level names all five.
+        var objectiveRow = EngineHost.Prefab("ObjectiveRow", prefab =>
+        {
+            var row = prefab.AddComponent<ObjectiveTemplate>();
+            row.toggleObjective = Add<Toggle>(prefab.transform, "IsObjective");
+            row.toggleMedal = Add<Toggle>(prefab.transform, "IsMedal");
+            row.toggleObjective.onValueChanged.HostAddPersistentListener(row, nameof(ObjectiveTemplate.UpdateObjectives));
+            row.toggleMedal.onValueChanged.HostAddPersistentListener(row, nameof(ObjectiveTemplate.UpdateObjectives));
+            row.label = Label(prefab.transform, "Label", "");
+            row.icon = Icon(prefab.transform, "Icon");
+            row.tooltip = prefab.AddComponent<MouseOverTooltip>();
+            row.tooltip.tooltipText = MapEditorScene.Tooltip(prefab.transform);
+        }).GetComponent<ObjectiveTemplate>();
+        T Goal<T>(string settings) where T : Objective
+        {
+            var goal = managers.AddComponent<T>();
+            goal.settings = Resources.LoadAll<ObjectiveSettings>("Objectives").First(s => s.name == settings);
+            goal.objectiveTemplate = objectiveRow;
+            return goal;
+        }
+        Goal<RiderToTop>("RiderToTop");
+        Goal<CollectStars>("Stars");
+        var safety = Goal<ObjectiveSafetyTracker>("RiderSafety");
+        safety.listeningEvent = GameEvent.RiderDied;
+        safety.waitingObjective = true;
+        var structure = Goal<ObjectiveSafetyTracker>("Structure");
+        structure.listeningEvent = GameEvent.FirstGraphItemBroken;
+        structure.waitingObjective = true;
+        managers.GetComponent<BudgetObjective>().waitingObjective = true;
+        var objectives = managers.GetComponent<ObjectiveController>();
+        var simulationCanvas = simulation.GetComponentInChildren<Canvas>(true).transform;
+        Button(builder.GetComponentInChildren<Canvas>(true).transform, "ObjectivesBarButton", "Objectives", objectives.ToggleObjectivePanel);
+        Button(simulationCanvas, "ObjectivesBarButton", "Objectives", objectives.ToggleObjectivePanel);
+
+        // The lift's run parts: rope links (no collider: ropes break on objects only when their settings say so) and chairs.
+        var ropeSettings = Resources.LoadAll<RopeSettings>("Lifts").First();
+        ropeSettings.ropeSegmentGameObject = EngineHost.Prefab("RopeLink", prefab =>
+        {
+            prefab.AddComponent<Rigidbody2D>();
+            prefab.AddComponent<HingeJoint2D>();
+            var link = prefab.AddComponent<RopeLink>();
+            link.p1 = Child(prefab, "P1").transform;
+            link.p2 = Child(prefab, "P2").transform;
+            link.chairGrip = Child(prefab, "ChairGrip");
+            link.chairGrip.SetActive(false);
+            Child(prefab, "Sprite").AddComponent<SpriteRenderer>().sharedMaterial = Blank();
+        });
+        // A chair hangs from its link by its top; the rider's body sits on its seat, the upper legs just below.
+        Resources.LoadAll<LiftSettings>("Lifts").First().ropeItem = EngineHost.Prefab("Chair", prefab =>
+        {
+            prefab.tag = "ropeItem";
+            prefab.AddComponent<Rigidbody2D>();
+            var seat = prefab.AddComponent<BoxCollider2D>();
+            seat.isTrigger = true;
+            seat.size = new Vector2(1, 1.5f);
+            var chair = prefab.AddComponent<ChairController>();
+            chair.ropeHingeJoints = new[] { Joint(prefab, new Vector2(0, 1), Vector2.zero) };
+            chair.riderConnections = new[] { Joint(prefab, Vector2.zero, new Vector2(0, 1)), Joint(prefab, new Vector2(0, -0.3f), Vector2.zero) };
+            Child(prefab, "Sprite").AddComponent<SpriteRenderer>().sharedMaterial = Blank();
+        }).GetComponent<ChairController>();
+        // Chairs reaching the end hut leave the rope there (the rope arrives from the left).
+        var deleteZone = EngineHost.Prefab("ChairDeleteZone", zone => Trigger(zone, new Vector2(-1.5f, 1.5f), new Vector2(3, 3)));
+        deleteZone.AddComponent<ChairDeleteZone>();
+        deleteZone.transform.SetParent(LiftScene.endHut.transform, false);
+
+        // The rider: a map item whose placed copy is the template the run clones.
+        var riderSettings = Resources.LoadAll<RiderSettings>("Riders").First();
+        MapItem<RiderItem>("Rider", MapItemType.rider1, category, item =>
+        {
+            item.tag = "rider";
+            item.layer = LayerMask.NameToLayer("rider");
+            item.AddComponent<Rigidbody2D>().isKinematic = true;
+            var body = item.AddComponent<BoxCollider2D>();
+            body.offset = new Vector2(0, 1.2f);
+            body.size = new Vector2(0.5f, 0.8f);
+            Child(item, "DeathParticles").AddComponent<ParticleSystem>();
+            var rider = item.AddComponent<RiderController>();
+            rider.settings = riderSettings;
+            var health = rider.healthBar = Child(item, "HealthBar").AddComponent<HealthBar>();
+            health.transform.localPosition = new Vector3(0, 2.3f, 0);
+            health.initWidth = 1;
+            health.initHeight = 0.1f;
+            BodyPartController Limb(string name, Vector2 at, Vector2 size)
+            {
+                var limb = Child(item, name);
+                limb.transform.localPosition = at;
+                limb.AddComponent<Rigidbody2D>().isKinematic = true;
+                limb.AddComponent<BoxCollider2D>().size = size;
+                var hinge = limb.AddComponent<HingeJoint2D>();
+                hinge.connectedBody = item.GetComponent<Rigidbody2D>();
+                hinge.connectedAnchor = at;
+                hinge.useLimits = true;
+                hinge.limits = new JointAngleLimits2D { min = -90, max = 90 };
+                limb.AddComponent<RelativeJoint2D>().connectedBody = hinge.connectedBody;
+                var part = limb.AddComponent<BodyPartController>();
+                part.riderController = rider;
+                return part;
+            }
+            rider.head = Limb("Head", new Vector2(0, 1.8f), new Vector2(0.4f, 0.4f));
+            rider.upperArms = Limb("UpperArms", new Vector2(0.15f, 1.3f), new Vector2(0.15f, 0.4f));
+            rider.lowerArms = Limb("LowerArms", new Vector2(0.3f, 1.05f), new Vector2(0.15f, 0.4f));
+            rider.upperLegs = Limb("UpperLegs", new Vector2(0, 0.65f), new Vector2(0.2f, 0.5f));
+            rider.lowerLegs = Limb("LowerLegs", new Vector2(0, 0.3f), new Vector2(0.2f, 0.4f));
+            rider.skis = Limb("Skis", new Vector2(0, 0.05f), new Vector2(1.5f, 0.1f));
+        });
+
+        // The finish: a rider passing both gates has reached the top. A star, collected by a rider in the run.
+        MapItem<MapItem>("EndZone", MapItemType.endZone, category, item =>
+        {
+            Trigger(Child(item, "gate1"), new Vector2(0, 0), new Vector2(3, 4)).gameObject.AddComponent<RiderDeleteZone>();
+            var gate2 = Child(item, "gate2");
+            gate2.transform.localPosition = new Vector3(0, -3, 0);
+            Trigger(gate2, Vector2.zero, new Vector2(3, 4)).gameObject.AddComponent<RiderDeleteZone>();
+        });
+        MapItem<StarMapItem>("Star", MapItemType.collectable1, category, item => Trigger(item, new Vector2(0, 1), new Vector2(1, 1)));
+
+        // The level-complete screen: score, medals, trophy, leaderboard and the follow-up buttons.
+        var levelComplete = simulation.levelPassed;
+        var panel = levelComplete.transform;
+        levelComplete.scoreText = Label(panel, "ScoreText", "");
+        levelComplete.levelTypeIcon = Icon(panel, "LevelTypeIcon");
+        levelComplete.levelDifficultyIcon = Icon(panel, "LevelDifficultyIcon");
+        levelComplete.scoreButton = Button(panel, "ScoreButton", "Score", levelComplete.ScoreButton);
+        levelComplete.pistemapButton = Button(panel, "PisteMapButton", "Piste map", modes.ToMainMenu);
+        levelComplete.backToWorkshopButton = Button(panel, "WorkshopBackButton", "Workshop", modes.ToMainMenu);
+        levelComplete.uploadToWorkshopButton = Button(panel, "UploadButton", "Upload", null);
+        Button(panel, "TryAgainButton", "Try again", levelComplete.TryAgainButtonOnClick);
+        Button(panel, "NextLevelButton", "Next level", levelComplete.NextLevelButtonOnClick);
+        Button(panel, "ReplayButton", "Replay", levelComplete.ReplayButton);
+        Button(panel, "HideButton", "Hide", levelComplete.HideButtonOnClick);
+        Button(panel, "NextButton", "Next", levelComplete.NextButton);
+        levelComplete.scorePanel = Node("ScorePanel", panel).gameObject;
+        levelComplete.scorePanel.SetActive(false);
+        levelComplete.replayPanel = Add<GIFRecorderManager>(panel, "ReplayPanel");
+        levelComplete.replayPanel.recorder = Resources.FindObjectsOfTypeAll<FlashbackRecorder>().First();
+        levelComplete.replayPanel.gameObject.SetActive(false);
+        var leaderboard = levelComplete.leaderboard = Add<LeaderboardGO>(levelComplete.scorePanel.transform, "Leaderboard");
+        leaderboard.maxEntries = 10;
+        leaderboard.leaderboardEntryParent = Node("Entries", leaderboard.transform);
+        leaderboard.leaderboardLoadingTemplate = EngineHost.Prefab("Loading", prefab => Label(prefab.transform, "Text", "Loading"));
+        leaderboard.topPercentageText = Label(leaderboard.transform, "TopPercentage", "");
+        leaderboard.leaderboardEntryGOTemplate = EngineHost.Prefab("LeaderboardEntry", prefab =>
+        {
+            var entry = prefab.AddComponent<LeaderboardEntryGO>();
+            entry.background = prefab.AddComponent<Image>();
+            entry.background.raycastTarget = false;
+            entry.rank = Label(prefab.transform, "Rank", "");
+            entry.trophyImage = Icon(prefab.transform, "Trophy");
+            entry.tag = Label(prefab.transform, "Name", "");
+            entry.remainingBudget = Label(prefab.transform, "Score", "");
+        }).GetComponent<LeaderboardEntryGO>();
+        levelComplete.medalPrefab = EngineHost.Prefab("Medal", prefab =>
+        {
+            var medal = prefab.AddComponent<Medal>();
+            medal.icon = prefab.AddComponent<Image>();
+            medal.icon.raycastTarget = false;
+            medal.tooltip = prefab.AddComponent<MouseOverTooltip>();
+            medal.tooltip.tooltipText = MapEditorScene.Tooltip(prefab.transform);
+            medal.anim = prefab.AddComponent<Animator>();
+        }).GetComponent<Medal>();
+        levelComplete.startWaitTime = 0.1f;
+        levelComplete.timeBetweenMedals = 0.1f;
+
+        // Frames of the run saved for the replay, once a second.
+        var replay = Node("Replay", simulation.transform).gameObject.AddComponent<CarriedAway.Replay.Replay>();
+        replay.captureEveryNthFrame = 60;
+        replay.replayTexture = new RenderTexture(512, 256, 0);
+
+        // The campaign levels, opened from the menu (the piste map's part): locked for editing, straight to the builder.
+        foreach (string level in new[] { "Level1", "Level2" })
+        {
+            var save = Resources.LoadAll<MapSave>("Levels").First(s => s.name == level);
+            Button(homeButtons, level + "Button", level, () => MapEditor.instance.Load(save, GameModeType.Builder, true));
+        }
+    }
+
+    // A map item placed from the map editor's Lifts category, picked by a unit box on the mapItemCollider layer.
+    static void MapItem<T>(string name, MapItemType type, MapItemCategory category, System.Action<GameObject> build) where T : MapItem
+    {
+        var prefab = EngineHost.Prefab(name, item =>
+        {
+            var mapItem = item.AddComponent<T>();
+            mapItem.type = type;
+            mapItem.category = category;
+            mapItem.languageKey = new StringSet.LanguageKey(name.Substring(0, 1).ToLowerInvariant() + name.Substring(1), "items");
+            item.AddComponent<ObjectInteraction>().selectionColour = Color.yellow;
+            var cube = new Mesh { vertices = new[] { new Vector3(-0.5f, 0, -0.5f), new Vector3(0.5f, 1, 0.5f) } };
+            cube.RecalculateBounds();
+            item.AddComponent<MeshFilter>().sharedMesh = cube;
+            item.AddComponent<MeshRenderer>().sharedMaterial = Blank();
+            var pick = Child(item, "Pick");
+            pick.layer = LayerMask.NameToLayer("mapItemCollider");
+            pick.AddComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
+            build(item);
+        });
+        Resources.HostRegister("MapItems/" + name, prefab);
+    }
+
+    static HingeJoint2D Joint(GameObject on, Vector2 anchor, Vector2 connectedAnchor)
+    {
+        var joint = on.AddComponent<HingeJoint2D>();
+        joint.anchor = anchor;
+        joint.connectedAnchor = connectedAnchor;
+        joint.enabled = false;
+        return joint;
+    }
+
+    static BoxCollider2D Trigger(GameObject on, Vector2 offset, Vector2 size)
+    {
+        var box = on.AddComponent<BoxCollider2D>();
+        box.isTrigger = true;
+        box.offset = offset;
+        box.size = size;
+        return box;
+    }
+
+    static GameObject Child(GameObject parent, string name)
+    {
+        var child = new GameObject(name);
+        child.transform.SetParent(parent.transform, false);
+        return child;
+    }
+
+    static Transform Node(string name, Transform parent)
+    {
+        var node = new GameObject(name);
+        node.transform.SetParent(parent, false);
+        return node.transform;
+    }
+
+    static T Add<T>(Transform parent, string name) where T : Component
+    {
+        return Node(name, parent).gameObject.AddComponent<T>();
+    }
+
+    static Text Label(Transform parent, string name, string text)
+    {
+        var label = Add<Text>(parent, name);
+        label.text = text;
+        label.raycastTarget = false;
+        return label;
+    }
+
+    static Image Icon(Transform parent, string name)
+    {
+        var icon = Add<Image>(parent, name);
+        icon.raycastTarget = false;
+        return icon;
+    }
+
+    static Button Button(Transform parent, string name, string label, UnityAction action)
+    {
+        var button = Add<Button>(parent, name);
+        Label(button.transform, "Text", label);
+        if (action != null)
+            button.onClick.AddListener(action);
+        return button;
+    }
+
+    static Material Blank()
+    {
+        return new Material(Shader.Find("Standard"));
+    }
+}
