@@ -63,6 +63,11 @@ public static class SimulationScene
         Button(builder.GetComponentInChildren<Canvas>(true).transform, "ObjectivesBarButton", "Objectives", objectives.ToggleObjectivePanel);
         Button(simulationCanvas, "ObjectivesBarButton", "Objectives", objectives.ToggleObjectivePanel);
 
+        // The huts' motors drive the rope's ends in the run, at the motor settings' speed.
+        LiftScene.startHut.GetComponent<Hut>().motor.useMotor = true;
+        LiftScene.endHut.GetComponent<Hut>().motor.useMotor = true;
+        LiftScene.startHut.GetComponentInChildren<MotorRope>(true).MotorSettings = Resources.LoadAll<MotorRopeSettings>("Lifts").First();
+
         // The lift's run parts: rope links (no collider: ropes break on objects only when their settings say so) and chairs.
         var ropeSettings = Resources.LoadAll<RopeSettings>("Lifts").First();
         ropeSettings.ropeSegmentGameObject = EngineHost.Prefab("RopeLink", prefab =>
