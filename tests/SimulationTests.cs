@@ -1,0 +1,103 @@
+using System.IO;
+using System.Linq;
+using CarriedAway.Builder;
+using CarriedAway.Core;
+using CarriedAway.Lifts;
+using CarriedAway.Objectives;
+using CarriedAway.Riders;
+using CarriedAway.Sandbox;
+using CarriedAway.Simulation;
+using UnityEngine;
+using Xunit;
+
+public class SimulationTests
+{
+    const string ToMenu = "key Escape;frames 5;key Escape;ui YesButton;frames 75";
+    // Level 1: the rope handle dragged from the start hut over the slope to the end hut's exit.
+    const string DrawLevel1Lift = "ui Level1Button;frames 75;world -16 2;down Mouse0;world -8 6;world 0 8;up Mouse0";
+
+    static int Posted(string name) => AkSoundEngine.PostedEvents.Count(e => e.Key == name);
+
+    static void Done()
+    {
+        Assert.Equal(GameModeType.MainMenu, GameModeManager.CurrentGameModeType);
+        Assert.Equal(0, EngineHost.exceptionCount);
+    }
+
+    // Level 2 starts its rider inside the finish over a star: the rider reaches the top, the objectives complete, the
+    // level is complete (medals, trophy, progress saved), and Try again goes back to the builder.
+    [Fact]
+    public void ARiderAtTheTopCompletesTheLevel()
+    {
+        TestGame.Start();
+        TestGame.Run("ui Level2Button;frames 75;key Return;frames 120;ui ObjectivesBarButton");
+        Assert.Equal(ObjectiveStatus.Complete, RiderToTop.instance.status);
+        Assert.Equal(ObjectiveStatus.Complete, CollectStars.instance.status);
+        Assert.True(ObjectiveController.levelComplete);
+        var levelComplete = Object.FindObjectOfType<LevelComplete>();
+        Assert.Equal(4, levelComplete.medalPanel.transform.childCount);
+        Assert.True(levelComplete.trophy.activeSelf);
+        Assert.Equal("0", levelComplete.scoreText.text);
+        Assert.Contains("\"completed\":true", File.ReadAllText(Path.Combine(Application.persistentDataPath, "saves", "$Level 2.json")));
+        Assert.Equal("1/1", ObjectiveController.instance.primaryParent.GetComponentsInChildren<ObjectiveTemplate>().First(row => row.objective is RiderToTop).label.text);
+        TestGame.Run("ui TryAgainButton;frames 5");
+        Assert.Equal(GameModeType.Builder, GameModeManager.CurrentGameModeType);
+        Assert.False(levelComplete.gameObject.activeSelf);
+        TestGame.Run("key Escape;ui YesButton;frames 75");
+        MapEditor.currentMapSave.completed = false;
+        Done();
+    }
+
+    // Level 1's lift in the run: the rope is drawn in links and driven, chairs hang from the links, the rider at the
+    // start hut takes a chair; stopping the run clears the rope and chairs and shows the placed rider again.
+    [Fact]
+    public void TheDrawnLiftRunsAndCarriesTheRider()
+    {
+        TestGame.Start();
+        int motorLoops = Posted("Play_Motor_Loop");
+        TestGame.Run(DrawLevel1Lift + ";key Return;frames 40");
+        var lift = Object.FindObjectOfType<Lift>();
+        Assert.True(lift.rope.attachedToMotor);
+        Assert.True(lift.rope.LinkCount > 0);
+        var chairs = Object.FindObjectsOfType<ChairController>();
+        Assert.NotEmpty(chairs);
+        Assert.All(chairs, chair => Assert.NotNull(chair.ropeHingeJoints[0].connectedBody.GetComponent<RopeLink>()));
+        var rider = Assert.Single(Object.FindObjectsOfType<RiderController>());
+        Assert.True(rider.connected);
+        Assert.Equal(rider.rigidBody, ((ChairController)rider.ropeItem).riderConnections[0].connectedBody);
+        Assert.Equal(motorLoops + 1, Posted("Play_Motor_Loop"));
+        TestGame.Run("key Return;frames 5");
+        Assert.Empty(Object.FindObjectsOfType<RopeLink>());
+        Assert.Empty(Object.FindObjectsOfType<ChairController>());
+        Assert.False(Assert.Single(Object.FindObjectsOfType<RiderController>()).connected);
+        TestGame.Run(ToMenu.Substring("key Escape;frames 5;".Length));
+        Done();
+    }
+
+    // A rider placed on a new map: pause, stress view, the rider's flip and pose keys, and a fall from high up that kills
+    // it (its health bar empty, the safety objective failed).
+    [Fact]
+    public void TheRiderObeysKeysAndDiesInAHardFall()
+    {
+        TestGame.Start();
+        TestGame.Run("ui SandboxButton;frames 110;ui Lifts;ui Rider;world 0 2;key Mouse0;key Escape;ui Scenery;key Tab;frames 5;key Return;frames 30");
+        var rider = Assert.Single(Object.FindObjectsOfType<RiderController>());
+        TestGame.Run("key P");
+        Assert.Equal(0, Time.timeScale);
+        TestGame.Run("key P;key I");
+        Assert.Equal(1, Time.timeScale);
+        Assert.Equal(PlayerPrefs.GetInt("forceIndication") == 0, Graph.forceIndication);
+        TestGame.Run("key I;key Y;down UpArrow;frames 2");
+        Assert.True(rider.transform.localScale.x < 0);
+        Assert.Equal(RiderPose.standing, rider.CurrentPose);
+        TestGame.Run("up UpArrow;frames 2");
+        Assert.Equal(RiderPose.resting, rider.CurrentPose);
+        rider.transform.position += new Vector3(0, 40, 0);
+        TestGame.Run("frames 180");
+        Assert.True(rider.isDead);
+        Assert.Equal(0, rider.healthBar.transform.localScale.x);
+        Assert.Equal(ObjectiveStatus.Failed, Object.FindObjectsOfType<ObjectiveSafetyTracker>().First(o => o.listeningEvent == GameEvent.RiderDied).status);
+        TestGame.Run("key Return;frames 5;key Escape;ui YesButton;frames 75");
+        Done();
+    }
+}
