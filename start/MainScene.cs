@@ -370,6 +370,8 @@ public static class MainScene
         {
             var category = prefab.AddComponent<CategoryButton>();
             category.toggleComp = prefab.AddComponent<Toggle>();
+            // The category toggles share the template's group (BuildEditMode.populateBottomBar), so one is on at a time.
+            prefab.AddComponent<ToggleGroup>();
             category.labelText = Label(prefab.transform, "Label", "");
             category.iconImage = Icon(prefab.transform, "Icon");
             prefab.AddComponent<MouseOverTooltip>().tooltipText = MapEditorScene.Tooltip(prefab.transform);

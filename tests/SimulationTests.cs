@@ -18,8 +18,15 @@ public class SimulationTests
 
     static int Posted(string name) => AkSoundEngine.PostedEvents.Count(e => e.Key == name);
 
+    // A new sandbox map keeps the last level's objectives (MapEditor.NewMap resets none), so the levels' are taken back
+    // for the tests that follow.
     static void Done()
     {
+        foreach (var objective in ObjectiveController.Objectives)
+        {
+            objective.isObjective = objective.isMedal = false;
+            objective.SetNumber(0);
+        }
         Assert.Equal(GameModeType.MainMenu, GameModeManager.CurrentGameModeType);
         Assert.Equal(0, EngineHost.exceptionCount);
     }
@@ -40,11 +47,10 @@ public class SimulationTests
         Assert.Equal("0", levelComplete.scoreText.text);
         Assert.Contains("\"completed\":true", File.ReadAllText(Path.Combine(Application.persistentDataPath, "saves", "$Level 2.json")));
         Assert.Equal("1/1", ObjectiveController.instance.primaryParent.GetComponentsInChildren<ObjectiveTemplate>().First(row => row.objective is RiderToTop).label.text);
-        TestGame.Run("ui TryAgainButton;frames 5");
+        TestGame.Run("ui ObjectivesBarButton;ui TryAgainButton;frames 5");
         Assert.Equal(GameModeType.Builder, GameModeManager.CurrentGameModeType);
         Assert.False(levelComplete.gameObject.activeSelf);
         TestGame.Run("key Escape;ui YesButton;frames 75");
-        MapEditor.currentMapSave.completed = false;
         Done();
     }
 
