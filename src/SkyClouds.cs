@@ -22,6 +22,7 @@ public class SkyClouds : SingletonB<SkyClouds>
 
     void Awake()
     {
+        startClouds();
     }
 
     private void startClouds()

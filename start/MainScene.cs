@@ -302,6 +302,7 @@ public static class MainScene
         BuilderScene.Build(managers, map.transform, builder, levelSettings, mapItemEditor);
         CameraScene.Build(Root);
         LiftScene.Build();
+        OnlineScene.Build(Root, managers, mapEditor, mapEditorCanvas, levelComplete, mainMenu);
 
         foreach (var root in roots)
         {

@@ -117,7 +117,9 @@ namespace UnityEngine {
     readonly Task request; byte[] body=new byte[0]; string failure; Texture2D image;
     public WWW(string url){ request=Fetch(url); }
     async Task Fetch(string url) {
-      try { using HttpResponseMessage response=await client.GetAsync(url).ConfigureAwait(false); body=await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false); if(!response.IsSuccessStatusCode) failure=(int)response.StatusCode+" "+response.ReasonPhrase; }
+      // As in Unity, file:// URLs read the local file.
+      try { if (url.StartsWith("file://")) { body=await System.IO.File.ReadAllBytesAsync(new Uri(url).LocalPath).ConfigureAwait(false); return; }
+        using HttpResponseMessage response=await client.GetAsync(url).ConfigureAwait(false); body=await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false); if(!response.IsSuccessStatusCode) failure=(int)response.StatusCode+" "+response.ReasonPhrase; }
       catch(Exception e){ failure=e.Message; }
     }
     public bool isDone=>request.IsCompleted; public override bool keepWaiting=>!request.IsCompleted;

@@ -205,12 +205,9 @@ namespace CarriedAway.Steam
 			System.IO.File.WriteAllBytes(screenshotPath, bytes);
 			Destroy(thumbnail);//We don't need it anymore, so lets destroy it
 
-			//convert to backslash separators
-			tempPath = tempPath.Replace("/", "\\");
-			screenshotPath = screenshotPath.Replace("/", "\\");
-
-			itemEditor.Folder = tempPath;
-			itemEditor.PreviewImage = screenshotPath;
+			//convert to backslash separators (for Steam only: the files are deleted below by their own paths)
+			itemEditor.Folder = tempPath.Replace("/", "\\");
+			itemEditor.PreviewImage = screenshotPath.Replace("/", "\\");
 			itemEditor.Publish();
 			logMessage("Uploading to Steam Workshop...", 10000);
 
