@@ -1,3 +1,4 @@
+using System;
 using Object = UnityEngine.Object;
 using System.Diagnostics;
 using System.IO;
@@ -71,4 +72,112 @@ public class OnlineTests
 
     // The workshop's newest item row (everyone's maps, by date).
     static WorkshopItemResultGO Newest() => Object.FindObjectsOfType<WorkshopItemResultGO>().OrderByDescending(r => r.item.Created).First();
+
+    // A played workshop map's score goes to its board ("<id>-Score"); the results screen's board shows it around the
+    // player with the top line. A map with no board (the menu map) gets no answer: the board keeps its loading row.
+    [Fact]
+    public void AScoreIsSubmittedAndTheBoardShowsItOrKeepsLoading()
+    {
+        TestGame.Start();
+        Publish("Ridge");
+        TestGame.Run("ui WorkshopButton;frames 60;ui MyMapsToggle;frames 5");
+        Assert.True(EventSystem.HostClick(Newest().button.gameObject));
+        TestGame.Run("ui SubscribeButton;frames 5;ui SubscribeButton;frames 120");
+        Leaderboard.SubmitScore();
+        TestGame.Run("frames 5");
+        var board = Resources.FindObjectsOfTypeAll<LeaderboardGO>().First();
+        board.PopulateAroundMe(MapEditor.currentMapSave);
+        TestGame.Run("frames 5");
+        var row = board.leaderboardEntryParent.GetComponentInChildren<LeaderboardEntryGO>(true);
+        Assert.Equal("1", row.rank.text);
+        Assert.Equal(SteamMain.GetUserName(), row.tag.text);
+        Assert.Equal("Top of the leaderboard!", board.topPercentageText.text);
+        TestGame.Run(ToMenu);
+        board.Populate(MapEditor.currentMapSave);
+        TestGame.Run("frames 5");
+        Assert.Equal(new[] { "LeaderboardLoading(Clone)" }, board.leaderboardEntryParent.Cast<Transform>().Select(t => t.name));
+        // The menu came back at the workshop the map was played from.
+        TestGame.Run("ui ReturnToHomescreenButton;frames 60");
+        Done();
+    }
+
+    // A run's stats go to the stats server at its own URL, through the http_proxy setting, when the simulation ends.
+    [Fact]
+    public void ARunsStatsReachTheStatsServer()
+    {
+        TestGame.Start();
+        string folder = Path.Combine(Application.persistentDataPath, "server");
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        string server = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "../../../../stubs/Servers/bin"), "Servers.dll", SearchOption.AllDirectories).First();
+        using var process = Process.Start(new ProcessStartInfo("dotnet", new[] { server, port.ToString(), folder }) { RedirectStandardOutput = true });
+        try
+        {
+            process.StandardOutput.ReadLine();
+            Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
+            TestGame.Run("ui SandboxButton;frames 110;ui LevelNameInput;type Valley;ui ToBuilderButton;frames 5;ui PlayButton;frames 30;ui StopButton;frames 5");
+            string stats = Path.Combine(folder, "stats.txt");
+            for (int wait = 0; wait < 100 && !File.Exists(stats); wait++)
+                System.Threading.Thread.Sleep(50);
+            string sent = File.ReadAllText(stats);
+            Assert.Contains("levelName=Valley", sent);
+            Assert.Contains("deviceID=" + SteamMain.GetUserName(), sent);
+            TestGame.Run(ToMenu);
+        }
+        finally
+        {
+            process.Kill();
+        }
+        Done();
+    }
+
+    // Music plays from the start and changes layer in the menu; menu buttons click; entering the builder plays the
+    // audio manager's pooled clip.
+    [Fact]
+    public void MusicClicksAndPooledClipsPlay()
+    {
+        TestGame.Start();
+        Assert.Contains(AkSoundEngine.PostedEvents, e => e.Key == "Play_Music_Gameplay");
+        TestGame.Run("ui WorkshopButton;frames 60");
+        Assert.Equal("Play_Menu_Click", AkSoundEngine.PostedEvents.Last().Key);
+        TestGame.Run("ui ReturnToHomescreenButton;frames 60;ui SandboxButton;frames 110;key Tab;frames 5");
+        Assert.Contains(Object.FindObjectOfType<AudioManager>().GetComponents<AudioSource>(), source => source.isPlaying && source.clip != null);
+        TestGame.Run("key Tab;frames 5;" + ToMenu);
+        Done();
+    }
+
+    // The options' recording settings reach the recorder; the replay panel saves its frames as a GIF in the recordings
+    // folder; the rider line-up writes one picture a rider.
+    [Fact]
+    public void TheRunIsSavedAsAGifAndRidersPhotographed()
+    {
+        TestGame.Start();
+        TestGame.Run("ui OptionsButton;ui RecorderButton;ui FPSSlider 10;ui RecordTimeSlider 2;ui OkayButton;frames 40");
+        var replay = Resources.FindObjectsOfTypeAll<GIFRecorderManager>().First();
+        Assert.Equal(10, replay.recorder.GetFrameRate());
+        replay.Toggle();
+        TestGame.Run("frames 2");
+        string gif = replay.recorder.createdFiles.Last();
+        Assert.StartsWith(Path.Combine(Application.persistentDataPath, "Recordings"), gif);
+        Assert.Equal("GIF89a", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(gif), 0, 6));
+        replay.ClosePanel();
+        TestGame.Run("ui SandboxButton;frames 110;ui RiderLineUpButton;frames 5");
+        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "rider_1.png")));
+        TestGame.Run(ToMenu);
+        Done();
+    }
+
+    // Clouds are spawned at the start line and drift right.
+    [Fact]
+    public void CloudsDriftAcrossTheSky()
+    {
+        TestGame.Start();
+        var cloud = SkyClouds.instance.GetComponentInChildren<Cloud>();
+        float x = cloud.transform.position.x;
+        TestGame.Run("frames 10");
+        Assert.True(cloud.transform.position.x > x);
+        Done();
+    }
 }
