@@ -368,6 +368,8 @@ public static class MainScene
         {
             var category = prefab.AddComponent<CategoryButton>();
             category.toggleComp = prefab.AddComponent<Toggle>();
+            // The category tabs share the template's group, so one tab is on at a time.
+            prefab.AddComponent<ToggleGroup>();
             category.labelText = Label(prefab.transform, "Label", "");
             category.iconImage = Icon(prefab.transform, "Icon");
             prefab.AddComponent<MouseOverTooltip>().tooltipText = MapEditorScene.Tooltip(prefab.transform);

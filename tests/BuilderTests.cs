@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using CarriedAway.Builder;
+using CarriedAway.Lifts;
 using CarriedAway.Sandbox;
 using UnityEngine;
 using Xunit;
@@ -114,6 +115,25 @@ public class BuilderTests
         Assert.Contains(Graph.nodes, node => node.position == new Vector2(4, 6));
         Assert.DoesNotContain(Graph.nodes, node => node.position == new Vector2(9, 3));
         TestGame.Run(ToMenu);
+        Assert.Equal(0, EngineHost.exceptionCount);
+    }
+    // Huts placed in the map editor; in the builder the rope handle dragged from the start hut over a wheel to the end
+    // hut wraps the wheel and attaches; leaving the builder keeps the rope in the map save and entering loads it back.
+    [Fact]
+    public void TheRopeIsDrawnAroundAWheelToTheEndHut()
+    {
+        TestGame.Start();
+        TestGame.Run(ToBuilder.Replace("key Tab", "frames 35;ui Lifts;ui Start hut;world -3 2;key Mouse0;key Escape;ui End hut;world 15 2;key Mouse0;key Escape;ui Scenery;key Tab"));
+        TestGame.Run(PlaceFoundation + ";ui PlankTool;world 5 1;down Mouse0;world 5 4;up Mouse0;ui WheelTool;world 5 4;key Mouse0");
+        TestGame.Run("world 1 2;down Mouse0;world 3 7;world 13 2;up Mouse0;key Tab;frames 5");
+        var saved = Assert.Single(MapEditor.currentMapSave.levelSave.ropeSaves);
+        Assert.Equal(new Vector3(5, 4), Assert.Single(saved.wheels).position);
+        TestGame.Run("key Tab;frames 30");
+        var rope = Assert.Single(LiftManager.GetStartHuts()).lift.manualRope;
+        Assert.True(rope.RopeHandle.attachedToMotor);
+        Assert.Single(rope.Save().wheels);
+        TestGame.Run(ToMenu);
+        Assert.Empty(LiftManager.GetStartHuts());
         Assert.Equal(0, EngineHost.exceptionCount);
     }
 }
