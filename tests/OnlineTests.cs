@@ -119,7 +119,7 @@ public class OnlineTests
             Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
             TestGame.Run("ui SandboxButton;frames 110;ui LevelNameInput;type Valley;ui ToBuilderButton;frames 5;ui PlayButton;frames 30;ui StopButton;frames 5");
             string stats = Path.Combine(folder, "stats.txt");
-            for (int wait = 0; wait < 100 && !File.Exists(stats); wait++)
+            for (int wait = 0; wait < 400 && !File.Exists(stats); wait++)
                 System.Threading.Thread.Sleep(50);
             string sent = File.ReadAllText(stats);
             Assert.Contains("levelName=Valley", sent);

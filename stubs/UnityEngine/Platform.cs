@@ -113,13 +113,15 @@ namespace UnityEngine {
   public enum CursorMode { Auto }
   // A GET through HttpClient, whose default handler follows the http_proxy setting; as a yield instruction it waits until the answer is in.
   public class WWW : CustomYieldInstruction {
-    static readonly HttpClient client=new HttpClient(new HttpClientHandler());
+    // The standard http_proxy setting, read at each request (the host may set it after the first one).
+    static readonly Dictionary<string, HttpClient> clients=new Dictionary<string, HttpClient>();
+    static HttpClient Client(){ string proxy=Environment.GetEnvironmentVariable("http_proxy")??""; lock(clients){ if(!clients.TryGetValue(proxy, out HttpClient c)) clients[proxy]=c=new HttpClient(new HttpClientHandler{ UseProxy=proxy!="", Proxy=proxy=="" ? null : new System.Net.WebProxy(proxy) }); return c; } }
     readonly Task request; byte[] body=new byte[0]; string failure; Texture2D image;
     public WWW(string url){ request=Fetch(url); }
     async Task Fetch(string url) {
       // As in Unity, file:// URLs read the local file.
       try { if (url.StartsWith("file://")) { body=await System.IO.File.ReadAllBytesAsync(new Uri(url).LocalPath).ConfigureAwait(false); return; }
-        using HttpResponseMessage response=await client.GetAsync(url).ConfigureAwait(false); body=await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false); if(!response.IsSuccessStatusCode) failure=(int)response.StatusCode+" "+response.ReasonPhrase; }
+        using HttpResponseMessage response=await Client().GetAsync(url).ConfigureAwait(false); body=await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false); if(!response.IsSuccessStatusCode) failure=(int)response.StatusCode+" "+response.ReasonPhrase; }
       catch(Exception e){ failure=e.Message; }
     }
     public bool isDone=>request.IsCompleted; public override bool keepWaiting=>!request.IsCompleted;
