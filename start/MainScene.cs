@@ -303,6 +303,7 @@ public static class MainScene
         CameraScene.Build(Root);
         LiftScene.Build();
         SimulationScene.Build(managers, modes, builder, simulation, mainMenu.homeScreenButtons.transform);
+        OnlineScene.Build(Root, managers, mapEditor, mapEditorCanvas, levelComplete, mainMenu);
 
         foreach (var root in roots)
         {
@@ -370,7 +371,7 @@ public static class MainScene
         {
             var category = prefab.AddComponent<CategoryButton>();
             category.toggleComp = prefab.AddComponent<Toggle>();
-            // The category toggles share the template's group (BuildEditMode.populateBottomBar), so one is on at a time.
+            // The category tabs share the template's group, so one tab is on at a time.
             prefab.AddComponent<ToggleGroup>();
             category.labelText = Label(prefab.transform, "Label", "");
             category.iconImage = Icon(prefab.transform, "Icon");

@@ -1,22 +1,19 @@
 // The simulation's part of the first scene: the riders' poses and the rider map item (a ragdoll of six limbs on the
 // body), the chairs and rope links the lift makes in a run, the end hut's chair delete zone, the finish (end zone) and
-// star map items, the five objectives with their rows, the level-complete screen with its medals and buttons, the
-// replay capture, and the menu's buttons that open the campaign levels. Settings are JSON under src/Resources/
-// (Riders/, Objectives/, Levels/).
+// star map items, the five objectives with their rows, the level-complete screen's medals and buttons (its score and
+// replay panels are the online part's), the replay capture, and the menu's buttons that open the campaign levels.
+// Settings are JSON under src/Resources/ (Riders/, Objectives/, Levels/, Lifts/).
 using System.Linq;
 using CarriedAway.Builder;
 using CarriedAway.Core;
-using CarriedAway.GIF;
 using CarriedAway.Highlighting;
 using CarriedAway.Lang;
-using CarriedAway.Leaderboards;
 using CarriedAway.Lifts;
 using CarriedAway.Objectives;
 using CarriedAway.Riders;
 using CarriedAway.Sandbox;
 using CarriedAway.Simulation;
 using CarriedAway.Tooltip;
-using FlashbackVideoRecorder;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -26,7 +23,6 @@ public static class SimulationScene
     public static void Build(GameObject managers, GameModeManager modes, InGameEditor builder, SimulationMode simulation, Transform homeButtons)
     {
         managers.AddComponent<PoseController>().poses = Resources.LoadAll<Pose>("Riders/Poses").ToList();
-        managers.AddComponent<Leaderboard>();
         var category = Resources.LoadAll<MapItemCategory>("Lifts").First();
 
         // The objectives (the budget one comes with the map editor's part); every level names all five.
@@ -159,32 +155,11 @@ public static class SimulationScene
         levelComplete.scoreButton = Button(panel, "ScoreButton", "Score", levelComplete.ScoreButton);
         levelComplete.pistemapButton = Button(panel, "PisteMapButton", "Piste map", modes.ToMainMenu);
         levelComplete.backToWorkshopButton = Button(panel, "WorkshopBackButton", "Workshop", modes.ToMainMenu);
-        levelComplete.uploadToWorkshopButton = Button(panel, "UploadButton", "Upload", null);
+        levelComplete.uploadToWorkshopButton = Button(panel, "LevelUploadButton", "Upload", null);
         Button(panel, "TryAgainButton", "Try again", levelComplete.TryAgainButtonOnClick);
         Button(panel, "NextLevelButton", "Next level", levelComplete.NextLevelButtonOnClick);
-        Button(panel, "ReplayButton", "Replay", levelComplete.ReplayButton);
         Button(panel, "HideButton", "Hide", levelComplete.HideButtonOnClick);
         Button(panel, "NextButton", "Next", levelComplete.NextButton);
-        levelComplete.scorePanel = Node("ScorePanel", panel).gameObject;
-        levelComplete.scorePanel.SetActive(false);
-        levelComplete.replayPanel = Add<GIFRecorderManager>(panel, "ReplayPanel");
-        levelComplete.replayPanel.recorder = Resources.FindObjectsOfTypeAll<FlashbackRecorder>().First();
-        levelComplete.replayPanel.gameObject.SetActive(false);
-        var leaderboard = levelComplete.leaderboard = Add<LeaderboardGO>(levelComplete.scorePanel.transform, "Leaderboard");
-        leaderboard.maxEntries = 10;
-        leaderboard.leaderboardEntryParent = Node("Entries", leaderboard.transform);
-        leaderboard.leaderboardLoadingTemplate = EngineHost.Prefab("Loading", prefab => Label(prefab.transform, "Text", "Loading"));
-        leaderboard.topPercentageText = Label(leaderboard.transform, "TopPercentage", "");
-        leaderboard.leaderboardEntryGOTemplate = EngineHost.Prefab("LeaderboardEntry", prefab =>
-        {
-            var entry = prefab.AddComponent<LeaderboardEntryGO>();
-            entry.background = prefab.AddComponent<Image>();
-            entry.background.raycastTarget = false;
-            entry.rank = Label(prefab.transform, "Rank", "");
-            entry.trophyImage = Icon(prefab.transform, "Trophy");
-            entry.tag = Label(prefab.transform, "Name", "");
-            entry.remainingBudget = Label(prefab.transform, "Score", "");
-        }).GetComponent<LeaderboardEntryGO>();
         levelComplete.medalPrefab = EngineHost.Prefab("Medal", prefab =>
         {
             var medal = prefab.AddComponent<Medal>();
