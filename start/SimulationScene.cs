@@ -11,6 +11,7 @@ using CarriedAway.Lang;
 using CarriedAway.Lifts;
 using CarriedAway.Objectives;
 using CarriedAway.Riders;
+using CarriedAway.SFX;
 using CarriedAway.Sandbox;
 using CarriedAway.Simulation;
 using CarriedAway.Tooltip;
@@ -134,6 +135,10 @@ public static class SimulationScene
             rider.upperLegs = Limb("UpperLegs", new Vector2(0, 0.65f), new Vector2(0.2f, 0.5f));
             rider.lowerLegs = Limb("LowerLegs", new Vector2(0, 0.3f), new Vector2(0.2f, 0.4f));
             rider.skis = Limb("Skis", new Vector2(0, 0.05f), new Vector2(1.5f, 0.1f));
+            // The skis' sound on the snow and their spray when fast.
+            rider.skis.gameObject.AddComponent<SkiSFX>().riderController = rider;
+            rider.skis.gameObject.AddComponent<SkierParticleController>().minSpeed = 5;
+            Child(rider.skis.gameObject, "Spray").AddComponent<ParticleSystem>();
         });
 
         // The finish: a rider passing both gates has reached the top. A star, collected by a rider in the run.
@@ -144,6 +149,9 @@ public static class SimulationScene
             gate2.transform.localPosition = new Vector3(0, -3, 0);
             Trigger(gate2, Vector2.zero, new Vector2(3, 4)).gameObject.AddComponent<RiderDeleteZone>();
         });
+        // A pose zone: a rider entering it in the run rests in its pose (here leaning forward).
+        MapItem<MapItem>("PoseZone", MapItemType.riderAction01, category, item =>
+            Trigger(item, new Vector2(0, 1), new Vector2(2, 2)).gameObject.AddComponent<RiderPoseSetter>().pose = RiderPose.leanForwards);
         MapItem<StarMapItem>("Star", MapItemType.collectable1, category, item => Trigger(item, new Vector2(0, 1), new Vector2(1, 1)));
 
         // The level-complete screen: score, medals, trophy, leaderboard and the follow-up buttons.

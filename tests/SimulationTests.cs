@@ -39,6 +39,7 @@ public class SimulationTests
         TestGame.Start();
         TestGame.Run("ui Level2Button;frames 75;key Return;frames 120;ui ObjectivesBarButton");
         Assert.Equal(ObjectiveStatus.Complete, RiderToTop.instance.status);
+        Assert.Equal(RiderPose.leanForwards, Object.FindObjectOfType<RiderController>().restingPose);
         Assert.Equal(ObjectiveStatus.Complete, CollectStars.instance.status);
         Assert.True(ObjectiveController.levelComplete);
         var levelComplete = Object.FindObjectOfType<LevelComplete>();
