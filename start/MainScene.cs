@@ -302,6 +302,7 @@ public static class MainScene
         BuilderScene.Build(managers, map.transform, builder, levelSettings, mapItemEditor);
         CameraScene.Build(Root);
         LiftScene.Build();
+        TutorialScene.Build(tutorials, mapEditor, mainMenu.homeScreenButtons.transform);
 
         foreach (var root in roots)
         {
