@@ -1,0 +1,39 @@
+using System.Linq;
+using CarriedAway.Builder;
+using CarriedAway.Core;
+using CarriedAway.Sandbox;
+using CarriedAway.Tutorials;
+using UnityEngine;
+using Xunit;
+
+public class TutorialTests
+{
+    // The tutorial level from the menu: each step waits for what it asks (a key, a plank, a multi-build, a moved bolt,
+    // undo, redo, the foundation map item, the rope over the wheel); while the plank is asked for, Return (to the
+    // simulation) is refused with the error sound, and the dragged bolt snaps to the asked point.
+    [Fact]
+    public void TutorialStepsWaitForThePlayerAndBlockTheRest()
+    {
+        TestGame.Start();
+        // Clearing the save data (another test) retypes a level's foundation01 stock (MapSave.ResetUnlockable); the asset is shared.
+        Resources.LoadAll<MapSave>("Levels").First(level => level.name == "Tutorial1").levelSettings.maxMapItemResources[0].type = MapItemType.foundation01;
+        TestGame.Run("ui TutorialButton;frames 75");
+        Assert.True(TutorialManager.Active);
+        Assert.True(Graph.entities.Single().tutorialApproved);
+        TestGame.Run("key Space;frames 2");
+        AkSoundEngine.PostedEvents.Clear();
+        TestGame.Run("key Return");
+        Assert.Equal(GameModeType.Builder, GameModeManager.CurrentGameModeType);
+        Assert.Contains(AkSoundEngine.PostedEvents, e => e.Key == "Play_ToolSelect_Error");
+        TestGame.Run("ui PlankTool;world -4 1;down Mouse0;world -3.8 4.2;up Mouse0;frames 2");
+        Assert.Equal(new Vector2(-4, 4), Graph.links.Last().node2.position);
+        TestGame.Run("world -4 2.5;down Mouse0;world -2 3;up Mouse0;frames 2;world -2 3;down Mouse1;world -2 2;up Mouse1;frames 2");
+        TestGame.Run("ui UndoButton;frames 2;ui RedoButton;frames 2;ui MapItemButton;world 10 5;key Mouse0;frames 2");
+        TestGame.Run("world -16 2;down Mouse0;world 10 2;world 18 2;up Mouse0;frames 2");
+        // Waiting at the step that asks for the simulation.
+        Assert.Equal(9, TutorialManager.CurrentPosition);
+        TestGame.Run("key Escape;ui YesButton;frames 75");
+        Assert.False(TutorialManager.Active);
+        Assert.Equal(0, EngineHost.exceptionCount);
+    }
+}
