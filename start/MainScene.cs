@@ -302,6 +302,7 @@ public static class MainScene
         BuilderScene.Build(managers, map.transform, builder, levelSettings, mapItemEditor);
         CameraScene.Build(Root);
         LiftScene.Build();
+        OnlineScene.Build(Root, managers, mapEditor, mapEditorCanvas, levelComplete, mainMenu);
         TutorialScene.Build(tutorials, mapEditor, mainMenu.homeScreenButtons.transform);
 
         foreach (var root in roots)
@@ -370,6 +371,8 @@ public static class MainScene
         {
             var category = prefab.AddComponent<CategoryButton>();
             category.toggleComp = prefab.AddComponent<Toggle>();
+            // The category tabs share the template's group, so one tab is on at a time.
+            prefab.AddComponent<ToggleGroup>();
             category.labelText = Label(prefab.transform, "Label", "");
             category.iconImage = Icon(prefab.transform, "Icon");
             prefab.AddComponent<MouseOverTooltip>().tooltipText = MapEditorScene.Tooltip(prefab.transform);

@@ -21,10 +21,10 @@ public class TutorialTests
         Assert.True(TutorialManager.Active);
         Assert.True(Graph.entities.Single().tutorialApproved);
         TestGame.Run("key Space;frames 2");
-        AkSoundEngine.PostedEvents.Clear();
+        int posted = AkSoundEngine.PostedEvents.Count;
         TestGame.Run("key Return");
         Assert.Equal(GameModeType.Builder, GameModeManager.CurrentGameModeType);
-        Assert.Contains(AkSoundEngine.PostedEvents, e => e.Key == "Play_ToolSelect_Error");
+        Assert.Contains(AkSoundEngine.PostedEvents.Skip(posted), e => e.Key == "Play_ToolSelect_Error");
         TestGame.Run("ui PlankTool;world -4 1;down Mouse0;world -3.8 4.2;up Mouse0;frames 2");
         Assert.Equal(new Vector2(-4, 4), Graph.links.Last().node2.position);
         TestGame.Run("world -4 2.5;down Mouse0;world -2 3;up Mouse0;frames 2;world -2 3;down Mouse1;world -2 2;up Mouse1;frames 2");
