@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using CarriedAway.Builder;
 using CarriedAway.Core;
@@ -34,6 +35,30 @@ public class TutorialTests
         Assert.Equal(9, TutorialManager.CurrentPosition);
         TestGame.Run("key Escape;ui YesButton;frames 75");
         Assert.False(TutorialManager.Active);
+        Assert.Equal(0, EngineHost.exceptionCount);
+    }
+
+    // Played to the end (the simulation, a pause, back to the builder, an If and a Jump past two texts, the last text
+    // clicked away), the tutorial is marked done in the level's save; loaded again it does not start. RestartTutorial
+    // (the game's replay call) clears the mark for the other tests.
+    [Fact(Skip = "needs the lift's run parts (rope links, chairs, motor settings) of the simulation jobs, issue 9")]
+    public void AFinishedTutorialIsSavedAsDone()
+    {
+        TestGame.Start();
+        var level = Resources.LoadAll<MapSave>("Levels").First(save => save.name == "Tutorial1");
+        level.levelSettings.maxMapItemResources[0].type = MapItemType.foundation01;
+        TestGame.Run("ui TutorialButton;frames 75;key Space;frames 2;ui PlankTool;world -4 1;down Mouse0;world -4 4;up Mouse0;frames 2");
+        TestGame.Run("world -4 2.5;down Mouse0;world -2 3;up Mouse0;frames 2;world -2 3;down Mouse1;world -2 2;up Mouse1;frames 2");
+        TestGame.Run("ui UndoButton;frames 2;ui RedoButton;frames 2;ui MapItemButton;world 10 5;key Mouse0;frames 2");
+        TestGame.Run("world -16 2;down Mouse0;world 10 2;world 18 2;up Mouse0;frames 2;key Return;frames 5;key P;frames 2;key Return;frames 10;key Space;frames 2");
+        Assert.False(TutorialManager.Active);
+        Assert.Contains("\"tutorialDone\":true", File.ReadAllText(Path.Combine(Application.persistentDataPath, "saves", "$Tutorial 1.json")));
+        TestGame.Run("key Escape;ui YesButton;frames 75;ui TutorialButton;frames 75");
+        Assert.True(level.tutorialDone);
+        Assert.False(TutorialManager.Active);
+        TutorialManager.instance.RestartTutorial();
+        TestGame.Run("frames 2;key Escape;ui YesButton;frames 75");
+        Assert.False(level.tutorialDone);
         Assert.Equal(0, EngineHost.exceptionCount);
     }
 }
