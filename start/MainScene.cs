@@ -304,6 +304,7 @@ public static class MainScene
         LiftScene.Build();
         SimulationScene.Build(managers, modes, builder, simulation, mainMenu.homeScreenButtons.transform);
         OnlineScene.Build(Root, managers, mapEditor, mapEditorCanvas, levelComplete, mainMenu);
+        TutorialScene.Build(tutorials, mapEditor, mainMenu.homeScreenButtons.transform);
 
         foreach (var root in roots)
         {
