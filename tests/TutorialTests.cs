@@ -41,7 +41,7 @@ public class TutorialTests
     // Played to the end (the simulation, a pause, back to the builder, an If and a Jump past two texts, the last text
     // clicked away), the tutorial is marked done in the level's save; loaded again it does not start. RestartTutorial
     // (the game's replay call) clears the mark for the other tests.
-    [Fact(Skip = "needs the lift's run parts (rope links, chairs, motor settings) of the simulation jobs, issue 9")]
+    [Fact]
     public void AFinishedTutorialIsSavedAsDone()
     {
         TestGame.Start();
