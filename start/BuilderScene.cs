@@ -13,6 +13,7 @@ using CarriedAway.Tutorials;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using static MainScene;
 
 public static class BuilderScene
 {
@@ -136,22 +137,6 @@ public static class BuilderScene
         Child(foundation, "Bolt").AddComponent<MeshRenderer>().sharedMaterials = new[] { Blank(), Blank() };
     }
 
-    static GameObject Child(GameObject parent, string name)
-    {
-        var child = new GameObject(name);
-        child.transform.SetParent(parent.transform, false);
-        return child;
-    }
-
-    // A blank material with the colours its shader carries, which the parts' colouring reads and restores.
-    static Material Blank()
-    {
-        var material = new Material(Shader.Find("Standard"));
-        material.SetColor("_Color", Color.white);
-        material.SetColor("_EmissionColor", Color.black);
-        return material;
-    }
-
     static void PartButton(Transform parent, string name, GraphItemType type, GraphType graph)
     {
         var go = new GameObject(name);
@@ -187,29 +172,4 @@ public static class BuilderScene
                 Button(prefab.transform, name + "Plus", "+", null), Button(prefab.transform, name + "Minus", "-", null));
         }).GetComponent<T>();
     }
-
-    static Text Label(Transform parent, string name, string text)
-    {
-        var label = Child(parent.gameObject, name).AddComponent<Text>();
-        label.text = text;
-        label.raycastTarget = false;
-        return label;
-    }
-
-    static Image Icon(Transform parent, string name)
-    {
-        var icon = Child(parent.gameObject, name).AddComponent<Image>();
-        icon.raycastTarget = false;
-        return icon;
-    }
-
-    static Button Button(Transform parent, string name, string label, UnityAction action)
-    {
-        var button = Child(parent.gameObject, name).AddComponent<Button>();
-        Label(button.transform, "Text", label);
-        if (action != null)
-            button.onClick.AddListener(action);
-        return button;
-    }
-
 }

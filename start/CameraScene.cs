@@ -5,6 +5,7 @@ using System;
 using CarriedAway.UI;
 using UnityEngine;
 using UnityEngine.UI;
+using static MainScene;
 
 public static class CameraScene
 {
@@ -26,12 +27,5 @@ public static class CameraScene
 
         foreach (var field in Resources.FindObjectsOfTypeAll<InputField>())
             field.gameObject.AddComponent<InputFieldFocus>();
-    }
-
-    static GameObject Node(string name, Transform parent)
-    {
-        var node = new GameObject(name);
-        node.transform.SetParent(parent, false);
-        return node;
     }
 }

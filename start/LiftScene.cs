@@ -9,6 +9,7 @@ using CarriedAway.Lifts;
 using CarriedAway.Sandbox;
 using UnityEngine;
 using UnityEngine.UI;
+using static MainScene;
 
 public static class LiftScene
 {
@@ -88,17 +89,5 @@ public static class LiftScene
         });
         Resources.HostRegister("MapItems/" + name, prefab);
         return prefab;
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        var child = new GameObject(name);
-        child.transform.SetParent(parent.transform, false);
-        return child;
-    }
-
-    static Material Blank()
-    {
-        return new Material(Shader.Find("Standard"));
     }
 }

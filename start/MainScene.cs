@@ -319,20 +319,34 @@ public static class MainScene
         return Resources.LoadAll<T>(path).First(asset => asset.name == name);
     }
 
-    static GameObject Node(string name, Transform parent)
+    internal static GameObject Child(GameObject parent, string name)
+    {
+        return Node(name, parent.transform);
+    }
+
+    // A blank material with the colours its shader carries, which the parts' colouring reads and restores.
+    internal static Material Blank()
+    {
+        var material = new Material(Shader.Find("Standard"));
+        material.SetColor("_Color", Color.white);
+        material.SetColor("_EmissionColor", Color.black);
+        return material;
+    }
+
+    internal static GameObject Node(string name, Transform parent)
     {
         var node = new GameObject(name);
         node.transform.SetParent(parent, false);
         return node;
     }
 
-    static T Add<T>(Transform parent, string name) where T : Component
+    internal static T Add<T>(Transform parent, string name) where T : Component
     {
         return Node(name, parent).AddComponent<T>();
     }
 
     // UI texts and images do not catch the pointer (no layout places them), so the world under them stays reachable.
-    static Text Label(Transform parent, string name, string text)
+    internal static Text Label(Transform parent, string name, string text)
     {
         var label = Add<Text>(parent, name);
         label.text = text;
@@ -340,7 +354,7 @@ public static class MainScene
         return label;
     }
 
-    static Image Icon(Transform parent, string name)
+    internal static Image Icon(Transform parent, string name)
     {
         var icon = Add<Image>(parent, name);
         icon.raycastTarget = false;
@@ -349,7 +363,7 @@ public static class MainScene
 
     // The scene's inspector wiring: a button with its label, calling one of the game's public methods
     // (none for a prefab's buttons, which the game wires itself).
-    static Button Button(Transform parent, string name, string label, UnityAction action)
+    internal static Button Button(Transform parent, string name, string label, UnityAction action)
     {
         var button = Add<Button>(parent, name);
         Label(button.transform, "Text", label);

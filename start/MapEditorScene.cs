@@ -12,6 +12,7 @@ using CarriedAway.UI;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using static MainScene;
 
 public static class MapEditorScene
 {
@@ -177,40 +178,11 @@ public static class MapEditorScene
         return node.transform;
     }
 
-    static T Add<T>(Transform parent, string name) where T : Component
-    {
-        return Node(name, parent).gameObject.AddComponent<T>();
-    }
-
-    static Text Label(Transform parent, string name, string text)
-    {
-        var label = Add<Text>(parent, name);
-        label.text = text;
-        label.raycastTarget = false;
-        return label;
-    }
-
-    static Image Icon(Transform parent, string name)
-    {
-        var icon = Add<Image>(parent, name);
-        icon.raycastTarget = false;
-        return icon;
-    }
-
     // A tooltip's text, shown while the pointer is over its button.
     public static Text Tooltip(Transform parent)
     {
         var tooltip = Label(parent, "Tooltip", "");
         tooltip.gameObject.SetActive(false);
         return tooltip;
-    }
-
-    static Button Button(Transform parent, string name, string label, UnityAction action)
-    {
-        var button = Add<Button>(parent, name);
-        Label(button.transform, "Text", label);
-        if (action != null)
-            button.onClick.AddListener(action);
-        return button;
     }
 }

@@ -16,6 +16,7 @@ using FlashbackVideoRecorder;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using static MainScene;
 
 public static class OnlineScene
 {
@@ -155,35 +156,6 @@ public static class OnlineScene
     }
 
     static StringSet.LanguageKey Key(string key) => new StringSet.LanguageKey(key, "online");
-
-    static GameObject Node(string name, Transform parent)
-    {
-        var node = new GameObject(name);
-        node.transform.SetParent(parent, false);
-        return node;
-    }
-
-    static T Add<T>(Transform parent, string name) where T : Component
-    {
-        return Node(name, parent).AddComponent<T>();
-    }
-
-    static Text Label(Transform parent, string name, string text)
-    {
-        var label = Add<Text>(parent, name);
-        label.text = text;
-        label.raycastTarget = false;
-        return label;
-    }
-
-    static Button Button(Transform parent, string name, string label, UnityAction action)
-    {
-        var button = Add<Button>(parent, name);
-        Label(button.transform, "Text", label);
-        if (action != null)
-            button.onClick.AddListener(action);
-        return button;
-    }
 
     // A toggle of a group, the group's first one on; the game's method runs on each change, as the inspector wires it.
     static Toggle Toggle(ToggleGroup group, string name, string label, UnityAction action)

@@ -11,6 +11,7 @@ using FlashbackVideoRecorder;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using static MainScene;
 
 public static class OptionsScene
 {
@@ -125,18 +126,6 @@ public static class OptionsScene
     }
 
     static StringSet.LanguageKey Key(string key) => new StringSet.LanguageKey(key, "options");
-
-    static GameObject Node(string name, Transform parent)
-    {
-        var node = new GameObject(name);
-        node.transform.SetParent(parent, false);
-        return node;
-    }
-
-    static T Add<T>(Transform parent, string name) where T : Component
-    {
-        return Node(name, parent).AddComponent<T>();
-    }
 
     // A text that does not catch the pointer; with a key, its words come from the string table.
     static Text Label(Transform parent, string name, string key)

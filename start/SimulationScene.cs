@@ -18,6 +18,7 @@ using CarriedAway.Tooltip;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using static MainScene;
 
 public static class SimulationScene
 {
@@ -233,51 +234,10 @@ public static class SimulationScene
         return box;
     }
 
-    static GameObject Child(GameObject parent, string name)
-    {
-        var child = new GameObject(name);
-        child.transform.SetParent(parent.transform, false);
-        return child;
-    }
-
     static Transform Node(string name, Transform parent)
     {
         var node = new GameObject(name);
         node.transform.SetParent(parent, false);
         return node.transform;
-    }
-
-    static T Add<T>(Transform parent, string name) where T : Component
-    {
-        return Node(name, parent).gameObject.AddComponent<T>();
-    }
-
-    static Text Label(Transform parent, string name, string text)
-    {
-        var label = Add<Text>(parent, name);
-        label.text = text;
-        label.raycastTarget = false;
-        return label;
-    }
-
-    static Image Icon(Transform parent, string name)
-    {
-        var icon = Add<Image>(parent, name);
-        icon.raycastTarget = false;
-        return icon;
-    }
-
-    static Button Button(Transform parent, string name, string label, UnityAction action)
-    {
-        var button = Add<Button>(parent, name);
-        Label(button.transform, "Text", label);
-        if (action != null)
-            button.onClick.AddListener(action);
-        return button;
-    }
-
-    static Material Blank()
-    {
-        return new Material(Shader.Find("Standard"));
     }
 }

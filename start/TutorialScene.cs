@@ -8,6 +8,7 @@ using CarriedAway.Sandbox;
 using CarriedAway.Tutorials;
 using UnityEngine;
 using UnityEngine.UI;
+using static MainScene;
 
 public static class TutorialScene
 {
@@ -52,12 +53,5 @@ public static class TutorialScene
             prefab.AddComponent<RectTransform>();
             prefab.AddComponent<Image>().raycastTarget = false;
         }).GetComponent<RectTransform>();
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        var child = new GameObject(name);
-        child.transform.SetParent(parent.transform, false);
-        return child;
     }
 }
