@@ -103,6 +103,7 @@ public class SimulationTests
         TestGame.Run("frames 180");
         Assert.True(rider.isDead);
         Assert.Equal(0, rider.healthBar.transform.localScale.x);
+        Assert.Contains("\"RiderKillCount\"", System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, "steam/stats.json")));
         Assert.Equal(ObjectiveStatus.Failed, Object.FindObjectsOfType<ObjectiveSafetyTracker>().First(o => o.listeningEvent == GameEvent.RiderDied).status);
         TestGame.Run("key Return;frames 5;key Escape;ui YesButton;frames 75");
         Done();
