@@ -48,7 +48,12 @@ public class SimulationTests
         Assert.Equal("0", levelComplete.scoreText.text);
         Assert.Contains("\"completed\":true", File.ReadAllText(Path.Combine(Application.persistentDataPath, "saves", "$Level 2.json")));
         Assert.Equal("1/1", ObjectiveController.instance.primaryParent.GetComponentsInChildren<ObjectiveTemplate>().First(row => row.objective is RiderToTop).label.text);
-        TestGame.Run("ui ObjectivesBarButton;ui TryAgainButton;frames 5");
+        int saved = levelComplete.replayPanel.recorder.createdFiles.Count;
+        TestGame.Run("ui ObjectivesBarButton;ui ReplayButton");
+        for (int wait = 0; wait < 300 && levelComplete.replayPanel.recorder.createdFiles.Count == saved; wait++)
+            TestGame.Run("frames 10");
+        Assert.Equal("GIF89a", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(levelComplete.replayPanel.recorder.createdFiles[saved]), 0, 6));
+        TestGame.Run("ui ReplayButton;ui TryAgainButton;frames 5");
         Assert.Equal(GameModeType.Builder, GameModeManager.CurrentGameModeType);
         Assert.False(levelComplete.gameObject.activeSelf);
         TestGame.Run("key Escape;ui YesButton;frames 75");
