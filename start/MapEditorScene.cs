@@ -21,8 +21,15 @@ public static class MapEditorScene
     {
         // Map items: two, in the one category (the limited foundation item comes with the builder's scene).
         var category = Resources.LoadAll<MapItemCategory>("Categories").First();
-        MapItemPrefab("Tree", MapItemType.tree1, category);
-        MapItemPrefab("Rock", MapItemType.rock1, category);
+        // The tree (TreeItem): kinematic while editing, dynamic in the run, back in place after.
+        MapItemPrefab<TreeItem>("Tree", MapItemType.tree1, category, item =>
+        {
+            var trunk = new GameObject("Trunk");
+            trunk.transform.SetParent(item.transform, false);
+            trunk.AddComponent<Rigidbody2D>().isKinematic = true;
+            trunk.AddComponent<BoxCollider2D>().offset = new Vector2(0, 0.5f);
+        });
+        MapItemPrefab<MapItem>("Rock", MapItemType.rock1, category);
         buildEdit.itemTemplate = EngineHost.Prefab("ItemButton", prefab =>
         {
             var button = prefab.AddComponent<ItemButton>();
@@ -152,11 +159,11 @@ public static class MapEditorScene
     }
 
     // A map item: picked by its 3D collider on the mapItemCollider layer, shown by a unit cube.
-    static void MapItemPrefab(string name, MapItemType type, MapItemCategory category)
+    static void MapItemPrefab<T>(string name, MapItemType type, MapItemCategory category, System.Action<GameObject> build = null) where T : MapItem
     {
         var prefab = EngineHost.Prefab(name, item =>
         {
-            var mapItem = item.AddComponent<MapItem>();
+            var mapItem = item.AddComponent<T>();
             mapItem.type = type;
             mapItem.category = category;
             mapItem.languageKey = new StringSet.LanguageKey(name.ToLowerInvariant(), "items");
@@ -167,6 +174,7 @@ public static class MapEditorScene
             item.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
             item.AddComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
             item.layer = LayerMask.NameToLayer("mapItemCollider");
+            build?.Invoke(item);
         });
         Resources.HostRegister("MapItems/" + name, prefab);
     }

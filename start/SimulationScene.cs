@@ -154,6 +154,27 @@ public static class SimulationScene
         MapItem<MapItem>("PoseZone", MapItemType.riderAction01, category, item =>
             Trigger(item, new Vector2(0, 1), new Vector2(2, 2)).gameObject.AddComponent<RiderPoseSetter>().pose = RiderPose.leanForwards);
         MapItem<StarMapItem>("Star", MapItemType.collectable1, category, item => Trigger(item, new Vector2(0, 1), new Vector2(1, 1)));
+        // A snow cannon: its blower swings on a motor hinge, sprays and pushes (the effector) in the run, and is reset after.
+        MapItem<MapItem>("SnowCannon", MapItemType.other2, category, item =>
+        {
+            var root = item.AddComponent<Rigidbody2D>();
+            root.isKinematic = true;
+            var cannon = Child(item, "SnowCannon").AddComponent<SnowCannon>();
+            cannon.mapItem = item.GetComponent<MapItem>();
+            cannon.upperAngle = 60;
+            cannon.motorRotationSpeed = 30;
+            cannon.power = 50;
+            var blower = Child(cannon.gameObject, "Blower");
+            blower.transform.localPosition = new Vector3(0, 1, 0);
+            cannon.blower = blower.transform;
+            blower.AddComponent<Rigidbody2D>();
+            var hinge = blower.AddComponent<HingeJoint2D>();
+            hinge.connectedBody = root;
+            hinge.connectedAnchor = new Vector2(0, 1);
+            blower.AddComponent<ParticleSystem>();
+            cannon.fanSpinAnim = blower.AddComponent<Animation>();
+            cannon.physics = Trigger(blower, new Vector2(0, 2), new Vector2(2, 4)).gameObject.AddComponent<PointEffector2D>();
+        });
 
         // The level-complete screen: score, medals, trophy, leaderboard and the follow-up buttons.
         var levelComplete = simulation.levelPassed;

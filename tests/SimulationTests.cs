@@ -113,4 +113,32 @@ public class SimulationTests
         TestGame.Run("key Return;frames 5;key Escape;ui YesButton;frames 75");
         Done();
     }
+
+    // A tree and a snow cannon placed on a new map: in the run the tree is dynamic and the cannon sprays, spins its fan
+    // and swings its blower on the hinge motor; stopping the run puts both back as placed.
+    [Fact]
+    public void TheSnowCannonAndTreeRunAndReset()
+    {
+        TestGame.Start();
+        TestGame.Run("ui SandboxButton;frames 110;ui Tree;world -5 2;key Mouse0;key Escape;ui Lifts;ui SnowCannon;world 5 2;key Mouse0;key Escape;ui Scenery;key Tab;frames 5");
+        var tree = Assert.Single(Object.FindObjectsOfType<TreeItem>());
+        var cannon = Assert.Single(Object.FindObjectsOfType<SnowCannon>());
+        var treePosition = tree.transform.position;
+        var blowerAngle = cannon.blower.localEulerAngles.z;
+        TestGame.Run("key Return;frames 30");
+        Assert.False(tree.GetComponentInChildren<Rigidbody2D>().isKinematic);
+        Assert.True(cannon.GetComponentInChildren<ParticleSystem>().isPlaying);
+        Assert.True(cannon.fanSpinAnim.isPlaying);
+        Assert.Equal(!cannon.mapItem.isScenery, cannon.physics.enabled);
+        Assert.Equal(cannon.power, cannon.physics.forceMagnitude);
+        Assert.NotEqual(blowerAngle, cannon.blower.localEulerAngles.z);
+        TestGame.Run("key Return;frames 5");
+        Assert.True(tree.GetComponentInChildren<Rigidbody2D>().isKinematic);
+        Assert.Equal(treePosition, tree.transform.position);
+        Assert.False(cannon.GetComponentInChildren<ParticleSystem>().isPlaying);
+        Assert.False(cannon.GetComponentInChildren<HingeJoint2D>().useMotor);
+        Assert.Equal(blowerAngle, cannon.blower.localEulerAngles.z);
+        TestGame.Run("key Escape;ui YesButton;frames 75");
+        Done();
+    }
 }
