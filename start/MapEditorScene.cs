@@ -45,7 +45,7 @@ public static class MapEditorScene
         buildEdit.paintBrushDensityInput.value = 0.5f;
         buildEdit.clearSceneryItemsAreYouSureString = new StringSet.LanguageKey("clearScenery", "ui");
         buildEdit.clearGameItemsAreYouSureString = new StringSet.LanguageKey("clearGameItems", "ui");
-        var tools = Node("MapEditorTools", canvas);
+        var tools = Node("MapEditorTools", canvas).transform;
         Button(tools, "SaveButton", "Save", mapEditor.SaveButton);
         Button(tools, "SaveAsButton", "Save as", mapEditor.SaveAsButton);
         Button(tools, "LoadButton", "Load", mapEditor.LoadButton);
@@ -114,15 +114,7 @@ public static class MapEditorScene
         budget.settings = Resources.LoadAll<ObjectiveSettings>("Objectives").First();
         budget.objectiveTemplate = EngineHost.Prefab("BudgetObjectiveRow", prefab =>
         {
-            var row = prefab.AddComponent<ObjectiveBudgetTemplate>();
-            row.toggleObjective = Add<Toggle>(prefab.transform, "BudgetIsObjective");
-            row.toggleMedal = Add<Toggle>(prefab.transform, "BudgetIsMedal");
-            row.toggleObjective.onValueChanged.HostAddPersistentListener(row, nameof(ObjectiveTemplate.UpdateObjectives));
-            row.toggleMedal.onValueChanged.HostAddPersistentListener(row, nameof(ObjectiveTemplate.UpdateObjectives));
-            row.label = Label(prefab.transform, "Label", "");
-            row.icon = Icon(prefab.transform, "Icon");
-            row.tooltip = prefab.AddComponent<MouseOverTooltip>();
-            row.tooltip.tooltipText = Tooltip(prefab.transform);
+            var row = ObjectiveRow<ObjectiveBudgetTemplate>(prefab, "Budget");
             row.input = Add<InputField>(prefab.transform, "BudgetInput");
             row.input.textComponent = Label(row.input.transform, "Text", "");
             row.plus = Button(prefab.transform, "BudgetPlus", "+", null);
@@ -138,7 +130,7 @@ public static class MapEditorScene
             dialog.button1Text = dialog.button1.GetComponentInChildren<Text>();
             dialog.button2 = Button(prefab.transform, "LoadDialogButton2", "", null);
             dialog.button2Text = dialog.button2.GetComponentInChildren<Text>();
-            dialog.fileParent = Node("Files", prefab.transform);
+            dialog.fileParent = Node("Files", prefab.transform).transform;
             // An entry is named after its file, so `ui NAME` picks it.
             dialog.fileTemplate = EngineHost.Prefab("File", file =>
             {
@@ -179,11 +171,20 @@ public static class MapEditorScene
         Resources.HostRegister("MapItems/" + name, prefab);
     }
 
-    static Transform Node(string name, Transform parent)
+
+    // An objective row: its two toggles (calling the row, as wired in the editor), label, icon and tooltip.
+    internal static T ObjectiveRow<T>(GameObject prefab, string prefix) where T : ObjectiveTemplate
     {
-        var node = new GameObject(name);
-        node.transform.SetParent(parent, false);
-        return node.transform;
+        var row = prefab.AddComponent<T>();
+        row.toggleObjective = Add<Toggle>(prefab.transform, prefix + "IsObjective");
+        row.toggleMedal = Add<Toggle>(prefab.transform, prefix + "IsMedal");
+        row.toggleObjective.onValueChanged.HostAddPersistentListener(row, nameof(ObjectiveTemplate.UpdateObjectives));
+        row.toggleMedal.onValueChanged.HostAddPersistentListener(row, nameof(ObjectiveTemplate.UpdateObjectives));
+        row.label = Label(prefab.transform, "Label", "");
+        row.icon = Icon(prefab.transform, "Icon");
+        row.tooltip = prefab.AddComponent<MouseOverTooltip>();
+        row.tooltip.tooltipText = Tooltip(prefab.transform);
+        return row;
     }
 
     // A tooltip's text, shown while the pointer is over its button.

@@ -28,18 +28,7 @@ public static class SimulationScene
         var category = Resources.LoadAll<MapItemCategory>("Lifts").First();
 
         // The objectives (the budget one comes with the map editor's part); every level names all five.
-        var objectiveRow = EngineHost.Prefab("ObjectiveRow", prefab =>
-        {
-            var row = prefab.AddComponent<ObjectiveTemplate>();
-            row.toggleObjective = Add<Toggle>(prefab.transform, "IsObjective");
-            row.toggleMedal = Add<Toggle>(prefab.transform, "IsMedal");
-            row.toggleObjective.onValueChanged.HostAddPersistentListener(row, nameof(ObjectiveTemplate.UpdateObjectives));
-            row.toggleMedal.onValueChanged.HostAddPersistentListener(row, nameof(ObjectiveTemplate.UpdateObjectives));
-            row.label = Label(prefab.transform, "Label", "");
-            row.icon = Icon(prefab.transform, "Icon");
-            row.tooltip = prefab.AddComponent<MouseOverTooltip>();
-            row.tooltip.tooltipText = MapEditorScene.Tooltip(prefab.transform);
-        }).GetComponent<ObjectiveTemplate>();
+        var objectiveRow = EngineHost.Prefab("ObjectiveRow", prefab => MapEditorScene.ObjectiveRow<ObjectiveTemplate>(prefab, "")).GetComponent<ObjectiveTemplate>();
         T Goal<T>(string settings) where T : Objective
         {
             var goal = managers.AddComponent<T>();
@@ -203,7 +192,7 @@ public static class SimulationScene
         levelComplete.timeBetweenMedals = 0.1f;
 
         // Frames of the run saved for the replay, once a second.
-        var replay = Node("Replay", simulation.transform).gameObject.AddComponent<CarriedAway.Replay.Replay>();
+        var replay = Node("Replay", simulation.transform).AddComponent<CarriedAway.Replay.Replay>();
         replay.captureEveryNthFrame = 60;
         replay.replayTexture = new RenderTexture(512, 256, 0);
 
@@ -255,10 +244,4 @@ public static class SimulationScene
         return box;
     }
 
-    static Transform Node(string name, Transform parent)
-    {
-        var node = new GameObject(name);
-        node.transform.SetParent(parent, false);
-        return node.transform;
-    }
 }
