@@ -298,13 +298,13 @@ namespace UnityEngine {
   }
   // Calls MonoBehaviour messages by reflection: the most-derived declaration of that name, public or not.
   static class Messages {
-    static readonly Dictionary<(Type, string), MethodInfo> cache = new Dictionary<(Type, string), MethodInfo>();
+    static readonly Dictionary<(Type, string, bool), MethodInfo> cache = new Dictionary<(Type, string, bool), MethodInfo>();
     internal static MethodInfo Find(Type t, string m, bool withArg)
     {
-      if (cache.TryGetValue((t, m), out var mi)) return mi;
+      if (cache.TryGetValue((t, m, withArg), out var mi)) return mi;
       for (var x = t; x != null && x != typeof(MonoBehaviour) && x != typeof(ScriptableObject) && x != typeof(Object) && mi == null; x = x.BaseType)
         mi = x.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).FirstOrDefault(y => y.Name == m && y.GetParameters().Length <= (withArg ? 1 : 0) && !y.IsGenericMethod);
-      return cache[(t, m)] = mi;
+      return cache[(t, m, withArg)] = mi;
     }
     internal static bool Call(Object target, string m, object arg = null)
     {
