@@ -32,6 +32,8 @@ public static class BuilderScene
         // Wheels are on the layer the manual ropes sweep for the wheels they wrap around.
         var wheel = Part<Wheel>("Wheel", GraphItemType.Wheel, GraphType.Tower, 0.6f);
         wheel.layer = LayerMask.NameToLayer("entities");
+        // The stress view's colours in a run: green when a part is unloaded, red at its break force.
+        map.GetComponentInChildren<Graph>(true).forceGrad = new Gradient { colorKeys = new[] { new GradientColorKey(Color.green, 0), new GradientColorKey(Color.red, 1) } };
         map.GetComponentInChildren<ResourceManager>(true).resources.AddRange(new[]
         {
             bolt, jumpBolt, jump, foundation,

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using CarriedAway.Builder;
 using CarriedAway.Lifts;
+using CarriedAway.Objectives;
 using CarriedAway.Sandbox;
 using UnityEngine;
 using Xunit;
@@ -134,6 +135,33 @@ public class BuilderTests
         Assert.Single(rope.Save().wheels);
         TestGame.Run(ToMenu);
         Assert.Empty(LiftManager.GetStartHuts());
+        Assert.Equal(0, EngineHost.exceptionCount);
+    }
+
+    // In a run each plank hangs on its bolts from the foundation: two planks hold, coloured from the stress view's
+    // gradient (green unloaded, red at the break force), and I switches to the plain colour. Two logs hung on the first
+    // plank pull it past its break force: it breaks, the Structure objective fails, and in the builder it is marked red.
+    [Fact]
+    public void TheStructureHoldsOrItsFirstBrokenPlankIsMarked()
+    {
+        TestGame.Start();
+        TestGame.Run(ToBuilder + ";" + PlaceFoundation + ";ui PlankTool;world 5 1;down Mouse0;world 7 3;up Mouse0;world 7 3;down Mouse0;world 9 3;up Mouse0");
+        TestGame.Run("key Return;frames 60");
+        var plank = Graph.links.Single(link => link.node2.position.x > 8);
+        var structure = UnityEngine.Object.FindObjectsOfType<ObjectiveSafetyTracker>().Single(o => o.listeningEvent == GameEvent.FirstGraphItemBroken);
+        Assert.True(Vector2.Distance(new Vector2(9, 3), plank.node2.position) < 0.2f);
+        Color stress = plank.GetComponent<MeshRenderer>().material.GetColor("_EmissionColor");
+        Assert.True(stress.r > 0 && stress.g > stress.r && stress.b == 0);
+        TestGame.Run("key I");
+        Assert.Equal(new Color(0, 0, 0, 0), plank.GetComponent<MeshRenderer>().material.GetColor("_EmissionColor"));
+        Assert.Equal(ObjectiveStatus.Pending, structure.status);
+        TestGame.Run("key I;key Return;frames 5;ui LogTool;world 7 3;down Mouse0;world 12 3;up Mouse0;world 12 3;down Mouse0;world 17 3;up Mouse0");
+        TestGame.Run("key Return;frames 60");
+        Assert.Equal(ObjectiveStatus.Failed, structure.status);
+        TestGame.Run("key Return;frames 5");
+        var broken = Graph.links.Single(link => link.node1 is Foundation);
+        Assert.Equal(Color.red, broken.GetComponent<MeshRenderer>().material.GetColor("_EmissionColor"));
+        TestGame.Run(ToMenu);
         Assert.Equal(0, EngineHost.exceptionCount);
     }
 }

@@ -105,6 +105,7 @@ namespace UnityEngine {
     public float r, g, b, a; public Color(float r, float g, float b){this.r=r;this.g=g;this.b=b;this.a=1;} public Color(float r, float g, float b, float a){this.r=r;this.g=g;this.b=b;this.a=a;}
     public static Color red=>new Color(1,0,0); public static Color green=>new Color(0,1,0); public static Color blue=>new Color(0,0,1); public static Color white=>new Color(1,1,1); public static Color black=>new Color(0,0,0);
     public static Color yellow=>new Color(1,0.921568632f,0.0156862754f); public static Color cyan=>new Color(0,1,1); public static Color gray=>new Color(0.5f,0.5f,0.5f);
+    public static Color Lerp(Color a, Color b, float t){ t=Mathf.Clamp01(t); return new Color(a.r+(b.r-a.r)*t, a.g+(b.g-a.g)*t, a.b+(b.b-a.b)*t, a.a+(b.a-a.a)*t); }
   }
   public struct Color32 { public byte r, g, b, a; }
   public struct Rect { public float x, y, width, height; public Rect(float x, float y, float width, float height){this.x=x;this.y=y;this.width=width;this.height=height;} }
@@ -123,7 +124,15 @@ namespace UnityEngine {
   }
   // Fields named as in Unity's serialized form of a curve key.
   [Serializable] public struct Keyframe { public float time, value, inSlope, outSlope; }
-  public class Gradient {}
+  public struct GradientColorKey { public Color color; public float time; public GradientColorKey(Color col, float time){color=col;this.time=time;} }
+  // The colour between the two keys around t (keys in time order), clamped to the first and last key; alpha comes with the key colours.
+  public class Gradient {
+    public GradientColorKey[] colorKeys {get;set;} = { new GradientColorKey(Color.white, 0), new GradientColorKey(Color.white, 1) };
+    public Color Evaluate(float t) {
+      if(t<=colorKeys[0].time) return colorKeys[0].color; int i=1; while(i<colorKeys.Length&&colorKeys[i].time<t) i++; if(i==colorKeys.Length) return colorKeys[i-1].color;
+      GradientColorKey k0=colorKeys[i-1], k1=colorKeys[i]; return Color.Lerp(k0.color, k1.color, (t-k0.time)/(k1.time-k0.time));
+    }
+  }
   [Serializable] public class AnimationCurve {
     [SerializeField] Keyframe[] m_Curve = new Keyframe[0];
     // Cubic Hermite between the keys around t, clamped to the first and last key; an infinite slope holds the earlier value.

@@ -7,7 +7,7 @@ namespace CarriedAway.Builder
 {
     /// <summary>
     /// A wheel on a joint that lift ropes wrap around. Its circle collider gives its radius, and
-    /// clockwise is the way the rope turns around it.
+    /// clockwise is the way the rope turns around it. In a run it is hinged on its joint.
     /// </summary>
     public class Wheel : Entity
     {
@@ -23,9 +23,26 @@ namespace CarriedAway.Builder
             get { return GetComponent<CircleCollider2D>().radius * transform.lossyScale.x; }
         }
 
+        private HingeJoint2D mJoint;
+
         public void SetBoltColour(Color col)
         {
             SetColour(col);
+        }
+
+        protected override void onSimEnter()
+        {
+            base.onSimEnter();
+
+            mJoint = gameObject.AddComponent<HingeJoint2D>();
+            mJoint.connectedBody = node.rigidbody;
+        }
+
+        protected override void onSimExit()
+        {
+            base.onSimExit();
+
+            Destroy(mJoint);
         }
 
         /// <summary>
