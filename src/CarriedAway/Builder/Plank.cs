@@ -17,6 +17,15 @@ namespace CarriedAway.Builder
         private Color mColour;
 
         /// <summary>
+        /// The break force, raised by the force multiplier while the structure settles at the start
+        /// of a run.
+        /// </summary>
+        private float strength
+        {
+            get { return properties.breakForce * (1 + properties.forceMultiplier); }
+        }
+
+        /// <summary>
         /// The joint positions are kept as built, since they are looked up again in the builder.
         /// </summary>
         protected override void onSimEnter()
@@ -49,13 +58,10 @@ namespace CarriedAway.Builder
         }
 
         /// <summary>
-        /// The break force is raised by the force multiplier while the structure settles at the
-        /// start of a run. The first beam to break in a run is the one marked in the builder.
+        /// The first beam to break in a run is the one marked in the builder.
         /// </summary>
         protected override void onSimUpdate()
         {
-            float strength = properties.breakForce * (1 + properties.forceMultiplier);
-
             mForce = 0;
             mJoints.ForEach(joint => mForce = Mathf.Max(mForce, joint.reactionForce.magnitude));
 
@@ -68,17 +74,17 @@ namespace CarriedAway.Builder
                 Graph.ReportSomethingBroken();
             }
 
-            mColour = Color.Lerp(mColour, stressColour(strength), Graph.ColourSpeedChange);
+            mColour = Color.Lerp(mColour, stressColour(), Graph.ColourSpeedChange);
             SetColour(mColour);
         }
 
         public override void InstantSimulationEmissionColour()
         {
-            mColour = stressColour(properties.breakForce * (1 + properties.forceMultiplier));
+            mColour = stressColour();
             SetColour(mColour);
         }
 
-        private Color stressColour(float strength)
+        private Color stressColour()
         {
             if (!Graph.forceIndication)
             {
