@@ -13,14 +13,13 @@ using static MainScene;
 
 public static class LiftScene
 {
-    public static GameObject startHut, endHut, ropeHandle;
+    public static GameObject startHut, endHut, ropeHandle, dragStartHut, gondolaStartHut, gondolaEndHut;
 
     public static void Build()
     {
         var category = Resources.LoadAll<MapItemCategory>("Lifts").First();
-        var liftSettings = Resources.LoadAll<LiftSettings>("Lifts").First();
         var ropeSettings = Resources.LoadAll<RopeSettings>("Lifts").First();
-        liftSettings.ropeItemSprite = EngineHost.Prefab("RopeItemSprite", prefab => prefab.AddComponent<SpriteRenderer>().sharedMaterial = Blank());
+        var ropeItemSprite = EngineHost.Prefab("RopeItemSprite", prefab => prefab.AddComponent<SpriteRenderer>().sharedMaterial = Blank());
 
         // The rope's end: dragged from the start hut's exit around the wheels to an end hut's exit; its reset button.
         ropeHandle = EngineHost.Prefab("RopeHandle", prefab =>
@@ -35,8 +34,11 @@ public static class LiftScene
             label.raycastTarget = false;
         });
 
-        startHut = HutItem<StartHut>("StartHut", MapItemType.startHut, category, hut =>
+        // A start hut for each lift kind, each with its own lift settings (its rope item, pose on the lift, spacing).
+        GameObject StartHutItem(string name, MapItemType type, string settingsName) => HutItem<StartHut>(name, type, category, hut =>
         {
+            var liftSettings = Resources.LoadAll<LiftSettings>("Lifts").First(s => s.name == settingsName);
+            liftSettings.ropeItemSprite = ropeItemSprite;
             hut.handleStartOffset = new Vector3(2, 0, 0);
             var lift = hut.lift = Child(hut.gameObject, "Lift").AddComponent<Lift>();
             lift.startHut = hut;
@@ -44,6 +46,7 @@ public static class LiftScene
             lift.ropeType = RopeType.Manual;
             var rope = lift.rope = Child(lift.gameObject, "Rope").AddComponent<MotorRope>();
             rope.ropeSettings = ropeSettings;
+            rope.MotorSettings = Resources.LoadAll<MotorRopeSettings>("Lifts").First();
             rope.mStartHut = hut;
             var line = Child(lift.gameObject, "ManualRope").AddComponent<LineRenderer>();
             line.sharedMaterial = Blank();
@@ -54,8 +57,67 @@ public static class LiftScene
             manualRope.ropeSettings = ropeSettings;
             manualRope.ropeHandlePrefab = ropeHandle;
         });
+        startHut = StartHutItem("StartHut", MapItemType.startHut, "Chair");
+        dragStartHut = StartHutItem("DragStartHut", MapItemType.dragStartHut, "Drag");
+        gondolaStartHut = StartHutItem("GondolaStartHut", MapItemType.gondolaStartHut, "Gondola");
         // The rope arrives at the end hut from the left.
         endHut = HutItem<EndHut>("EndHut", MapItemType.endHut, category, hut => hut.exitTransform.localPosition = new Vector3(-2, 2, 0));
+        gondolaEndHut = HutItem<EndHut>("GondolaEndHut", MapItemType.gondolaEndHut, category, hut => hut.exitTransform.localPosition = new Vector3(-2, 2, 0));
+    }
+
+    // The drag and gondola lifts' run parts: their rope items, the gondola lift's queue (an icon for each waiting rider
+    // on the simulation canvas) and the gondola end hut's zone that unloads the gondolas and takes them off the rope.
+    public static void BuildRunParts(Transform simulationCanvas)
+    {
+        LiftSettings Settings(string name) => Resources.LoadAll<LiftSettings>("Lifts").First(s => s.name == name);
+        // A drag handle hangs below its link on a pole (which the end hut's delete zone catches); its grab box reaches
+        // the arms of a rider of any placed size (the map editor places items at 0.3) and takes the rider by them.
+        Settings("Drag").ropeItem = EngineHost.Prefab("DragHandle", prefab =>
+        {
+            prefab.tag = "ropeItem";
+            prefab.AddComponent<Rigidbody2D>();
+            var pole = prefab.AddComponent<BoxCollider2D>();
+            pole.offset = new Vector2(0, 0.7f);
+            pole.size = new Vector2(0.1f, 1.4f);
+            var drag = prefab.AddComponent<DragController>();
+            drag.handle = SimulationScene.Trigger(Child(prefab, "Handle"), Vector2.zero, new Vector2(0.6f, 1.2f)).gameObject;
+            drag.slider = Child(prefab, "Slider");
+            drag.ropeHingeJoints = new[] { SimulationScene.Joint(prefab, new Vector2(0, 1.4f), Vector2.zero) };
+            drag.riderConnections = new[] { SimulationScene.Joint(prefab, Vector2.zero, Vector2.zero) };
+            Child(prefab, "Sprite").AddComponent<SpriteRenderer>().sharedMaterial = Blank();
+        }).GetComponent<DragController>();
+        // A gondola's cabin hangs below its link; its passengers are copies of the queued riders, set at its spawn point.
+        Settings("Gondola").ropeItem = EngineHost.Prefab("Gondola", prefab =>
+        {
+            prefab.tag = "ropeItem";
+            prefab.AddComponent<Rigidbody2D>();
+            SimulationScene.Trigger(prefab, new Vector2(0, -1), new Vector2(1.5f, 1.5f));
+            var gondola = prefab.AddComponent<GondolaController>();
+            gondola.SpawnPoint = Child(prefab, "SpawnPoint").transform;
+            gondola.SpawnPoint.localPosition = new Vector3(-0.3f, -1.7f, 0);
+            gondola.riderSpawnSpacing = new Vector2(0.6f, 0);
+            gondola.ropeHingeJoints = new[] { SimulationScene.Joint(prefab, Vector2.zero, Vector2.zero) };
+            Child(prefab, "Sprite").AddComponent<SpriteRenderer>().sharedMaterial = Blank();
+        }).GetComponent<GondolaController>();
+        // Riders wait behind the gondola start hut.
+        var icons = Node("GondolaQueue", simulationCanvas).transform;
+        var lift = gondolaStartHut.GetComponent<StartHut>().lift;
+        lift.queue = EngineHost.Prefab("Queue", queue =>
+        {
+            SimulationScene.Trigger(queue, new Vector2(-1.5f, 1), new Vector2(2, 2));
+            var riders = queue.AddComponent<GondolaQueue>();
+            riders.imageParent = icons;
+            riders.imagePrefab = EngineHost.Prefab("QueueIcon", icon => icon.AddComponent<Image>().raycastTarget = false);
+        });
+        lift.queue.transform.SetParent(lift.transform, false);
+        // Gondolas arrive from the left and let their riders out beside the end hut.
+        EngineHost.Prefab("GondolaDeleteZone", zone =>
+        {
+            SimulationScene.Trigger(zone, new Vector2(-1.5f, 1.5f), new Vector2(3, 3));
+            var unloading = zone.AddComponent<GondolaDeleteZone>();
+            unloading.unloadPosition = Child(zone, "UnloadPosition").transform;
+            unloading.unloadPosition.localPosition = new Vector3(1.5f, 0, 0);
+        }).transform.SetParent(gondolaEndHut.transform, false);
     }
 
     // A hut map item, never scaled (only flipped): picked like the map editor's items (a unit box on the mapItemCollider layer), its motor (a slider
@@ -81,7 +143,9 @@ public static class LiftScene
             var motor = Child(item, "Motor");
             motor.transform.localPosition = new Vector3(0, 2, 0);
             motor.AddComponent<Rigidbody2D>().isKinematic = true;
+            // The huts' motors drive the rope's ends in the run, at the motor settings' speed.
             hut.motor = motor.AddComponent<SliderJoint2D>();
+            hut.motor.useMotor = true;
             hut.motorTransform = motor.transform;
             hut.exitTransform = Child(item, "Exit").transform;
             hut.exitTransform.localPosition = new Vector3(2, 2, 0);

@@ -50,11 +50,6 @@ public static class SimulationScene
         Button(builder.GetComponentInChildren<Canvas>(true).transform, "ObjectivesBarButton", "Objectives", objectives.ToggleObjectivePanel);
         Button(simulationCanvas, "ObjectivesBarButton", "Objectives", objectives.ToggleObjectivePanel);
 
-        // The huts' motors drive the rope's ends in the run, at the motor settings' speed.
-        LiftScene.startHut.GetComponent<Hut>().motor.useMotor = true;
-        LiftScene.endHut.GetComponent<Hut>().motor.useMotor = true;
-        LiftScene.startHut.GetComponentInChildren<MotorRope>(true).MotorSettings = Resources.LoadAll<MotorRopeSettings>("Lifts").First();
-
         // The lift's run parts: rope links (no collider: ropes break on objects only when their settings say so) and chairs.
         var ropeSettings = Resources.LoadAll<RopeSettings>("Lifts").First();
         ropeSettings.ropeSegmentGameObject = EngineHost.Prefab("RopeLink", prefab =>
@@ -69,7 +64,7 @@ public static class SimulationScene
             Child(prefab, "Sprite").AddComponent<SpriteRenderer>().sharedMaterial = Blank();
         });
         // A chair hangs from its link by its top; the rider's body sits on its seat, the upper legs just below.
-        Resources.LoadAll<LiftSettings>("Lifts").First().ropeItem = EngineHost.Prefab("Chair", prefab =>
+        Resources.LoadAll<LiftSettings>("Lifts").First(s => s.name == "Chair").ropeItem = EngineHost.Prefab("Chair", prefab =>
         {
             prefab.tag = "ropeItem";
             prefab.AddComponent<Rigidbody2D>();
@@ -85,6 +80,7 @@ public static class SimulationScene
         var deleteZone = EngineHost.Prefab("ChairDeleteZone", zone => Trigger(zone, new Vector2(-1.5f, 1.5f), new Vector2(3, 3)));
         deleteZone.AddComponent<ChairDeleteZone>();
         deleteZone.transform.SetParent(LiftScene.endHut.transform, false);
+        LiftScene.BuildRunParts(simulationCanvas);
 
         // The rider: a map item whose placed copy is the template the run clones.
         var riderSettings = Resources.LoadAll<RiderSettings>("Riders").First();
@@ -226,7 +222,7 @@ public static class SimulationScene
         Resources.HostRegister("MapItems/" + name, prefab);
     }
 
-    static HingeJoint2D Joint(GameObject on, Vector2 anchor, Vector2 connectedAnchor)
+    internal static HingeJoint2D Joint(GameObject on, Vector2 anchor, Vector2 connectedAnchor)
     {
         var joint = on.AddComponent<HingeJoint2D>();
         joint.anchor = anchor;
@@ -235,7 +231,7 @@ public static class SimulationScene
         return joint;
     }
 
-    static BoxCollider2D Trigger(GameObject on, Vector2 offset, Vector2 size)
+    internal static BoxCollider2D Trigger(GameObject on, Vector2 offset, Vector2 size)
     {
         var box = on.AddComponent<BoxCollider2D>();
         box.isTrigger = true;

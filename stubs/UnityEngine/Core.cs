@@ -413,7 +413,8 @@ namespace UnityEngine {
       if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || IsEngine(t)) return true;
       if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
       if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
-      return t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t) && !typeof(IDictionary).IsAssignableFrom(t);
+      // Of the framework's own types Unity keeps only those above (not a Queue, Stack or HashSet, though marked [Serializable]).
+      return t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t) && !typeof(IDictionary).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("System");
     }
     static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth = 0)
     {

@@ -100,6 +100,15 @@ namespace CarriedAway.Lifts
         #endregion
         #region PrivateMethods
 
+        // The handle's grab collider picks up a rider, as a chair's trigger does.
+        private void OnTriggerEnter2D(Collider2D collision)
+        {
+            if (collision.gameObject.CompareTag("rider"))
+            {
+                AttachRiderToChair(collision.gameObject.GetComponent<RiderController>());
+            }
+        }
+
         private void OnCollisionEnter2D(Collision2D collision)
         {
             // Touching the upSlope-tagged object releases the rider.

@@ -144,7 +144,10 @@ namespace CarriedAway.Sandbox
 		foundation01 = 5001,
 		foundation02 = 5002,
 		startHut = 6000,
+		dragStartHut = 6001,
+		gondolaStartHut = 6002,
 		endHut = 7000,
+		gondolaEndHut = 7001,
 
 		endZone = 8000
 		

@@ -1,0 +1,69 @@
+using System.Linq;
+using CarriedAway.Core;
+using CarriedAway.Lifts;
+using CarriedAway.Riders;
+using UnityEngine;
+using Xunit;
+
+public class LiftTests
+{
+    const string ToMenu = "key Return;frames 5;key Escape;ui YesButton;frames 75";
+
+    // A new map with a lift from the Lifts category: its start hut at x = -3 (rope exit (-1,2), rope handle at (1,2)), its
+    // end hut at x = 7 (exit (5,2)) and a rider; in the builder the rope handle is dragged to the end hut's exit; the run.
+    static void RunLift(string startHut, string endHut, string riderX)
+    {
+        TestGame.Start();
+        TestGame.Run("ui SandboxButton;frames 110;ui Lifts;ui " + startHut + ";world -3 2;key Mouse0;key Escape;ui " + endHut
+            + ";world 7 2;key Mouse0;key Escape;ui Rider;world " + riderX + " 2;key Mouse0;key Escape;ui Scenery;key Tab;frames 30"
+            + ";world 1 2;down Mouse0;world 3 2;world 5 2;up Mouse0;key Return;frames 5");
+    }
+
+    static void Done()
+    {
+        TestGame.Run(ToMenu);
+        Assert.Equal(GameModeType.MainMenu, GameModeManager.CurrentGameModeType);
+        Assert.Equal(0, EngineHost.exceptionCount);
+    }
+
+    // The rider beside the drag lift's start hut: the first handle takes it by the lower arms (its grab box off) and
+    // pulls it along; at the end hut the handle leaves the rope and lets the rider go.
+    [Fact]
+    public void TheDragLiftPullsTheRiderToTheEndHut()
+    {
+        RunLift("Drag lift", "End hut", "-1.5");
+        var rider = Assert.Single(Object.FindObjectsOfType<RiderController>());
+        var handle = Assert.IsType<DragController>(rider.ropeItem);
+        Assert.True(rider.isDragging);
+        Assert.Equal(RiderPose.draglift, rider.restingPose);
+        Assert.Equal(rider.lowerArms.rigidbody, handle.riderConnections[0].connectedBody);
+        Assert.False(handle.handle.GetComponent<BoxCollider2D>().enabled);
+        TestGame.Run("frames 150");
+        Assert.False(rider.isDragging);
+        Assert.Null(rider.ropeItem);
+        Assert.True(rider.transform.position.x > 3);
+        Assert.True(handle == null);
+        Done();
+    }
+
+    // The rider behind the gondola lift's start hut queues (hidden, an icon on the simulation canvas); the next gondola
+    // takes a copy of it up, and the gondola end hut lets the rider itself out beside it.
+    [Fact]
+    public void TheGondolaTakesTheQueuedRiderUp()
+    {
+        RunLift("Gondola lift", "Gondola end hut", "-4.5");
+        var queue = Object.FindObjectOfType<GondolaQueue>();
+        var rider = Assert.Single(queue.riders);
+        Assert.False(rider.gameObject.activeSelf);
+        Assert.Equal(1, queue.imageParent.childCount);
+        TestGame.Run("frames 60");
+        Assert.Empty(queue.riders);
+        Assert.Equal(0, queue.imageParent.childCount);
+        var passenger = Assert.Single(Object.FindObjectsOfType<RiderController>(), r => r.name == "Gondola Rider");
+        TestGame.Run("frames 200");
+        Assert.True(passenger == null);
+        Assert.True(rider.gameObject.activeSelf);
+        Assert.Equal(8.5f, rider.transform.position.x, 1);
+        Done();
+    }
+}
