@@ -1,6 +1,7 @@
-// The lifts' part of the first scene: the start hut with its lift (the hand-drawn manual rope with its handle, and the
-// motor rope it hands its points to) and the end hut, as map items in the map editor's Lifts category. Their settings
-// are JSON under src/Resources/Lifts/.
+// The lifts' part of the first scene: the start huts of the chair, drag and gondola lifts, each with its lift (the
+// hand-drawn manual rope with its handle, and the motor rope it hands its points to), the end hut and the gondola end hut,
+// as map items in the map editor's Lifts category; the drag lift's and gondola lift's run parts. Their settings are JSON
+// under src/Resources/Lifts/.
 using System.Linq;
 using CarriedAway.Builder;
 using CarriedAway.Highlighting;

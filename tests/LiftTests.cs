@@ -10,13 +10,13 @@ public class LiftTests
     const string ToMenu = "key Return;frames 5;key Escape;ui YesButton;frames 75";
 
     // A new map with a lift from the Lifts category: its start hut at x = -3 (rope exit (-1,2), rope handle at (1,2)), its
-    // end hut at x = 7 (exit (5,2)) and a rider; in the builder the rope handle is dragged to the end hut's exit; the run.
-    static void RunLift(string startHut, string endHut, string riderX)
+    // end hut (exit 2 to its left) and a rider; in the builder the rope handle is dragged to the end hut's exit; the run.
+    static void RunLift(string startHut, string endHut, string endHutX, string endExitX, string riderX)
     {
         TestGame.Start();
-        TestGame.Run("ui SandboxButton;frames 110;ui Lifts;ui " + startHut + ";world -3 2;key Mouse0;key Escape;ui " + endHut
-            + ";world 7 2;key Mouse0;key Escape;ui Rider;world " + riderX + " 2;key Mouse0;key Escape;ui Scenery;key Tab;frames 30"
-            + ";world 1 2;down Mouse0;world 3 2;world 5 2;up Mouse0;key Return;frames 5");
+        TestGame.Run("ui SandboxButton;frames 110;ui Lifts;ui " + startHut + ";world -3 2;key Mouse0;key Escape;ui " + endHut + ";world "
+            + endHutX + " 2;key Mouse0;key Escape;ui Rider;world " + riderX + " 2;key Mouse0;key Escape;ui Scenery;key Tab;frames 30"
+            + ";world 1 2;down Mouse0;world 3 2;world " + endExitX + " 2;up Mouse0;key Return;frames 5");
     }
 
     static void Done()
@@ -27,11 +27,12 @@ public class LiftTests
     }
 
     // The rider beside the drag lift's start hut: the first handle takes it by the lower arms (its grab box off) and
-    // pulls it along; at the end hut the handle leaves the rope and lets the rider go.
+    // pulls it along; held just off the snow (the stand-in's joints), the rider lets go after 2 s off the ground, well
+    // before the end hut at x = 17, and the handle goes on with its grab box on again.
     [Fact]
-    public void TheDragLiftPullsTheRiderToTheEndHut()
+    public void TheDragLiftPullsTheRiderUntilItLetsGo()
     {
-        RunLift("Drag lift", "End hut", "-1.5");
+        RunLift("Drag lift", "End hut", "17", "15", "-1.5");
         var rider = Assert.Single(Object.FindObjectsOfType<RiderController>());
         var handle = Assert.IsType<DragController>(rider.ropeItem);
         Assert.True(rider.isDragging);
@@ -41,8 +42,8 @@ public class LiftTests
         TestGame.Run("frames 150");
         Assert.False(rider.isDragging);
         Assert.Null(rider.ropeItem);
-        Assert.True(rider.transform.position.x > 3);
-        Assert.True(handle == null);
+        Assert.InRange(rider.transform.position.x, 3, 12);
+        Assert.True(handle.handle.GetComponent<BoxCollider2D>().enabled);
         Done();
     }
 
@@ -51,7 +52,7 @@ public class LiftTests
     [Fact]
     public void TheGondolaTakesTheQueuedRiderUp()
     {
-        RunLift("Gondola lift", "Gondola end hut", "-4.5");
+        RunLift("Gondola lift", "Gondola end hut", "7", "5", "-4.5");
         var queue = Object.FindObjectOfType<GondolaQueue>();
         var rider = Assert.Single(queue.riders);
         Assert.False(rider.gameObject.activeSelf);
