@@ -185,7 +185,12 @@ public static class MainScene
         buildEdit.gameItemParent = gameItems;
         buildEdit.sceneryItemParent = sceneryItems;
         buildEdit.categoryTemplate = CategoryButtonPrefab();
-        buildEdit.itemsTemplate = EngineHost.Prefab("ItemsRow", row => row.AddComponent<GridLayoutGroup>());
+        buildEdit.itemsTemplate = EngineHost.Prefab("ItemsRow", row =>
+        {
+            row.AddComponent<GridLayoutGroup>();
+            // One item picked at a time; cancelling the placement turns its button off.
+            row.AddComponent<ToggleGroup>().allowSwitchOff = true;
+        });
         buildEdit.categoryParent = Add<GridLayoutGroup>(mapEditorCanvas, "Categories").transform;
         buildEdit.itemsParentScrollView = Add<ScrollRect>(mapEditorCanvas, "ItemsScroll").transform;
         buildEdit.itemsParent = Node("Items", buildEdit.itemsParentScrollView).AddComponent<RectTransform>();

@@ -164,6 +164,46 @@ public static class SimulationScene
             cannon.fanSpinAnim = blower.AddComponent<Animation>();
             cannon.physics = Trigger(blower, new Vector2(0, 2), new Vector2(2, 4)).gameObject.AddComponent<PointEffector2D>();
         });
+        // A slope dispenser: a rider entering its gate (just under the snow) in the run comes out at its out gate, turned
+        // round and moved to the down slope's layer. Map items are placed at a third of their size.
+        MapItem<MapItem>("SlopeDispenser", MapItemType.other3, category, item =>
+        {
+            var dispenser = Trigger(item, new Vector2(0, -4), new Vector2(10, 6)).gameObject.AddComponent<SlopeDispenser>();
+            dispenser.outGate = Child(item, "OutGate");
+            dispenser.outGate.transform.localPosition = new Vector3(-20, 0, 0);
+            dispenser.riderHeight = 1;
+        });
+        // A skier spawner: in the run (and behind the menu) it sends out a rider every second, two at a time, each for 2.5 s.
+        MapItem<SkierSpawner>("SkierSpawner", MapItemType.other4, category, item =>
+        {
+            var spawner = item.GetComponent<SkierSpawner>();
+            spawner.timeBetweenSpawn = 1;
+            spawner.skierLifeTime = 2.5f;
+            spawner.maxSkierCount = 2;
+        });
+        // A magic carpet: belts (surface effectors) and fences as long as its slider says, driven at the queue's speed
+        // but halted while a rider stands in its loading area.
+        var belt = EngineHost.Prefab("Belt", prefab =>
+        {
+            prefab.AddComponent<BoxCollider2D>().size = new Vector2(2, 0.2f);
+            prefab.AddComponent<SurfaceEffector>().forceScale = 0.5f;
+        });
+        var fence = EngineHost.Prefab("Fence", prefab => prefab.AddComponent<MeshRenderer>().sharedMaterial = Blank());
+        MapItem<MapItem>("MagicCarpet", MapItemType.magicCarpet, category, item =>
+        {
+            var carpet = item.AddComponent<ConveyorBeltLiftSystem>();
+            carpet.mapItem = item.GetComponent<MapItem>();
+            carpet.beltPrefab = belt;
+            carpet.fence = fence;
+            carpet.startingBlock = Child(item, "StartingBlock");
+            carpet.slider = Add<Slider>(item.transform, "CarpetLengthSlider");
+            carpet.slider.maxValue = 10;
+            carpet.slider.onValueChanged.HostAddPersistentListener(carpet, nameof(ConveyorBeltLiftSystem.AdjustLength));
+            var queue = item.AddComponent<QueueController>();
+            queue.conveyorSystem = carpet;
+            queue.conveyorBeltSpeed = 2;
+            Trigger(Child(item, "LoadingArea"), new Vector2(0, 2), new Vector2(4, 4)).gameObject.AddComponent<QueueLoadingArea>().queueController = queue;
+        });
 
         // The level-complete screen: score, medals, trophy, leaderboard and the follow-up buttons.
         var levelComplete = simulation.levelPassed;

@@ -141,4 +141,57 @@ public class SimulationTests
         TestGame.Run("key Escape;ui YesButton;frames 75");
         Done();
     }
+
+    // A rider dropping into a slope dispenser in the run comes out at its out gate, turned round, on the down slope's layer.
+    [Fact]
+    public void TheSlopeDispenserSendsTheRiderToItsOutGate()
+    {
+        TestGame.Start();
+        int teleports = Posted("Play_NPC_Teleport");
+        TestGame.Run("ui SandboxButton;frames 110;ui Lifts;ui Rider;world 0 2;key Mouse0;ui Slope dispenser;world 1 2;key Mouse0;key Escape;ui Scenery;key Tab;frames 5;key Return;frames 60");
+        var rider = Assert.Single(Object.FindObjectsOfType<RiderController>());
+        Assert.Equal(teleports + 1, Posted("Play_NPC_Teleport"));
+        Assert.Equal(Object.FindObjectOfType<SlopeDispenser>().outGate.transform.position.x, rider.transform.position.x, 1);
+        Assert.True(rider.transform.localScale.x < 0);
+        Assert.Equal(LayerMask.NameToLayer("downSlope"), rider.skis.gameObject.layer);
+        TestGame.Run("key Return;frames 5;key Escape;ui YesButton;frames 75");
+        Done();
+    }
+
+    // A skier spawner in the run sends out a rider every second, two at a time, each removed after 2.5 s; the run's end
+    // removes the rest.
+    [Fact]
+    public void TheSkierSpawnerSendsOutRidersForAWhile()
+    {
+        TestGame.Start();
+        TestGame.Run("ui SandboxButton;frames 110;ui Lifts;ui Skier spawner;world 0 2;key Mouse0;key Escape;ui Scenery;key Tab;frames 5;key Return;frames 90");
+        var first = Assert.Single(Object.FindObjectsOfType<RiderController>());
+        TestGame.Run("frames 75");
+        Assert.Equal(2, Object.FindObjectsOfType<RiderController>().Length);
+        TestGame.Run("frames 75");
+        Assert.True(first == null);
+        Assert.Equal(2, Object.FindObjectsOfType<RiderController>().Length);
+        TestGame.Run("key Return;frames 5");
+        Assert.Empty(Object.FindObjectsOfType<RiderController>());
+        TestGame.Run("key Escape;ui YesButton;frames 75");
+        Done();
+    }
+
+    // A magic carpet three belts long (its slider): in the run the belts stand while the rider is in the loading area and
+    // run at the queue's speed once it has fallen through the snow.
+    [Fact]
+    public void TheMagicCarpetStopsForARiderInItsLoadingArea()
+    {
+        TestGame.Start();
+        TestGame.Run("ui SandboxButton;frames 110;ui Lifts;ui Magic carpet;world 0 2;key Mouse0;ui Rider;world 0 2;key Mouse0;key Escape;ui CarpetLengthSlider 3;ui Scenery;key Tab;frames 5;key Return;frames 5");
+        var carpet = Object.FindObjectOfType<ConveyorBeltLiftSystem>();
+        var belts = carpet.GetComponentsInChildren<SurfaceEffector>();
+        Assert.Equal(3, belts.Length);
+        Assert.Equal(2, carpet.transform.Cast<Transform>().Count(child => child.name == "Fence(Clone)"));
+        Assert.All(belts, belt => Assert.Equal(0, belt.speed));
+        TestGame.Run("frames 60");
+        Assert.All(belts, belt => Assert.Equal(carpet.GetComponent<QueueController>().conveyorBeltSpeed, belt.speed));
+        TestGame.Run("key Return;frames 5;key Escape;ui YesButton;frames 75");
+        Done();
+    }
 }

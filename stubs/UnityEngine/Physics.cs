@@ -8,7 +8,7 @@ namespace UnityEngine {
   public struct LayerMask {
     int mask;
     // The project's layer table: Unity's built-in layers, then the game's own from 8 on.
-    static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "entities", "gameCollisionItems", "highlight", "map", "mapItemCollider", "rider", "road", "rope" };
+    static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "entities", "gameCollisionItems", "highlight", "map", "mapItemCollider", "rider", "road", "rope", "downSlope" };
     public static int NameToLayer(string name) => name == null ? -1 : Array.IndexOf(names, name);
     public static implicit operator int(LayerMask m) => m.mask; public static implicit operator LayerMask(int m) => new LayerMask { mask = m };
   }
