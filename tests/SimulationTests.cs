@@ -86,8 +86,9 @@ public class SimulationTests
         Done();
     }
 
-    // A rider placed on a new map: pause, stress view, the rider's flip and pose keys, and a fall from high up that kills
-    // it (its health bar empty, the safety objective failed).
+    // A rider placed on a new map: pause, stress view, the rider's flip and pose keys, and a fall from high up (snow spray
+    // from the skis, the skiing sound on the snow, replay frames saved each second) that kills it (its health bar empty,
+    // the safety objective failed).
     [Fact]
     public void TheRiderObeysKeysAndDiesInAHardFall()
     {
@@ -105,7 +106,14 @@ public class SimulationTests
         TestGame.Run("up UpArrow;frames 2");
         Assert.Equal(RiderPose.resting, rider.CurrentPose);
         rider.transform.position += new Vector3(0, 40, 0);
-        TestGame.Run("frames 180");
+        int skiing = Posted("Play_Skiing_Start");
+        string replay = Path.Combine(Application.persistentDataPath, "replay");
+        int frames = Directory.GetFiles(replay).Length;
+        TestGame.Run("frames 60");
+        Assert.True(rider.skis.GetComponentInChildren<ParticleSystem>().isPlaying);
+        TestGame.Run("frames 120");
+        Assert.Equal(skiing + 1, Posted("Play_Skiing_Start"));
+        Assert.Equal(frames + 3, Directory.GetFiles(replay).Length);
         Assert.True(rider.isDead);
         Assert.Equal(0, rider.healthBar.transform.localScale.x);
         Assert.Contains("\"RiderKillCount\"", System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, "steam/stats.json")));
