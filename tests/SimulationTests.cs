@@ -61,7 +61,8 @@ public class SimulationTests
     }
 
     // Level 1's lift in the run: the rope is drawn in links and driven, chairs hang from the links, the rider at the
-    // start hut takes a chair; stopping the run clears the rope and chairs and shows the placed rider again.
+    // start hut takes a chair, which leaves the rope at the end hut and drops the rider at the top; stopping the run
+    // clears the rope and chairs and shows the placed rider again.
     [Fact]
     public void TheDrawnLiftRunsAndCarriesTheRider()
     {
@@ -78,7 +79,12 @@ public class SimulationTests
         Assert.True(rider.connected);
         Assert.Equal(rider.rigidBody, ((ChairController)rider.ropeItem).riderConnections[0].connectedBody);
         Assert.Equal(motorLoops + 1, Posted("Play_Motor_Loop"));
-        TestGame.Run("key Return;frames 5");
+        var seat = rider.ropeItem;
+        TestGame.Run("frames 1460");
+        Assert.True(seat == null);
+        Assert.False(rider.connected);
+        Assert.Equal(ObjectiveStatus.Complete, RiderToTop.instance.status);
+        TestGame.Run("key Escape;key Return;frames 5");
         Assert.Empty(Object.FindObjectsOfType<RopeLink>());
         Assert.Empty(Object.FindObjectsOfType<ChairController>());
         Assert.False(Assert.Single(Object.FindObjectsOfType<RiderController>()).connected);
