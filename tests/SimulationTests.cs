@@ -92,9 +92,9 @@ public class SimulationTests
         Done();
     }
 
-    // A rider placed on a new map: pause, stress view, the rider's flip and pose keys, and a fall from high up (snow spray
-    // from the skis, the skiing sound on the snow, replay frames saved each second) that kills it (its health bar empty,
-    // the safety objective failed).
+    // A rider placed on a new map: pause, stress view, the rider's flip and pose keys, cycling the selection past the
+    // last rider and back, and a fall from high up (snow spray from the skis, the skiing sound on the snow, replay frames
+    // saved each second) that kills it (its health bar empty, the safety objective failed).
     [Fact]
     public void TheRiderObeysKeysAndDiesInAHardFall()
     {
@@ -111,6 +111,11 @@ public class SimulationTests
         Assert.Equal(RiderPose.standing, rider.CurrentPose);
         TestGame.Run("up UpArrow;frames 2");
         Assert.Equal(RiderPose.resting, rider.CurrentPose);
+        TestGame.Run("key N;down UpArrow;frames 2");
+        Assert.Equal(RiderPose.resting, rider.CurrentPose);
+        TestGame.Run("up UpArrow;key N;down UpArrow;frames 2");
+        Assert.Equal(RiderPose.standing, rider.CurrentPose);
+        TestGame.Run("up UpArrow");
         rider.transform.position += new Vector3(0, 40, 0);
         int skiing = Posted("Play_Skiing_Start");
         string replay = Path.Combine(Application.persistentDataPath, "replay");
