@@ -121,25 +121,15 @@ public static class LiftScene
         }).transform.SetParent(gondolaEndHut.transform, false);
     }
 
-    // A hut map item, never scaled (only flipped): picked like the map editor's items (a unit box on the mapItemCollider layer), its motor (a slider
-    // joint on a kinematic body) two units up and its rope exit beside it; placing or loading one tells the rope handles (LiftEdited).
+    // A hut map item, never scaled (only flipped): its motor (a slider joint on a kinematic body) two units up and its
+    // rope exit beside it; placing or loading one tells the rope handles (LiftEdited).
     static GameObject HutItem<T>(string name, MapItemType type, MapItemCategory category, System.Action<T> wire) where T : Hut
     {
-        var prefab = EngineHost.Prefab(name, item =>
+        return MapItemPrefab<MapItem>(name, type, category, item =>
         {
-            var mapItem = item.AddComponent<MapItem>();
-            mapItem.type = type;
-            mapItem.category = category;
-            mapItem.languageKey = new StringSet.LanguageKey(name.Substring(0, 1).ToLowerInvariant() + name.Substring(1), "items");
+            var mapItem = item.GetComponent<MapItem>();
             mapItem.onBeingPlacedEvent = GameEvent.LiftEdited;
             mapItem.canScale = false;
-            item.AddComponent<ObjectInteraction>();
-            var cube = new Mesh { vertices = new[] { new Vector3(-0.5f, 0, -0.5f), new Vector3(0.5f, 1, 0.5f) } };
-            cube.RecalculateBounds();
-            item.AddComponent<MeshFilter>().sharedMesh = cube;
-            item.AddComponent<MeshRenderer>().sharedMaterial = Blank();
-            item.AddComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
-            item.layer = LayerMask.NameToLayer("mapItemCollider");
             var hut = item.AddComponent<T>();
             var motor = Child(item, "Motor");
             motor.transform.localPosition = new Vector3(0, 2, 0);
@@ -152,7 +142,5 @@ public static class LiftScene
             hut.exitTransform.localPosition = new Vector3(2, 2, 0);
             wire(hut);
         });
-        Resources.HostRegister("MapItems/" + name, prefab);
-        return prefab;
     }
 }

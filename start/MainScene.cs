@@ -329,6 +329,32 @@ public static class MainScene
         return Node(name, parent.transform);
     }
 
+    // A map item: shown by a unit cube and picked by a unit box on the mapItemCollider layer, on the item (hovering it
+    // lights it) or on a child (the item keeps its own layer and its triggers stay off the picking layer); registered
+    // for the map editor's catalogue and the levels' saves.
+    internal static GameObject MapItemPrefab<T>(string name, MapItemType type, MapItemCategory category, System.Action<GameObject> build = null,
+        bool pickByChild = false) where T : MapItem
+    {
+        var prefab = EngineHost.Prefab(name, item =>
+        {
+            var mapItem = item.AddComponent<T>();
+            mapItem.type = type;
+            mapItem.category = category;
+            mapItem.languageKey = new StringSet.LanguageKey(name.Substring(0, 1).ToLowerInvariant() + name.Substring(1), "items");
+            item.AddComponent<ObjectInteraction>().selectionColour = Color.yellow;
+            var cube = new Mesh { vertices = new[] { new Vector3(-0.5f, 0, -0.5f), new Vector3(0.5f, 1, 0.5f) } };
+            cube.RecalculateBounds();
+            item.AddComponent<MeshFilter>().sharedMesh = cube;
+            item.AddComponent<MeshRenderer>().sharedMaterial = Blank();
+            var pick = pickByChild ? Child(item, "Pick") : item;
+            pick.layer = LayerMask.NameToLayer("mapItemCollider");
+            pick.AddComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
+            build?.Invoke(item);
+        });
+        Resources.HostRegister("MapItems/" + name, prefab);
+        return prefab;
+    }
+
     // A blank material with the colours its shader carries, which the parts' colouring reads and restores.
     internal static Material Blank()
     {

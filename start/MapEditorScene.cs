@@ -150,28 +150,6 @@ public static class MapEditorScene
         }).GetComponent<SaveDialog>();
     }
 
-    // A map item: picked by its 3D collider on the mapItemCollider layer, shown by a unit cube.
-    static void MapItemPrefab<T>(string name, MapItemType type, MapItemCategory category, System.Action<GameObject> build = null) where T : MapItem
-    {
-        var prefab = EngineHost.Prefab(name, item =>
-        {
-            var mapItem = item.AddComponent<T>();
-            mapItem.type = type;
-            mapItem.category = category;
-            mapItem.languageKey = new StringSet.LanguageKey(name.ToLowerInvariant(), "items");
-            item.AddComponent<ObjectInteraction>().selectionColour = Color.yellow;
-            var cube = new Mesh { vertices = new[] { new Vector3(-0.5f, 0, -0.5f), new Vector3(0.5f, 1, 0.5f) } };
-            cube.RecalculateBounds();
-            item.AddComponent<MeshFilter>().sharedMesh = cube;
-            item.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
-            item.AddComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
-            item.layer = LayerMask.NameToLayer("mapItemCollider");
-            build?.Invoke(item);
-        });
-        Resources.HostRegister("MapItems/" + name, prefab);
-    }
-
-
     // An objective row: its two toggles (calling the row, as wired in the editor), label, icon and tooltip.
     internal static T ObjectiveRow<T>(GameObject prefab, string prefix) where T : ObjectiveTemplate
     {

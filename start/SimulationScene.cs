@@ -240,26 +240,10 @@ public static class SimulationScene
         }
     }
 
-    // A map item placed from the map editor's Lifts category, picked by a unit box on the mapItemCollider layer.
+    // A map item placed from the map editor's Lifts category, picked by a box on a child.
     static void MapItem<T>(string name, MapItemType type, MapItemCategory category, System.Action<GameObject> build) where T : MapItem
     {
-        var prefab = EngineHost.Prefab(name, item =>
-        {
-            var mapItem = item.AddComponent<T>();
-            mapItem.type = type;
-            mapItem.category = category;
-            mapItem.languageKey = new StringSet.LanguageKey(name.Substring(0, 1).ToLowerInvariant() + name.Substring(1), "items");
-            item.AddComponent<ObjectInteraction>().selectionColour = Color.yellow;
-            var cube = new Mesh { vertices = new[] { new Vector3(-0.5f, 0, -0.5f), new Vector3(0.5f, 1, 0.5f) } };
-            cube.RecalculateBounds();
-            item.AddComponent<MeshFilter>().sharedMesh = cube;
-            item.AddComponent<MeshRenderer>().sharedMaterial = Blank();
-            var pick = Child(item, "Pick");
-            pick.layer = LayerMask.NameToLayer("mapItemCollider");
-            pick.AddComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
-            build(item);
-        });
-        Resources.HostRegister("MapItems/" + name, prefab);
+        MapItemPrefab<T>(name, type, category, build, true);
     }
 
     internal static HingeJoint2D Joint(GameObject on, Vector2 anchor, Vector2 connectedAnchor)
