@@ -126,7 +126,7 @@ public static class BuilderScene
             var item = prefab.AddComponent<T>();
             item.graphItemType = type;
             item.graphType = graph;
-            item.properties = Resources.LoadAll<GraphItemProperties>("Builder").First(p => p.name == name);
+            item.properties = Asset<GraphItemProperties>("Builder", name);
             item.objectInteraction = prefab.AddComponent<ObjectInteraction>();
             item.objectInteraction.type = ItemType.graphItem;
             item.label = new StringSet.LanguageKey(name.ToLowerInvariant(), "parts");

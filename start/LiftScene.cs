@@ -38,7 +38,7 @@ public static class LiftScene
         // A start hut for each lift kind, each with its own lift settings (its rope item, pose on the lift, spacing).
         GameObject StartHutItem(string name, MapItemType type, string settingsName) => HutItem<StartHut>(name, type, category, hut =>
         {
-            var liftSettings = Resources.LoadAll<LiftSettings>("Lifts").First(s => s.name == settingsName);
+            var liftSettings = Asset<LiftSettings>("Lifts", settingsName);
             liftSettings.ropeItemSprite = ropeItemSprite;
             hut.handleStartOffset = new Vector3(2, 0, 0);
             var lift = hut.lift = Child(hut.gameObject, "Lift").AddComponent<Lift>();
@@ -70,10 +70,9 @@ public static class LiftScene
     // on the simulation canvas) and the gondola end hut's zone that unloads the gondolas and takes them off the rope.
     public static void BuildRunParts(Transform simulationCanvas)
     {
-        LiftSettings Settings(string name) => Resources.LoadAll<LiftSettings>("Lifts").First(s => s.name == name);
         // A drag handle hangs below its link on a pole (which the end hut's delete zone catches); its grab box reaches
         // the arms of a rider of any placed size (the map editor places items at 0.3) and takes the rider by them.
-        Settings("Drag").ropeItem = EngineHost.Prefab("DragHandle", prefab =>
+        Asset<LiftSettings>("Lifts", "Drag").ropeItem = EngineHost.Prefab("DragHandle", prefab =>
         {
             prefab.tag = "ropeItem";
             prefab.AddComponent<Rigidbody2D>();
@@ -88,7 +87,7 @@ public static class LiftScene
             Child(prefab, "Sprite").AddComponent<SpriteRenderer>().sharedMaterial = Blank();
         }).GetComponent<DragController>();
         // A gondola's cabin hangs below its link; its passengers are copies of the queued riders, set at its spawn point.
-        Settings("Gondola").ropeItem = EngineHost.Prefab("Gondola", prefab =>
+        Asset<LiftSettings>("Lifts", "Gondola").ropeItem = EngineHost.Prefab("Gondola", prefab =>
         {
             prefab.tag = "ropeItem";
             prefab.AddComponent<Rigidbody2D>();

@@ -319,7 +319,7 @@ public static class MainScene
     }
 
     // Settings assets: the JSON files under src/Resources/<path>/, loaded once and shared.
-    static T Asset<T>(string path, string name) where T : Object
+    internal static T Asset<T>(string path, string name) where T : Object
     {
         return Resources.LoadAll<T>(path).First(asset => asset.name == name);
     }

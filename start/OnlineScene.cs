@@ -80,7 +80,7 @@ public static class OnlineScene
         var returnButton = mainMenu.returnToHomescreenButton.AddComponent<Button>();
         Label(returnButton.transform, "Text", "Back");
         returnButton.onClick.AddListener(() => mainMenu.GoToHomeScreen());
-        mainMenu.workshopCamera = Resources.LoadAll<CameraInformation>("Camera").First(asset => asset.name == "Workshop");
+        mainMenu.workshopCamera = Asset<CameraInformation>("Camera", "Workshop");
         var workshop = mainMenu.workshopCanvas = Add<WorkshopCanvas>(mainMenu.transform, "WorkshopCanvas");
         workshop.gameObject.SetActive(false);
         var browser = workshop.transform;

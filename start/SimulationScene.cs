@@ -32,7 +32,7 @@ public static class SimulationScene
         T Goal<T>(string settings) where T : Objective
         {
             var goal = managers.AddComponent<T>();
-            goal.settings = Resources.LoadAll<ObjectiveSettings>("Objectives").First(s => s.name == settings);
+            goal.settings = Asset<ObjectiveSettings>("Objectives", settings);
             goal.objectiveTemplate = objectiveRow;
             return goal;
         }
@@ -64,7 +64,7 @@ public static class SimulationScene
             Child(prefab, "Sprite").AddComponent<SpriteRenderer>().sharedMaterial = Blank();
         });
         // A chair hangs from its link by its top; the rider's body sits on its seat, the upper legs just below.
-        Resources.LoadAll<LiftSettings>("Lifts").First(s => s.name == "Chair").ropeItem = EngineHost.Prefab("Chair", prefab =>
+        Asset<LiftSettings>("Lifts", "Chair").ropeItem = EngineHost.Prefab("Chair", prefab =>
         {
             prefab.tag = "ropeItem";
             prefab.AddComponent<Rigidbody2D>();
@@ -235,7 +235,7 @@ public static class SimulationScene
         // The campaign levels, opened from the menu (the piste map's part): locked for editing, straight to the builder.
         foreach (string level in new[] { "Level1", "Level2" })
         {
-            var save = Resources.LoadAll<MapSave>("Levels").First(s => s.name == level);
+            var save = Asset<MapSave>("Levels", level);
             Button(homeButtons, level + "Button", level, () => MapEditor.instance.Load(save, GameModeType.Builder, true));
         }
     }

@@ -14,9 +14,9 @@ public static class TutorialScene
 {
     public static void Build(TutorialManager tutorials, MapEditor mapEditor, Transform homeScreenButtons)
     {
-        var tutorial = Resources.LoadAll<Tutorial>("Tutorials").First(asset => asset.name == "Tutorial1");
+        var tutorial = Asset<Tutorial>("Tutorials", "Tutorial1");
         tutorial.actions[0].actionList.AddRange(Resources.LoadAll<CarriedAway.Tutorials.Action>("Tutorials/Tutorial1"));
-        var level = Resources.LoadAll<MapSave>("Levels").First(asset => asset.name == "Tutorial1");
+        var level = Asset<MapSave>("Levels", "Tutorial1");
         level.tutorial = tutorial;
 
         tutorials.textboxTemplate = EngineHost.Prefab("TutorialText", prefab =>
