@@ -106,7 +106,7 @@ public class WorkshopCanvas : SingletonA<WorkshopCanvas>
 		query.Page = mCurrentPage;
 		query.QueryType = QueryType.Items;
 		query.Order = order;
-		query.UserQueryType = UserQueryType.Published;
+		query.UserQueryType = type;
 
 		if (thisUserQuery)
 		{
@@ -442,7 +442,7 @@ public class WorkshopCanvas : SingletonA<WorkshopCanvas>
 		if (!subscribedToggle.isOn)
 			return;
 
-		StartCoroutine(queryWorkshop(UserQueryType.Subscribed, false, Order.RankedByPublicationDate));
+		StartCoroutine(queryWorkshop(UserQueryType.Subscribed, true, Order.RankedByPublicationDate));
 	}
 
 	public void SearchWorkshop(string input)

@@ -115,10 +115,7 @@ public static class MapEditorScene
         budget.objectiveTemplate = EngineHost.Prefab("BudgetObjectiveRow", prefab =>
         {
             var row = ObjectiveRow<ObjectiveBudgetTemplate>(prefab, "Budget");
-            row.input = Add<InputField>(prefab.transform, "BudgetInput");
-            row.input.textComponent = Label(row.input.transform, "Text", "");
-            row.plus = Button(prefab.transform, "BudgetPlus", "+", null);
-            row.minus = Button(prefab.transform, "BudgetMinus", "-", null);
+            (row.input, row.plus, row.minus) = NumberInputs(prefab, "Budget");
         }).GetComponent<ObjectiveBudgetTemplate>();
 
         // The load and save dialogs.
@@ -163,6 +160,14 @@ public static class MapEditorScene
         row.tooltip = prefab.AddComponent<MouseOverTooltip>();
         row.tooltip.tooltipText = Tooltip(prefab.transform);
         return row;
+    }
+
+    // An objective row's number: its input field, and its + and - buttons.
+    internal static (InputField, Button, Button) NumberInputs(GameObject prefab, string prefix)
+    {
+        var input = Add<InputField>(prefab.transform, prefix + "Input");
+        input.textComponent = Label(input.transform, "Text", "");
+        return (input, Button(prefab.transform, prefix + "Plus", "+", null), Button(prefab.transform, prefix + "Minus", "-", null));
     }
 
     // A tooltip's text, shown while the pointer is over its button.

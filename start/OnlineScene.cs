@@ -65,7 +65,8 @@ public static class OnlineScene
         popup.descriptionInput = Field(panel, "DescriptionInput");
         popup.tagsInput = Field(panel, "TagsInput");
         popup.thumbailPreview = Add<Image>(panel, "ThumbnailPreview");
-        popup.thumbailTakeNew = Button(panel, "TakeNewThumbnailButton", "New picture", popup.TakeNewOnClick);
+        // The new-picture button stands outside the panel, which hides while the picture is taken.
+        popup.thumbailTakeNew = Button(popup.transform, "TakeNewThumbnailButton", "New picture", popup.TakeNewOnClick);
         popup.cameraCountdownText = Label(popup.transform, "CameraCountdown", "");
         popup.visibilityInput = Add<Dropdown>(panel, "VisibilityDropdown");
         popup.visibilityInput.captionText = Label(popup.visibilityInput.transform, "Label", "");

@@ -36,7 +36,12 @@ public static class SimulationScene
             goal.objectiveTemplate = objectiveRow;
             return goal;
         }
-        Goal<RiderToTop>("RiderToTop");
+        // The riders' row also sets how many riders must reach the top.
+        Goal<RiderToTop>("RiderToTop").objectiveTemplate = EngineHost.Prefab("RidersObjectiveRow", prefab =>
+        {
+            var row = MapEditorScene.ObjectiveRow<ObjectiveRiderTemplate>(prefab, "Riders");
+            (row.input, row.plus, row.minus) = MapEditorScene.NumberInputs(prefab, "Riders");
+        }).GetComponent<ObjectiveRiderTemplate>();
         Goal<CollectStars>("Stars");
         var safety = Goal<ObjectiveSafetyTracker>("RiderSafety");
         safety.listeningEvent = GameEvent.RiderDied;

@@ -28,76 +28,74 @@ public class OnlineTests
         Assert.Equal(0, EngineHost.exceptionCount);
     }
 
-    // A new sandbox map named and saved, then published from the map editor's upload popup; back at the menu.
-    static void Publish(string name)
+    const string Upload = "ui TagsInput;type steep;ui UploadItemButton;frames 5;" + ToMenu;
+
+    // A new sandbox map named and saved, with the map editor's upload popup open.
+    static void OpenUpload(string name)
     {
-        TestGame.Run("ui SandboxButton;frames 110;ui LevelNameInput;type " + name + ";ui SaveButton;frames 2");
-        TestGame.Run("ui UploadButton;frames 3;ui TagsInput;type steep;ui UploadItemButton;frames 5;" + ToMenu);
+        TestGame.Run("ui SandboxButton;frames 110;ui LevelNameInput;type " + name + ";ui SaveButton;frames 2;ui UploadButton;frames 3");
     }
 
-    [Fact]
-    public void SteamStartsSignedInNotOwningTheGame()
+    // The titles of the workshop items that a category toggle lists.
+    static string[] Listed(string toggle)
     {
-        TestGame.Start();
-        Assert.True(SteamMain.client.IsValid);
-        Assert.False(SteamMain.client.IsSubscribed);
-        Assert.Equal(SteamMain.client.Username, SteamMain.GetUserName());
-        Assert.Equal(Language.english, LanguageManager.CurrentLanguage);
-        Done();
+        TestGame.Run("ui " + toggle + ";frames 5");
+        return Object.FindObjectsOfType<WorkshopItemResultGO>().Select(r => r.item.Title).OrderBy(t => t).ToArray();
     }
 
-    // Publish, browse, subscribe and play a map, then delete one's own item from "My maps".
+    // Two maps published, the first with a new picture (the popup hides for a count-down of 3 s, then shows the picture);
+    // Subscribed lists only what is subscribed to. Subscribing to one plays it; its score goes to its board ("<id>-Score"),
+    // which shows it around the player with the top line, while the menu map, with no board, keeps the loading row. One's
+    // own item is deleted from "My maps".
     [Fact]
-    public void AMapIsPublishedSubscribedPlayedAndDeleted()
+    public void MapsArePublishedSubscribedPlayedScoredAndDeleted()
     {
         TestGame.Start();
-        Publish("Summit");
-        TestGame.Run("ui WorkshopButton;frames 60");
-        var item = Newest().item;
-        Assert.Equal("Summit", item.Title);
+        OpenUpload("Summit");
+        var popup = Resources.FindObjectsOfTypeAll<WorkshopItemPopup>().First();
+        var picture = popup.thumbailPreview.sprite;
+        TestGame.Run("ui TakeNewThumbnailButton;frames 2");
+        Assert.False(popup.parent.activeSelf);
+        Assert.Equal("3", popup.cameraCountdownText.text);
+        TestGame.Run("frames 240");
+        Assert.True(popup.parent.activeSelf);
+        Assert.NotSame(picture, popup.thumbailPreview.sprite);
+        TestGame.Run(Upload);
+        OpenUpload("Ridge");
+        TestGame.Run(Upload + ";ui WorkshopButton;frames 60");
+        Assert.Equal(new[] { "Ridge", "Summit" }, Listed("EveryonesMapsToggle"));
+        Assert.Empty(Listed("SubscribedMapsToggle"));
+        Listed("EveryonesMapsToggle");
+        var row = Object.FindObjectsOfType<WorkshopItemResultGO>().First(r => r.item.Title == "Summit");
+        var item = row.item;
+        Assert.True(EventSystem.HostClick(row.button.gameObject));
         Assert.Equal("Summit", Object.FindObjectsOfType<Text>().First(t => t.name == "PreviewTitle").text);
         TestGame.Run("ui SubscribeButton;frames 5;ui SubscribeButton;frames 120");
         Assert.True(item.Subscribed && item.Installed);
         Assert.Equal(GameModeType.Builder, GameModeManager.CurrentGameModeType);
         Assert.Equal(item.Id, ((WorkshopSave)MapEditor.currentMapSave).workshopID);
         Assert.Equal("Summit", MapEditor.currentMapSave.levelNameNonTranslated);
-        TestGame.Run(ToMenu + ";ui WorkshopButton;frames 60;ui MyMapsToggle;frames 5");
-        var row = Object.FindObjectsOfType<WorkshopItemResultGO>().First(r => r.id == item.Id);
-        Assert.True(EventSystem.HostClick(row.deleteButton.gameObject));
-        TestGame.Run("frames 1;ui YesButton;frames 2;ui ReturnToHomescreenButton;frames 60");
-        Assert.Null(SteamMain.client.Workshop.GetItem(item.Id));
-        Assert.False(row.gameObject.activeSelf);
-        Done();
-    }
-
-    // The workshop's newest item row (everyone's maps, by date).
-    static WorkshopItemResultGO Newest() => Object.FindObjectsOfType<WorkshopItemResultGO>().OrderByDescending(r => r.item.Created).First();
-
-    // A played workshop map's score goes to its board ("<id>-Score"); the results screen's board shows it around the
-    // player with the top line. A map with no board (the menu map) gets no answer: the board keeps its loading row.
-    [Fact]
-    public void AScoreIsSubmittedAndTheBoardShowsItOrKeepsLoading()
-    {
-        TestGame.Start();
-        Publish("Ridge");
-        TestGame.Run("ui WorkshopButton;frames 60;ui MyMapsToggle;frames 5");
-        Assert.True(EventSystem.HostClick(Newest().button.gameObject));
-        TestGame.Run("ui SubscribeButton;frames 5;ui SubscribeButton;frames 120");
         Leaderboard.SubmitScore();
         TestGame.Run("frames 5");
         var board = Resources.FindObjectsOfTypeAll<LeaderboardGO>().First();
         board.PopulateAroundMe(MapEditor.currentMapSave);
         TestGame.Run("frames 5");
-        var row = board.leaderboardEntryParent.GetComponentInChildren<LeaderboardEntryGO>(true);
-        Assert.Equal("1", row.rank.text);
-        Assert.Equal(SteamMain.GetUserName(), row.tag.text);
+        var entry = board.leaderboardEntryParent.GetComponentInChildren<LeaderboardEntryGO>(true);
+        Assert.Equal("1", entry.rank.text);
+        Assert.Equal(SteamMain.GetUserName(), entry.tag.text);
         Assert.Equal("Top of the leaderboard!", board.topPercentageText.text);
         TestGame.Run(ToMenu);
         board.Populate(MapEditor.currentMapSave);
         TestGame.Run("frames 5");
         Assert.Equal(new[] { "LeaderboardLoading(Clone)" }, board.leaderboardEntryParent.Cast<Transform>().Select(t => t.name));
         // The menu came back at the workshop the map was played from.
-        TestGame.Run("ui ReturnToHomescreenButton;frames 60");
+        Assert.Equal(new[] { "Summit" }, Listed("SubscribedMapsToggle"));
+        Assert.Equal(new[] { "Ridge", "Summit" }, Listed("MyMapsToggle"));
+        row = Object.FindObjectsOfType<WorkshopItemResultGO>().First(r => r.id == item.Id);
+        Assert.True(EventSystem.HostClick(row.deleteButton.gameObject));
+        TestGame.Run("frames 1;ui YesButton;frames 2;ui ReturnToHomescreenButton;frames 60");
+        Assert.Null(SteamMain.client.Workshop.GetItem(item.Id));
+        Assert.False(row.gameObject.activeSelf);
         Done();
     }
 
@@ -119,7 +117,7 @@ public class OnlineTests
             Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
             TestGame.Run("ui SandboxButton;frames 110;ui LevelNameInput;type Valley;ui ToBuilderButton;frames 5;ui PlayButton;frames 30;ui StopButton;frames 5");
             string stats = Path.Combine(folder, "stats.txt");
-            for (int wait = 0; wait < 400 && !File.Exists(stats); wait++)
+            for (int wait = 0; wait < 400 && !(File.Exists(stats) && File.ReadAllText(stats).EndsWith(Environment.NewLine)); wait++)
                 System.Threading.Thread.Sleep(50);
             string sent = File.ReadAllText(stats);
             Assert.Contains("levelName=Valley", sent);

@@ -92,6 +92,40 @@ public class SimulationTests
         Done();
     }
 
+    // Two stars on a new map, a rider falling through one: each run counts that star once, whichever parts of the rider
+    // touch it.
+    [Fact]
+    public void AStarCountsOnceARun()
+    {
+        TestGame.Start();
+        TestGame.Run("ui SandboxButton;frames 110;ui Lifts;ui Star;world 0 2;key Mouse0;world 10 2;key Mouse0;ui Rider;world 0 2;key Mouse0;key Escape;ui Scenery;key Tab;frames 5;key Return;frames 60");
+        Assert.Equal("1/2", CollectStars.instance.ToWords());
+        Assert.Equal(ObjectiveStatus.Pending, CollectStars.instance.status);
+        TestGame.Run("key Return;frames 5;key Return;frames 60");
+        Assert.Equal("1/2", CollectStars.instance.ToWords());
+        TestGame.Run("key Return;frames 5;key Escape;ui YesButton;frames 75");
+        Done();
+    }
+
+    // The riders' row in the map editor's objectives sets how many riders must reach the top (typed 3, then one less):
+    // the first rider through the finish leaves the objective pending, the second completes it.
+    [Fact]
+    public void TheRidersRowSetsHowManyRidersMustReachTheTop()
+    {
+        TestGame.Start();
+        TestGame.Run("ui SandboxButton;frames 110;ui ObjectivesButton;ui RidersIsObjective;ui RidersInput;type 3;ui RidersMinus;ui ObjectivesButton");
+        Assert.Equal("0/2", ObjectiveController.instance.primaryParent.GetComponentsInChildren<ObjectiveTemplate>(true).First(row => row.objective is RiderToTop).label.text);
+        TestGame.Run("ui Lifts;ui Finish;world 0 2;key Mouse0;ui Rider;world 0 2;key Mouse0;world 10 2;key Mouse0;key Escape;ui Scenery;key Tab;frames 5;key Return;frames 60");
+        Assert.Equal("1/2", RiderToTop.instance.ToWords());
+        Assert.Equal(ObjectiveStatus.Pending, RiderToTop.instance.status);
+        var second = Object.FindObjectsOfType<RiderController>().OrderBy(rider => rider.transform.position.x).Last();
+        second.transform.position = new Vector3(0, 2, 0);
+        TestGame.Run("frames 60");
+        Assert.Equal(ObjectiveStatus.Complete, RiderToTop.instance.status);
+        TestGame.Run("key Escape;key Return;frames 5;key Escape;ui YesButton;frames 75");
+        Done();
+    }
+
     // A rider placed on a new map: pause, stress view, the rider's flip and pose keys, cycling the selection past the
     // last rider and back, and a fall from high up (snow spray from the skis, the skiing sound on the snow, replay frames
     // saved each second) that kills it (its health bar empty, the safety objective failed).

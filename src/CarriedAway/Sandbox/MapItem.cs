@@ -7,6 +7,7 @@ using CarriedAway.Core;
 using CarriedAway.CameraControls;
 using CarriedAway.Highlighting;
 using CarriedAway.Lang;
+using CarriedAway.Lifts;
 
 namespace CarriedAway.Sandbox
 {
@@ -526,6 +527,12 @@ namespace CarriedAway.Sandbox
             isThisAMapItemThatWasCreatedInBuilderInsteadOfMapEditor = save.isThisAMapItemThatWasCreatedInBuilderInsteadOfMapEditor;
             objectInteraction.creationType = isThisAMapItemThatWasCreatedInBuilderInsteadOfMapEditor ? GameModeType.Builder : GameModeType.MapEditor;
             OnBeingPlaced(loaded: true);
+            // A loaded lift hut takes its motor direction from its restored scale.
+            Hut hut = GetComponent<Hut>();
+            if (hut != null)
+            {
+                hut.Init();
+            }
         }
 
         /// <summary>
@@ -564,6 +571,12 @@ namespace CarriedAway.Sandbox
             Vector3 scale = transform.localScale;
             scale.x *= -1f;
             transform.localScale = scale;
+            // A lift hut turns its motor and rope round with it.
+            Hut hut = GetComponent<Hut>();
+            if (hut != null)
+            {
+                hut.Flip();
+            }
         }
 
         public virtual void FlipY()

@@ -22,11 +22,34 @@ namespace CarriedAway.Sandbox
             base.OnBeingPlaced(false);
         }
 
-        // A rider touching the star in the run collects it (nothing else calls StarCollected).
+        // Set when the star is collected; each run starts with it clear.
+        bool collected;
+
+        protected override void Awake()
+        {
+            base.Awake();
+            EventManager.StartListening(GameEvent.SimulationModeEntering, simulationEntering);
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            EventManager.StopListening(GameEvent.SimulationModeEntering, simulationEntering);
+        }
+
+        void simulationEntering()
+        {
+            collected = false;
+        }
+
+        // The first rider, or part of a rider, to touch the star in a run collects it.
         void OnTriggerEnter2D(Collider2D col)
         {
-            if (GameModeManager.CurrentGameModeType == GameModeType.Simulation && col.CompareTag("rider"))
+            if (!collected && GameModeManager.CurrentGameModeType == GameModeType.Simulation && col.CompareTag("rider"))
+            {
+                collected = true;
                 CollectStars.StarCollected();
+            }
         }
 
         public override void Delete()
