@@ -66,7 +66,7 @@ public class OAuth {
         foreach (KeyValuePair<string, string> arg in args)
         {
             //Append a '&' between arguments
-            builder.AppendFormat("{0}={1}{2}", arg.Key, System.Uri.EscapeDataString(arg.Value ?? string.Empty), (i < (count - 1)) ? "&" : string.Empty);
+            builder.AppendFormat("{0}={1}{2}", arg.Key, arg.Value, (i < (count - 1)) ? "&" : string.Empty);
 
             //Increment
             ++i;

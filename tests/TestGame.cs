@@ -17,7 +17,7 @@ public static class TestGame
         if (!started)
         {
             started = true;
-            Environment.SetEnvironmentVariable("GAME_DATA", Path.Combine(Path.GetTempPath(), "carried-away-tests-" + Guid.NewGuid()));
+            Environment.SetEnvironmentVariable("GAME_DATA", Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid()));
             MainScene.Load();
             Run("frames 5");
         }

@@ -89,7 +89,7 @@ namespace CarriedAway.InputControls
 		{
 			get
 			{
-				// Ctrl, as KeyBinding.ToString and rebinding take primaryModifier (they had Shift here).
+				// Ctrl, as KeyBinding.ToString and rebinding take primaryModifier.
 				return Input.GetKey (KeyCode.LeftControl) || Input.GetKey (KeyCode.RightControl);
 			}
 		}

@@ -170,7 +170,7 @@ namespace CarriedAway.Riders
             {
                 AkSoundEngine.PostEvent("Play_NPC_Impact", gameObject);
             }
-            // The health bar shows what is left (nothing else calls SetHealth).
+            // The health bar shows what is left.
             healthBar.SetHealth((float)mHealth / settings.health);
         }
 

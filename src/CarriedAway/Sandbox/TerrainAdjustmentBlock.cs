@@ -215,7 +215,7 @@ namespace CarriedAway.Sandbox
             save.startPosition = leftHandle.xPosition;
             save.endPosition = rightHandle.xPosition;
             save.downSlopeLockUsed = slope2LockToSlope1State;
-            // The terrain's own seed: RandomSeed and MapEditor.NewMap change that one, not mRNGSeed.
+            // The terrain's own seed, which RandomSeed and MapEditor.NewMap change.
             save.RNGSeed = terrainBlock.RNGSeed;
             save.perlinOffsets = new List<Vector2S>();
             // One offset is stored per MountainBlock in list order; Load assigns them back by the
