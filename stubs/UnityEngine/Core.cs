@@ -8,27 +8,16 @@ namespace UnityEngine {
     internal bool destroyed;
     string objectName;
     public string name { get => this is Component c && c.go != null ? c.go.name : objectName; set { if (this is Component c && c.go != null) c.go.name = value; else objectName = value; } }
-    public HideFlags hideFlags { get; set; }
     public int GetInstanceID() => id;
     public override string ToString() => (name ?? "") + " (" + GetType().FullName + ")";
     internal static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
     public static void Destroy(Object o) { if (!IsNull(o)) EngineHost.destroyQueue.Add(o); }
-    public static void Destroy(Object o, float t) { if (!IsNull(o)) EngineHost.timedDestroys.Add((Time.time + t, o)); }
-    public static void DestroyImmediate(Object o) { if (!IsNull(o)) EngineHost.DestroyNow(o); }
     public static void DontDestroyOnLoad(Object o) { var go = o as GameObject ?? (o as Component)?.gameObject; if (go != null) go.transform.root.gameObject.keepOnLoad = true; }
     public static T Instantiate<T>(T o) where T : Object => (T)Cloner.Clone(o, null, true);
     public static T Instantiate<T>(T o, Transform parent) where T : Object => (T)Cloner.Clone(o, parent, false);
     public static T Instantiate<T>(T o, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Clone(o, parent, worldPositionStays);
-    public static T Instantiate<T>(T o, Vector3 pos, Quaternion rot) where T : Object => Instantiate(o, pos, rot, null);
-    public static T Instantiate<T>(T o, Vector3 pos, Quaternion rot, Transform parent) where T : Object
-    {
-      var c = (T)Cloner.Clone(o, parent, true, false); var t = (c as GameObject)?.transform ?? (c as Component).transform;
-      t.position = pos; t.rotation = rot; Cloner.Activate(t.gameObject); return c;
-    }
-    public static Object Instantiate(Object o) => Cloner.Clone(o, null, true);
     public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
     public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-    public static Object FindObjectOfType(Type t) => FindObjectsOfType(t).FirstOrDefault();
     public static Object[] FindObjectsOfType(Type t) => EngineHost.AllObjects(t, false).ToArray();
     public static implicit operator bool(Object o) => !IsNull(o);
     public static bool operator ==(Object a, Object b) => IsNull(a) ? IsNull(b) : ReferenceEquals(a, b);
@@ -36,14 +25,12 @@ namespace UnityEngine {
     public override bool Equals(object o) => o is Object u ? this == u : o == null && destroyed;
     public override int GetHashCode() => id;
   }
-  public enum HideFlags { None }
   public class Component : Object {
     internal GameObject go;
     public Transform transform => go?.transform;
     public GameObject gameObject => go;
     public string tag { get => go.tag; set => go.tag = value; }
     public T GetComponent<T>() => go.GetComponent<T>();
-    public Component GetComponent(Type t) => go.GetComponent(t);
     public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
     public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
     public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
@@ -52,7 +39,6 @@ namespace UnityEngine {
     public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
     public void GetComponentsInChildren<T>(bool includeInactive, List<T> r) { r.Clear(); r.AddRange(go.GetComponentsInChildren<T>(includeInactive)); }
     public bool CompareTag(string t) => go.CompareTag(t);
-    public void SendMessage(string m) => go.SendMessage(m);
     public override string ToString() => (go?.name ?? "") + " (" + GetType().FullName + ")";
   }
   public class Behaviour : Component {
@@ -79,9 +65,6 @@ namespace UnityEngine {
     }
     public void StopCoroutine(Coroutine c) { if (c != null) { c.done = true; coroutines.Remove(c); } }
     public void StopAllCoroutines() { foreach (var c in coroutines) c.done = true; coroutines.Clear(); }
-    public void Invoke(string m, float t) => StartCoroutine(InvokeLater(m, t));
-    IEnumerator InvokeLater(string m, float t) { yield return new WaitForSeconds(t); Messages.Call(this, m); }
-    public static void print(object o) => Debug.Log(o);
   }
   public class ScriptableObject : Object {
     public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
@@ -91,7 +74,6 @@ namespace UnityEngine {
     internal readonly List<Component> components = new List<Component>();
     internal bool activeSelfFlag = true, keepOnLoad, isAsset;
     Transform tr;
-    public GameObject() : this("New Game Object") { }
     public GameObject(string n) : this(n, new Type[0]) { }
     public GameObject(string n, params Type[] c)
     {
@@ -102,7 +84,6 @@ namespace UnityEngine {
       foreach (var t in c) if (t != typeof(RectTransform) && t != typeof(Transform)) AddComponent(t);
     }
     public Transform transform => tr;
-    public GameObject gameObject => this;
     public int layer { get; set; }
     public string tag { get; set; }
     public bool activeSelf => activeSelfFlag;
@@ -147,15 +128,11 @@ namespace UnityEngine {
       return r.ToArray();
     }
     public bool CompareTag(string t) => tag == t;
-    public void SendMessage(string m) { foreach (var c in components.OfType<MonoBehaviour>().ToList()) if (c.isActiveAndEnabled) Messages.Call(c, m); }
-    public UnityEngine.SceneManagement.Scene scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene();
   }
-  public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
   public class Transform : Component, IEnumerable {
     internal Vector3 lp, ls = Vector3.one; internal Quaternion lr = Quaternion.identity;
     internal Transform parentT; internal readonly List<Transform> children = new List<Transform>();
     public Vector3 localPosition { get => lp; set => lp = value; }
-    public Quaternion localRotation { get => lr; set => lr = value; }
     public Vector3 localScale { get => ls; set => ls = value; }
     public Vector3 position { get => parentT == null ? lp : parentT.TransformPoint(lp); set => lp = parentT == null ? value : parentT.InverseTransformPoint(value); }
     public Quaternion rotation { get => parentT == null ? lr : parentT.rotation * lr; set => lr = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
@@ -191,7 +168,6 @@ namespace UnityEngine {
       return new Vector3(ls.x == 0 ? 0 : l.x / ls.x, ls.y == 0 ? 0 : l.y / ls.y, ls.z == 0 ? 0 : l.z / ls.z);
     }
     public Vector3 TransformDirection(Vector3 v) => rotation * v;
-    public Vector3 InverseTransformDirection(Vector3 v) => Quaternion.Inverse(rotation) * v;
     public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     static Vector3 Mul(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
   }
@@ -243,7 +219,7 @@ namespace UnityEngine {
   public sealed class WaitForEndOfFrame : YieldInstruction { }
   public sealed class WaitForFixedUpdate : YieldInstruction { }
   public class WaitForSecondsRealtime : CustomYieldInstruction { readonly float end; public WaitForSecondsRealtime(float t) { end = Time.realtimeSinceStartup + t; } public override bool keepWaiting => Time.realtimeSinceStartup < end; }
-  public class AsyncOperation : YieldInstruction { public bool isDone { get; internal set; } public float progress => isDone ? 1 : 0; }
+  public class AsyncOperation : YieldInstruction { public bool isDone { get; internal set; } }
   // Assets: ScriptableObjects are JSON files under src/Resources/<path>/, named <Name>.<TypeName>.json and read with JsonUtility;
   // prefabs under a path are the ones the host registers with Resources.HostRegister.
   public sealed class Resources {
@@ -293,7 +269,6 @@ namespace UnityEngine {
     public static float fixedTime { get; internal set; }
     public static float realtimeSinceStartup => unscaledTime;
     public static int frameCount { get; internal set; }
-    public static float timeSinceLevelLoad => time - EngineHost.levelLoadTime;
     public static float maximumDeltaTime { get; set; } = 1f / 3;
   }
   // Calls MonoBehaviour messages by reflection: the most-derived declaration of that name, public or not.
@@ -454,12 +429,11 @@ namespace UnityEngine {
     public static bool quitRequested;
     public static int exceptionCount;
     internal static bool makingAssets, inFixed;
-    internal static float frameSeconds = 1f / 60, levelLoadTime, fixedAccumulator;
+    internal static float frameSeconds = 1f / 60, fixedAccumulator;
     internal static readonly List<GameObject> gameObjects = new List<GameObject>();
     internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
     internal static readonly List<ScriptableObject> assets = new List<ScriptableObject>();
     internal static readonly List<Object> destroyQueue = new List<Object>();
-    internal static readonly List<(float, Object)> timedDestroys = new List<(float, Object)>();
     internal static Action endOfFrame;
     // Prefabs: objects created inside this call are assets (no messages, not found by FindObjectsOfType) until instantiated.
     public static GameObject Prefab(string name, Action<GameObject> build = null)
@@ -526,7 +500,6 @@ namespace UnityEngine {
     }
     internal static void EndFrame()
     {
-      foreach (var td in timedDestroys.ToList()) if (td.Item1 <= Time.time) { timedDestroys.Remove(td); destroyQueue.Add(td.Item2); }
       while (destroyQueue.Count > 0) { var o = destroyQueue[0]; destroyQueue.RemoveAt(0); if (!Object.IsNull(o)) DestroyNow(o); }
       var e = endOfFrame; endOfFrame = null; e?.Invoke();
     }
@@ -551,7 +524,6 @@ namespace UnityEngine {
     internal static void ClearScene()
     {
       foreach (var g in gameObjects.ToList()) if (!g.destroyed && g.transform.parentT == null && !g.keepOnLoad && !g.isAsset) DestroyNow(g);
-      levelLoadTime = Time.time;
     }
   }
 }

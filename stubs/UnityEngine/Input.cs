@@ -11,22 +11,22 @@ namespace UnityEngine {
     // Frame state: what the game reads during a frame. Host state: what the host has set since the last frame.
     static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>(), released = new HashSet<KeyCode>();
     static readonly HashSet<KeyCode> hostHeld = new HashSet<KeyCode>(), hostPressed = new HashSet<KeyCode>(), hostReleased = new HashSet<KeyCode>();
-    static Vector3 hostMouse, lastFrameMouse, mouseDelta; static float hostScroll, scroll; static string hostTyped = "";
+    static Vector3 hostMouse, lastFrameMouse, mouseDelta;
 
     // Host hook: the frame loop calls this at the start of each frame. Edges set since the last frame become this
-    // frame's Down/Up (for exactly one frame); mouse motion and scroll since the last frame become the axes.
+    // frame's Down/Up (for exactly one frame); mouse motion since the last frame becomes the axes.
     internal static void NextFrame() {
       Move(hostPressed, pressed); Move(hostReleased, released); held.Clear(); held.UnionWith(hostHeld);
-      mouseDelta = hostMouse - lastFrameMouse; lastFrameMouse = hostMouse; scroll = hostScroll; hostScroll = 0; inputString = hostTyped; hostTyped = "";
+      mouseDelta = hostMouse - lastFrameMouse; lastFrameMouse = hostMouse;
     }
     static void Move(HashSet<KeyCode> from, HashSet<KeyCode> to) { to.Clear(); to.UnionWith(from); from.Clear(); }
 
     public static bool GetKey(KeyCode key) => held.Contains(key); public static bool GetKeyDown(KeyCode key) => pressed.Contains(key); public static bool GetKeyUp(KeyCode key) => released.Contains(key);
     public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button); public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button); public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-    public static Vector3 mousePosition => hostMouse; public static bool anyKeyDown => pressed.Count > 0; public static string inputString { get; private set; } = "";
-    // The axes of Unity's default input settings: mouse deltas in pixels and scroll notches, times their sensitivity 0.1.
+    public static Vector3 mousePosition => hostMouse; public static bool anyKeyDown => pressed.Count > 0;
+    // The axes of Unity's default input settings: mouse deltas in pixels times their sensitivity 0.1; the host has no scroll wheel.
     public static float GetAxis(string axisName) => axisName switch {
-      "Mouse X" => mouseDelta.x * 0.1f, "Mouse Y" => mouseDelta.y * 0.1f, "Mouse ScrollWheel" => scroll * 0.1f,
+      "Mouse X" => mouseDelta.x * 0.1f, "Mouse Y" => mouseDelta.y * 0.1f, "Mouse ScrollWheel" => 0f,
       _ => throw new ArgumentException("Input Axis " + axisName + " is not setup.") };
 
     // Host side only (the start program and tests): the device's state, seen by the game from the next frame on.
@@ -34,9 +34,6 @@ namespace UnityEngine {
       if (down && hostHeld.Add(key)) hostPressed.Add(key);
       else if (!down && hostHeld.Remove(key)) hostReleased.Add(key);
     }
-    public static void HostSetMouseButton(int button, bool down) => HostSetKey(KeyCode.Mouse0 + button, down);
     public static void HostSetMousePosition(Vector3 position) => hostMouse = new Vector3(position.x, position.y, 0);
-    public static void HostScroll(float notches) => hostScroll += notches;
-    public static void HostType(string chars) => hostTyped += chars;
   }
 }

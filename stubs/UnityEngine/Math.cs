@@ -26,7 +26,6 @@ namespace UnityEngine {
     public static Vector3 Cross(Vector3 a, Vector3 b)=>new Vector3(a.y*b.z-a.z*b.y, a.z*b.x-a.x*b.z, a.x*b.y-a.y*b.x);
     public static Vector3 Lerp(Vector3 a, Vector3 b, float t){ t=Mathf.Clamp01(t); return new Vector3(a.x+(b.x-a.x)*t, a.y+(b.y-a.y)*t, a.z+(b.z-a.z)*t); }
     public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta){ Vector3 to=target-current; float sq=to.sqrMagnitude; if(sq==0||(maxDistanceDelta>=0&&sq<=maxDistanceDelta*maxDistanceDelta)) return target; return current+to/(float)Math.Sqrt(sq)*maxDistanceDelta; }
-    public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)=>SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
     // Unity's critically damped spring, with the speed cap and the overshoot guard.
     public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime) {
       smoothTime=Math.Max(0.0001f, smoothTime); float omega=2f/smoothTime, k=omega*deltaTime, exp=1f/(1f+k+0.48f*k*k+0.235f*k*k*k);
@@ -75,39 +74,12 @@ namespace UnityEngine {
       return new Vector3((1-(yy+zz))*v.x+(xy-wz)*v.y+(xz+wy)*v.z, (xy+wz)*v.x+(1-(xx+zz))*v.y+(yz-wx)*v.z, (xz-wy)*v.x+(yz+wx)*v.y+(1-(xx+yy))*v.z);
     }
   }
-  // Row-major fields as in Unity (mRowColumn). Kept for the transform and camera parts of the stand-in.
-  public struct Matrix4x4 {
-    public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33;
-    float[] ToArray()=>new[]{m00,m01,m02,m03,m10,m11,m12,m13,m20,m21,m22,m23,m30,m31,m32,m33};
-    static Matrix4x4 FromArray(float[] a)=>new Matrix4x4{m00=a[0],m01=a[1],m02=a[2],m03=a[3],m10=a[4],m11=a[5],m12=a[6],m13=a[7],m20=a[8],m21=a[9],m22=a[10],m23=a[11],m30=a[12],m31=a[13],m32=a[14],m33=a[15]};
-    public static Matrix4x4 identity=>new Matrix4x4{m00=1,m11=1,m22=1,m33=1};
-    public static Matrix4x4 TRS(Vector3 position, Quaternion rotation, Vector3 scale) {
-      Vector3 c0=rotation*new Vector3(scale.x,0,0), c1=rotation*new Vector3(0,scale.y,0), c2=rotation*new Vector3(0,0,scale.z);
-      return new Matrix4x4{m00=c0.x,m10=c0.y,m20=c0.z,m01=c1.x,m11=c1.y,m21=c1.z,m02=c2.x,m12=c2.y,m22=c2.z,m03=position.x,m13=position.y,m23=position.z,m33=1};
-    }
-    public static Matrix4x4 operator*(Matrix4x4 a, Matrix4x4 b){ float[] p=a.ToArray(), q=b.ToArray(), r=new float[16]; for(int i=0;i<4;i++) for(int j=0;j<4;j++) for(int k=0;k<4;k++) r[i*4+j]+=p[i*4+k]*q[k*4+j]; return FromArray(r); }
-    public Vector3 MultiplyPoint(Vector3 p){ float w=1f/(m30*p.x+m31*p.y+m32*p.z+m33); return MultiplyPoint3x4(p)*w; }
-    public Vector3 MultiplyPoint3x4(Vector3 p)=>MultiplyVector(p)+new Vector3(m03, m13, m23);
-    public Vector3 MultiplyVector(Vector3 v)=>new Vector3(m00*v.x+m01*v.y+m02*v.z, m10*v.x+m11*v.y+m12*v.z, m20*v.x+m21*v.y+m22*v.z);
-    // Gauss-Jordan elimination with partial pivoting; a singular matrix gives the zero matrix, as in Unity.
-    public Matrix4x4 inverse { get {
-      double[,] m=new double[4,8]; float[] a=ToArray(); for(int i=0;i<4;i++){ for(int j=0;j<4;j++) m[i,j]=a[i*4+j]; m[i,4+i]=1; }
-      for(int c=0;c<4;c++){
-        int p=c; for(int r=c+1;r<4;r++) if(Math.Abs(m[r,c])>Math.Abs(m[p,c])) p=r;
-        if(Math.Abs(m[p,c])<1e-12) return new Matrix4x4();
-        for(int j=0;j<8;j++){ double t=m[c,j]; m[c,j]=m[p,j]; m[p,j]=t; }
-        double d=m[c,c]; for(int j=0;j<8;j++) m[c,j]/=d;
-        for(int r=0;r<4;r++) if(r!=c){ double f=m[r,c]; for(int j=0;j<8;j++) m[r,j]-=f*m[c,j]; }
-      }
-      float[] o=new float[16]; for(int i=0;i<4;i++) for(int j=0;j<4;j++) o[i*4+j]=(float)m[i,4+j]; return FromArray(o); } }
-  }
   [Serializable] public struct Color {
     public float r, g, b, a; public Color(float r, float g, float b){this.r=r;this.g=g;this.b=b;this.a=1;} public Color(float r, float g, float b, float a){this.r=r;this.g=g;this.b=b;this.a=a;}
     public static Color red=>new Color(1,0,0); public static Color green=>new Color(0,1,0); public static Color blue=>new Color(0,0,1); public static Color white=>new Color(1,1,1); public static Color black=>new Color(0,0,0);
     public static Color yellow=>new Color(1,0.921568632f,0.0156862754f); public static Color cyan=>new Color(0,1,1); public static Color gray=>new Color(0.5f,0.5f,0.5f);
     public static Color Lerp(Color a, Color b, float t){ t=Mathf.Clamp01(t); return new Color(a.r+(b.r-a.r)*t, a.g+(b.g-a.g)*t, a.b+(b.b-a.b)*t, a.a+(b.a-a.a)*t); }
   }
-  public struct Color32 { public byte r, g, b, a; }
   public struct Rect { public float x, y, width, height; public Rect(float x, float y, float width, float height){this.x=x;this.y=y;this.width=width;this.height=height;} }
   public struct Bounds {
     public Vector3 center, extents; public Bounds(Vector3 center, Vector3 size){this.center=center;this.extents=size*0.5f;}

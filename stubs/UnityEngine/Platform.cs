@@ -116,16 +116,17 @@ namespace UnityEngine {
     // The standard http_proxy setting, read at each request (the host may set it after the first one).
     static readonly Dictionary<string, HttpClient> clients=new Dictionary<string, HttpClient>();
     static HttpClient Client(){ string proxy=Environment.GetEnvironmentVariable("http_proxy")??""; lock(clients){ if(!clients.TryGetValue(proxy, out HttpClient c)) clients[proxy]=c=new HttpClient(new HttpClientHandler{ UseProxy=proxy!="", Proxy=proxy=="" ? null : new System.Net.WebProxy(proxy) }); return c; } }
-    readonly Task request; byte[] body=new byte[0]; string failure; Texture2D image;
+    readonly Task request; byte[] body=new byte[0]; Texture2D image;
     public WWW(string url){ request=Fetch(url); }
     async Task Fetch(string url) {
       // As in Unity, file:// URLs read the local file.
       try { if (url.StartsWith("file://")) { body=await System.IO.File.ReadAllBytesAsync(new Uri(url).LocalPath).ConfigureAwait(false); return; }
-        using HttpResponseMessage response=await Client().GetAsync(url).ConfigureAwait(false); body=await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false); if(!response.IsSuccessStatusCode) failure=(int)response.StatusCode+" "+response.ReasonPhrase; }
-      catch(Exception e){ failure=e.Message; }
+        using HttpResponseMessage response=await Client().GetAsync(url).ConfigureAwait(false); body=await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false); }
+      // A request that fails gives an empty body.
+      catch(Exception){ }
     }
-    public bool isDone=>request.IsCompleted; public override bool keepWaiting=>!request.IsCompleted;
-    public byte[] bytes { get { request.Wait(); return body; } } public string text=>Encoding.UTF8.GetString(bytes); public string error { get { request.Wait(); return failure; } }
+    public override bool keepWaiting=>!request.IsCompleted;
+    public byte[] bytes { get { request.Wait(); return body; } } public string text=>Encoding.UTF8.GetString(bytes);
     // Images are not decoded here: a finished download gives a blank texture.
     public Texture2D texture { get { request.Wait(); return image??=new Texture2D(8, 8); } }
   }

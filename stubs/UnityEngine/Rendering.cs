@@ -69,28 +69,19 @@ namespace UnityEngine {
   }
   public sealed class Font : Object {} public sealed class AudioClip : Object {}
   public sealed class Mesh : Object {
-    internal MeshFilter owner; // the filter this copy was made for by MeshFilter.mesh
-    Vector3[] mVertices = new Vector3[0], mNormals = new Vector3[0]; int[] mTriangles = new int[0]; Vector2[] mUv = new Vector2[0]; Color[] mColors = new Color[0];
+    Vector3[] mVertices = new Vector3[0]; int[] mTriangles = new int[0]; Vector2[] mUv = new Vector2[0];
     // As in Unity, arrays are copied in and out: changing a returned array changes nothing until it is assigned back.
     static T[] Copy<T>(T[] a) => a == null ? new T[0] : (T[])a.Clone();
     public Vector3[] vertices { get => Copy(mVertices); set => mVertices = Copy(value); }
     public int[] triangles { get => Copy(mTriangles); set { mTriangles = Copy(value); RecalculateBounds(); } }
-    public Vector2[] uv { get => Copy(mUv); set => mUv = Copy(value); } public Vector3[] normals { get => Copy(mNormals); set => mNormals = Copy(value); } public Color[] colors { get => Copy(mColors); set => mColors = Copy(value); }
-    public Bounds bounds {get;set;} public int vertexCount => mVertices.Length;
-    public void Clear() { mVertices = new Vector3[0]; mNormals = new Vector3[0]; mTriangles = new int[0]; mUv = new Vector2[0]; mColors = new Color[0]; bounds = new Bounds(); }
+    public Vector2[] uv { get => Copy(mUv); set => mUv = Copy(value); }
+    public Bounds bounds {get;set;}
     public void RecalculateBounds() { var b = new Bounds(mVertices.Length > 0 ? mVertices[0] : Vector3.zero, Vector3.zero); foreach (Vector3 v in mVertices) b.Encapsulate(v); bounds = b; }
-    // Each vertex normal is the sum of the normals of its triangles, weighted by their area (front faces wind clockwise).
-    public void RecalculateNormals() {
-      var n = new Vector3[mVertices.Length];
-      for (int i = 0; i + 2 < mTriangles.Length; i += 3) { int a = mTriangles[i], b = mTriangles[i+1], c = mTriangles[i+2]; Vector3 f = Vector3.Cross(mVertices[b] - mVertices[a], mVertices[c] - mVertices[a]); n[a] += f; n[b] += f; n[c] += f; }
-      for (int i = 0; i < n.Length; i++) n[i] = Vector3.Normalize(n[i]); mNormals = n;
-    }
-    internal Mesh CopyFor(MeshFilter f) => new Mesh { owner = f, name = name + " Instance", mVertices = mVertices, mNormals = mNormals, mTriangles = mTriangles, mUv = mUv, mColors = mColors, bounds = bounds };
+    // Nothing reads normals here (nothing is lit), so none are kept.
+    public void RecalculateNormals() { }
   }
   public sealed class MeshFilter : Component {
     public Mesh sharedMesh {get;set;}
-    // Reading mesh gives this filter its own copy of a shared mesh, made once, as in Unity.
-    public Mesh mesh { get { if (sharedMesh == null) sharedMesh = new Mesh { owner = this }; else if (sharedMesh.owner != this) sharedMesh = sharedMesh.CopyFor(this); return sharedMesh; } set { sharedMesh = value; if (value != null) value.owner = this; } }
   }
   public class Renderer : Component {
     Material[] shared = new Material[0];
@@ -129,9 +120,8 @@ namespace UnityEngine {
     public struct ShapeModule { internal ParticleSystem system; public Vector3 position { get => system.shapePosition; set => system.shapePosition = value; } public Vector3 scale { get => system.shapeScale; set => system.shapeScale = value; } }
   }
   public sealed class Animator : Behaviour {
-    // Parameters set by the game; no state machine runs, so a trigger stays set.
-    readonly Dictionary<string, object> parameters = new();
-    public void SetTrigger(string n) => parameters[n] = true; public bool GetBool(string n) => parameters.TryGetValue(n, out var v) && v is bool b && b;
+    // No state machine runs, so a trigger changes nothing.
+    public void SetTrigger(string n) { }
   }
   public sealed class Animation : Behaviour { public bool isPlaying {get; private set;} public bool Play() => isPlaying = true; public void Stop() => isPlaying = false; }
   public sealed class AudioSource : Behaviour { public AudioClip clip {get;set;} public float pitch {get;set;} = 1; public bool playOnAwake {get;set;} = true; public bool isPlaying {get; private set;} public void Play() => isPlaying = true; public void Stop() => isPlaying = false; }

@@ -1,10 +1,10 @@
 // Stand-in for the Unity engine: SceneManagement, Rendering, Serialization, Assertions. Plain implementations that let the game's scripts run here.
 using System; using System.Collections; using System.Collections.Generic;
-namespace UnityEngine.Rendering { public enum AmbientMode { Skybox=0, Trilight=1, Flat=3, Custom=4 } public enum DefaultReflectionMode { Skybox, Custom } public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly } }
+namespace UnityEngine.Rendering { public enum AmbientMode { Skybox=0, Trilight=1, Flat=3, Custom=4 } public enum DefaultReflectionMode { Skybox, Custom } }
 namespace UnityEngine.SceneManagement {
   public struct Scene {
-    internal string n; internal int i;
-    public string name => n; public int buildIndex => i; public bool IsValid() => n != null;
+    internal string n;
+    public string name => n;
     public static bool operator ==(Scene a, Scene b) => a.n == b.n; public static bool operator !=(Scene a, Scene b) => a.n != b.n;
     public override bool Equals(object o) => o is Scene s && s == this; public override int GetHashCode() => (n ?? "").GetHashCode();
   }
@@ -25,11 +25,11 @@ namespace UnityEngine.SceneManagement {
     // Builds scene i at once (the host's first scene, or a load requested during the frame).
     public static void HostLoadNow(int i)
     {
-      EngineHost.ClearScene(); active = new Scene { n = scenes[i].name, i = i }; scenes[i].build();
+      EngineHost.ClearScene(); active = new Scene { n = scenes[i].name }; scenes[i].build();
       sceneLoaded?.Invoke(active, LoadSceneMode.Single);
     }
     public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
   }
 }
-namespace UnityEngine.Serialization { [AttributeUsage(AttributeTargets.Field, AllowMultiple=true)] public class FormerlySerializedAsAttribute : Attribute { public FormerlySerializedAsAttribute(string s){} public string oldName=>null; } }
-namespace UnityEngine.Assertions { public static class Assert { public static void IsTrue(bool c){} public static void IsTrue(bool c, string m){} public static void IsFalse(bool c){} public static void IsFalse(bool c, string m){} public static void IsNotNull(object o){} public static void IsNotNull(object o, string m){} public static void IsNull(object o){} public static void IsNull(object o, string m){} public static void AreEqual<T>(T a, T b){} public static void AreEqual<T>(T a, T b, string m){} public static void AreNotEqual<T>(T a, T b){} public static void AreNotEqual<T>(T a, T b, string m){} public static void AreApproximatelyEqual(float a, float b){} public static void AreApproximatelyEqual(float a, float b, string m){} public static void AreApproximatelyEqual(float a, float b, float t){} public static bool raiseExceptions; } }
+namespace UnityEngine.Serialization { [AttributeUsage(AttributeTargets.Field, AllowMultiple=true)] public class FormerlySerializedAsAttribute : Attribute { public FormerlySerializedAsAttribute(string s){} } }
+namespace UnityEngine.Assertions { public static class Assert { } }

@@ -4,7 +4,7 @@ namespace UnityEngine.UI {
   using UnityEngine; using UnityEngine.Events; using UnityEngine.EventSystems;
   public abstract class Graphic : UIBehaviour { public Color color {get;set;} = Color.white; public bool raycastTarget {get;set;} = true; public RectTransform rectTransform => transform as RectTransform; }
   public abstract class MaskableGraphic : Graphic {}
-  public class Text : MaskableGraphic { string shown = ""; public string text { get => shown; set => shown = value ?? ""; } public Font font {get;set;} public int fontSize {get;set;} = 14; public TextAnchor alignment {get;set;} }
+  public class Text : MaskableGraphic { string shown = ""; public string text { get => shown; set => shown = value ?? ""; } }
   public class Image : MaskableGraphic {
     float fill = 1;
     public Sprite sprite {get;set;} public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
