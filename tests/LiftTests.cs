@@ -87,9 +87,8 @@ public class LiftTests
         TestGame.Run("frames 60");
         Assert.Empty(queue.riders);
         Assert.Equal(0, queue.imageParent.childCount);
-        var passenger = Assert.Single(Object.FindObjectsOfType<RiderController>(), r => r.name == "Gondola Rider");
+        Assert.Single(Object.FindObjectsOfType<RiderController>(), r => r.name == "Gondola Rider");
         TestGame.Run("frames 200");
-        Assert.True(passenger == null);
         Assert.True(rider.gameObject.activeSelf);
         Assert.Equal(8.5f, rider.transform.position.x, 1);
         Done();

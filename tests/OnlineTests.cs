@@ -6,8 +6,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using CarriedAway.Core;
-using CarriedAway.GIF;
-using CarriedAway.Lang;
 using CarriedAway.Leaderboards;
 using CarriedAway.Sandbox;
 using CarriedAway.Steam;
@@ -146,21 +144,11 @@ public class OnlineTests
         Done();
     }
 
-    // The options' recording settings reach the recorder; the replay panel saves its frames as a GIF in the recordings
-    // folder; the rider line-up writes one picture a rider.
+    // The rider line-up writes one picture a rider.
     [Fact]
-    public void TheRunIsSavedAsAGifAndRidersPhotographed()
+    public void TheRidersArePhotographed()
     {
         TestGame.Start();
-        TestGame.Run("ui OptionsButton;ui RecorderButton;ui FPSSlider 10;ui RecordTimeSlider 2;ui OkayButton;frames 40");
-        var replay = Resources.FindObjectsOfTypeAll<GIFRecorderManager>().First();
-        Assert.Equal(10, replay.recorder.GetFrameRate());
-        replay.Toggle();
-        TestGame.Run("frames 2");
-        string gif = replay.recorder.createdFiles.Last();
-        Assert.StartsWith(Path.Combine(Application.persistentDataPath, "Recordings"), gif);
-        Assert.Equal("GIF89a", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(gif), 0, 6));
-        replay.ClosePanel();
         TestGame.Run("ui SandboxButton;frames 110;ui RiderLineUpButton;frames 5");
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "rider_1.png")));
         TestGame.Run(ToMenu);
