@@ -24,9 +24,9 @@ public static class BuilderScene
 
         var bolt = Part<Node>("Bolt", GraphItemType.Bolt, GraphType.Tower, 0.25f);
         var jumpBolt = Part<JumpNode>("Bolt", GraphItemType.Bolt, GraphType.Jump, 0.25f);
-        jumpBolt.GetComponent<JumpNode>().groundLockIndicator = Child(jumpBolt, "GroundLock");
+        jumpBolt.GetComponent<JumpNode>().groundLockIndicator = Node("GroundLock", jumpBolt.transform);
         var jump = Part<Jump>("Jump", GraphItemType.Jump, GraphType.Jump, 0);
-        jump.GetComponent<Jump>().secondaryCollider = Child(jump, "SecondaryCollider").AddComponent<BoxCollider2D>();
+        jump.GetComponent<Jump>().secondaryCollider = Add<BoxCollider2D>(jump.transform, "SecondaryCollider");
         var foundation = Part<Foundation>("Foundation", GraphItemType.Foundation, GraphType.Tower, 0.4f);
         FoundationRenderers(foundation);
         // Wheels are on the layer the manual ropes sweep for the wheels they wrap around.
@@ -81,7 +81,7 @@ public static class BuilderScene
             button.labelText = Label(prefab.transform, "Count", "");
             prefab.AddComponent<Button>();
             prefab.AddComponent<UIAnchor>();
-            Tooltip(prefab);
+            prefab.AddComponent<MouseOverTooltip>().tooltipText = MapEditorScene.Tooltip(prefab.transform);
         });
         Resources.HostRegister("MapItems/Foundation", EngineHost.Prefab("FoundationItem", prefab =>
         {
@@ -126,7 +126,7 @@ public static class BuilderScene
             var item = prefab.AddComponent<T>();
             item.graphItemType = type;
             item.graphType = graph;
-            item.properties = Asset<GraphItemProperties>("Builder", name);
+            item.properties = RuntimeReferenceManager.GetRRSO<GraphItemProperties>(name);
             item.objectInteraction = prefab.AddComponent<ObjectInteraction>();
             item.objectInteraction.type = ItemType.graphItem;
             item.label = new StringSet.LanguageKey(name.ToLowerInvariant(), "parts");
@@ -136,7 +136,7 @@ public static class BuilderScene
     // Foundation reads its bolt from the second renderer of its children, with two materials.
     static void FoundationRenderers(GameObject foundation)
     {
-        Child(foundation, "Bolt").AddComponent<MeshRenderer>().sharedMaterials = new[] { Blank(), Blank() };
+        Add<MeshRenderer>(foundation.transform, "Bolt").sharedMaterials = new[] { Blank(), Blank() };
     }
 
     static void PartButton(Transform parent, string name, GraphItemType type, GraphType graph)
@@ -145,7 +145,7 @@ public static class BuilderScene
         go.SetActive(false);
         go.transform.SetParent(parent, false);
         go.AddComponent<Toggle>();
-        Tooltip(go);
+        go.AddComponent<MouseOverTooltip>().tooltipText = MapEditorScene.Tooltip(go.transform);
         var button = go.AddComponent<BuildingItemButton>();
         button.resourceType = type;
         button.graphType = graph;
@@ -156,21 +156,13 @@ public static class BuilderScene
         go.SetActive(true);
     }
 
-    // A tooltip with its own text, shown while the pointer is over the button.
-    static void Tooltip(GameObject button)
-    {
-        var text = Label(button.transform, "Tooltip", "");
-        text.gameObject.SetActive(false);
-        button.AddComponent<MouseOverTooltip>().tooltipText = text;
-    }
-
     static T LimitRow<T>(string name, Action<T, Image, Text, InputField, Button, Button> wire) where T : Component
     {
         return EngineHost.Prefab(name + "Row", prefab =>
         {
             prefab.AddComponent<RectTransform>();
             var row = prefab.AddComponent<T>();
-            wire(row, Icon(prefab.transform, "Icon"), Label(prefab.transform, "Label", ""), Child(prefab, name + "Input").AddComponent<InputField>(),
+            wire(row, Icon(prefab.transform, "Icon"), Label(prefab.transform, "Label", ""), Add<InputField>(prefab.transform, name + "Input"),
                 Button(prefab.transform, name + "Plus", "+", null), Button(prefab.transform, name + "Minus", "-", null));
         }).GetComponent<T>();
     }

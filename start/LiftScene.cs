@@ -26,30 +26,27 @@ public static class LiftScene
         ropeHandle = EngineHost.Prefab("RopeHandle", prefab =>
         {
             prefab.AddComponent<CircleCollider2D>().radius = 0.5f;
-            Child(prefab, "Sprite").AddComponent<SpriteRenderer>().sharedMaterial = Blank();
+            Add<SpriteRenderer>(prefab.transform, "Sprite").sharedMaterial = Blank();
             var handle = prefab.AddComponent<RopeHandle>();
-            handle.canvas = Child(prefab, "HandleCanvas").AddComponent<Canvas>();
-            handle.resetRopeButton = Child(handle.canvas.gameObject, "ResetRopeButton").AddComponent<Button>();
-            var label = Child(handle.resetRopeButton.gameObject, "Text").AddComponent<Text>();
-            label.text = "Reset rope";
-            label.raycastTarget = false;
+            handle.canvas = Add<Canvas>(prefab.transform, "HandleCanvas");
+            handle.resetRopeButton = Button(handle.canvas.transform, "ResetRopeButton", "Reset rope", null);
         });
 
         // A start hut for each lift kind, each with its own lift settings (its rope item, pose on the lift, spacing).
         GameObject StartHutItem(string name, MapItemType type, string settingsName) => HutItem<StartHut>(name, type, category, hut =>
         {
-            var liftSettings = Asset<LiftSettings>("Lifts", settingsName);
+            var liftSettings = RuntimeReferenceManager.GetRRSO<LiftSettings>(settingsName);
             liftSettings.ropeItemSprite = ropeItemSprite;
             hut.handleStartOffset = new Vector3(2, 0, 0);
-            var lift = hut.lift = Child(hut.gameObject, "Lift").AddComponent<Lift>();
+            var lift = hut.lift = Add<Lift>(hut.transform, "Lift");
             lift.startHut = hut;
             lift.settings = liftSettings;
             lift.ropeType = RopeType.Manual;
-            var rope = lift.rope = Child(lift.gameObject, "Rope").AddComponent<MotorRope>();
+            var rope = lift.rope = Add<MotorRope>(lift.transform, "Rope");
             rope.ropeSettings = ropeSettings;
             rope.MotorSettings = Resources.LoadAll<MotorRopeSettings>("Lifts").First();
             rope.mStartHut = hut;
-            var line = Child(lift.gameObject, "ManualRope").AddComponent<LineRenderer>();
+            var line = Add<LineRenderer>(lift.transform, "ManualRope");
             line.sharedMaterial = Blank();
             var manualRope = lift.manualRope = line.gameObject.AddComponent<ManualRope>();
             manualRope.startHut = hut;
@@ -72,7 +69,7 @@ public static class LiftScene
     {
         // A drag handle hangs below its link on a pole (which the end hut's delete zone catches); its grab box reaches
         // the arms of a rider of any placed size (the map editor places items at 0.3) and takes the rider by them.
-        Asset<LiftSettings>("Lifts", "Drag").ropeItem = EngineHost.Prefab("DragHandle", prefab =>
+        RuntimeReferenceManager.GetRRSO<LiftSettings>("Drag").ropeItem = EngineHost.Prefab("DragHandle", prefab =>
         {
             prefab.tag = "ropeItem";
             prefab.AddComponent<Rigidbody2D>();
@@ -80,24 +77,24 @@ public static class LiftScene
             pole.offset = new Vector2(0, 0.7f);
             pole.size = new Vector2(0.1f, 1.4f);
             var drag = prefab.AddComponent<DragController>();
-            drag.handle = SimulationScene.Trigger(Child(prefab, "Handle"), Vector2.zero, new Vector2(0.6f, 1.2f)).gameObject;
-            drag.slider = Child(prefab, "Slider");
+            drag.handle = SimulationScene.Trigger(Node("Handle", prefab.transform), Vector2.zero, new Vector2(0.6f, 1.2f)).gameObject;
+            drag.slider = Node("Slider", prefab.transform);
             drag.ropeHingeJoints = new[] { SimulationScene.Joint(prefab, new Vector2(0, 1.4f), Vector2.zero) };
             drag.riderConnections = new[] { SimulationScene.Joint(prefab, Vector2.zero, Vector2.zero) };
-            Child(prefab, "Sprite").AddComponent<SpriteRenderer>().sharedMaterial = Blank();
+            Add<SpriteRenderer>(prefab.transform, "Sprite").sharedMaterial = Blank();
         }).GetComponent<DragController>();
         // A gondola's cabin hangs below its link; its passengers are copies of the queued riders, set at its spawn point.
-        Asset<LiftSettings>("Lifts", "Gondola").ropeItem = EngineHost.Prefab("Gondola", prefab =>
+        RuntimeReferenceManager.GetRRSO<LiftSettings>("Gondola").ropeItem = EngineHost.Prefab("Gondola", prefab =>
         {
             prefab.tag = "ropeItem";
             prefab.AddComponent<Rigidbody2D>();
             SimulationScene.Trigger(prefab, new Vector2(0, -1), new Vector2(1.5f, 1.5f));
             var gondola = prefab.AddComponent<GondolaController>();
-            gondola.SpawnPoint = Child(prefab, "SpawnPoint").transform;
+            gondola.SpawnPoint = Node("SpawnPoint", prefab.transform).transform;
             gondola.SpawnPoint.localPosition = new Vector3(-0.3f, -1.7f, 0);
             gondola.riderSpawnSpacing = new Vector2(0.6f, 0);
             gondola.ropeHingeJoints = new[] { SimulationScene.Joint(prefab, Vector2.zero, Vector2.zero) };
-            Child(prefab, "Sprite").AddComponent<SpriteRenderer>().sharedMaterial = Blank();
+            Add<SpriteRenderer>(prefab.transform, "Sprite").sharedMaterial = Blank();
         }).GetComponent<GondolaController>();
         // Riders wait behind the gondola start hut.
         var icons = Node("GondolaQueue", simulationCanvas).transform;
@@ -115,7 +112,7 @@ public static class LiftScene
         {
             SimulationScene.Trigger(zone, new Vector2(-1.5f, 1.5f), new Vector2(3, 3));
             var unloading = zone.AddComponent<GondolaDeleteZone>();
-            unloading.unloadPosition = Child(zone, "UnloadPosition").transform;
+            unloading.unloadPosition = Node("UnloadPosition", zone.transform).transform;
             unloading.unloadPosition.localPosition = new Vector3(1.5f, 0, 0);
         }).transform.SetParent(gondolaEndHut.transform, false);
     }
@@ -130,14 +127,14 @@ public static class LiftScene
             mapItem.onBeingPlacedEvent = GameEvent.LiftEdited;
             mapItem.canScale = false;
             var hut = item.AddComponent<T>();
-            var motor = Child(item, "Motor");
+            var motor = Node("Motor", item.transform);
             motor.transform.localPosition = new Vector3(0, 2, 0);
             motor.AddComponent<Rigidbody2D>().isKinematic = true;
             // The huts' motors drive the rope's ends in the run, at the motor settings' speed.
             hut.motor = motor.AddComponent<SliderJoint2D>();
             hut.motor.useMotor = true;
             hut.motorTransform = motor.transform;
-            hut.exitTransform = Child(item, "Exit").transform;
+            hut.exitTransform = Node("Exit", item.transform).transform;
             hut.exitTransform.localPosition = new Vector3(2, 2, 0);
             wire(hut);
         });

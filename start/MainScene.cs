@@ -58,13 +58,13 @@ public static class MainScene
         Root("EventManager").AddComponent<EventManager>();
         var managers = Root("Managers");
         var input = managers.AddComponent<InputManager>();
-        input.defaultControlScheme = Asset<ControlScheme>("Controls", "Default");
+        input.defaultControlScheme = RuntimeReferenceManager.GetRRSO<ControlScheme>("Default");
         input.camControlsParent = Node("ControlsCam", managers.transform).transform;
         input.builderControlsParent = Node("ControlsBuilder", managers.transform).transform;
         input.simulationControlsParent = Node("ControlsSimulation", managers.transform).transform;
         input.sandboxControlsParent = Node("ControlsSandbox", managers.transform).transform;
         input.grabDistance = 1;
-        Root("LanguageManager").AddComponent<LanguageManager>().currentStringSet = Asset<StringSet>("Lang", "Strings");
+        Root("LanguageManager").AddComponent<LanguageManager>().currentStringSet = RuntimeReferenceManager.GetRRSO<StringSet>("Strings");
         Root("SteamMain").AddComponent<SteamMain>();
         Root("MusicManager").AddComponent<MusicManager>();
         Root("EventSystem").AddComponent<EventSystem>();
@@ -76,10 +76,10 @@ public static class MainScene
         var cameraController = cameraObject.AddComponent<CameraController>();
         cameraController.outlineCamera = Add<Camera>(cameraObject.transform, "OutlineCamera");
         cameraController.target = Root("CameraTarget").transform;
-        cameraController.orthographicSettings = Asset<CameraSettings>("Camera", "Ortho");
-        cameraController.perspectiveSettings = Asset<CameraSettings>("Camera", "Persp");
-        cameraController.farAway = Asset<CameraInformation>("Camera", "FarAway");
-        cameraController.filmSettings = Asset<CameraFilmingSettings>("Camera", "Film");
+        cameraController.orthographicSettings = RuntimeReferenceManager.GetRRSO<CameraSettings>("Ortho");
+        cameraController.perspectiveSettings = RuntimeReferenceManager.GetRRSO<CameraSettings>("Persp");
+        cameraController.farAway = RuntimeReferenceManager.GetRRSO<CameraInformation>("FarAway");
+        cameraController.filmSettings = RuntimeReferenceManager.GetRRSO<CameraFilmingSettings>("Film");
         cameraController.zoomSlider = Add<Slider>(cameraObject.transform, "ZoomSlider");
         cameraController.rotateSlider = Add<Slider>(cameraObject.transform, "RotateSlider");
         cameraController.panSlider = Add<Slider>(cameraObject.transform, "PanSlider");
@@ -93,14 +93,14 @@ public static class MainScene
         hider.hideYPosition = -100;
         var foreground = Add<PlayTerrainBlock>(map.transform, "Foreground");
         foreground.gameObject.layer = LayerMask.NameToLayer("map");
-        var meshSettings = Asset<SceneMeshSettings>("MeshSettings", "Default");
-        var styleSettings = Asset<StyleSettings>("StyleSettings", "Default");
-        meshSettings.foreground = Asset<PlayTerrainPlugIn>("Terrain", "Default");
-        meshSettings.foreground.terrainBlocks = new List<TerrainBlock> { Asset<UpSlopeTerrainBlock>("Terrain", "UpSlope"), Asset<DownSlopeTerrainBlock>("Terrain", "DownSlope") };
-        meshSettings.background = Asset<MountainMeshSettings>("Terrain", "Mountains");
-        styleSettings.styleSettings = Asset<MountainStyleSettings>("Terrain", "Mountains");
+        var meshSettings = RuntimeReferenceManager.GetRRSO<SceneMeshSettings>("Default");
+        var styleSettings = RuntimeReferenceManager.GetRRSO<StyleSettings>("Default");
+        meshSettings.foreground = RuntimeReferenceManager.GetRRSO<PlayTerrainPlugIn>("Default");
+        meshSettings.foreground.terrainBlocks = new List<TerrainBlock> { RuntimeReferenceManager.GetRRSO<UpSlopeTerrainBlock>("UpSlope"), RuntimeReferenceManager.GetRRSO<DownSlopeTerrainBlock>("DownSlope") };
+        meshSettings.background = RuntimeReferenceManager.GetRRSO<MountainMeshSettings>("Mountains");
+        styleSettings.styleSettings = RuntimeReferenceManager.GetRRSO<MountainStyleSettings>("Mountains");
         styleSettings.styleSettings.steepnessMaterials = new List<Material> { new Material(Shader.Find("Standard")) };
-        styleSettings.environmentStyle = Asset<SceneLightingSettings>("Terrain", "Default");
+        styleSettings.environmentStyle = RuntimeReferenceManager.GetRRSO<SceneLightingSettings>("Default");
         foreground.meshSettings = meshSettings.foreground;
         foreground.styleSettings = styleSettings.styleSettings;
         foreground.generateMeshColliders = true;
@@ -290,10 +290,10 @@ public static class MainScene
         mainMenu.type = GameModeType.MainMenu;
         mainMenu.mainCanvas = gameCanvas;
         mainMenu.homeScreenCanvas = Add<Canvas>(mainMenu.transform, "HomeScreenCanvas");
-        mainMenu.homescreenCamera = Asset<CameraInformation>("Camera", "HomeScreen");
+        mainMenu.homescreenCamera = RuntimeReferenceManager.GetRRSO<CameraInformation>("HomeScreen");
         mainMenu.quitAreYouSureSting = new StringSet.LanguageKey("quit", "ui");
         var home = mainMenu.homeScreenCanvas.transform;
-        Label(home, "Title", "Carried Away");
+        Label(home, "Title", "Lift-building game");
         mainMenu.homeScreenButtons = Node("HomeScreenButtons", home);
         Button(mainMenu.homeScreenButtons.transform, "SandboxButton", "New sandbox map", modes.ToMapEditor);
         Button(mainMenu.homeScreenButtons.transform, "CreditsButton", "Credits", mainMenu.ToggleCredits);
@@ -318,17 +318,6 @@ public static class MainScene
         }
     }
 
-    // Settings assets: the JSON files under src/Resources/<path>/, loaded once and shared.
-    internal static T Asset<T>(string path, string name) where T : Object
-    {
-        return Resources.LoadAll<T>(path).First(asset => asset.name == name);
-    }
-
-    internal static GameObject Child(GameObject parent, string name)
-    {
-        return Node(name, parent.transform);
-    }
-
     // A map item: shown by a unit cube and picked by a unit box on the mapItemCollider layer, on the item (hovering it
     // lights it) or on a child (the item keeps its own layer and its triggers stay off the picking layer); registered
     // for the map editor's catalogue and the levels' saves.
@@ -346,7 +335,7 @@ public static class MainScene
             cube.RecalculateBounds();
             item.AddComponent<MeshFilter>().sharedMesh = cube;
             item.AddComponent<MeshRenderer>().sharedMaterial = Blank();
-            var pick = pickByChild ? Child(item, "Pick") : item;
+            var pick = pickByChild ? Node("Pick", item.transform) : item;
             pick.layer = LayerMask.NameToLayer("mapItemCollider");
             pick.AddComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
             build?.Invoke(item);

@@ -81,7 +81,7 @@ public static class OnlineScene
         var returnButton = mainMenu.returnToHomescreenButton.AddComponent<Button>();
         Label(returnButton.transform, "Text", "Back");
         returnButton.onClick.AddListener(() => mainMenu.GoToHomeScreen());
-        mainMenu.workshopCamera = Asset<CameraInformation>("Camera", "Workshop");
+        mainMenu.workshopCamera = RuntimeReferenceManager.GetRRSO<CameraInformation>("Workshop");
         var workshop = mainMenu.workshopCanvas = Add<WorkshopCanvas>(mainMenu.transform, "WorkshopCanvas");
         workshop.gameObject.SetActive(false);
         var browser = workshop.transform;

@@ -32,7 +32,7 @@ public static class SimulationScene
         T Goal<T>(string settings) where T : Objective
         {
             var goal = managers.AddComponent<T>();
-            goal.settings = Asset<ObjectiveSettings>("Objectives", settings);
+            goal.settings = RuntimeReferenceManager.GetRRSO<ObjectiveSettings>(settings);
             goal.objectiveTemplate = objectiveRow;
             return goal;
         }
@@ -62,14 +62,14 @@ public static class SimulationScene
             prefab.AddComponent<Rigidbody2D>();
             prefab.AddComponent<HingeJoint2D>();
             var link = prefab.AddComponent<RopeLink>();
-            link.p1 = Child(prefab, "P1").transform;
-            link.p2 = Child(prefab, "P2").transform;
-            link.chairGrip = Child(prefab, "ChairGrip");
+            link.p1 = Node("P1", prefab.transform).transform;
+            link.p2 = Node("P2", prefab.transform).transform;
+            link.chairGrip = Node("ChairGrip", prefab.transform);
             link.chairGrip.SetActive(false);
-            Child(prefab, "Sprite").AddComponent<SpriteRenderer>().sharedMaterial = Blank();
+            Add<SpriteRenderer>(prefab.transform, "Sprite").sharedMaterial = Blank();
         });
         // A chair hangs from its link by its top; the rider's body sits on its seat, the upper legs just below.
-        Asset<LiftSettings>("Lifts", "Chair").ropeItem = EngineHost.Prefab("Chair", prefab =>
+        RuntimeReferenceManager.GetRRSO<LiftSettings>("Chair").ropeItem = EngineHost.Prefab("Chair", prefab =>
         {
             prefab.tag = "ropeItem";
             prefab.AddComponent<Rigidbody2D>();
@@ -79,7 +79,7 @@ public static class SimulationScene
             var chair = prefab.AddComponent<ChairController>();
             chair.ropeHingeJoints = new[] { Joint(prefab, new Vector2(0, 1), Vector2.zero) };
             chair.riderConnections = new[] { Joint(prefab, Vector2.zero, new Vector2(0, 1)), Joint(prefab, new Vector2(0, -0.3f), Vector2.zero) };
-            Child(prefab, "Sprite").AddComponent<SpriteRenderer>().sharedMaterial = Blank();
+            Add<SpriteRenderer>(prefab.transform, "Sprite").sharedMaterial = Blank();
         }).GetComponent<ChairController>();
         // Chairs reaching the end hut leave the rope there (the rope arrives from the left).
         var deleteZone = EngineHost.Prefab("ChairDeleteZone", zone => Trigger(zone, new Vector2(-1.5f, 1.5f), new Vector2(3, 3)));
@@ -97,16 +97,16 @@ public static class SimulationScene
             var body = item.AddComponent<BoxCollider2D>();
             body.offset = new Vector2(0, 1.2f);
             body.size = new Vector2(0.5f, 0.8f);
-            Child(item, "DeathParticles").AddComponent<ParticleSystem>();
+            Add<ParticleSystem>(item.transform, "DeathParticles");
             var rider = item.AddComponent<RiderController>();
             rider.settings = riderSettings;
-            var health = rider.healthBar = Child(item, "HealthBar").AddComponent<HealthBar>();
+            var health = rider.healthBar = Add<HealthBar>(item.transform, "HealthBar");
             health.transform.localPosition = new Vector3(0, 2.3f, 0);
             health.initWidth = 1;
             health.initHeight = 0.1f;
             BodyPartController Limb(string name, Vector2 at, Vector2 size)
             {
-                var limb = Child(item, name);
+                var limb = Node(name, item.transform);
                 limb.transform.localPosition = at;
                 limb.AddComponent<Rigidbody2D>().isKinematic = true;
                 limb.AddComponent<BoxCollider2D>().size = size;
@@ -129,14 +129,14 @@ public static class SimulationScene
             // The skis' sound on the snow and their spray when fast.
             rider.skis.gameObject.AddComponent<SkiSFX>().riderController = rider;
             rider.skis.gameObject.AddComponent<SkierParticleController>().minSpeed = 5;
-            Child(rider.skis.gameObject, "Spray").AddComponent<ParticleSystem>();
+            Add<ParticleSystem>(rider.skis.transform, "Spray");
         });
 
         // The finish: a rider passing both gates has reached the top. A star, collected by a rider in the run.
         MapItem<MapItem>("EndZone", MapItemType.endZone, category, item =>
         {
-            Trigger(Child(item, "gate1"), new Vector2(0, 0), new Vector2(3, 4)).gameObject.AddComponent<RiderDeleteZone>();
-            var gate2 = Child(item, "gate2");
+            Trigger(Node("gate1", item.transform), new Vector2(0, 0), new Vector2(3, 4)).gameObject.AddComponent<RiderDeleteZone>();
+            var gate2 = Node("gate2", item.transform);
             gate2.transform.localPosition = new Vector3(0, -3, 0);
             Trigger(gate2, Vector2.zero, new Vector2(3, 4)).gameObject.AddComponent<RiderDeleteZone>();
         });
@@ -149,12 +149,12 @@ public static class SimulationScene
         {
             var root = item.AddComponent<Rigidbody2D>();
             root.isKinematic = true;
-            var cannon = Child(item, "SnowCannon").AddComponent<SnowCannon>();
+            var cannon = Add<SnowCannon>(item.transform, "SnowCannon");
             cannon.mapItem = item.GetComponent<MapItem>();
             cannon.upperAngle = 60;
             cannon.motorRotationSpeed = 30;
             cannon.power = 50;
-            var blower = Child(cannon.gameObject, "Blower");
+            var blower = Node("Blower", cannon.transform);
             blower.transform.localPosition = new Vector3(0, 1, 0);
             cannon.blower = blower.transform;
             blower.AddComponent<Rigidbody2D>();
@@ -170,7 +170,7 @@ public static class SimulationScene
         MapItem<MapItem>("SlopeDispenser", MapItemType.other3, category, item =>
         {
             var dispenser = Trigger(item, new Vector2(0, -4), new Vector2(10, 6)).gameObject.AddComponent<SlopeDispenser>();
-            dispenser.outGate = Child(item, "OutGate");
+            dispenser.outGate = Node("OutGate", item.transform);
             dispenser.outGate.transform.localPosition = new Vector3(-20, 0, 0);
             dispenser.riderHeight = 1;
         });
@@ -196,14 +196,14 @@ public static class SimulationScene
             carpet.mapItem = item.GetComponent<MapItem>();
             carpet.beltPrefab = belt;
             carpet.fence = fence;
-            carpet.startingBlock = Child(item, "StartingBlock");
+            carpet.startingBlock = Node("StartingBlock", item.transform);
             carpet.slider = Add<Slider>(item.transform, "CarpetLengthSlider");
             carpet.slider.maxValue = 10;
             carpet.slider.onValueChanged.HostAddPersistentListener(carpet, nameof(ConveyorBeltLiftSystem.AdjustLength));
             var queue = item.AddComponent<QueueController>();
             queue.conveyorSystem = carpet;
             queue.conveyorBeltSpeed = 2;
-            Trigger(Child(item, "LoadingArea"), new Vector2(0, 2), new Vector2(4, 4)).gameObject.AddComponent<QueueLoadingArea>().queueController = queue;
+            Trigger(Node("LoadingArea", item.transform), new Vector2(0, 2), new Vector2(4, 4)).gameObject.AddComponent<QueueLoadingArea>().queueController = queue;
         });
 
         // The level-complete screen: score, medals, trophy, leaderboard and the follow-up buttons.
@@ -240,7 +240,7 @@ public static class SimulationScene
         // The campaign levels, opened from the menu (the piste map's part): locked for editing, straight to the builder.
         foreach (string level in new[] { "Level1", "Level2" })
         {
-            var save = Asset<MapSave>("Levels", level);
+            var save = RuntimeReferenceManager.GetRRSO<MapSave>(level);
             Button(homeButtons, level + "Button", level, () => MapEditor.instance.Load(save, GameModeType.Builder, true));
         }
     }

@@ -14,21 +14,21 @@ public static class TutorialScene
 {
     public static void Build(TutorialManager tutorials, MapEditor mapEditor, Transform homeScreenButtons)
     {
-        var tutorial = Asset<Tutorial>("Tutorials", "Tutorial1");
+        var tutorial = RuntimeReferenceManager.GetRRSO<Tutorial>("Tutorial1");
         tutorial.actions[0].actionList.AddRange(Resources.LoadAll<CarriedAway.Tutorials.Action>("Tutorials/Tutorial1"));
-        var level = Asset<MapSave>("Levels", "Tutorial1");
+        var level = RuntimeReferenceManager.GetRRSO<MapSave>("Tutorial1");
         level.tutorial = tutorial;
 
         tutorials.textboxTemplate = EngineHost.Prefab("TutorialText", prefab =>
         {
             prefab.AddComponent<RectTransform>();
             prefab.AddComponent<Image>().raycastTarget = false;
-            Child(prefab, "Text").AddComponent<Text>().raycastTarget = false;
+            Add<Text>(prefab.transform, "Text").raycastTarget = false;
         }).GetComponent<RectTransform>();
         tutorials.arrowPointTemplate = Arrow("TutorialArrow");
         tutorials.arrowStaticTemplate = Arrow("TutorialStaticArrow");
         tutorials.ropeGhostTemplate = EngineHost.Prefab("RopeGhost", prefab => prefab.AddComponent<LineRenderer>().sharedMaterial = new Material(Shader.Find("Standard"))).GetComponent<LineRenderer>();
-        tutorials.fadeImage = Child(tutorials.upperTutorialCanvas, "Fade").AddComponent<Image>();
+        tutorials.fadeImage = Add<Image>(tutorials.upperTutorialCanvas.transform, "Fade");
         tutorials.fadeImage.raycastTarget = false;
         tutorials.fadeImage.enabled = false;
         tutorials.lockRange = 0.5f;
@@ -39,11 +39,7 @@ public static class TutorialScene
             Resources.FindObjectsOfTypeAll<Selectable>().First(s => s.name == button).gameObject.AddComponent<UIAnchor>().key = key;
 
         // The scene's inspector wiring: the menu opens the tutorial level in the builder, locked against editing.
-        var open = Child(homeScreenButtons.gameObject, "TutorialButton").AddComponent<Button>();
-        var label = Child(open.gameObject, "Text").AddComponent<Text>();
-        label.text = "Tutorial";
-        label.raycastTarget = false;
-        open.onClick.AddListener(() => mapEditor.Load(level, GameModeType.Builder, true));
+        Button(homeScreenButtons, "TutorialButton", "Tutorial", () => mapEditor.Load(level, GameModeType.Builder, true));
     }
 
     static RectTransform Arrow(string name)
