@@ -103,11 +103,19 @@ public static class BuilderScene
         // The map editor's limit rows (one per limited part and per limited map item).
         levelSettings.maxResourceGraphItemTextInputTemplate = LimitRow<ResourceGraphItemMaxTextBox>("PartMax", (row, icon, label, input, plus, minus) =>
         {
-            row.icon = icon; row.label = label; row.input = input; row.plus = plus; row.minus = minus;
+            row.icon = icon;
+            row.label = label;
+            row.input = input;
+            row.plus = plus;
+            row.minus = minus;
         });
         levelSettings.maxResourceMapItemTextInputTemplate = LimitRow<ResourceMapItemTextBox>("MapItemMax", (row, icon, label, input, plus, minus) =>
         {
-            row.icon = icon; row.label = label; row.input = input; row.plus = plus; row.minus = minus;
+            row.icon = icon;
+            row.label = label;
+            row.input = input;
+            row.plus = plus;
+            row.minus = minus;
         });
     }
 

@@ -30,11 +30,24 @@ public static class Program
         float F(int i) => float.Parse(words[i], CultureInfo.InvariantCulture);
         switch (words[0])
         {
-            case "frames": EngineHost.Tick(int.Parse(words[1])); break;
-            case "key": Press(KeyOf(words[1])); break;
-            case "down": Input.HostSetKey(KeyOf(words[1]), true); EngineHost.Tick(); break;
-            case "up": Input.HostSetKey(KeyOf(words[1]), false); EngineHost.Tick(); break;
-            case "mouse": Input.HostSetMousePosition(new Vector3(F(1), F(2))); EngineHost.Tick(); break;
+            case "frames":
+                EngineHost.Tick(int.Parse(words[1]));
+                break;
+            case "key":
+                Press(KeyOf(words[1]));
+                break;
+            case "down":
+                Input.HostSetKey(KeyOf(words[1]), true);
+                EngineHost.Tick();
+                break;
+            case "up":
+                Input.HostSetKey(KeyOf(words[1]), false);
+                EngineHost.Tick();
+                break;
+            case "mouse":
+                Input.HostSetMousePosition(new Vector3(F(1), F(2)));
+                EngineHost.Tick();
+                break;
             case "world":
                 Input.HostSetMousePosition(Camera.main.WorldToScreenPoint(new Vector3(F(1), F(2))));
                 EngineHost.Tick();
@@ -65,10 +78,18 @@ public static class Program
                     Console.WriteLine("no active UI element named " + words[1]);
                 EngineHost.Tick();
                 break;
-            case "type": EventSystem.HostType(line.Trim().Substring(5)); EngineHost.Tick(); break;
-            case "screen": Screen(); break;
-            case "quit": EngineHost.quitRequested = true; break;
-            default: return false;
+            case "type":
+                EventSystem.HostType(line.Trim().Substring(5));
+                EngineHost.Tick();
+                break;
+            case "screen":
+                Screen();
+                break;
+            case "quit":
+                EngineHost.quitRequested = true;
+                break;
+            default:
+                return false;
         }
         return true;
     }

@@ -18,16 +18,43 @@ namespace FlashbackVideoRecorder
         private Queue<RenderTexture> frames = new Queue<RenderTexture>();
         private float sinceLastFrame;
 
-        public int GetInputWidth() { return inputWidth; }
-        public int GetInputHeight() { return inputHeight; }
-        public int GetFrameRate() { return frameRate; }
-        public bool SaveGIF() { return saveGIF; }
+        public int GetInputWidth()
+        {
+            return inputWidth;
+        }
+        public int GetInputHeight()
+        {
+            return inputHeight;
+        }
+        public int GetFrameRate()
+        {
+            return frameRate;
+        }
+        public bool SaveGIF()
+        {
+            return saveGIF;
+        }
         // This stand-in writes GIF only.
-        public bool SaveMP4() { return false; }
-        public bool SaveWebm() { return false; }
-        public bool SaveOGG() { return false; }
-        public bool CaptureAudio() { return captureAudio; }
-        public Texture2D[] GetWatermarks() { return watermarks; }
+        public bool SaveMP4()
+        {
+            return false;
+        }
+        public bool SaveWebm()
+        {
+            return false;
+        }
+        public bool SaveOGG()
+        {
+            return false;
+        }
+        public bool CaptureAudio()
+        {
+            return captureAudio;
+        }
+        public Texture2D[] GetWatermarks()
+        {
+            return watermarks;
+        }
 
         public void UpdateCaptureSettings(float seconds, int fps)
         {

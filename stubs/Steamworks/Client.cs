@@ -6,7 +6,10 @@ using System.Text.Json;
 
 namespace Facepunch.Steamworks.Callbacks
 {
-    public enum Result { OK = 1, Fail = 2 }
+    public enum Result
+    {
+        OK = 1, Fail = 2
+    }
 }
 
 namespace Facepunch.Steamworks
@@ -23,22 +26,35 @@ namespace Facepunch.Steamworks
 
     public class Client : IDisposable
     {
-        public enum LeaderboardSortMethod { None, Ascending, Descending }
-        public enum LeaderboardDisplayType { None, Numeric, TimeSeconds, TimeMilliSeconds }
+        public enum LeaderboardSortMethod
+        {
+            None, Ascending, Descending
+        }
+        public enum LeaderboardDisplayType
+        {
+            None, Numeric, TimeSeconds, TimeMilliSeconds
+        }
 
         internal readonly string DataFolder;
         private List<Action> pending = new List<Action>();
 
-        public uint AppId { get; private set; }
-        public bool IsValid { get; private set; }
+        public uint AppId { get;
+            private set; }
+        public bool IsValid { get;
+            private set; }
         // Ownership: the store stand-in answers "not owned", as an unpaid store would.
         public bool IsSubscribed => false;
-        public string Username { get; private set; }
+        public string Username { get;
+            private set; }
         public ulong SteamId => 76561197960265729UL;
-        public string CurrentLanguage { get; private set; }
-        public Stats Stats { get; private set; }
-        public Workshop Workshop { get; private set; }
-        public Overlay Overlay { get; private set; }
+        public string CurrentLanguage { get;
+            private set; }
+        public Stats Stats { get;
+            private set; }
+        public Workshop Workshop { get;
+            private set; }
+        public Overlay Overlay { get;
+            private set; }
 
         public Client(uint appId)
         {

@@ -8,7 +8,10 @@ namespace Facepunch.Steamworks
 {
     public class Leaderboard : IDisposable
     {
-        public enum RequestType { Global, GlobalAroundUser }
+        public enum RequestType
+        {
+            Global, GlobalAroundUser
+        }
 
         public struct AddScoreResult
         {
@@ -34,12 +37,18 @@ namespace Facepunch.Steamworks
         private readonly string path;
         private readonly Client.LeaderboardSortMethod sortMethod;
 
-        public string Name { get; private set; }
-        public bool IsValid { get; internal set; }
-        public bool IsError { get; private set; }
-        public bool IsQuerying { get; private set; }
-        public Entry[] Results { get; private set; }
-        public int TotalEntries { get; private set; }
+        public string Name { get;
+            private set; }
+        public bool IsValid { get;
+            internal set; }
+        public bool IsError { get;
+            private set; }
+        public bool IsQuerying { get;
+            private set; }
+        public Entry[] Results { get;
+            private set; }
+        public int TotalEntries { get;
+            private set; }
 
         internal Leaderboard(Client client, string name, Client.LeaderboardSortMethod sortMethod)
         {

@@ -9,10 +9,22 @@ namespace Facepunch.Steamworks
 {
     public class Workshop
     {
-        public enum ItemType { Community }
-        public enum QueryType { Items }
-        public enum UserQueryType { Published, Subscribed }
-        public enum Order { RankedByVote, RankedByPublicationDate, RankedByTextSearch }
+        public enum ItemType
+        {
+            Community
+        }
+        public enum QueryType
+        {
+            Items
+        }
+        public enum UserQueryType
+        {
+            Published, Subscribed
+        }
+        public enum Order
+        {
+            RankedByVote, RankedByPublicationDate, RankedByTextSearch
+        }
 
         internal readonly Client client;
         private readonly string folder;
@@ -202,9 +214,12 @@ namespace Facepunch.Steamworks
             public ulong? UserId;
             public string SearchText;
 
-            public bool IsRunning { get; private set; }
-            public Item[] Items { get; private set; }
-            public int TotalResults { get; private set; }
+            public bool IsRunning { get;
+                private set; }
+            public Item[] Items { get;
+                private set; }
+            public int TotalResults { get;
+                private set; }
 
             internal Query(Workshop workshop)
             {
@@ -237,7 +252,10 @@ namespace Facepunch.Steamworks
 
         public class Editor
         {
-            public enum VisibilityType { Public, FriendsOnly, Private }
+            public enum VisibilityType
+            {
+                Public, FriendsOnly, Private
+            }
 
             private readonly Workshop workshop;
 
@@ -249,8 +267,10 @@ namespace Facepunch.Steamworks
             public string Folder;
             public string PreviewImage;
 
-            public bool Publishing { get; private set; }
-            public string Error { get; private set; }
+            public bool Publishing { get;
+                private set; }
+            public string Error { get;
+                private set; }
             // The local user has accepted the workshop agreement.
             public bool NeedToAgreeToWorkshopLegal => false;
 

@@ -4,10 +4,23 @@ using System.Collections.Generic;
 
 public static class AkSoundEnginePINVOKE
 {
-    private class AudioInterruptionCallbackInfo { public bool bEnterInterruption; }
-    private class AudioSourceChangeCallbackInfo { public bool bOtherAudioPlaying; }
-    private class AuxSendValue { public ulong listenerID; public uint auxBusID; public float fControlValue; }
-    private class ArrayPool { }
+    private class AudioInterruptionCallbackInfo
+    {
+        public bool bEnterInterruption;
+    }
+    private class AudioSourceChangeCallbackInfo
+    {
+        public bool bOtherAudioPlaying;
+    }
+    private class AuxSendValue
+    {
+        public ulong listenerID;
+        public uint auxBusID;
+        public float fControlValue;
+    }
+    private class ArrayPool
+    {
+    }
 
     // Memory pool ids the engine creates at start: the default pool first, then the lower-engine pool.
     private const int DefaultPoolId = 0;
@@ -42,18 +55,45 @@ public static class AkSoundEnginePINVOKE
             objects.Remove(handle);
     }
 
-    public static IntPtr CSharp_new_AkAudioInterruptionCallbackInfo() { return add(new AudioInterruptionCallbackInfo()); }
-    public static void CSharp_delete_AkAudioInterruptionCallbackInfo(IntPtr handle) { remove(handle); }
-    public static bool CSharp_AkAudioInterruptionCallbackInfo_bEnterInterruption_get(IntPtr handle) { return get<AudioInterruptionCallbackInfo>(handle).bEnterInterruption; }
+    public static IntPtr CSharp_new_AkAudioInterruptionCallbackInfo()
+    {
+        return add(new AudioInterruptionCallbackInfo());
+    }
+    public static void CSharp_delete_AkAudioInterruptionCallbackInfo(IntPtr handle)
+    {
+        remove(handle);
+    }
+    public static bool CSharp_AkAudioInterruptionCallbackInfo_bEnterInterruption_get(IntPtr handle)
+    {
+        return get<AudioInterruptionCallbackInfo>(handle).bEnterInterruption;
+    }
 
-    public static IntPtr CSharp_new_AkAudioSourceChangeCallbackInfo() { return add(new AudioSourceChangeCallbackInfo()); }
-    public static void CSharp_delete_AkAudioSourceChangeCallbackInfo(IntPtr handle) { remove(handle); }
-    public static bool CSharp_AkAudioSourceChangeCallbackInfo_bOtherAudioPlaying_get(IntPtr handle) { return get<AudioSourceChangeCallbackInfo>(handle).bOtherAudioPlaying; }
+    public static IntPtr CSharp_new_AkAudioSourceChangeCallbackInfo()
+    {
+        return add(new AudioSourceChangeCallbackInfo());
+    }
+    public static void CSharp_delete_AkAudioSourceChangeCallbackInfo(IntPtr handle)
+    {
+        remove(handle);
+    }
+    public static bool CSharp_AkAudioSourceChangeCallbackInfo_bOtherAudioPlaying_get(IntPtr handle)
+    {
+        return get<AudioSourceChangeCallbackInfo>(handle).bOtherAudioPlaying;
+    }
 
     // The proxy and its AkAuxSendValue base share one object.
-    public static IntPtr CSharp_AkAuxSendValueProxy_SWIGUpcast(IntPtr handle) { return handle; }
-    public static void CSharp_delete_AkAuxSendValueProxy(IntPtr handle) { remove(handle); }
-    public static void CSharp_delete_AkAuxSendValue(IntPtr handle) { remove(handle); }
+    public static IntPtr CSharp_AkAuxSendValueProxy_SWIGUpcast(IntPtr handle)
+    {
+        return handle;
+    }
+    public static void CSharp_delete_AkAuxSendValueProxy(IntPtr handle)
+    {
+        remove(handle);
+    }
+    public static void CSharp_delete_AkAuxSendValue(IntPtr handle)
+    {
+        remove(handle);
+    }
 
     public static void CSharp_AkAuxSendValueProxy_Set(IntPtr handle, ulong listenerID, uint auxBusID, float value)
     {
@@ -70,13 +110,34 @@ public static class AkSoundEnginePINVOKE
     }
 
     // Native size of AkAuxSendValue: 8-byte listener id, 4-byte bus id, 4-byte value.
-    public static int CSharp_AkAuxSendValueProxy_GetSizeOf() { return sizeof(ulong) + sizeof(uint) + sizeof(float); }
+    public static int CSharp_AkAuxSendValueProxy_GetSizeOf()
+    {
+        return sizeof(ulong) + sizeof(uint) + sizeof(float);
+    }
 
-    public static IntPtr CSharp_new__ArrayPoolDefault() { return add(new ArrayPool()); }
-    public static void CSharp_delete__ArrayPoolDefault(IntPtr handle) { remove(handle); }
-    public static int CSharp__ArrayPoolDefault_Get() { return DefaultPoolId; }
+    public static IntPtr CSharp_new__ArrayPoolDefault()
+    {
+        return add(new ArrayPool());
+    }
+    public static void CSharp_delete__ArrayPoolDefault(IntPtr handle)
+    {
+        remove(handle);
+    }
+    public static int CSharp__ArrayPoolDefault_Get()
+    {
+        return DefaultPoolId;
+    }
 
-    public static IntPtr CSharp_new__ArrayPoolLEngineDefault() { return add(new ArrayPool()); }
-    public static void CSharp_delete__ArrayPoolLEngineDefault(IntPtr handle) { remove(handle); }
-    public static int CSharp__ArrayPoolLEngineDefault_Get() { return LEngineDefaultPoolId; }
+    public static IntPtr CSharp_new__ArrayPoolLEngineDefault()
+    {
+        return add(new ArrayPool());
+    }
+    public static void CSharp_delete__ArrayPoolLEngineDefault(IntPtr handle)
+    {
+        remove(handle);
+    }
+    public static int CSharp__ArrayPoolLEngineDefault_Get()
+    {
+        return LEngineDefaultPoolId;
+    }
 }
