@@ -92,13 +92,12 @@ public class SimulationTests
         Done();
     }
 
-    // Two stars on a new map, a rider falling through one: each run counts that star once, whichever parts of the rider
-    // touch it.
+    // Two stars on a new map, two riders falling through one: the two riders in one star count it once, in each run.
     [Fact]
     public void AStarCountsOnceARun()
     {
         TestGame.Start();
-        TestGame.Run("ui SandboxButton;frames 110;ui Lifts;ui Star;world 0 2;key Mouse0;world 10 2;key Mouse0;ui Rider;world 0 2;key Mouse0;key Escape;ui Scenery;key Tab;frames 5;key Return;frames 60");
+        TestGame.Run("ui SandboxButton;frames 110;ui Lifts;ui Star;world 0 2;key Mouse0;world 10 2;key Mouse0;ui Rider;world -0.05 2;key Mouse0;world 0.05 2;key Mouse0;key Escape;ui Scenery;key Tab;frames 5;key Return;frames 60");
         Assert.Equal("1/2", CollectStars.instance.ToWords());
         Assert.Equal(ObjectiveStatus.Pending, CollectStars.instance.status);
         TestGame.Run("key Return;frames 5;key Return;frames 60");
