@@ -60,7 +60,14 @@ public class OnlineTests
         Assert.NotSame(picture, popup.thumbailPreview.sprite);
         TestGame.Run(Upload);
         OpenUpload("Ridge");
-        TestGame.Run(Upload + ";ui WorkshopButton;frames 60");
+        // Uploaded without its solution, which comes back to the map though the popup, opened again before the
+        // upload ends, has the solution switched on.
+        var solution = MapEditor.currentMapSave.levelSave;
+        foreach (string name in new[] { "UploadItemButton", "UploadButton", "SolutionToggle" })
+            Assert.True(EventSystem.HostClick(Object.FindObjectsOfType<Selectable>().First(s => s.name == name).gameObject));
+        TestGame.Run("frames 5");
+        Assert.Same(solution, MapEditor.currentMapSave.levelSave);
+        TestGame.Run("ui CancelUploadButton;" + ToMenu + ";ui WorkshopButton;frames 60");
         Assert.Equal(new[] { "Ridge", "Summit" }, Listed("EveryonesMapsToggle"));
         Assert.Empty(Listed("SubscribedMapsToggle"));
         Listed("EveryonesMapsToggle");

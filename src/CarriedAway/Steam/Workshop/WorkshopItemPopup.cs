@@ -131,14 +131,14 @@ namespace CarriedAway.Steam.Workshop
         }
 
         /// <summary>
-        /// Reads the toggle at callback time, so flipping it before the upload finishes skips the
-        /// restore.
+        /// Restores the level save that UploadOnClick detached, whatever the toggle shows by then.
         /// </summary>
         void addGraphItemsBack()
         {
-            if (!solutionToggle.isOn)
+            if (tempLevelSave != null)
             {
                 currentMapSave.levelSave = tempLevelSave;
+                tempLevelSave = null;
 
                 currentMapSave.SaveToDisk();
             }
