@@ -219,6 +219,7 @@ namespace CarriedAway.Steam
 				error = !string.IsNullOrEmpty(itemEditor.Error);
 				yield return null;
 			}
+			error = !string.IsNullOrEmpty(itemEditor.Error);
 
 			if (error)
 			{
