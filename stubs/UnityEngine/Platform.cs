@@ -294,6 +294,7 @@ namespace UnityEngine
         }
         readonly Task request;
         byte[] body = new byte[0];
+        string failure;
         Texture2D image;
         public WWW(string url)
         {
@@ -311,9 +312,15 @@ namespace UnityEngine
                 }
                 using HttpResponseMessage response = await Client().GetAsync(url).ConfigureAwait(false);
                 body = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+                // As in Unity, an HTTP error status is the error, with the body kept.
+                if (!response.IsSuccessStatusCode)
+                    failure = (int)response.StatusCode + " " + response.ReasonPhrase;
             }
-            // A request that fails gives an empty body.
-            catch (Exception) { }
+            // A request that fails gives an empty body and its error.
+            catch (Exception e)
+            {
+                failure = e.Message;
+            }
         }
         public override bool keepWaiting => !request.IsCompleted;
         public byte[] bytes
@@ -325,6 +332,14 @@ namespace UnityEngine
             }
         }
         public string text => Encoding.UTF8.GetString(bytes);
+        public string error
+        {
+            get
+            {
+                request.Wait();
+                return failure;
+            }
+        }
         // Images are not decoded here: a finished download gives a blank texture.
         public Texture2D texture
         {

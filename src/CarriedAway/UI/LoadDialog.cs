@@ -184,9 +184,14 @@ namespace CarriedAway.UI
          var www = WWWSender.SendGET(url, args);
          yield return www;
 
+         // A failed download, or an empty body, loads nothing.
+         if (!string.IsNullOrEmpty(www.error))
+            yield break;
          var response = www.text;
          // The response body is parsed as a saved map and then loaded straight into the builder.
          var downloaded = JsonUtility.FromJson<MapSave.MapOnDisk>(response);
+         if (downloaded == null)
+            yield break;
          var newMapSave = ScriptableObject.CreateInstance<MapSave>();
          newMapSave.onDisk = downloaded;
          // Fills the new MapSave from the downloaded data after onDisk is assigned.
