@@ -99,9 +99,7 @@ public class WorkshopScene : SingletonA<WorkshopScene>
         query.PerPage = resultsPerPage;
         query.Page = mCurrentPage;
         query.QueryType = QueryType.Items;
-        // Always asks for published items; the type argument is only remembered for paging, not
-        // sent.
-        query.UserQueryType = UserQueryType.Published;
+        query.UserQueryType = type;
         if (thisUserQuery)
             query.UserId = SteamMain.client.SteamId;
         else
