@@ -71,6 +71,12 @@ public class WorkshopScene : SingletonA<WorkshopScene>
 
         mWorkshop.OnFileDownloaded += onFileDownloaded;
 	}
+
+    void OnDestroy()
+    {
+        if (mWorkshop != null)
+            mWorkshop.OnFileDownloaded -= onFileDownloaded;
+    }
 	
 	void Update ()
 	{
