@@ -320,9 +320,13 @@ public class WorkshopCanvas : SingletonA<WorkshopCanvas>
 	static void onFileDownloaded(ulong id, Result result)
 	{
 		//When file is downloaded, copy it into the workshop folder
+		if (result != Result.OK)
+			return;
 		Item item = instance.mWorkshop.GetItem(id);
 		string thisFolder = item.Directory.FullName;
 		var filesInFolder = Directory.GetFiles(thisFolder);
+		if (filesInFolder.Length == 0)
+			return;
 		var levelPath = filesInFolder[0];
 		
 		try

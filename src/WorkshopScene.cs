@@ -293,10 +293,16 @@ public class WorkshopScene : SingletonA<WorkshopScene>
     /// </summary>
     private static void onFileDownloaded(ulong id, Facepunch.Steamworks.Callbacks.Result result)
     {
+        if (result != Facepunch.Steamworks.Callbacks.Result.OK)
+            return;
+
         var item = SingletonA<WorkshopScene>.instance.mWorkshop.GetItem(id);
 
         string path = item.Directory.FullName;
-        string sdfile = Directory.GetFiles(path)[0];
+        string[] files = Directory.GetFiles(path);
+        if (files.Length == 0)
+            return;
+        string sdfile = files[0];
         string sdname = Path.GetFileNameWithoutExtension(sdfile);
 
         try
