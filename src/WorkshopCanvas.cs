@@ -362,10 +362,10 @@ public class WorkshopCanvas : SingletonA<WorkshopCanvas>
 		int oldPage = mCurrentPage;
 
 		mCurrentPage++;
-		// The page count can be 0 when there are no results, leaving the current page at 0.
+		// The page count can be 0 when there are no results; the current page then stays at 1.
 		if(mCurrentPage > mNumPages)
 		{
-			mCurrentPage = mNumPages;
+			mCurrentPage = Mathf.Max(mNumPages, 1);
 		}
 
 		if(mCurrentPage != oldPage)

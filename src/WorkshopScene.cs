@@ -447,10 +447,9 @@ public class WorkshopScene : SingletonA<WorkshopScene>
 
         mCurrentPage++;
 
-        // With 0 pages this clamps to 0, which differs from the old page and triggers a query for
-        // page 0.
+        // With 0 pages this stays on page 1.
         if (mCurrentPage > mNumPages)
-            mCurrentPage = mNumPages;
+            mCurrentPage = Mathf.Max(mNumPages, 1);
 
         if( mCurrentPage != oldPage )
             movePage();
@@ -463,7 +462,7 @@ public class WorkshopScene : SingletonA<WorkshopScene>
 
         int oldPage = mCurrentPage;
 
-        mCurrentPage = mNumPages;
+        mCurrentPage = Mathf.Max(mNumPages, 1);
 
         if (mCurrentPage != oldPage)
             movePage();
