@@ -161,9 +161,8 @@ public class WorkshopCanvas : SingletonA<WorkshopCanvas>
 		Item[] items = query.Items;
 
 		mNumResults = query.TotalResults;
-		// Adding 0.5 before rounding rounds up: 120 results at 50 per page gives 2.4 + 0.5 = 2.9,
-		// so 3 pages.
-		mNumPages = Mathf.RoundToInt((float)mNumResults / (float)resultsPerPage + 0.5f);
+		// Rounds up so a partial last page counts: 120 results at 50 per page give 3 pages, 150 give 3.
+		mNumPages = Mathf.CeilToInt((float)mNumResults / (float)resultsPerPage);
 		
 		int startResult = ((mCurrentPage - 1) * resultsPerPage) + 1;
 		// The end of the range is not capped by the total, so the last page of 120 shows
