@@ -257,6 +257,8 @@ namespace CarriedAway.Steam.Workshop
             // The full-size capture is released; only the scaled copy is kept as the thumbnail.
             Destroy(tex);
 
+            if (mThumbnail != null)
+                Destroy(mThumbnail);
             mThumbnail = scaled;
 
             updateThumbnailPreview();
