@@ -65,8 +65,8 @@ public class OAuth {
         int i = 0;
         foreach (KeyValuePair<string, string> arg in args)
         {
-            //Append a '&' between arguments
-            builder.AppendFormat("{0}={1}{2}", arg.Key, arg.Value, (i < (count - 1)) ? "&" : string.Empty);
+            //Append a '&' between arguments; keys and values are URL-encoded
+            builder.AppendFormat("{0}={1}{2}", System.Net.WebUtility.UrlEncode(arg.Key), System.Net.WebUtility.UrlEncode(arg.Value), (i < (count - 1)) ? "&" : string.Empty);
 
             //Increment
             ++i;
