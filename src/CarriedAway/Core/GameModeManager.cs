@@ -183,7 +183,7 @@ namespace CarriedAway.Core
 					case GameModeType.MapEditor:
 						instance.mBuilder.Init();
 						instance.mBuilder.Finish();
-						instance.mSimulation.Init();
+						instance.mMapEditor.Init();
 						break;
 					case GameModeType.MainMenu:
 						instance.mMainMenu.Init();
@@ -200,6 +200,12 @@ namespace CarriedAway.Core
 						break;
 					case GameModeType.MapEditor:
 						MapEditor.instance.LoadSandbox();
+						break;
+					case GameModeType.Simulation:
+						instance.mSimulation.Init();
+						break;
+					case GameModeType.MainMenu:
+						instance.mMainMenu.Init();
 						break;
 				}
 			}
