@@ -117,9 +117,9 @@ namespace CarriedAway.Tutorials
                 Vector2 ghostNodePosition = start;
 
                 // MoveTowards lands exactly on end once within one step, so this exact equality
-                // ends the sweep. If position1 equals position2, the inner loop never runs and the
-                // outer loop spins without yielding.
-                while (ghostNodePosition != end) {
+                // ends the sweep. Each sweep takes at least one step, so it yields even when
+                // position1 equals position2.
+                do {
                     // Unscaled time keeps the ghost moving while the game is paused. At 1.5
                     // units/s and 60 fps, each step is 0.025 units.
                     ghostNodePosition = Vector2.MoveTowards(ghostNodePosition, end, ghostMoveSpeed * Time.unscaledDeltaTime);
@@ -128,7 +128,7 @@ namespace CarriedAway.Tutorials
                     scaleLink(position1, ghostNodePosition, mLinkWidth, mMainGhost);
 
                     yield return null;
-                }
+                } while (ghostNodePosition != end);
             }
         }
 

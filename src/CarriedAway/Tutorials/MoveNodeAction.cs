@@ -56,15 +56,15 @@ namespace CarriedAway.Tutorials
         }
 
         /// <summary>
-        /// Loops the third ghost from oldPosition to newPosition. If the two positions are equal,
-        /// the outer loop spins without yielding.
+        /// Loops the third ghost from oldPosition to newPosition. Each sweep takes at least one
+        /// step, so it yields even when the two positions are equal.
         /// </summary>
         private IEnumerator doMovement()
         {
             while (!readyToEnd) {
                 Vector2 ghostPosition = oldPosition;
 
-                while (ghostPosition != newPosition) {
+                do {
                     ghostPosition = Vector2.MoveTowards(ghostPosition, newPosition, ghostMoveSpeed * Time.unscaledDeltaTime);
 
                     // The arrow sits on a canvas, so it gets the screen position of the ghost.
@@ -72,7 +72,7 @@ namespace CarriedAway.Tutorials
                     mGhostNode3.transform.position = ghostPosition;
 
                     yield return null;
-                }
+                } while (ghostPosition != newPosition);
             }
         }
 

@@ -67,9 +67,9 @@ namespace CarriedAway.Tutorials
             while (!readyToEnd) {
                 Vector2 ghostNodePosition = start;
 
-                // This is an exact arrival test that relies on MoveTowards snapping to end. It
-                // never yields if start equals end.
-                while (ghostNodePosition != end) {
+                // This is an exact arrival test that relies on MoveTowards snapping to end. Each
+                // sweep takes at least one step, so it yields even when start equals end.
+                do {
                     ghostNodePosition = Vector2.MoveTowards(ghostNodePosition, end, ghostMoveSpeed * Time.unscaledDeltaTime);
 
                     mNodeGhost1.transform.position = ghostNodePosition;
@@ -77,7 +77,7 @@ namespace CarriedAway.Tutorials
                     scaleLink(position2, ghostNodePosition, mLinkWidth, mLinkGhost2);
 
                     yield return null;
-                }
+                } while (ghostNodePosition != end);
             }
         }
 
