@@ -127,12 +127,13 @@ public class SimulationTests
 
     // A rider placed on a new map: pause, stress view, the rider's flip and pose keys, cycling the selection past the
     // last rider and back, and a fall from high up (snow spray from the skis, the skiing sound on the snow, replay frames
-    // saved each second) that kills it (its health bar empty, the safety objective failed).
+    // saved each second) that kills it (its health bar empty, the safety objective failed); dead, it is not counted at
+    // the top when it passes through the finish.
     [Fact]
     public void TheRiderObeysKeysAndDiesInAHardFall()
     {
         TestGame.Start();
-        TestGame.Run("ui SandboxButton;frames 110;ui Lifts;ui Rider;world 0 2;key Mouse0;key Escape;ui Scenery;key Tab;frames 5;key Return;frames 30");
+        TestGame.Run("ui SandboxButton;frames 110;ui Lifts;ui Finish;world 10 2;key Mouse0;ui Rider;world 0 2;key Mouse0;key Escape;ui Scenery;key Tab;frames 5;key Return;frames 30");
         var rider = Assert.Single(Object.FindObjectsOfType<RiderController>());
         TestGame.Run("key P");
         Assert.Equal(0, Time.timeScale);
@@ -162,6 +163,9 @@ public class SimulationTests
         Assert.Equal(0, rider.healthBar.transform.localScale.x);
         Assert.Contains("\"RiderKillCount\"", System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, "steam/stats.json")));
         Assert.Equal(ObjectiveStatus.Failed, Object.FindObjectsOfType<ObjectiveSafetyTracker>().First(o => o.listeningEvent == GameEvent.RiderDied).status);
+        rider.transform.position = new Vector3(10, 2, 0);
+        TestGame.Run("frames 60");
+        Assert.StartsWith("0/", RiderToTop.instance.ToWords());
         TestGame.Run("key Return;frames 5;key Escape;ui YesButton;frames 75");
         Done();
     }

@@ -126,7 +126,7 @@ namespace CarriedAway.Riders
 
         public void Endzoned()
         {
-            if (isComplete)
+            if (isComplete || isDead)
                 return;
             SteamMain.StatsAdd("RiderSafeCount", 1);
             SimulationRiderEnd();
