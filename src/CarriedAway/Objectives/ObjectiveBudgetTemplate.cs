@@ -52,9 +52,13 @@ namespace CarriedAway.Objectives
 
 		private void endEdit(string value)
 		{
-			// int.Parse throws on an empty or minus-only entry; the 6-character limit caps input
-			// at 999999.
-			int v = int.Parse(value);
+			// An empty or minus-only entry leaves the budget as it is; the 6-character limit caps
+			// input at 999999.
+			int v;
+			if (!int.TryParse(value, out v))
+			{
+				return;
+			}
 			BudgetObjective.SetBudget(v);
 		}
 

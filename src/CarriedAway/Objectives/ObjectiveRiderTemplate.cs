@@ -50,9 +50,13 @@ namespace CarriedAway.Objectives
 
 		private void endEdit(string value)
 		{
-			// int.Parse throws on an empty string or a lone minus sign; IntegerNumber content type
-			// and a limit of 3 characters keep the value within 999.
-			int v = int.Parse(value);
+			// An empty string or a lone minus sign leaves the count as it is; IntegerNumber content
+			// type and a limit of 3 characters keep the value within 999.
+			int v;
+			if (!int.TryParse(value, out v))
+			{
+				return;
+			}
 			RiderToTop.SetRiderCount(v);
 		}
 
