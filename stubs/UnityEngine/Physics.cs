@@ -478,6 +478,15 @@ namespace UnityEngine
             internal set; }
         public Vector2 relativeVelocity { get;
             internal set; }
+        internal float impulse;
+        // The touching pair's one contact, with the impulse of the last step.
+        public int GetContacts(ContactPoint2D[] contacts)
+        {
+            if (contacts.Length == 0)
+                return 0;
+            contacts[0] = new ContactPoint2D { normalImpulse = impulse };
+            return 1;
+        }
     }
     public class Collision
     {
@@ -632,8 +641,8 @@ namespace UnityEngine
                 Deliver(c.b, c.bodyB, "OnTrigger" + phase + "2D", c.a);
                 return;
             }
-            Deliver(c.a, c.bodyA, "OnCollision" + phase + "2D", new Collision2D { gameObject = c.objectB, relativeVelocity = c.velocityB - c.velocityA });
-            Deliver(c.b, c.bodyB, "OnCollision" + phase + "2D", new Collision2D { gameObject = c.objectA, relativeVelocity = c.velocityA - c.velocityB });
+            Deliver(c.a, c.bodyA, "OnCollision" + phase + "2D", new Collision2D { gameObject = c.objectB, relativeVelocity = c.velocityB - c.velocityA, impulse = c.impulse });
+            Deliver(c.b, c.bodyB, "OnCollision" + phase + "2D", new Collision2D { gameObject = c.objectA, relativeVelocity = c.velocityA - c.velocityB, impulse = c.impulse });
         }
         // Messages go to the collider's object and to its body's object when that is another one.
         static void Deliver(Collider2D to, Rigidbody2D body, string message, object argument)

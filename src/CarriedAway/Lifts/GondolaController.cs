@@ -170,7 +170,7 @@ namespace CarriedAway.Lifts
             }
 
             ContactPoint2D[] contactPoints = new ContactPoint2D[20];
-            int numContactPoints = mRB.GetContacts(contactPoints);
+            int numContactPoints = collision.GetContacts(contactPoints);
             float maxImpulse = 0f;
             for (int i = 0; i < numContactPoints; i++)
             {
