@@ -77,9 +77,9 @@ namespace CarriedAway.SFX
             touchingFloor = false;
             touchingFloor |= mCollider.IsTouching(mUpSlopeCollider);
             touchingFloor |= mCollider.IsTouching(mDownSlopeCollider);
-            // IsTouchingLayers takes a mask, but jumpLayer holds a layer index from NameToLayer
-            // and is passed as it is.
-            touchingFloor |= mCollider.IsTouchingLayers(jumpLayer);
+            // IsTouchingLayers takes a mask, so jumpLayer, a layer index from NameToLayer, is
+            // passed as its bit.
+            touchingFloor |= mCollider.IsTouchingLayers(1 << jumpLayer);
 
             if (makingSound)
             {
