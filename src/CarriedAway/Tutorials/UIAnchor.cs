@@ -28,7 +28,7 @@ namespace CarriedAway.Tutorials
         {
             get
             {
-                Vector2 p = transform.position;
+                Vector3 p = transform.position;
                 if (isWorld)
                 {
                     p = Camera.main.WorldToScreenPoint(p);
