@@ -34,7 +34,7 @@ public enum GameEvent
     RopeCreated,
     MultiPlankCreated,
     JumpCreated = 210,
-    SupportCreated = 201,
+    SupportCreated = 211,
     ChairStartCreated = 202,
     ChairEndCreated = 203,
     FoundationCreated = 204,
