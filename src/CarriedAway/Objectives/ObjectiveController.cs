@@ -288,9 +288,8 @@ namespace CarriedAway.Objectives
 		{
 			foreach (var v in objectives.FindAll(e => e.isObjective))
 			{
-				// Find returns the first match, which is the list copy made first in createUI, so
-				// isInPanel is false for it and it is skipped.
-				var objTemp = objTemplates.Find(e => e.objective == v);
+				// Only the bar copy is found; the list copy made first in createUI is passed over.
+				var objTemp = objTemplates.Find(e => e.objective == v && e.isInPanel);
 				if (objTemp != null && objTemp.isInPanel)
 				{
 					objTemp.transform.SetParent(primaryParent, false);
@@ -303,7 +302,7 @@ namespace CarriedAway.Objectives
 			}
 			foreach (var v in objectives.FindAll(e => !e.isObjective))
 			{
-				var objTemp = objTemplates.Find(e => e.objective == v);
+				var objTemp = objTemplates.Find(e => e.objective == v && e.isInPanel);
 				if (objTemp != null && objTemp.isInPanel)
 				{
 					objTemp.transform.SetParent(secondaryParent, false);
