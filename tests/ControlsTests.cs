@@ -23,14 +23,14 @@ public class ControlsTests
         Assert.Equal(0, EngineHost.exceptionCount);
     }
 
-    // Rebinding in the options: the row and the user scheme file take Ctrl+F, Ctrl+F then acts (Shift+F and F3 do not);
-    // resetting through the yes/no dialog brings back F3 and deletes the file.
+    // Rebinding in the options: the row and the user scheme file take Ctrl+F (a popup closed with Escape takes no key),
+    // Ctrl+F then acts (Shift+F and F3 do not); resetting through the yes/no dialog brings back F3 and deletes the file.
     [Fact]
     public void ARebindFiresWithItsModifierIsSavedAndResets()
     {
         TestGame.Start();
         string userFile = Path.Combine(Application.persistentDataPath, "user.json");
-        TestGame.Run("ui OptionsButton;ui ControlsButton;ui Show FPS;down LeftControl;key F;up LeftControl;key Escape");
+        TestGame.Run("ui OptionsButton;ui ControlsButton;ui Show FPS;down LeftControl;key F;up LeftControl;ui Show FPS;key Escape;key G;key Escape");
         Assert.Equal("Ctrl+F", InputManager.GetKeyBinding(InputControl.ToggleFPS).Split(": ")[1]);
         var saved = ScriptableObject.CreateInstance<ControlScheme>();
         saved.LoadFromDisk("user");

@@ -473,6 +473,7 @@ namespace CarriedAway.InputControls
 
 		void inputEvents () {
 			if (GetControl (InputControl.CancelCurrentOperation, InputEventType.DOWN)) {
+				mWaitingForNextInput = false;
 				hideKeyBindingChangeWindow ();
 				// Consumes Cancel so later handlers this frame don't also react to the same press.
 				UseControl (InputControl.CancelCurrentOperation);
