@@ -97,16 +97,19 @@ public class ControlsTests
         Done();
     }
 
-    // Choosing a language changes every LanguageString at once, and a dropdown's options when it is shown again.
+    // Choosing a language changes every LanguageString at once, and a dropdown's options and caption (its first option
+    // chosen) when it is shown again.
     [Fact]
     public void ALanguageChangesTheTexts()
     {
         TestGame.Start();
+        TestGame.Run("ui OptionsButton;ui GraphicsButton;ui ShadowsDropdown 0;ui OkayButton");
         LanguageManager.CurrentLanguage = Language.german;
         TestGame.Run("ui OptionsButton;ui GraphicsButton");
         Assert.Equal("Optionen", Label("OptionsButton"));
         Assert.Equal("Übernehmen", Label("ApplyButton"));
         Assert.Equal("Fenster", Object.FindObjectsOfType<Dropdown>().First(d => d.name == "WindowDropdown").options[1].text);
+        Assert.Equal("Keine", Object.FindObjectsOfType<Dropdown>().First(d => d.name == "ShadowsDropdown").captionText.text);
         LanguageManager.CurrentLanguage = Language.english;
         TestGame.Run("key Escape");
         Assert.Equal("Options", Label("OptionsButton"));

@@ -22,11 +22,7 @@ namespace CarriedAway.Lang
 				theDropdown.options[i].text = dropdownOptions[i].Get ();
 			}
 			// Update Labels with current selection too (happens on first enable)
-			int currentIndex = theDropdown.value;
-			// Assigning the same value does not refresh the caption, so it is stepped through 0 to
-			// force the label to show the translated text.
-			theDropdown.value = 0;
-			theDropdown.value = currentIndex;
+			theDropdown.RefreshShownValue();
 		}
 	}
 }
