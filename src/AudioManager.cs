@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using UnityEngine.Events;
 
 /// <summary>
 /// Plays short clips on a fixed pool of sources plus one dedicated source, and stores the mute
@@ -33,6 +34,7 @@ public class AudioManager : SingletonA<AudioManager>
     //--------------------------------
 
     List<AudioSource> mSources = new List<AudioSource>();
+    List<KeyValuePair<GameEvent, UnityAction>> mListeners = new List<KeyValuePair<GameEvent, UnityAction>>();
     AudioSource mSingleSource = new AudioSource();
 
     //--------------------------------------
@@ -61,13 +63,24 @@ public class AudioManager : SingletonA<AudioManager>
         {
             // 0 means no event chosen in the inspector.
             if (es.eventName == 0) continue; // null event
-            EventManager.StartListening(es.eventName, () => 
+            UnityAction listener = () => 
             {
                 // enabled is read when the event fires, so toggling it needs no resubscription.
                 if(es.enabled)
                     AudioManager.PlayClipWithPitchVariation(es.clips);
-            });
+            };
+            mListeners.Add(new KeyValuePair<GameEvent, UnityAction>(es.eventName, listener));
+            EventManager.StartListening(es.eventName, listener);
         }
+    }
+
+    void OnDisable()
+    {
+        foreach (KeyValuePair<GameEvent, UnityAction> listener in mListeners)
+        {
+            EventManager.StopListening(listener.Key, listener.Value);
+        }
+        mListeners.Clear();
     }
 
     //--------------------------------------

@@ -130,7 +130,7 @@ public class OnlineTests
     }
 
     // Music plays from the start and changes layer in the menu; menu buttons click; entering the builder plays the
-    // audio manager's pooled clip.
+    // audio manager's pooled clip, once also after the manager is switched off and on.
     [Fact]
     public void MusicClicksAndPooledClipsPlay()
     {
@@ -139,7 +139,13 @@ public class OnlineTests
         TestGame.Run("ui WorkshopButton;frames 60");
         Assert.Equal("Play_Menu_Click", AkSoundEngine.PostedEvents.Last().Key);
         TestGame.Run("ui ReturnToHomescreenButton;frames 60;ui SandboxButton;frames 110;key Tab;frames 5");
-        Assert.Contains(Object.FindObjectOfType<AudioManager>().GetComponents<AudioSource>(), source => source.isPlaying && source.clip != null);
+        var audio = Object.FindObjectOfType<AudioManager>();
+        Assert.Contains(audio.GetComponents<AudioSource>(), source => source.isPlaying && source.clip != null);
+        audio.enabled = false;
+        audio.enabled = true;
+        AudioManager.StopAllSounds();
+        TestGame.Run("key Tab;frames 5;key Tab;frames 5");
+        Assert.Single(audio.GetComponents<AudioSource>(), source => source.isPlaying);
         TestGame.Run("key Tab;frames 5;" + ToMenu);
         Done();
     }
