@@ -82,9 +82,9 @@ public class SceneLightingSettings : ScriptableObject
         RenderSettings.reflectionBounces = reflectionBounces;
 
         //Fog
+        RenderSettings.fog = fog;
         RenderSettings.fogColor = fogColour;
-        // All fog values are written whether fog is on or off. The fog flag itself is not applied
-        // here.
+        // All fog values are written whether fog is on or off.
         RenderSettings.fogMode = fogMode;
         RenderSettings.fogStartDistance = fogStartDistance;
         RenderSettings.fogEndDistance = fogEndDistance;

@@ -81,11 +81,13 @@ public class MapEditorTests
         TestGame.Start();
         TestGame.Run(NewMap);
         var before = LevelSettingsEditorMode.Save();
+        RenderSettings.fog = true;
         TestGame.Run("ui LevelNameInput;type Peak;ui CycleMeshButton;ui CycleStyleButton;ui MapItemMaxPlus;ui MapItemMaxPlus;ui MapItemMaxMinus");
         var settings = LevelSettingsEditorMode.Save();
         Assert.Equal("Peak", settings.levelName);
         Assert.NotEqual(before.meshSettings, settings.meshSettings);
         Assert.NotEqual(before.styleSettings, settings.styleSettings);
+        Assert.False(RenderSettings.fog);
         Assert.Equal(1, MapItemResourceManager.GetResourceAmount(MapItemType.foundation01));
         TestGame.Run("ui ObjectivesButton;ui BudgetIsObjective;ui BudgetPlus;ui BudgetPlus;ui SaveButton;ui BudgetMinus");
         Assert.Equal(100, BudgetObjective.TotalBudget);

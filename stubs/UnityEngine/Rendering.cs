@@ -576,6 +576,7 @@ namespace UnityEngine
         public static int reflectionBounces { get; set; }
         public static int defaultReflectionResolution { get; set; }
         public static UnityEngine.Rendering.DefaultReflectionMode defaultReflectionMode { get; set; }
+        public static bool fog { get; set; }
         public static FogMode fogMode { get; set; }
         public static Color fogColor { get; set; }
         public static float fogDensity { get; set; }
