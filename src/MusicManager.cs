@@ -95,7 +95,7 @@ public class MusicManager : SingletonA<MusicManager>
         }
         else
         {
-            AkSoundEngine.SetRTPCValue("volume_master", 0, gameObject);
+            AkSoundEngine.SetRTPCValue("volume_master", 0);
         }
     }
 }
