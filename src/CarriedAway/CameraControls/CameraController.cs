@@ -281,7 +281,6 @@ namespace CarriedAway.CameraControls
         {
             if (mDragging)
             {
-                target.position += mRotation * mTempTargetOffset;
                 mTempTargetOffset = Vector3.zero;
                 mDragging = false;
             }
@@ -360,8 +359,8 @@ namespace CarriedAway.CameraControls
             mRotation = mTargetRotation;
 
             Vector3 position = new Vector3(0, 0, -mZoomDistance);
-            // The unreleased drag offset is applied on top of the stored target. It is only added
-            // into target.position on release, in stopMovement.
+            // This frame's drag offset is applied on top of the stored target, and resetMovement
+            // below takes it into target.position.
             Vector3 pos = -target.position - mRotation * mTempTargetOffset;
 
             if (mCurrentSettings.cameraLock && !ignoreCamerLock)
