@@ -38,5 +38,6 @@ public class RiderLineUpPhoto : MonoBehaviour
 
         byte[] pngShot = tempTex.EncodeToPNG();
         File.WriteAllBytes(fileName, pngShot);
+        Destroy(tempTex);
     }
 }
