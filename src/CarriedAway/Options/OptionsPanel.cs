@@ -331,7 +331,7 @@ namespace CarriedAway.Options
             currentResolution.refreshRate = mScreenRefreshRate;
 
             // Stored as 1 = full screen (dropdown index 0), as loadSettings and MainMenuController read it.
-            int currentScreenMode = PlayerPrefs.GetInt("screenFullScreen", 1) == 1 ? 0 : 1;
+            int currentScreenMode = PlayerPrefs.GetInt("screenFullScreen", Screen.fullScreen ? 1 : 0) == 1 ? 0 : 1;
             windowDropdown.value = currentScreenMode;
             windowDropdown.captionText.text = windowDropdown.options[windowDropdown.value].text;
             
