@@ -888,7 +888,7 @@ namespace CarriedAway.Options
 
         void setMasterVolumeFromTab()
         {
-            AkSoundEngine.SetRTPCValue("volume_master", masterVolume.value / 100.0f);
+            AkSoundEngine.SetRTPCValue("volume_master", muteToggle.isOn ? 0.0f : masterVolume.value / 100.0f);
         }
 
         void setSFXVolumeFromTab()
@@ -902,8 +902,8 @@ namespace CarriedAway.Options
         }
 
         /// <summary>
-        /// Mute writes the same RTPC as master volume. The master volume callback overwrites it
-        /// with the slider value even while the mute toggle is on.
+        /// Mute writes the same RTPC as master volume. While the mute toggle is on, the master
+        /// volume callback keeps it at 0.
         /// </summary>
         void setMuteFromTab()
         {
