@@ -166,12 +166,13 @@ namespace CarriedAway.Highlighting
         /// </summary>
         public void Off()
         {
+            // Unsubscribed whatever the game mode, which may have changed since On.
+            EventManager.StopListening(GameEvent.HighlightObjectsStart, SetHighlightLayer);
+            EventManager.StopListening(GameEvent.HighlightObjectsFinish, ResetLayer);
+
             if (!selectable) return;
 
             UIOff();
-
-            EventManager.StopListening(GameEvent.HighlightObjectsStart, SetHighlightLayer);
-            EventManager.StopListening(GameEvent.HighlightObjectsFinish, ResetLayer);
             
         }
 
