@@ -24,11 +24,17 @@ namespace CarriedAway.UI
       public void OnPointerEnter(PointerEventData eventData)
       {
          // Subscribes only while hovered, so the writing cursor is requested every input tick
-         // until the pointer leaves.
+         // until the pointer leaves or the field is disabled.
          InputManager.Subscribe(hovering, ActionPriority.Low);
       }
 
       public void OnPointerExit(PointerEventData eventData)
+      {
+         InputManager.UnSubscribe(hovering, ActionPriority.Low);
+      }
+
+      // A field hidden or destroyed under the pointer gets no exit event; the next enter subscribes again.
+      void OnDisable()
       {
          InputManager.UnSubscribe(hovering, ActionPriority.Low);
       }
