@@ -11,6 +11,12 @@ public class MainCameraCopy : MonoBehaviour
         EventManager.StartListening(GameEvent.Camera3D, changeCamera);
     }
 
+    private void OnDisable()
+    {
+        EventManager.StopListening(GameEvent.Camera2D, changeCamera);
+        EventManager.StopListening(GameEvent.Camera3D, changeCamera);
+    }
+
     private void Awake()
     {
         mCam = GetComponent<Camera>();
