@@ -23,14 +23,14 @@ public class ControlsTests
         Assert.Equal(0, EngineHost.exceptionCount);
     }
 
-    // Rebinding in the options: the row and the user scheme file take Ctrl+F, Ctrl+F then acts (Shift+F and F3 do not);
-    // resetting through the yes/no dialog brings back F3 and deletes the file.
+    // Rebinding in the options: the row and the user scheme file take Ctrl+F (a popup closed with Escape takes no key),
+    // Ctrl+F then acts (Shift+F and F3 do not); resetting through the yes/no dialog brings back F3 and deletes the file.
     [Fact]
     public void ARebindFiresWithItsModifierIsSavedAndResets()
     {
         TestGame.Start();
         string userFile = Path.Combine(Application.persistentDataPath, "user.json");
-        TestGame.Run("ui OptionsButton;ui ControlsButton;ui Show FPS;down LeftControl;key F;up LeftControl;key Escape");
+        TestGame.Run("ui OptionsButton;ui ControlsButton;ui Show FPS;down LeftControl;key F;up LeftControl;ui Show FPS;key Escape;key G;key Escape");
         Assert.Equal("Ctrl+F", InputManager.GetKeyBinding(InputControl.ToggleFPS).Split(": ")[1]);
         var saved = ScriptableObject.CreateInstance<ControlScheme>();
         saved.LoadFromDisk("user");
@@ -97,16 +97,19 @@ public class ControlsTests
         Done();
     }
 
-    // Choosing a language changes every LanguageString at once, and a dropdown's options when it is shown again.
+    // Choosing a language changes every LanguageString at once, and a dropdown's options and caption (its first option
+    // chosen) when it is shown again.
     [Fact]
     public void ALanguageChangesTheTexts()
     {
         TestGame.Start();
+        TestGame.Run("ui OptionsButton;ui GraphicsButton;ui ShadowsDropdown 0;ui OkayButton");
         LanguageManager.CurrentLanguage = Language.german;
         TestGame.Run("ui OptionsButton;ui GraphicsButton");
         Assert.Equal("Optionen", Label("OptionsButton"));
         Assert.Equal("Übernehmen", Label("ApplyButton"));
         Assert.Equal("Fenster", Object.FindObjectsOfType<Dropdown>().First(d => d.name == "WindowDropdown").options[1].text);
+        Assert.Equal("Keine", Object.FindObjectsOfType<Dropdown>().First(d => d.name == "ShadowsDropdown").captionText.text);
         LanguageManager.CurrentLanguage = Language.english;
         TestGame.Run("key Escape");
         Assert.Equal("Options", Label("OptionsButton"));
