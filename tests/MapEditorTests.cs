@@ -89,7 +89,9 @@ public class MapEditorTests
         Assert.NotEqual(before.styleSettings, settings.styleSettings);
         Assert.False(RenderSettings.fog);
         Assert.Equal(1, MapItemResourceManager.GetResourceAmount(MapItemType.foundation01));
-        TestGame.Run("ui ObjectivesButton;ui BudgetIsObjective;ui BudgetPlus;ui BudgetPlus;ui SaveButton;ui BudgetMinus");
+        TestGame.Run("ui ObjectivesButton;ui BudgetIsObjective;ui BudgetPlus;ui BudgetPlus;ui SaveButton;ui BudgetMinus;ui BudgetInput");
+        Object.FindObjectsOfType<UnityEngine.UI.InputField>().First(field => field.name == "BudgetInput").text = "";
+        TestGame.Run("ui BudgetPlus;ui BudgetMinus");
         Assert.Equal(100, BudgetObjective.TotalBudget);
         Assert.True(Resources.FindObjectsOfTypeAll<BudgetObjective>()[0].isObjective);
         TestGame.Run("ui LoadButton;ui Peak.json;ui LoadDialogButton2;ui ObjectivesButton");

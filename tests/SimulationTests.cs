@@ -106,13 +106,16 @@ public class SimulationTests
         Done();
     }
 
-    // The riders' row in the map editor's objectives sets how many riders must reach the top (typed 3, then one less):
-    // the first rider through the finish leaves the objective pending, the second completes it.
+    // The riders' row in the map editor's objectives sets how many riders must reach the top (typed 3, then one less;
+    // a field cleared keeps the count): the first rider through the finish leaves the objective pending, the second
+    // completes it.
     [Fact]
     public void TheRidersRowSetsHowManyRidersMustReachTheTop()
     {
         TestGame.Start();
-        TestGame.Run("ui SandboxButton;frames 110;ui ObjectivesButton;ui RidersIsObjective;ui RidersInput;type 3;ui RidersMinus;ui ObjectivesButton");
+        TestGame.Run("ui SandboxButton;frames 110;ui ObjectivesButton;ui RidersIsObjective;ui RidersInput;type 3;ui RidersMinus;ui RidersInput");
+        Object.FindObjectsOfType<UnityEngine.UI.InputField>().First(field => field.name == "RidersInput").text = "";
+        TestGame.Run("ui ObjectivesButton");
         Assert.Equal("0/2", ObjectiveController.instance.primaryParent.GetComponentsInChildren<ObjectiveTemplate>(true).First(row => row.objective is RiderToTop).label.text);
         TestGame.Run("ui Lifts;ui Finish;world 0 2;key Mouse0;ui Rider;world 0 2;key Mouse0;world 10 2;key Mouse0;key Escape;ui Scenery;key Tab;frames 5;key Return;frames 60");
         Assert.Equal("1/2", RiderToTop.instance.ToWords());
