@@ -48,8 +48,12 @@ public class MapEditorTests
         Assert.Equal(new[] { 0f, 5f }, BuildEditMode.allItems.Select(item => Mathf.Round(item.position.x)).OrderBy(x => x));
         TestGame.Run("ui DeleteButton;frames 2");
         Assert.Single(BuildEditMode.allItems);
-        TestGame.Run("ui PaintBrushToggle;ui Rock;world -10 2;key Mouse0;key Escape;ui PaintBrushToggle");
+        TestGame.Run("ui PaintBrushToggle;ui Rock;world -10 2");
+        // The brush's rocks land where their ghosts were shown.
+        var ghosts = Object.FindObjectsOfType<MapItem>().Where(item => item.name == "ghost").Select(item => item.position).OrderBy(p => p.x).ToList();
+        TestGame.Run("key Mouse0;key Escape;ui PaintBrushToggle");
         Assert.Equal(7, BuildEditMode.allItems.Count);
+        Assert.Equal(ghosts, BuildEditMode.allItems.Skip(1).Select(item => item.position).OrderBy(p => p.x));
         TestGame.Run("ui ClearGameItemsButton;ui YesButton;ui ClearSceneryButton;ui YesButton;frames 2");
         Assert.Empty(BuildEditMode.allItems);
         TestGame.Run(ToMenu);

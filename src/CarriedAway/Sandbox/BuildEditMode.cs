@@ -229,8 +229,8 @@ namespace CarriedAway.Sandbox {
                         // paint brush stroke.
                         UndoManager.AddUndoPoint();
                         for (i = 0; i < ghostCount; i++) {
-                            Vector3 surfacePos2 = mCurrentItem.LockPosition(surfacePos - mCurrentGhostOffsets[i]);
-                            Vector3 mousePos2 = mCurrentItem.LockPosition(mousePos - mCurrentGhostOffsets[i]);
+                            Vector3 surfacePos2 = mCurrentItem.LockPosition(surfacePos + mCurrentGhostOffsets[i]);
+                            Vector3 mousePos2 = mCurrentItem.LockPosition(mousePos + mCurrentGhostOffsets[i]);
                             Vector3 vscale;
                             // The placement scale adjustment is added only in 3D. In 2D the ghost
                             // scale is used as is.
