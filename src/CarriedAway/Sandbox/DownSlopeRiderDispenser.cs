@@ -27,6 +27,11 @@ namespace CarriedAway.Sandbox
             mDownSlope = SingletonA<PlayTerrainBlock>.instance.terrainBlocks.Find(e => e is DownSlopeTerrainBlock) as DownSlopeTerrainBlock;
         }
 
+        private void OnDisable()
+        {
+            EventManager.StopListening(GameEvent.SimulationModeExiting, cleanUp);
+        }
+
         public static void DispenseDownSlopeRider(Riders.RiderController rc)
         {
             instance.dispenseDownSlopeRider(rc);
@@ -79,7 +84,7 @@ namespace CarriedAway.Sandbox
             mRiderLookUp.Add(upslope, mRiderLookUp[downslope]);
             downslope.SimulationRiderEnd();
             mRiderLookUp.Remove(downslope);
-            Object.Destroy(downslope);
+            Object.Destroy(downslope.gameObject);
         }
 
         private void cleanUp()
