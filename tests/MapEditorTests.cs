@@ -44,6 +44,9 @@ public class MapEditorTests
         var tree = Assert.Single(BuildEditMode.allItems);
         Assert.Equal(new Vector3(-0.33f, 0.33f, 0.33f), tree.transform.localScale);
         Assert.Equal(5, tree.transform.eulerAngles.z, 3);
+        // Scaling down stops at the smallest size, the flip kept.
+        TestGame.Run(string.Concat(Enumerable.Repeat("ui ScaleDownButton;", 14)) + "frames 1");
+        Assert.Equal(new Vector3(-0.1f, 0.1f, 0.1f), tree.transform.localScale);
         TestGame.Run("down LeftControl;key C;up LeftControl;world -5 1;frames 2;key Mouse0;ui MoveButton;world 0 1;frames 2;key Mouse0");
         Assert.Equal(new[] { 0f, 5f }, BuildEditMode.allItems.Select(item => Mathf.Round(item.position.x)).OrderBy(x => x));
         TestGame.Run("ui DeleteButton;frames 2");

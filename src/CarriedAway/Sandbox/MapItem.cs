@@ -553,9 +553,12 @@ namespace CarriedAway.Sandbox
         public void ScaleBy(float amount, float min, float max)
         {
             // Goes through SetScale, so an item that cannot scale only picks up a sign change
-            // here.
-            Vector3 ls = transform.localScale;
-            SetScale(ls * amount);
+            // here. Each axis keeps its sign and stays within min to max in size.
+            Vector3 ls = transform.localScale * amount;
+            ls.x = Mathf.Sign(ls.x) * Mathf.Clamp(Mathf.Abs(ls.x), min, max);
+            ls.y = Mathf.Sign(ls.y) * Mathf.Clamp(Mathf.Abs(ls.y), min, max);
+            ls.z = Mathf.Sign(ls.z) * Mathf.Clamp(Mathf.Abs(ls.z), min, max);
+            SetScale(ls);
         }
 
         public void Move(Vector3 moveAmount)
