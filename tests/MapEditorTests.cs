@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using CarriedAway.Builder;
 using CarriedAway.Core;
 using CarriedAway.Objectives;
 using CarriedAway.Sandbox;
@@ -138,6 +139,14 @@ public class MapEditorTests
         Assert.Single(BuildEditMode.allItems);
         Assert.Equal("One", MapEditor.currentMapSave.levelNameNonTranslated);
         TestGame.Run(ToMenu);
+        // A level's builder graph in its own field (which the menu moves into the level save) is kept through its file.
+        var level = ScriptableObject.CreateInstance<MapSave>();
+        level.levelNameNonTranslated = "Graph";
+        level.graphSave = new GraphSave();
+        level.graphSave.nodes.Add(new NodeSave());
+        level.LoadFromDisk();
+        File.Delete(SaveFile("Graph"));
+        Assert.Single(level.graphSave.nodes);
         Assert.Equal(0, EngineHost.exceptionCount);
     }
 

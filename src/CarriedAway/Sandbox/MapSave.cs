@@ -376,6 +376,7 @@ namespace CarriedAway.Sandbox
                 MapSave save = so as MapSave;
                 levelSave = save.levelSave;
                 snapshots = save.snapshots;
+                graphSave = save.graphSave;
 
                 completed = save.completed;
                 completedAllObjectivesAtOnce = save.completedAllObjectivesAtOnce;
