@@ -68,7 +68,11 @@ public class MapEditorTests
     public void TerrainHandlesAndSlopePointsReshapeTheTerrain()
     {
         TestGame.Start();
-        TestGame.Run(NewMap + ";world -20 0;down Mouse0;world -30 0;up Mouse0;world 0 0;down Mouse0;world 0 15;up Mouse0;frames 2");
+        TestGame.Run(NewMap);
+        // The surface at its right edge, its last curve point, is at ground level.
+        var slope = PlayTerrainBlock.instance.terrainBlocks.OfType<UpSlopeTerrainBlock>().Single();
+        Assert.Equal(0, slope.GetHeight(slope.maxX, slope.thisBlockMidZ));
+        TestGame.Run("world -20 0;down Mouse0;world -30 0;up Mouse0;world 0 0;down Mouse0;world 0 15;up Mouse0;frames 2");
         var terrain = TerrainEditMode.Save();
         Assert.Equal(-30, terrain.startPosition, 2);
         Assert.Equal(15, Assert.Single(terrain.upSlopeSlopePoints).y, 2);

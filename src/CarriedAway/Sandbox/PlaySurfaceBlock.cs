@@ -125,7 +125,7 @@ namespace CarriedAway.Sandbox
 					Vector2 p1 = mCurvePoints[i];
 					Vector2 p2 = mCurvePoints[i + 1];
 
-					if (realX >= p1.x && realX < p2.x)
+					if (realX >= p1.x && realX <= p2.x)
 					{
 						float p2x_amt = (realX - p1.x) / (p2.x - p1.x);
 						
