@@ -203,6 +203,9 @@ namespace CarriedAway.Sandbox
 			generateRandomOffsets(true);
 
 			thisBlockStartZ = zOffset;
+			// The height range is taken from this generation's vertices alone.
+			mMinY = Mathf.Infinity;
+			mMaxY = -Mathf.Infinity;
 
 			// Begin the MeshFormer
 			MeshFormer.BeginTemplateMesh(nx, nz);
@@ -270,7 +273,7 @@ namespace CarriedAway.Sandbox
 			// The right edge is taken from the last grid point, not from mStartX + mWidth.
 			float _x_right = mStartX + (widthPS - 1) * pointSpacing - mBorderSize;
 			float _z_back = mStartZ + mBorderSize;
-			float _z_front = mStartZ + mTotalDepth - 2 * mBorderSize;
+			float _z_front = mStartZ + mTotalDepth - mBorderSize;
 
 			// Left
 			if (realX < _x_left)
