@@ -166,24 +166,31 @@ public class SimulationTests
         Done();
     }
 
-    // A tree and a snow cannon placed on a new map: in the run the tree is dynamic and the cannon sprays, spins its fan
-    // and swings its blower on the hinge motor; stopping the run puts both back as placed.
+    // A tree and a snow cannon placed on a new map, and a scenery tree placed in the 3D view: in the run the tree is
+    // dynamic (the scenery tree out of the physics) and the cannon sprays, spins its fan and swings its blower on the
+    // hinge motor, turning back past its upper angle; stopping the run puts both back as placed.
     [Fact]
     public void TheSnowCannonAndTreeRunAndReset()
     {
         TestGame.Start();
-        TestGame.Run("ui SandboxButton;frames 110;ui Tree;world -5 2;key Mouse0;key Escape;ui Lifts;ui SnowCannon;world 5 2;key Mouse0;key Escape;ui Scenery;key Tab;frames 5");
-        var tree = Assert.Single(Object.FindObjectsOfType<TreeItem>());
+        TestGame.Run("ui SandboxButton;frames 110;key C;frames 45;ui Tree;world -10 0;key Mouse0;key Escape;key C;frames 45");
+        var scenery = Assert.Single(Object.FindObjectsOfType<TreeItem>());
+        Assert.True(scenery.isScenery);
+        TestGame.Run("ui Tree;world -5 2;key Mouse0;key Escape;ui Lifts;ui SnowCannon;world 5 2;key Mouse0;key Escape;ui Scenery;key Tab;frames 5");
+        var tree = Object.FindObjectsOfType<TreeItem>().Single(item => item != scenery);
         var cannon = Assert.Single(Object.FindObjectsOfType<SnowCannon>());
         var treePosition = tree.transform.position;
         var blowerAngle = cannon.blower.localEulerAngles.z;
         TestGame.Run("key Return;frames 30");
         Assert.False(tree.GetComponentInChildren<Rigidbody2D>().isKinematic);
+        Assert.False(scenery.GetComponentInChildren<Rigidbody2D>().simulated);
         Assert.True(cannon.GetComponentInChildren<ParticleSystem>().isPlaying);
         Assert.True(cannon.fanSpinAnim.isPlaying);
         Assert.Equal(!cannon.mapItem.isScenery, cannon.physics.enabled);
         Assert.Equal(cannon.power, cannon.physics.forceMagnitude);
         Assert.NotEqual(blowerAngle, cannon.blower.localEulerAngles.z);
+        TestGame.Run("frames 100");
+        Assert.Equal(-cannon.motorRotationSpeed, cannon.GetComponentInChildren<HingeJoint2D>().motor.motorSpeed);
         TestGame.Run("key Return;frames 5");
         Assert.True(tree.GetComponentInChildren<Rigidbody2D>().isKinematic);
         Assert.Equal(treePosition, tree.transform.position);

@@ -94,12 +94,12 @@ namespace CarriedAway.Sandbox
             // in 0 to 360, so the range limits must be in that form.
             while (true)
             {
-                if (this.blower.localEulerAngles.y < this.lowerAngle)
+                if (this.blower.localEulerAngles.z < this.lowerAngle)
                 {
                     newMotor.motorSpeed = this.motorRotationSpeed;
                     this.hinge.motor = newMotor;
                 }
-                else if (this.blower.localEulerAngles.y > this.upperAngle)
+                else if (this.blower.localEulerAngles.z > this.upperAngle)
                 {
                     newMotor.motorSpeed = -this.motorRotationSpeed;
                     this.hinge.motor = newMotor;

@@ -85,8 +85,9 @@ namespace CarriedAway.Sandbox
             rotationBeforeSimulation = Quaternion.Euler(transform.eulerAngles);
             mRB.velocity = Vector2.zero;
             mRB.angularVelocity = 0f;
-            mRB.isKinematic = false;
-            mRB.simulated = true;
+            // Scenery trees stay out of the physics, as physicsState leaves them.
+            mRB.isKinematic = isScenery;
+            mRB.simulated = !isScenery;
         }
 
         void onSimExit()
@@ -96,7 +97,7 @@ namespace CarriedAway.Sandbox
             mRB.velocity = Vector2.zero;
             mRB.angularVelocity = 0f;
             mRB.isKinematic = true;
-            mRB.simulated = true;
+            mRB.simulated = !isScenery;
         }
 
         void OnCollisionEnter2D(Collision2D collision)
