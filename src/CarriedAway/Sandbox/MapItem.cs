@@ -70,6 +70,7 @@ namespace CarriedAway.Sandbox
         protected List<MeshRenderer> mAllRenderers;
         protected List<Collider2D> mAllColliders;
         protected List<Rigidbody2D> mAllRBs;
+        protected List<bool> mRBsKinematic;
 
         ////////////////////////////////////////////////////////////////////////////////
 
@@ -161,6 +162,8 @@ namespace CarriedAway.Sandbox
 
             // These are important to know in the Load()
             isScenery = true;
+            // The bodies' own kinematic states, which a game item keeps.
+            mRBsKinematic = allRBs.ConvertAll((Rigidbody2D e) => e.isKinematic);
         }
 
         protected virtual void OnEnable()
@@ -624,10 +627,18 @@ namespace CarriedAway.Sandbox
             // COLLIDERS GO OFF WHEN IN SCENERY, OR VICE VERSA
             allColliders.ForEach( (Collider2D e) => { e.enabled = !isScenery; });
 
-            // Scenery gets no 2D collisions and kinematic bodies.
+            // Scenery gets no 2D collisions and kinematic bodies. A game item's bodies take back
+            // their own states.
             if (isScenery)
             {
                 allRBs.ForEach( (Rigidbody2D e) => { e.isKinematic = true; });
+            }
+            else
+            {
+                for (int i = 0; i < allRBs.Count; i++)
+                {
+                    allRBs[i].isKinematic = mRBsKinematic[i];
+                }
             }
         }
 
@@ -659,8 +670,12 @@ namespace CarriedAway.Sandbox
 
         void enteringMapEditor()
         {
-            objectInteraction.SetTransparency(isThisAMapItemThatWasCreatedInBuilderInsteadOfMapEditor ? 0.3f : 1f);
             onCam2D();
+            // Items made in the builder are shown faded in the map editor.
+            if (isThisAMapItemThatWasCreatedInBuilderInsteadOfMapEditor)
+            {
+                objectInteraction.SetTransparency(0.3f);
+            }
         }
     }
 }
