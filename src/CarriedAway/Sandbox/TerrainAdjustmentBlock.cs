@@ -246,10 +246,14 @@ namespace CarriedAway.Sandbox
             mRNGSeed = load.RNGSeed;
             terrainBlock.SetSeed(mRNGSeed);
             int count = 0;
-            // Indexes perlinOffsets by position; a save with fewer offsets than there are mountain
-            // blocks throws here.
+            // Indexes perlinOffsets by position; mountain blocks beyond a save's offsets keep their
+            // own seeds.
             terrainBlock.terrainBlocks.FindAll(e => e is MountainBlock).ConvertAll(e => e as MountainBlock).ForEach(delegate(MountainBlock e)
             {
+                if (count >= load.perlinOffsets.Count)
+                {
+                    return;
+                }
                 e.xSeed = load.perlinOffsets[count].x;
                 e.zSeed = load.perlinOffsets[count].y;
                 count++;
