@@ -31,6 +31,11 @@ namespace CarriedAway.Sandbox
             minus.onClick.AddListener(decreaseResource);
         }
 
+        void OnDestroy()
+        {
+            EventManager.StopListening(GameEvent.MapEditorSettingsUpdated, getSetting);
+        }
+
         // Use this for initialization
         void Start()
         {
@@ -60,7 +65,7 @@ namespace CarriedAway.Sandbox
         {
             try
             {
-                // Parse failures are only logged, and the previous amount is kept.
+                // A parse failure is logged, and the box shows the kept amount again.
                 int val = int.Parse(value);
 
                 MapItemResourceManager.SetResourceAmount(resourceType, val);
@@ -68,6 +73,7 @@ namespace CarriedAway.Sandbox
             catch (System.Exception)
             {
                 Debug.LogFormat("Given value ({0}) for max number of  {1}  was not an integer", value, resourceType);
+                getSetting();
             }
         }
 
