@@ -155,7 +155,7 @@ namespace CarriedAway.Sandbox
                     // Offset from the handle centre, so the handle doesn't jump to the pointer
                     // when grabbed.
                     mStartedDraggingAt = worldPosition.x - xPosition;
-                    mLastSFXPosition = mStartedDraggingAt;
+                    mLastSFXPosition = xPosition;
                 }
             }
             else
