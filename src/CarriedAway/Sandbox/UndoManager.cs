@@ -26,7 +26,7 @@ namespace CarriedAway.Sandbox
             addRedoPoint();
             MapSave save = mUndoStack.Pop();
             setState(save);
-            return false;
+            return true;
         }
 
         public static bool Redo()
@@ -38,7 +38,7 @@ namespace CarriedAway.Sandbox
             MapSave save = mRedoStack.Pop();
             mUndoStack.Push(mCurrentState);
             setState(save);
-            return false;
+            return true;
         }
 
         /// <summary>
