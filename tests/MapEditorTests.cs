@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using CarriedAway.Builder;
 using CarriedAway.Core;
 using CarriedAway.Objectives;
 using CarriedAway.Sandbox;
@@ -44,12 +45,19 @@ public class MapEditorTests
         var tree = Assert.Single(BuildEditMode.allItems);
         Assert.Equal(new Vector3(-0.33f, 0.33f, 0.33f), tree.transform.localScale);
         Assert.Equal(5, tree.transform.eulerAngles.z, 3);
+        // Scaling down stops at the smallest size, the flip kept.
+        TestGame.Run(string.Concat(Enumerable.Repeat("ui ScaleDownButton;", 14)) + "frames 1");
+        Assert.Equal(new Vector3(-0.1f, 0.1f, 0.1f), tree.transform.localScale);
         TestGame.Run("down LeftControl;key C;up LeftControl;world -5 1;frames 2;key Mouse0;ui MoveButton;world 0 1;frames 2;key Mouse0");
         Assert.Equal(new[] { 0f, 5f }, BuildEditMode.allItems.Select(item => Mathf.Round(item.position.x)).OrderBy(x => x));
         TestGame.Run("ui DeleteButton;frames 2");
         Assert.Single(BuildEditMode.allItems);
-        TestGame.Run("ui PaintBrushToggle;ui Rock;world -10 2;key Mouse0;key Escape;ui PaintBrushToggle");
+        TestGame.Run("ui PaintBrushToggle;ui Rock;world -10 2");
+        // The brush's rocks land where their ghosts were shown.
+        var ghosts = Object.FindObjectsOfType<MapItem>().Where(item => item.name == "ghost").Select(item => item.position).OrderBy(p => p.x).ToList();
+        TestGame.Run("key Mouse0;key Escape;ui PaintBrushToggle");
         Assert.Equal(7, BuildEditMode.allItems.Count);
+        Assert.Equal(ghosts, BuildEditMode.allItems.Skip(1).Select(item => item.position).OrderBy(p => p.x));
         TestGame.Run("ui ClearGameItemsButton;ui YesButton;ui ClearSceneryButton;ui YesButton;frames 2");
         Assert.Empty(BuildEditMode.allItems);
         TestGame.Run(ToMenu);
@@ -60,7 +68,11 @@ public class MapEditorTests
     public void TerrainHandlesAndSlopePointsReshapeTheTerrain()
     {
         TestGame.Start();
-        TestGame.Run(NewMap + ";world -20 0;down Mouse0;world -30 0;up Mouse0;world 0 0;down Mouse0;world 0 15;up Mouse0;frames 2");
+        TestGame.Run(NewMap);
+        // The surface at its right edge, its last curve point, is at ground level.
+        var slope = PlayTerrainBlock.instance.terrainBlocks.OfType<UpSlopeTerrainBlock>().Single();
+        Assert.Equal(0, slope.GetHeight(slope.maxX, slope.thisBlockMidZ));
+        TestGame.Run("world -20 0;down Mouse0;world -30 0;up Mouse0;world 0 0;down Mouse0;world 0 15;up Mouse0;frames 2");
         var terrain = TerrainEditMode.Save();
         Assert.Equal(-30, terrain.startPosition, 2);
         Assert.Equal(15, Assert.Single(terrain.upSlopeSlopePoints).y, 2);
@@ -135,6 +147,14 @@ public class MapEditorTests
         Assert.Single(BuildEditMode.allItems);
         Assert.Equal("One", MapEditor.currentMapSave.levelNameNonTranslated);
         TestGame.Run(ToMenu);
+        // A level's builder graph in its own field (which the menu moves into the level save) is kept through its file.
+        var level = ScriptableObject.CreateInstance<MapSave>();
+        level.levelNameNonTranslated = "Graph";
+        level.graphSave = new GraphSave();
+        level.graphSave.nodes.Add(new NodeSave());
+        level.LoadFromDisk();
+        File.Delete(SaveFile("Graph"));
+        Assert.Single(level.graphSave.nodes);
         Assert.Equal(0, EngineHost.exceptionCount);
     }
 

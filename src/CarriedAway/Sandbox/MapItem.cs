@@ -70,6 +70,7 @@ namespace CarriedAway.Sandbox
         protected List<MeshRenderer> mAllRenderers;
         protected List<Collider2D> mAllColliders;
         protected List<Rigidbody2D> mAllRBs;
+        protected List<bool> mRBsKinematic;
 
         ////////////////////////////////////////////////////////////////////////////////
 
@@ -161,6 +162,8 @@ namespace CarriedAway.Sandbox
 
             // These are important to know in the Load()
             isScenery = true;
+            // The bodies' own kinematic states, which a game item keeps.
+            mRBsKinematic = allRBs.ConvertAll((Rigidbody2D e) => e.isKinematic);
         }
 
         protected virtual void OnEnable()
@@ -553,9 +556,12 @@ namespace CarriedAway.Sandbox
         public void ScaleBy(float amount, float min, float max)
         {
             // Goes through SetScale, so an item that cannot scale only picks up a sign change
-            // here.
-            Vector3 ls = transform.localScale;
-            SetScale(ls * amount);
+            // here. Each axis keeps its sign and stays within min to max in size.
+            Vector3 ls = transform.localScale * amount;
+            ls.x = Mathf.Sign(ls.x) * Mathf.Clamp(Mathf.Abs(ls.x), min, max);
+            ls.y = Mathf.Sign(ls.y) * Mathf.Clamp(Mathf.Abs(ls.y), min, max);
+            ls.z = Mathf.Sign(ls.z) * Mathf.Clamp(Mathf.Abs(ls.z), min, max);
+            SetScale(ls);
         }
 
         public void Move(Vector3 moveAmount)
@@ -621,10 +627,18 @@ namespace CarriedAway.Sandbox
             // COLLIDERS GO OFF WHEN IN SCENERY, OR VICE VERSA
             allColliders.ForEach( (Collider2D e) => { e.enabled = !isScenery; });
 
-            // Scenery gets no 2D collisions and kinematic bodies.
+            // Scenery gets no 2D collisions and kinematic bodies. A game item's bodies take back
+            // their own states.
             if (isScenery)
             {
                 allRBs.ForEach( (Rigidbody2D e) => { e.isKinematic = true; });
+            }
+            else
+            {
+                for (int i = 0; i < allRBs.Count; i++)
+                {
+                    allRBs[i].isKinematic = mRBsKinematic[i];
+                }
             }
         }
 
@@ -656,8 +670,12 @@ namespace CarriedAway.Sandbox
 
         void enteringMapEditor()
         {
-            objectInteraction.SetTransparency(isThisAMapItemThatWasCreatedInBuilderInsteadOfMapEditor ? 0.3f : 1f);
             onCam2D();
+            // Items made in the builder are shown faded in the map editor.
+            if (isThisAMapItemThatWasCreatedInBuilderInsteadOfMapEditor)
+            {
+                objectInteraction.SetTransparency(0.3f);
+            }
         }
     }
 }
