@@ -66,7 +66,8 @@ public class BuilderTests
         Assert.Equal(0, EngineHost.exceptionCount);
     }
     // With the grid on (PlayerPrefs "grid" 0) a dragged joint ends on the nearest grid point; its toggle turns snapping
-    // off and saves 1. With the jump tool, a press on the ground marker fixes a jump bolt on the slope.
+    // off and saves 1. With the jump tool, a press on the ground marker fixes a jump bolt on the slope; the jump's other
+    // end, dragged onto the ground, is fixed where it is dropped.
     [Fact]
     public void JointsSnapToTheGridAndJumpsStartOnTheGround()
     {
@@ -81,6 +82,8 @@ public class BuilderTests
         TestGame.Run(FormattableString.Invariant($"mouse {marker.x} {marker.y};down Mouse0;world 14 2;up Mouse0"));
         var jump = Assert.Single(Graph.links.OfType<Jump>());
         Assert.True(jump.node1 is JumpNode && jump.node1.isFixed && Mathf.Abs(jump.node1.position.y) < 0.5f);
+        TestGame.Run("world 14 2;down Mouse1;world 15 0.1;up Mouse1");
+        Assert.True(Vector2.Distance(new Vector2(15, 0), Assert.Single(Graph.links.OfType<Jump>()).node2.position) < 0.5f && jump.node2.isFixed);
         TestGame.Run(ToMenu);
         Assert.Equal(0, EngineHost.exceptionCount);
     }

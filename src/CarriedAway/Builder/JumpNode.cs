@@ -75,7 +75,7 @@ namespace CarriedAway.Builder
                     bool otherTouchingGround = (Physics2D.OverlapCircle(otherNodePos, mRadius, MapEditor.towerCollidersLayer)) ? true : false;
                     if (otherTouchingGround)
                     {
-                        gridPos = otherNodePos;
+                        gridPos = surfaceBuilderPos;
                     }
                     else if (TerrainUtility.GetRaycastHit(otherNodePos, gridPos, out hitPoint, out hitRotation, "map"))
                     {
