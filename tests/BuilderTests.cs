@@ -123,11 +123,12 @@ public class BuilderTests
     }
     // Huts placed in the map editor; in the builder the rope handle dragged from the start hut over a wheel to the end
     // hut wraps the wheel and attaches; leaving the builder keeps the rope in the map save and entering loads it back.
+    // Two more wheels, one on each side of it, deleted together and brought back by undo join the rope again in order.
     [Fact]
     public void TheRopeIsDrawnAroundAWheelToTheEndHut()
     {
         TestGame.Start();
-        TestGame.Run(ToBuilder.Replace("key Tab", "frames 35;ui Lifts;ui Start hut;world -3 2;key Mouse0;key Escape;ui End hut;world 15 2;key Mouse0;key Escape;ui Scenery;key Tab"));
+        TestGame.Run(ToBuilder.Replace("key Tab", "ui PartMaxPlus;ui PartMaxPlus;frames 35;ui Lifts;ui Start hut;world -3 2;key Mouse0;key Escape;ui End hut;world 15 2;key Mouse0;key Escape;ui Scenery;key Tab"));
         TestGame.Run(PlaceFoundation + ";ui PlankTool;world 5 1;down Mouse0;world 5 4;up Mouse0;ui WheelTool;world 5 4;key Mouse0");
         TestGame.Run("world 1 2;down Mouse0;world 3 7;world 13 2;up Mouse0;key Tab;frames 5");
         var saved = Assert.Single(MapEditor.currentMapSave.levelSave.ropeSaves);
@@ -136,6 +137,11 @@ public class BuilderTests
         var rope = Assert.Single(LiftManager.GetStartHuts()).lift.manualRope;
         Assert.True(rope.RopeHandle.attachedToMotor);
         Assert.Single(rope.Save().wheels);
+        TestGame.Run("ui PlankTool;world 5 4;down Mouse0;world 3 4;up Mouse0;world 5 4;down Mouse0;world 7 4;up Mouse0;ui WheelTool;world 3 4;key Mouse0;world 7 4;key Mouse0");
+        TestGame.Run("ui SelectButton;world 2.5 3.5;down Mouse0;world 3.5 4.5;up Mouse0;down LeftShift;world 6.5 3.5;down Mouse0;world 7.5 4.5;up Mouse0;up LeftShift;key Delete;frames 2");
+        Assert.Single(rope.Save().wheels);
+        TestGame.Run("ui UndoButton;frames 2");
+        Assert.Equal(new[] { 3f, 5f, 7f }, rope.Save().wheels.Select(wheel => wheel.position.x));
         TestGame.Run(ToMenu);
         Assert.Empty(LiftManager.GetStartHuts());
         Assert.Equal(0, EngineHost.exceptionCount);

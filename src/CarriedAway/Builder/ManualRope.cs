@@ -647,9 +647,10 @@ namespace CarriedAway.Builder
 
 			count = lines.Count;
 
-			// A hit on segment i inserts the new wheel at index i, between that segment's two
-			// wheels. The lines were built before the loop, so later segments still use the old
-			// endpoints.
+			// A hit on segment i inserts the new wheel between that segment's two wheels, at index
+			// i plus the wheels already inserted before it. The lines were built before the loop,
+			// so later segments still use the old endpoints.
+			int inserted = 0;
 			for (i = 0; i < count; i++)
 			{
 				Vector2 p1 = lines[i].point1;
@@ -661,7 +662,8 @@ namespace CarriedAway.Builder
 
 				if (wheel != null)
 				{
-					AddWheel(wheel, wheel.clockwise, i);
+					AddWheel(wheel, wheel.clockwise, i + inserted);
+					inserted++;
 				}
 			}
 		}
