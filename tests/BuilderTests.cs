@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using CarriedAway.Builder;
+using CarriedAway.Highlighting;
 using CarriedAway.Lifts;
 using CarriedAway.Objectives;
 using CarriedAway.Sandbox;
@@ -88,7 +89,8 @@ public class BuilderTests
         Assert.Equal(0, EngineHost.exceptionCount);
     }
 
-    // Selected joints dragged with the right button move together; a second drag cancelled with Escape puts them back.
+    // Selected joints dragged with the right button move together; a second drag cancelled with Escape puts them back and
+    // hides the length limits; a third one cancelled before the mouse moves leaves the first move in place.
     [Fact]
     public void SelectedJointsAreMovedTogetherOrPutBack()
     {
@@ -101,6 +103,9 @@ public class BuilderTests
         TestGame.Run("key Escape;up Mouse1");
         Assert.Contains(Graph.nodes, node => node.position == new Vector2(8, 3));
         Assert.DoesNotContain(Graph.nodes, node => node.position == new Vector2(7, 3));
+        Assert.False(DistanceHighlighter.instance.GetComponent<LineRenderer>().enabled);
+        TestGame.Run("ui SelectButton;world 5.5 2.5;down Mouse0;world 8.5 3.5;up Mouse0;world 6 3;down Mouse1;key Escape;up Mouse1");
+        Assert.Contains(Graph.nodes, node => node.position == new Vector2(8, 3));
         TestGame.Run(ToMenu);
         Assert.Equal(0, EngineHost.exceptionCount);
     }

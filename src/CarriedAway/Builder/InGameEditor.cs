@@ -945,13 +945,17 @@ namespace CarriedAway.Builder
                 {
                     n.FinishMove();
                 }
+                DistanceHighlighter.TurnOff();
                 EventManager.TriggerEvent(GameEvent.EditedGraph);
                 dragging = false;
                 mCurrentNode = null;
                 mCurrentMassMoveNodes.Clear();
-                UndoManager.StopRecording();
-                // Cancelling a mass move undoes every translation recorded since the drag started.
-                UndoManager.Undo();
+                // Cancelling a mass move undoes every translation recorded since the drag started,
+                // and nothing when none was recorded.
+                if (UndoManager.StopRecording())
+                {
+                    UndoManager.Undo();
+                }
                 return;
             }
 
