@@ -95,7 +95,7 @@ public class BuilderTests
     public void SelectedJointsAreMovedTogetherOrPutBack()
     {
         TestGame.Start();
-        TestGame.Run(ToBuilder + ";" + PlaceFoundation + ";ui PlankTool;world 5 1;down Mouse0;world 7 3;up Mouse0;world 7 3;down Mouse0;world 9 3;up Mouse0");
+        TestGame.Run(ToBuilder.Replace("ui MapItemMaxPlus", "ui MapItemMaxPlus;ui MapItemMaxPlus") + ";" + PlaceFoundation + ";ui PlankTool;world 5 1;down Mouse0;world 7 3;up Mouse0;world 7 3;down Mouse0;world 9 3;up Mouse0");
         TestGame.Run("ui SelectButton;world 6.5 2.5;down Mouse0;world 9.5 3.5;up Mouse0;world 7 3;down Mouse1;world 6 3;up Mouse1");
         Assert.Contains(Graph.nodes, node => node.position == new Vector2(8, 3));
         TestGame.Run("ui SelectButton;world 5.5 2.5;down Mouse0;world 8.5 3.5;up Mouse0;world 6 3;down Mouse1;world 5 3");
@@ -106,7 +106,13 @@ public class BuilderTests
         Assert.False(DistanceHighlighter.instance.GetComponent<LineRenderer>().enabled);
         TestGame.Run("ui SelectButton;world 5.5 2.5;down Mouse0;world 8.5 3.5;up Mouse0;world 6 3;down Mouse1;key Escape;up Mouse1");
         Assert.Contains(Graph.nodes, node => node.position == new Vector2(8, 3));
-        TestGame.Run(ToMenu);
+        // Two joints held by a plank to a foundation and a log to a joint beside it: the plank's circle lies inside the
+        // log's, so the limit drawn is the plank's 21-point circle.
+        TestGame.Run("ui MapItemButton;world 0 10;key Mouse0;ui PlankTool;world 0 1;down Mouse0;world 1 2;up Mouse0;world 0 1;down Mouse0;world -1 3;up Mouse0");
+        TestGame.Run("world -1 3;down Mouse0;world -2 3;up Mouse0;ui LogTool;world 1 2;down Mouse0;world -1 3;up Mouse0");
+        TestGame.Run("ui SelectButton;world -2.5 2.5;down Mouse0;world -0.5 3.5;up Mouse0;world -1 3;down Mouse1;world 3 5");
+        Assert.Equal(21, DistanceHighlighter.instance.GetComponent<LineRenderer>().positionCount);
+        TestGame.Run("up Mouse1;" + ToMenu);
         Assert.Equal(0, EngineHost.exceptionCount);
     }
 
