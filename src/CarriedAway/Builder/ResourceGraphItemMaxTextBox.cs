@@ -22,8 +22,14 @@ namespace CarriedAway.Builder
         void OnEnable()
         {
             // Keeps the box in step with the settings whenever they change, for example after plus
-            // or minus.
+            // or minus, and catches up on changes made while it was disabled.
             EventManager.StartListening(GameEvent.MapEditorSettingsUpdated, getSetting);
+            getSetting();
+        }
+
+        void OnDisable()
+        {
+            EventManager.StopListening(GameEvent.MapEditorSettingsUpdated, getSetting);
         }
 
         void Awake()
