@@ -73,8 +73,8 @@ namespace CarriedAway.Builder
         {
             try
             {
-                // An empty or non-numeric entry throws here and is only logged, so the stored
-                // value stays unchanged.
+                // An empty or non-numeric entry throws here and is logged; the stored value stays
+                // unchanged and the box shows it again.
                 int val = int.Parse(value);
 
                 LevelSettingsEditorMode.SetResourceMax(resourceType, val);
@@ -82,6 +82,7 @@ namespace CarriedAway.Builder
             catch (System.Exception)
             {
                 Debug.LogFormat("Given value ({0}) for max number of  {1}  was not an integer", value, resourceType);
+                getSetting();
             }
         }
 
