@@ -68,7 +68,7 @@ public class BuilderTests
     }
     // With the grid on (PlayerPrefs "grid" 0) a dragged joint ends on the nearest grid point; its toggle turns snapping
     // off and saves 1. With the jump tool, a press on the ground marker fixes a jump bolt on the slope; the jump's other
-    // end, dragged onto the ground, is fixed where it is dropped.
+    // end, dragged onto the ground, is fixed where it is dropped. In a run the ground marker, out of the builder, stops.
     [Fact]
     public void JointsSnapToTheGridAndJumpsStartOnTheGround()
     {
@@ -85,7 +85,11 @@ public class BuilderTests
         Assert.True(jump.node1 is JumpNode && jump.node1.isFixed && Mathf.Abs(jump.node1.position.y) < 0.5f);
         TestGame.Run("world 14 2;down Mouse1;world 15 0.1;up Mouse1");
         Assert.True(Vector2.Distance(new Vector2(15, 0), Assert.Single(Graph.links.OfType<Jump>()).node2.position) < 0.5f && jump.node2.isFixed);
-        TestGame.Run(ToMenu);
+        TestGame.Run("key Return;frames 2");
+        Quaternion spin = SurfaceBuilder.instance.marker.transform.rotation;
+        TestGame.Run("frames 3");
+        Assert.Equal(spin, SurfaceBuilder.instance.marker.transform.rotation);
+        TestGame.Run("key Return;frames 5;" + ToMenu);
         Assert.Equal(0, EngineHost.exceptionCount);
     }
 

@@ -29,6 +29,7 @@ namespace CarriedAway.Builder {
 
 		void OnDisable()
 		{
+			InputManager.UnSubscribe(mUpdate, ActionPriority.High);
 			EventManager.StopListening(GameEvent.Camera2D, going2D);
 			EventManager.StopListening(GameEvent.Camera3D, going3D);
 		}
