@@ -35,7 +35,8 @@ public class BuilderTests
         Assert.Equal(0, EngineHost.exceptionCount);
     }
 
-    // Leaving the builder writes the graph into the map save (Graph.Save) and entering loads it back (Graph.Load).
+    // Leaving the builder writes the graph into the map save (Graph.Save) and entering loads it back (Graph.Load). A
+    // foundation being moved (M) when the builder is left for a run stays where it was left.
     [Fact]
     public void LeavingTheBuilderKeepsTheConstruction()
     {
@@ -47,6 +48,8 @@ public class BuilderTests
         TestGame.Run("key Tab;frames 30");
         Assert.Single(Graph.links);
         Assert.Equal(new Vector2(7, 3), Graph.links[0].node2.position);
+        TestGame.Run("ui SelectButton;world 4 -0.5;down Mouse0;world 6 0.5;up Mouse0;key M;world 8 3;key Return;frames 5;key Return;frames 5;world 2 3;frames 2");
+        Assert.Equal(8, Assert.Single(InGameMapItemEditor.MapItems).position.x, 2);
         TestGame.Run(ToMenu);
         Assert.Equal(0, EngineHost.exceptionCount);
     }

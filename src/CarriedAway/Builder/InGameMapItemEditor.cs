@@ -84,6 +84,11 @@ namespace CarriedAway.Builder{
         {
             InputManager.UnSubscribe(inputControls, ActionPriority.Medium);
             deleteGhost();
+            // A move still in progress ends where its items are.
+            if (mCopiedItems.Count > 0)
+            {
+                finishCopy();
+            }
 
             // Removal can throw if the type was never registered, for example when exiting without
             // having entered. The exception is ignored so the exit still completes.
