@@ -525,8 +525,12 @@ namespace CarriedAway.Builder{
                 return;
             }
 
-            // Stops any selection box in progress before its items are destroyed.
+            // Stops any selection box or move in progress before its items are destroyed.
             SelectionBox.StopBox();
+            if (mCopiedItems.Count > 0)
+            {
+                finishCopy();
+            }
 
             foreach (MapItem mi in selectedMapItems)
             {
