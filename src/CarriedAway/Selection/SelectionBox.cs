@@ -330,10 +330,16 @@ namespace CarriedAway.Selection
 
             if (closestInteraction != null)
             {
-                // With the additive key held, clicking an already selected object toggles it off;
-                // otherwise selecting again is a no-op.
+                // With the additive key held, clicking an already selected object toggles it off
+                // and tells the callbacks; otherwise selecting again is a no-op.
                 if (selectedItems.Contains(closestInteraction) && additiveSelection)
+                {
                     Deselect(closestInteraction);
+                    foreach (UnityAction selectionAction in mSelectionActions)
+                    {
+                        selectionAction.Invoke();
+                    }
+                }
                 else
                     Select(closestInteraction);
             }
