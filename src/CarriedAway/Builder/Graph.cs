@@ -228,8 +228,8 @@ namespace CarriedAway.Builder
                             next.node2.position.Approx(nodeSave.position, 0.01f))
                         {
                             var newLink = ResourceManager.GetResource<Link>(next.graphItemType, next.graphType);
-                            newLink.FromLoad(next);
-                            AddGraphItem(newLink, true);
+                            if (newLink.FromLoad(next))
+                                AddGraphItem(newLink, true);
                         }
                     }
 
@@ -239,8 +239,8 @@ namespace CarriedAway.Builder
                         if (next.node.position.Approx(nodeSave.position, 0.01f))
                         {
                             var newWheel = ResourceManager.GetResource<Entity>(next.graphItemType, next.graphType);
-                            newWheel.FromLoad(next);
-                            AddGraphItem(newWheel, true);
+                            if (newWheel.FromLoad(next))
+                                AddGraphItem(newWheel, true);
                         }
                     }
                 }
