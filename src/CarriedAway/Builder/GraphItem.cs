@@ -141,8 +141,8 @@ namespace CarriedAway.Builder
         }
 
         /// <summary>
-        /// An invalid placement is deleted, yet the edit and create events still fire afterwards
-        /// for the destroyed item.
+        /// An invalid placement is deleted; the graph is then reported edited, but the item is not
+        /// reported created.
         /// </summary>
         public virtual Node FinishMove()
         {
@@ -152,6 +152,8 @@ namespace CarriedAway.Builder
             {
                 AkSoundEngine.PostEvent("Play_ToolSelect_Error", gameObject);
                 Delete();
+                EventManager.TriggerEvent(GameEvent.EditedGraph);
+                return null;
             }
 
             SetTransparency(1);
