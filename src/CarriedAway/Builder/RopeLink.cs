@@ -151,7 +151,7 @@ namespace CarriedAway.Builder
                 if (collision.gameObject.layer == gameObjectLayer || mapLayer == collision.gameObject.layer)
                 {
                     if (hinge.reactionForce.sqrMagnitude > rope.ropeSettings.breakForceOnObjects)
-                        BreakLinkDueToTension();
+                        BreakLinkDueToContact();
                     
                 }
             }
