@@ -175,9 +175,9 @@ namespace CarriedAway.Utilities
                 var theta_in = Mathf.Atan2(head_vec.y, head_vec.x);
                 var theta_out = Mathf.Atan2(tail_vec.y, tail_vec.x);
 
-                // A negative change in heading from the incoming to the outgoing tangent counts as
-                // a clockwise turn.
-                var clockwise = (theta_out - theta_in) < 0;
+                // A negative change in heading from the incoming to the outgoing tangent, taken
+                // within ±180 degrees, counts as a clockwise turn.
+                var clockwise = Mathf.DeltaAngle(theta_in * Mathf.Rad2Deg, theta_out * Mathf.Rad2Deg) < 0;
 
                 if (clockwise != wheel2.clockwise)
                 {
