@@ -640,8 +640,8 @@ namespace CarriedAway.Builder{
         {
             clearButtons();
 
-            // One button per limited type. A type whose prefab lookup fails is skipped after its
-            // button is instantiated, and that button is not tracked by clearButtons.
+            // One button per limited type. A type whose prefab lookup fails is skipped, and the
+            // button made for it is destroyed again.
             foreach(KeyValuePair<MapItemType,Sprite> pair in MapItemResourceManager.limitedResourceTypeSprites)
             {
                 GameObject bgo = Instantiate(mapItemButton, mapItemParent, false);
@@ -653,6 +653,7 @@ namespace CarriedAway.Builder{
 
                 if(mi_prefab == null)
                 {
+                    Object.Destroy(bgo);
                     continue;
                 }
 
