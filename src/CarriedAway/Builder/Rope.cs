@@ -185,7 +185,7 @@ namespace CarriedAway.Builder {
 				float distance = vec.magnitude;
 				float angle = Mathf.Atan2(vec.y, vec.x) * 180f / Mathf.PI;
 				
-				while(increment < distance)
+				while(increment < distance && totalIncrement <= ropeSettings.maxDistance)
 				{
 					// work out position based on the angle of the line
 					// with last link rotation
