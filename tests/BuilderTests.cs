@@ -113,8 +113,8 @@ public class BuilderTests
         Assert.False(DistanceHighlighter.instance.GetComponent<LineRenderer>().enabled);
         TestGame.Run("ui SelectButton;world 5.5 2.5;down Mouse0;world 8.5 3.5;up Mouse0;world 6 3;down Mouse1;key Escape;up Mouse1");
         Assert.Contains(Graph.nodes, node => node.position == new Vector2(8, 3));
-        // Two joints held by a plank to a foundation and a log to a joint beside it: the plank's circle lies inside the
-        // log's, so the limit drawn is the plank's 21-point circle.
+        // Two joints, one held by a plank to a foundation and by a log to a joint beside it: the plank's circle lies inside
+        // the log's, so the limit drawn is the plank's 21-point circle.
         TestGame.Run("ui MapItemButton;world 0 10;key Mouse0;ui PlankTool;world 0 1;down Mouse0;world 1 2;up Mouse0;world 0 1;down Mouse0;world -1 3;up Mouse0");
         TestGame.Run("world -1 3;down Mouse0;world -2 3;up Mouse0;ui LogTool;world 1 2;down Mouse0;world -1 3;up Mouse0");
         TestGame.Run("ui SelectButton;world -2.5 2.5;down Mouse0;world -0.5 3.5;up Mouse0;world -1 3;down Mouse1;world 3 5");
