@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using CarriedAway.Builder;
+using CarriedAway.Highlighting;
 using CarriedAway.Lifts;
 using CarriedAway.Objectives;
 using CarriedAway.Sandbox;
@@ -34,7 +35,8 @@ public class BuilderTests
         Assert.Equal(0, EngineHost.exceptionCount);
     }
 
-    // Leaving the builder writes the graph into the map save (Graph.Save) and entering loads it back (Graph.Load).
+    // Leaving the builder writes the graph into the map save (Graph.Save) and entering loads it back (Graph.Load). A
+    // foundation being moved (M) when the builder is left for a run stays where it was left.
     [Fact]
     public void LeavingTheBuilderKeepsTheConstruction()
     {
@@ -46,6 +48,8 @@ public class BuilderTests
         TestGame.Run("key Tab;frames 30");
         Assert.Single(Graph.links);
         Assert.Equal(new Vector2(7, 3), Graph.links[0].node2.position);
+        TestGame.Run("ui SelectButton;world 4 -0.5;down Mouse0;world 6 0.5;up Mouse0;key M;world 8 3;key Return;frames 5;key Return;frames 5;world 2 3;frames 2");
+        Assert.Equal(8, Assert.Single(InGameMapItemEditor.MapItems).position.x, 2);
         TestGame.Run(ToMenu);
         Assert.Equal(0, EngineHost.exceptionCount);
     }
@@ -66,7 +70,8 @@ public class BuilderTests
         Assert.Equal(0, EngineHost.exceptionCount);
     }
     // With the grid on (PlayerPrefs "grid" 0) a dragged joint ends on the nearest grid point; its toggle turns snapping
-    // off and saves 1. With the jump tool, a press on the ground marker fixes a jump bolt on the slope.
+    // off and saves 1. With the jump tool, a press on the ground marker fixes a jump bolt on the slope; the jump's other
+    // end, dragged onto the ground, is fixed where it is dropped. In a run the ground marker, out of the builder, stops.
     [Fact]
     public void JointsSnapToTheGridAndJumpsStartOnTheGround()
     {
@@ -81,16 +86,23 @@ public class BuilderTests
         TestGame.Run(FormattableString.Invariant($"mouse {marker.x} {marker.y};down Mouse0;world 14 2;up Mouse0"));
         var jump = Assert.Single(Graph.links.OfType<Jump>());
         Assert.True(jump.node1 is JumpNode && jump.node1.isFixed && Mathf.Abs(jump.node1.position.y) < 0.5f);
-        TestGame.Run(ToMenu);
+        TestGame.Run("world 14 2;down Mouse1;world 15 0.1;up Mouse1");
+        Assert.True(Vector2.Distance(new Vector2(15, 0), Assert.Single(Graph.links.OfType<Jump>()).node2.position) < 0.5f && jump.node2.isFixed);
+        TestGame.Run("key Return;frames 2");
+        Quaternion spin = SurfaceBuilder.instance.marker.transform.rotation;
+        TestGame.Run("frames 3");
+        Assert.Equal(spin, SurfaceBuilder.instance.marker.transform.rotation);
+        TestGame.Run("key Return;frames 5;" + ToMenu);
         Assert.Equal(0, EngineHost.exceptionCount);
     }
 
-    // Selected joints dragged with the right button move together; a second drag cancelled with Escape puts them back.
+    // Selected joints dragged with the right button move together; a second drag cancelled with Escape puts them back and
+    // hides the length limits; a third one cancelled before the mouse moves leaves the first move in place.
     [Fact]
     public void SelectedJointsAreMovedTogetherOrPutBack()
     {
         TestGame.Start();
-        TestGame.Run(ToBuilder + ";" + PlaceFoundation + ";ui PlankTool;world 5 1;down Mouse0;world 7 3;up Mouse0;world 7 3;down Mouse0;world 9 3;up Mouse0");
+        TestGame.Run(ToBuilder.Replace("ui MapItemMaxPlus", "ui MapItemMaxPlus;ui MapItemMaxPlus") + ";" + PlaceFoundation + ";ui PlankTool;world 5 1;down Mouse0;world 7 3;up Mouse0;world 7 3;down Mouse0;world 9 3;up Mouse0");
         TestGame.Run("ui SelectButton;world 6.5 2.5;down Mouse0;world 9.5 3.5;up Mouse0;world 7 3;down Mouse1;world 6 3;up Mouse1");
         Assert.Contains(Graph.nodes, node => node.position == new Vector2(8, 3));
         TestGame.Run("ui SelectButton;world 5.5 2.5;down Mouse0;world 8.5 3.5;up Mouse0;world 6 3;down Mouse1;world 5 3");
@@ -98,7 +110,16 @@ public class BuilderTests
         TestGame.Run("key Escape;up Mouse1");
         Assert.Contains(Graph.nodes, node => node.position == new Vector2(8, 3));
         Assert.DoesNotContain(Graph.nodes, node => node.position == new Vector2(7, 3));
-        TestGame.Run(ToMenu);
+        Assert.False(DistanceHighlighter.instance.GetComponent<LineRenderer>().enabled);
+        TestGame.Run("ui SelectButton;world 5.5 2.5;down Mouse0;world 8.5 3.5;up Mouse0;world 6 3;down Mouse1;key Escape;up Mouse1");
+        Assert.Contains(Graph.nodes, node => node.position == new Vector2(8, 3));
+        // Two joints, one held by a plank to a foundation and by a log to a joint beside it: the plank's circle lies inside
+        // the log's, so the limit drawn is the plank's 21-point circle.
+        TestGame.Run("ui MapItemButton;world 0 10;key Mouse0;ui PlankTool;world 0 1;down Mouse0;world 1 2;up Mouse0;world 0 1;down Mouse0;world -1 3;up Mouse0");
+        TestGame.Run("world -1 3;down Mouse0;world -2 3;up Mouse0;ui LogTool;world 1 2;down Mouse0;world -1 3;up Mouse0");
+        TestGame.Run("ui SelectButton;world -2.5 2.5;down Mouse0;world -0.5 3.5;up Mouse0;world -1 3;down Mouse1;world 3 5");
+        Assert.Equal(21, DistanceHighlighter.instance.GetComponent<LineRenderer>().positionCount);
+        TestGame.Run("up Mouse1;" + ToMenu);
         Assert.Equal(0, EngineHost.exceptionCount);
     }
 
@@ -120,11 +141,12 @@ public class BuilderTests
     }
     // Huts placed in the map editor; in the builder the rope handle dragged from the start hut over a wheel to the end
     // hut wraps the wheel and attaches; leaving the builder keeps the rope in the map save and entering loads it back.
+    // Two more wheels, one on each side of it, deleted together and brought back by undo join the rope again in order.
     [Fact]
     public void TheRopeIsDrawnAroundAWheelToTheEndHut()
     {
         TestGame.Start();
-        TestGame.Run(ToBuilder.Replace("key Tab", "frames 35;ui Lifts;ui Start hut;world -3 2;key Mouse0;key Escape;ui End hut;world 15 2;key Mouse0;key Escape;ui Scenery;key Tab"));
+        TestGame.Run(ToBuilder.Replace("key Tab", "ui PartMaxPlus;ui PartMaxPlus;frames 35;ui Lifts;ui Start hut;world -3 2;key Mouse0;key Escape;ui End hut;world 15 2;key Mouse0;key Escape;ui Scenery;key Tab"));
         TestGame.Run(PlaceFoundation + ";ui PlankTool;world 5 1;down Mouse0;world 5 4;up Mouse0;ui WheelTool;world 5 4;key Mouse0");
         TestGame.Run("world 1 2;down Mouse0;world 3 7;world 13 2;up Mouse0;key Tab;frames 5");
         var saved = Assert.Single(MapEditor.currentMapSave.levelSave.ropeSaves);
@@ -133,6 +155,11 @@ public class BuilderTests
         var rope = Assert.Single(LiftManager.GetStartHuts()).lift.manualRope;
         Assert.True(rope.RopeHandle.attachedToMotor);
         Assert.Single(rope.Save().wheels);
+        TestGame.Run("ui PlankTool;world 5 4;down Mouse0;world 3 4;up Mouse0;world 5 4;down Mouse0;world 7 4;up Mouse0;ui WheelTool;world 3 4;key Mouse0;world 7 4;key Mouse0");
+        TestGame.Run("ui SelectButton;world 2.5 3.5;down Mouse0;world 3.5 4.5;up Mouse0;down LeftShift;world 6.5 3.5;down Mouse0;world 7.5 4.5;up Mouse0;up LeftShift;key Delete;frames 2");
+        Assert.Single(rope.Save().wheels);
+        TestGame.Run("ui UndoButton;frames 2");
+        Assert.Equal(new[] { 3f, 5f, 7f }, rope.Save().wheels.Select(wheel => wheel.position.x));
         TestGame.Run(ToMenu);
         Assert.Empty(LiftManager.GetStartHuts());
         Assert.Equal(0, EngineHost.exceptionCount);

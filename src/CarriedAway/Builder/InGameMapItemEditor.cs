@@ -84,6 +84,11 @@ namespace CarriedAway.Builder{
         {
             InputManager.UnSubscribe(inputControls, ActionPriority.Medium);
             deleteGhost();
+            // A move still in progress ends where its items are.
+            if (mCopiedItems.Count > 0)
+            {
+                finishCopy();
+            }
 
             // Removal can throw if the type was never registered, for example when exiting without
             // having entered. The exception is ignored so the exit still completes.
@@ -520,8 +525,12 @@ namespace CarriedAway.Builder{
                 return;
             }
 
-            // Stops any selection box in progress before its items are destroyed.
+            // Stops any selection box or move in progress before its items are destroyed.
             SelectionBox.StopBox();
+            if (mCopiedItems.Count > 0)
+            {
+                finishCopy();
+            }
 
             foreach (MapItem mi in selectedMapItems)
             {
@@ -631,8 +640,8 @@ namespace CarriedAway.Builder{
         {
             clearButtons();
 
-            // One button per limited type. A type whose prefab lookup fails is skipped after its
-            // button is instantiated, and that button is not tracked by clearButtons.
+            // One button per limited type. A type whose prefab lookup fails is skipped, and the
+            // button made for it is destroyed again.
             foreach(KeyValuePair<MapItemType,Sprite> pair in MapItemResourceManager.limitedResourceTypeSprites)
             {
                 GameObject bgo = Instantiate(mapItemButton, mapItemParent, false);
@@ -644,6 +653,7 @@ namespace CarriedAway.Builder{
 
                 if(mi_prefab == null)
                 {
+                    Object.Destroy(bgo);
                     continue;
                 }
 
