@@ -65,7 +65,7 @@ using CarriedAway.Builder;
             }
         }
 
-        private bool hoverring;
+        private bool hovering;
 
         private SpriteRenderer mSR;
 
@@ -130,7 +130,7 @@ using CarriedAway.Builder;
                 CheckEndPositionLock();
             }
 
-            if (hoverring)
+            if (hovering)
             {
                 CursorManager.AddRopeCursor();
 
@@ -170,7 +170,7 @@ using CarriedAway.Builder;
 
             if (overlappingColliders.Contains(mCollider))
             {
-                hoverring = true;
+                hovering = true;
                 if (!dragging)
                 {
                     try
@@ -183,7 +183,7 @@ using CarriedAway.Builder;
             }
 
             else
-                hoverring = false;
+                hovering = false;
 
 
             mSR.material.color = attachedToMotor ? connectedColour : unconnectedColour;
