@@ -144,8 +144,8 @@ using CarriedAway.Builder;
             }
                 
 
-            // Release is checked even when other subscribers have unsubscribed all or cleared this
-            // frame, so a drag can never get stuck on.
+            // Release is checked even with modifier keys held or a UI panel in focus, so a drag can
+            // never get stuck on.
             if (InputManager.GetControl(InputControl.DrawAndBuild, InputEventType.UP, ignoreModifiers: true, ignoreUI: true))
             {
                 if (dragging)
