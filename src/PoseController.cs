@@ -31,8 +31,6 @@ public class PoseController : SingletonA<PoseController>
             return null;
         }
 
-        Pose pose = instance.mPoseLookup[riderPose];
-
-        return pose;
+        return instance.mPoseLookup[riderPose];
     }
 }
