@@ -24,7 +24,6 @@ public class SimulationSpeedUpdater : MonoBehaviour
     private void updateSpeed()
     {
         // A speed of 2 shows as "2x".
-        var newval = string.Format("{0}x", TimeManager.speed);
-        text.text = newval;
+        text.text = string.Format("{0}x", TimeManager.speed);
     }
 }
