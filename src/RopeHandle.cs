@@ -65,7 +65,7 @@ using CarriedAway.Builder;
             }
         }
 
-        private bool hoverring;
+        private bool hovering;
 
         private SpriteRenderer mSR;
 
@@ -130,7 +130,7 @@ using CarriedAway.Builder;
                 CheckEndPositionLock();
             }
 
-            if (hoverring)
+            if (hovering)
             {
                 CursorManager.AddRopeCursor();
 
@@ -144,8 +144,8 @@ using CarriedAway.Builder;
             }
                 
 
-            // Release is checked even when other subscribers have unsubscribed all or cleared this
-            // frame, so a drag can never get stuck on.
+            // Release is checked even with modifier keys held or a UI panel in focus, so a drag can
+            // never get stuck on.
             if (InputManager.GetControl(InputControl.DrawAndBuild, InputEventType.UP, ignoreModifiers: true, ignoreUI: true))
             {
                 if (dragging)
@@ -170,7 +170,7 @@ using CarriedAway.Builder;
 
             if (overlappingColliders.Contains(mCollider))
             {
-                hoverring = true;
+                hovering = true;
                 if (!dragging)
                 {
                     try
@@ -183,7 +183,7 @@ using CarriedAway.Builder;
             }
 
             else
-                hoverring = false;
+                hovering = false;
 
 
             mSR.material.color = attachedToMotor ? connectedColour : unconnectedColour;
