@@ -26,8 +26,7 @@ namespace CarriedAway.Analytics
             get
             {
                 DateTime dt = DateTime.Now;
-                string dateTime = dt.ToString("yyyy-MM-dd HH:mm:ss");
-                return dateTime;
+                return dt.ToString("yyyy-MM-dd HH:mm:ss");
             }
         }
     
