@@ -54,11 +54,11 @@ namespace CarriedAway.Leaderboards
 				{
 					// Subscore 0 is 1 when every objective is complete. LeaderboardEntryGO reads
 					// it to show the trophy.
-					int allSelected = ObjectiveController.GetAllObjectivesComplete ? 1 : 0;
+					int allObjectivesComplete = ObjectiveController.GetAllObjectivesComplete ? 1 : 0;
 
 					// The first argument true keeps only the player's best score. The money spent
 					// is what gets stored as the score.
-					leaderboard.AddScore( true, BudgetController.spent, new int [] { allSelected }, callback, null );
+					leaderboard.AddScore( true, BudgetController.spent, new int [] { allObjectivesComplete }, callback, null );
 				}
 			} ),
 			SteamMain.LeaderboardType.Score );
