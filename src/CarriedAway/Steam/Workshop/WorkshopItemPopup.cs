@@ -115,7 +115,7 @@ namespace CarriedAway.Steam.Workshop
 
             }
 
-            string pathToFolder = StringManager.BuildPath(MapEditor.currentMapSave.fullPath);
+            string mapSavePath = StringManager.BuildPath(MapEditor.currentMapSave.fullPath);
 
             string title = titleInput.text;
             string description = descriptionInput.text;
@@ -125,7 +125,7 @@ namespace CarriedAway.Steam.Workshop
 
             // addGraphItemsBack is the completion callback, so the save stays stripped until
             // creation finishes.
-            SteamMain.CreateWorkshopItem(pathToFolder, title, description, tags, mThumbnail, visibility, addGraphItemsBack );
+            SteamMain.CreateWorkshopItem(mapSavePath, title, description, tags, mThumbnail, visibility, addGraphItemsBack );
 
             Hide();
         }
