@@ -162,7 +162,7 @@ public class WorkshopCanvas : SingletonA<WorkshopCanvas>
 
 		mNumResults = query.TotalResults;
 		// Rounds up so a partial last page counts: 120 results at 50 per page give 3 pages, 150 give 3.
-		mNumPages = Mathf.CeilToInt((float)mNumResults / (float)resultsPerPage);
+		mNumPages = Mathf.CeilToInt((float)mNumResults / resultsPerPage);
 		
 		int startResult = ((mCurrentPage - 1) * resultsPerPage) + 1;
 		// The end of the range is not capped by the total, so the last page of 120 shows
