@@ -54,7 +54,7 @@ public class AudioManager : SingletonA<AudioManager>
         // Kept apart from the pool so PlayClip never competes with event sounds.
         mSingleSource                = gameObject.AddComponent<AudioSource>();
 
-        getMuteState();
+        applyMuteState();
     }
     
     void OnEnable()
@@ -152,10 +152,10 @@ public class AudioManager : SingletonA<AudioManager>
         mMuted = !mMuted;
         PlayerPrefs.SetInt("mute", mMuted ? 1 : 0);
         // Re-reading the stored value applies the listener volume.
-        getMuteState();
+        applyMuteState();
     }
 
-    private void getMuteState()
+    private void applyMuteState()
     {
         mMuted = PlayerPrefs.GetInt("mute", 0) == 1;
         if (mMuted)

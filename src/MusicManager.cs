@@ -33,7 +33,7 @@ public class MusicManager : SingletonA<MusicManager>
         AkSoundEngine.PostEvent("Play_Music_Gameplay", gameObject);
         AkSoundEngine.PostEvent("Switch_Music_One", gameObject);
         
-        getVolume();
+        applyVolume();
     }
     
     void OnEnable()
@@ -83,7 +83,7 @@ public class MusicManager : SingletonA<MusicManager>
         AkSoundEngine.PostEvent("Switch_Music_One", gameObject);
     }
 
-    void getVolume()
+    void applyVolume()
     {
         // Unset preferences default to 100.
         AkSoundEngine.SetRTPCValue("volume_music",PlayerPrefs.GetInt("MusicVolume",100));
