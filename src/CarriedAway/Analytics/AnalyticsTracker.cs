@@ -147,14 +147,14 @@ namespace CarriedAway.Analytics
             // below.
             Objective safeConveyance    = ObjectiveController.GetObjective( ObjectiveType.RiderToTop  );
             Objective starsCollected    = ObjectiveController.GetObjective( ObjectiveType.Stars       );
-            Objective structureIntegery = ObjectiveController.GetObjective( ObjectiveType.Structure   );
+            Objective structureIntegrity = ObjectiveController.GetObjective( ObjectiveType.Structure   );
             Objective riderLeftSide     = ObjectiveController.GetObjective( ObjectiveType.RiderDeath  );
             Objective budget            = ObjectiveController.GetObjective( ObjectiveType.Budget      );
 
             // 1 complete, 0 active but incomplete, -1 not active in this level.
             stats.objRiderToTop      = safeConveyance.active    ? (safeConveyance.status    == ObjectiveStatus.Complete ? 1:0) : (-1);
             stats.objCollectStars    = starsCollected.active    ? (starsCollected.status    == ObjectiveStatus.Complete ? 1:0) : (-1);
-            stats.objStructureSafety = structureIntegery.active ? (structureIntegery.status == ObjectiveStatus.Complete ? 1:0) : (-1);
+            stats.objStructureSafety = structureIntegrity.active ? (structureIntegrity.status == ObjectiveStatus.Complete ? 1:0) : (-1);
             stats.objRiderSafety     = riderLeftSide.active     ? (riderLeftSide.status     == ObjectiveStatus.Complete ? 1:0) : (-1);
             stats.objBudget          = budget.active            ? (budget.status            == ObjectiveStatus.Complete ? 1:0) : (-1);
 
