@@ -189,7 +189,7 @@ namespace CarriedAway.InputControls
 				bool shiftMod = false;
 				bool controlMod = false;
 
-				KeyCode keyInput = (KeyCode)0;
+				KeyCode keyInput = KeyCode.None;
 
 				if (mCurrentKeyBindingToEdit.type == InputType.MOUSE) {
 
@@ -215,7 +215,7 @@ namespace CarriedAway.InputControls
 						// Scans every key code below Menu. Modifiers and Escape are skipped so
 						// they can't become the bound key. If several keys go down together, the
 						// highest code wins.
-						for (KeyCode k = (KeyCode)0; k < KeyCode.Menu; k++) {
+						for (KeyCode k = KeyCode.None; k < KeyCode.Menu; k++) {
 						
 							switch (k) {
 							case KeyCode.LeftShift:
@@ -480,10 +480,10 @@ namespace CarriedAway.InputControls
 			}
 		}
 
-		void changeKeyBinding(KeyBinding kb, KeyCode newKey = (KeyCode)0, bool shiftMod = false, bool controlMod = false, MouseButton newMouse = MouseButton.NONE) {
+		void changeKeyBinding(KeyBinding kb, KeyCode newKey = KeyCode.None, bool shiftMod = false, bool controlMod = false, MouseButton newMouse = MouseButton.NONE) {
 
 			// Key Change
-			if (kb.type == InputType.KEYBOARD && newKey !=(KeyCode)0){
+			if (kb.type == InputType.KEYBOARD && newKey !=KeyCode.None){
 				kb.key = newKey;
 			}
 
