@@ -23,7 +23,7 @@ namespace CarriedAway.InputControls
 		/// The device kind sits in the bits masked by 0x18000 of the InputControl value, so
 		/// reordering or renumbering InputControl changes which branch of Check and ToString runs.
 		/// </summary>
-		public InputType type { get { return ( InputType ) ( ( int ) inputControl & 0x18000 ); } }
+		public InputType type { get { return ( InputType ) ( ( int ) inputControl & ( int ) InputType.BOTH ); } }
 
 		private float mKeyDownAt = 0.0f;
 
