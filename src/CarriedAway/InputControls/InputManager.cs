@@ -338,7 +338,7 @@ namespace CarriedAway.InputControls
 		}
 
 		void _remove(UnityAction a, int b) {
-			bool removed = actions[b].Remove (a);
+			actions[b].Remove (a);
 		}
 		
 		public void UseControlButtons(InputControl ic) {
