@@ -329,16 +329,16 @@ namespace CarriedAway.InputControls
 			}
 		}
 
-		void _add(UnityAction a, int b) {
+		void _add(UnityAction action, int priorityIndex) {
 			try {
 				// Inserting at the front makes the newest subscriber within a priority run first.
-				actions [b].Insert (0, a);
+				actions [priorityIndex].Insert (0, action);
 			} catch {
 			}
 		}
 
-		void _remove(UnityAction a, int b) {
-			actions[b].Remove (a);
+		void _remove(UnityAction action, int priorityIndex) {
+			actions[priorityIndex].Remove (action);
 		}
 		
 		public void UseControlButtons(InputControl ic) {
