@@ -293,8 +293,7 @@ namespace CarriedAway.CameraControls
             // the dragged point stays under the cursor. In 3D the divisor grows with the square
             // root of the distance from the terrain centre. Worked example: at distance 100 the
             // divisor is 100/10 = 10, so a 50-pixel drag moves 5 units.
-            Vector3 temp = jump / (mCurrentMode == CameraMode.TwoD ? -1f / ScaleFactor : 100f / Mathf.Sqrt(DistanceFromCentre));
-            mTempTargetOffset = temp;
+            mTempTargetOffset = jump / (mCurrentMode == CameraMode.TwoD ? -1f / ScaleFactor : 100f / Mathf.Sqrt(DistanceFromCentre));
         }
 
         private void resetMovement(Vector3 targetPosition)
@@ -680,12 +679,11 @@ namespace CarriedAway.CameraControls
         {
 
             mTargetRotation = endRotation;
-            float width = endWidth;
             target.position = endTarget;
 
             cam.fieldOfView = endFoV;
             outlineCamera.fieldOfView = cam.fieldOfView;
-            mTargetDistance = width / aspectRatio / (2 * Mathf.Tan(Mathf.PI / 180 * cam.fieldOfView / 2));
+            mTargetDistance = endWidth / aspectRatio / (2 * Mathf.Tan(Mathf.PI / 180 * cam.fieldOfView / 2));
 
             normalCameraUpdate(true, true);
         }
