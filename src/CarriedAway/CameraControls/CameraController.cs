@@ -316,10 +316,10 @@ namespace CarriedAway.CameraControls
                 return;
             }
 
-            float f = InputManager.scrollWheel;
-            if (f != 0)
+            float scroll = InputManager.scrollWheel;
+            if (scroll != 0)
             {
-                mTargetDistance = Mathf.Clamp(mZoomDistance - f * zoomSpeed, distanceMin, distanceMax);
+                mTargetDistance = Mathf.Clamp(mZoomDistance - scroll * zoomSpeed, distanceMin, distanceMax);
             }
 
             if (InputManager.GetControl(InputControl.ZoomIn, InputEventType.HOLDPAUSE, true))
