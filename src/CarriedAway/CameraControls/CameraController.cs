@@ -386,17 +386,17 @@ namespace CarriedAway.CameraControls
             {
                 // The velocity is zeroed every call, so SmoothDamp behaves as a per-frame ease
                 // toward mPosition and carries no momentum.
-                Vector3 tv = Vector3.zero;
-                transform.position = Vector3.SmoothDamp(transform.position, mPosition, ref tv, mCurrentSettings.smoothCameraSpeed, 10000, Time.unscaledDeltaTime);
+                Vector3 velocity = Vector3.zero;
+                transform.position = Vector3.SmoothDamp(transform.position, mPosition, ref velocity, mCurrentSettings.smoothCameraSpeed, 10000, Time.unscaledDeltaTime);
 
                 Vector3 rotatedEulerAngle = transform.rotation.eulerAngles;
-                Vector3 f = mRotation.eulerAngles;
+                Vector3 targetEulerAngle = mRotation.eulerAngles;
 
-                Vector3 ol = Vector3.zero;
+                Vector3 angularVelocity = Vector3.zero;
 
-                rotatedEulerAngle.x = Mathf.SmoothDampAngle(rotatedEulerAngle.x, f.x, ref ol.x, mCurrentSettings.smoothRotateSpeed, 10000, Time.unscaledDeltaTime);
-                rotatedEulerAngle.y = Mathf.SmoothDampAngle(rotatedEulerAngle.y, f.y, ref ol.y, mCurrentSettings.smoothRotateSpeed, 10000, Time.unscaledDeltaTime);
-                rotatedEulerAngle.z = Mathf.SmoothDampAngle(rotatedEulerAngle.z, f.z, ref ol.z, mCurrentSettings.smoothRotateSpeed, 10000, Time.unscaledDeltaTime);
+                rotatedEulerAngle.x = Mathf.SmoothDampAngle(rotatedEulerAngle.x, targetEulerAngle.x, ref angularVelocity.x, mCurrentSettings.smoothRotateSpeed, 10000, Time.unscaledDeltaTime);
+                rotatedEulerAngle.y = Mathf.SmoothDampAngle(rotatedEulerAngle.y, targetEulerAngle.y, ref angularVelocity.y, mCurrentSettings.smoothRotateSpeed, 10000, Time.unscaledDeltaTime);
+                rotatedEulerAngle.z = Mathf.SmoothDampAngle(rotatedEulerAngle.z, targetEulerAngle.z, ref angularVelocity.z, mCurrentSettings.smoothRotateSpeed, 10000, Time.unscaledDeltaTime);
 
                 transform.rotation = Quaternion.Euler(rotatedEulerAngle);
             }
