@@ -660,16 +660,16 @@ namespace CarriedAway.CameraControls
             direction = Vector3.Normalize(direction);
             RaycastHit[] rs = Physics.SphereCastAll(target, mCurrentSettings.cameraRadius, direction);
 
-            Vector3 f = position;
+            Vector3 cameraPosition = position;
 
-            bool g = Physics.CheckSphere(position, mCurrentSettings.cameraRadius);
+            bool overlapping = Physics.CheckSphere(position, mCurrentSettings.cameraRadius);
 
-            while (!f.Approx(target, 0.01f) && g)
+            while (!cameraPosition.Approx(target, 0.01f) && overlapping)
             {
-                f = Vector3.MoveTowards(f, target, 0.1f);
-                g = Physics.CheckSphere(f, mCurrentSettings.cameraRadius);
+                cameraPosition = Vector3.MoveTowards(cameraPosition, target, 0.1f);
+                overlapping = Physics.CheckSphere(cameraPosition, mCurrentSettings.cameraRadius);
             }
-            return f;
+            return cameraPosition;
         }
 
 
