@@ -141,7 +141,7 @@ namespace CarriedAway.CameraControls
         {
             get
             {
-                return ((float)Screen.width) / ((float)Screen.height);
+                return ((float)Screen.width) / Screen.height;
             }
         }
 
