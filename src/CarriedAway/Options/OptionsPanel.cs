@@ -935,7 +935,7 @@ namespace CarriedAway.Options
             // Recorder height is fixed and width is height divided by the window's width/height
             // ratio. For a 1920x1080 window the ratio is about 1.778, so "low" gives (int)(512 /
             // 1.778) = 288 by 512.
-            float windowRes = (float)Screen.width / (float)Screen.height;
+            float windowRes = (float)Screen.width / Screen.height;
 
             switch (recorderDropdown.value)
             {
