@@ -539,8 +539,7 @@ namespace CarriedAway.InputControls
 		}
 
 		public static Vector3 ScreenToWorldIgnoreCameraRotation(Vector3 screen, float d = 0) {
-			Plane p;
-			p = new Plane (Vector3.forward, d);
+			Plane p = new Plane (Vector3.forward, d);
 			Ray r = Camera.main.ScreenPointToRay (screen);
 			float o;
 			p.Raycast (r, out o);
