@@ -324,8 +324,7 @@ namespace CarriedAway.Options
             }
 
             // get the current resolution and highlight it
-            Resolution currentResolution;
-            currentResolution = new Resolution();
+            Resolution currentResolution = new Resolution();
             currentResolution.width = mScreenWidth;
             currentResolution.height = mScreenHeight;
             currentResolution.refreshRate = mScreenRefreshRate;
@@ -349,8 +348,7 @@ namespace CarriedAway.Options
 
         void populateAA()
         {
-            int aa = PlayerPrefs.GetInt("AntiAliasing", 2);
-            AADropdown.value = aa;
+            AADropdown.value = PlayerPrefs.GetInt("AntiAliasing", 2);
         }
 
         void populateAA(int value)
