@@ -53,7 +53,7 @@ namespace CarriedAway.Highlighting
 
         List<StandardShaderUtils.BlendMode> originalBlendModes;
 
-        List<GameObject> highlightLayers;
+        List<GameObject> highlightObjects;
 
         List<int> originalLayers;
 
@@ -107,7 +107,7 @@ namespace CarriedAway.Highlighting
         public void Init()
         {
             originalLayers = new List<int>();
-            highlightLayers = new List<GameObject>();
+            highlightObjects = new List<GameObject>();
             originalEmissionColours = new List<Color>();
             originalColours = new List<Color>();
             originalEmissions = new List<bool>();
@@ -120,7 +120,7 @@ namespace CarriedAway.Highlighting
             foreach (Renderer r in getRenderers)
             {                
 
-                highlightLayers.Add(r.gameObject);
+                highlightObjects.Add(r.gameObject);
 
                 originalLayers.Add(r.gameObject.layer);
 
@@ -181,11 +181,11 @@ namespace CarriedAway.Highlighting
         /// </summary>
         public void ResetLayer()
         {
-            int c = highlightLayers.Count;
+            int c = highlightObjects.Count;
             for(int i = 0;i < c;i++)
             {
-                if(highlightLayers[i] != null)
-                    highlightLayers[i].layer = originalLayers[i];
+                if(highlightObjects[i] != null)
+                    highlightObjects[i].layer = originalLayers[i];
             }
         }
 
@@ -194,10 +194,10 @@ namespace CarriedAway.Highlighting
         /// </summary>
         public void SetHighlightLayer()
         {
-            foreach (var layer in highlightLayers)
+            foreach (var highlightObject in highlightObjects)
             {
-                if (layer != null)
-                    layer.layer = highlightLayer;
+                if (highlightObject != null)
+                    highlightObject.layer = highlightLayer;
             }
         }
 
