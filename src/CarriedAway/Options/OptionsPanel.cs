@@ -238,7 +238,7 @@ namespace CarriedAway.Options
 
             smoothCameraToggle.onValueChanged.AddListener(
                 delegate (bool newValue) {
-                    onOutputChanged(newValue);
+                    onSmoothCameraChanged(newValue);
                 }
             );
         }
@@ -622,7 +622,7 @@ namespace CarriedAway.Options
             settingsChanged();
         }
 
-        void onOutputChanged(bool newValue)
+        void onSmoothCameraChanged(bool newValue)
         {
             settingsChanged();
         }
