@@ -779,16 +779,16 @@ namespace CarriedAway.Options
             switch (AADropdown.value)
             {
                 case 0:
-                    QualitySettings.antiAliasing = 0;
+                    QualitySettings.antiAliasing = (int)AntiAliasing.Disabled;
                     break;
                 case 1:
-                    QualitySettings.antiAliasing = 1;
+                    QualitySettings.antiAliasing = (int)AntiAliasing.MultiSamplingx2;
                     break;
                 case 2:
-                    QualitySettings.antiAliasing = 4;
+                    QualitySettings.antiAliasing = (int)AntiAliasing.MultiSamplingx4;
                     break;
                 case 3:
-                    QualitySettings.antiAliasing = 8;
+                    QualitySettings.antiAliasing = (int)AntiAliasing.MultiSamplingx8;
                     break;
             }
         }
