@@ -194,17 +194,17 @@ namespace CarriedAway.InputControls
 				if (mCurrentKeyBindingToEdit.type == InputType.MOUSE) {
 
 					// Mouse Buttons
-					if (Input.GetMouseButtonDown (0)) {
+					if (Input.GetMouseButtonDown ((int)MouseButton.LEFT)) {
 						mouseInput = MouseButton.LEFT;
 						gotInput = true;
 					}
-					if (Input.GetMouseButtonDown (1)) {
+					if (Input.GetMouseButtonDown ((int)MouseButton.RIGHT)) {
 						mouseInput = MouseButton.RIGHT;
 						gotInput = true;
 					}
 					// Checked last, so middle wins over right, and right over left, when pressed
 					// in the same frame.
-					if (Input.GetMouseButtonDown (2)) {
+					if (Input.GetMouseButtonDown ((int)MouseButton.MIDDLE)) {
 						mouseInput = MouseButton.MIDDLE;
 						gotInput = true;
 					}
