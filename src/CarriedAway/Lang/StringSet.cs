@@ -101,14 +101,14 @@ namespace CarriedAway.Lang
 		{
 			var list = new List<string>( );
 
-			foreach( var category in keys )
+			foreach( var languageKey in keys )
 			{
-				if( list.Contains( category.category ) )
+				if( list.Contains( languageKey.category ) )
 				{
 					continue;
 				}
 
-				list.Add( category.category );
+				list.Add( languageKey.category );
 			}
 
 			return list;
