@@ -141,7 +141,7 @@ namespace CarriedAway.CameraControls
         {
             get
             {
-                return ((float)Screen.width) / ((float)Screen.height);
+                return ((float)Screen.width) / Screen.height;
             }
         }
 
@@ -293,8 +293,7 @@ namespace CarriedAway.CameraControls
             // the dragged point stays under the cursor. In 3D the divisor grows with the square
             // root of the distance from the terrain centre. Worked example: at distance 100 the
             // divisor is 100/10 = 10, so a 50-pixel drag moves 5 units.
-            Vector3 temp = jump / (mCurrentMode == CameraMode.TwoD ? -1f / ScaleFactor : 100f / Mathf.Sqrt(DistanceFromCentre));
-            mTempTargetOffset = temp;
+            mTempTargetOffset = jump / (mCurrentMode == CameraMode.TwoD ? -1f / ScaleFactor : 100f / Mathf.Sqrt(DistanceFromCentre));
         }
 
         private void resetMovement(Vector3 targetPosition)
@@ -317,10 +316,10 @@ namespace CarriedAway.CameraControls
                 return;
             }
 
-            float f = InputManager.scrollWheel;
-            if (f != 0)
+            float scroll = InputManager.scrollWheel;
+            if (scroll != 0)
             {
-                mTargetDistance = Mathf.Clamp(mZoomDistance - f * zoomSpeed, distanceMin, distanceMax);
+                mTargetDistance = Mathf.Clamp(mZoomDistance - scroll * zoomSpeed, distanceMin, distanceMax);
             }
 
             if (InputManager.GetControl(InputControl.ZoomIn, InputEventType.HOLDPAUSE, true))
@@ -387,17 +386,17 @@ namespace CarriedAway.CameraControls
             {
                 // The velocity is zeroed every call, so SmoothDamp behaves as a per-frame ease
                 // toward mPosition and carries no momentum.
-                Vector3 tv = Vector3.zero;
-                transform.position = Vector3.SmoothDamp(transform.position, mPosition, ref tv, mCurrentSettings.smoothCameraSpeed, 10000, Time.unscaledDeltaTime);
+                Vector3 velocity = Vector3.zero;
+                transform.position = Vector3.SmoothDamp(transform.position, mPosition, ref velocity, mCurrentSettings.smoothCameraSpeed, 10000, Time.unscaledDeltaTime);
 
                 Vector3 rotatedEulerAngle = transform.rotation.eulerAngles;
-                Vector3 f = mRotation.eulerAngles;
+                Vector3 targetEulerAngle = mRotation.eulerAngles;
 
-                Vector3 ol = Vector3.zero;
+                Vector3 angularVelocity = Vector3.zero;
 
-                rotatedEulerAngle.x = Mathf.SmoothDampAngle(rotatedEulerAngle.x, f.x, ref ol.x, mCurrentSettings.smoothRotateSpeed, 10000, Time.unscaledDeltaTime);
-                rotatedEulerAngle.y = Mathf.SmoothDampAngle(rotatedEulerAngle.y, f.y, ref ol.y, mCurrentSettings.smoothRotateSpeed, 10000, Time.unscaledDeltaTime);
-                rotatedEulerAngle.z = Mathf.SmoothDampAngle(rotatedEulerAngle.z, f.z, ref ol.z, mCurrentSettings.smoothRotateSpeed, 10000, Time.unscaledDeltaTime);
+                rotatedEulerAngle.x = Mathf.SmoothDampAngle(rotatedEulerAngle.x, targetEulerAngle.x, ref angularVelocity.x, mCurrentSettings.smoothRotateSpeed, 10000, Time.unscaledDeltaTime);
+                rotatedEulerAngle.y = Mathf.SmoothDampAngle(rotatedEulerAngle.y, targetEulerAngle.y, ref angularVelocity.y, mCurrentSettings.smoothRotateSpeed, 10000, Time.unscaledDeltaTime);
+                rotatedEulerAngle.z = Mathf.SmoothDampAngle(rotatedEulerAngle.z, targetEulerAngle.z, ref angularVelocity.z, mCurrentSettings.smoothRotateSpeed, 10000, Time.unscaledDeltaTime);
 
                 transform.rotation = Quaternion.Euler(rotatedEulerAngle);
             }
@@ -661,16 +660,16 @@ namespace CarriedAway.CameraControls
             direction = Vector3.Normalize(direction);
             RaycastHit[] rs = Physics.SphereCastAll(target, mCurrentSettings.cameraRadius, direction);
 
-            Vector3 f = position;
+            Vector3 cameraPosition = position;
 
-            bool g = Physics.CheckSphere(position, mCurrentSettings.cameraRadius);
+            bool overlapping = Physics.CheckSphere(position, mCurrentSettings.cameraRadius);
 
-            while (!f.Approx(target, 0.01f) && g)
+            while (!cameraPosition.Approx(target, 0.01f) && overlapping)
             {
-                f = Vector3.MoveTowards(f, target, 0.1f);
-                g = Physics.CheckSphere(f, mCurrentSettings.cameraRadius);
+                cameraPosition = Vector3.MoveTowards(cameraPosition, target, 0.1f);
+                overlapping = Physics.CheckSphere(cameraPosition, mCurrentSettings.cameraRadius);
             }
-            return f;
+            return cameraPosition;
         }
 
 
@@ -680,12 +679,11 @@ namespace CarriedAway.CameraControls
         {
 
             mTargetRotation = endRotation;
-            float width = endWidth;
             target.position = endTarget;
 
             cam.fieldOfView = endFoV;
             outlineCamera.fieldOfView = cam.fieldOfView;
-            mTargetDistance = width / aspectRatio / (2 * Mathf.Tan(Mathf.PI / 180 * cam.fieldOfView / 2));
+            mTargetDistance = endWidth / aspectRatio / (2 * Mathf.Tan(Mathf.PI / 180 * cam.fieldOfView / 2));
 
             normalCameraUpdate(true, true);
         }

@@ -189,22 +189,22 @@ namespace CarriedAway.InputControls
 				bool shiftMod = false;
 				bool controlMod = false;
 
-				KeyCode keyInput = (KeyCode)0;
+				KeyCode keyInput = KeyCode.None;
 
 				if (mCurrentKeyBindingToEdit.type == InputType.MOUSE) {
 
 					// Mouse Buttons
-					if (Input.GetMouseButtonDown (0)) {
+					if (Input.GetMouseButtonDown ((int)MouseButton.LEFT)) {
 						mouseInput = MouseButton.LEFT;
 						gotInput = true;
 					}
-					if (Input.GetMouseButtonDown (1)) {
+					if (Input.GetMouseButtonDown ((int)MouseButton.RIGHT)) {
 						mouseInput = MouseButton.RIGHT;
 						gotInput = true;
 					}
 					// Checked last, so middle wins over right, and right over left, when pressed
 					// in the same frame.
-					if (Input.GetMouseButtonDown (2)) {
+					if (Input.GetMouseButtonDown ((int)MouseButton.MIDDLE)) {
 						mouseInput = MouseButton.MIDDLE;
 						gotInput = true;
 					}
@@ -215,7 +215,7 @@ namespace CarriedAway.InputControls
 						// Scans every key code below Menu. Modifiers and Escape are skipped so
 						// they can't become the bound key. If several keys go down together, the
 						// highest code wins.
-						for (KeyCode k = (KeyCode)0; k < KeyCode.Menu; k++) {
+						for (KeyCode k = KeyCode.None; k < KeyCode.Menu; k++) {
 						
 							switch (k) {
 							case KeyCode.LeftShift:
@@ -329,16 +329,16 @@ namespace CarriedAway.InputControls
 			}
 		}
 
-		void _add(UnityAction a, int b) {
+		void _add(UnityAction action, int priorityIndex) {
 			try {
 				// Inserting at the front makes the newest subscriber within a priority run first.
-				actions [b].Insert (0, a);
+				actions [priorityIndex].Insert (0, action);
 			} catch {
 			}
 		}
 
-		void _remove(UnityAction a, int b) {
-			bool removed = actions[b].Remove (a);
+		void _remove(UnityAction action, int priorityIndex) {
+			actions[priorityIndex].Remove (action);
 		}
 		
 		public void UseControlButtons(InputControl ic) {
@@ -480,10 +480,10 @@ namespace CarriedAway.InputControls
 			}
 		}
 
-		void changeKeyBinding(KeyBinding kb, KeyCode newKey = (KeyCode)0, bool shiftMod = false, bool controlMod = false, MouseButton newMouse = MouseButton.NONE) {
+		void changeKeyBinding(KeyBinding kb, KeyCode newKey = KeyCode.None, bool shiftMod = false, bool controlMod = false, MouseButton newMouse = MouseButton.NONE) {
 
 			// Key Change
-			if (kb.type == InputType.KEYBOARD && newKey !=(KeyCode)0){
+			if (kb.type == InputType.KEYBOARD && newKey !=KeyCode.None){
 				kb.key = newKey;
 			}
 
@@ -539,8 +539,7 @@ namespace CarriedAway.InputControls
 		}
 
 		public static Vector3 ScreenToWorldIgnoreCameraRotation(Vector3 screen, float d = 0) {
-			Plane p;
-			p = new Plane (Vector3.forward, d);
+			Plane p = new Plane (Vector3.forward, d);
 			Ray r = Camera.main.ScreenPointToRay (screen);
 			float o;
 			p.Raycast (r, out o);

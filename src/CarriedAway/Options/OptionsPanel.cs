@@ -238,7 +238,7 @@ namespace CarriedAway.Options
 
             smoothCameraToggle.onValueChanged.AddListener(
                 delegate (bool newValue) {
-                    onOutputChanged(newValue);
+                    onSmoothCameraChanged(newValue);
                 }
             );
         }
@@ -324,8 +324,7 @@ namespace CarriedAway.Options
             }
 
             // get the current resolution and highlight it
-            Resolution currentResolution;
-            currentResolution = new Resolution();
+            Resolution currentResolution = new Resolution();
             currentResolution.width = mScreenWidth;
             currentResolution.height = mScreenHeight;
             currentResolution.refreshRate = mScreenRefreshRate;
@@ -349,8 +348,7 @@ namespace CarriedAway.Options
 
         void populateAA()
         {
-            int aa = PlayerPrefs.GetInt("AntiAliasing", 2);
-            AADropdown.value = aa;
+            AADropdown.value = PlayerPrefs.GetInt("AntiAliasing", 2);
         }
 
         void populateAA(int value)
@@ -624,7 +622,7 @@ namespace CarriedAway.Options
             settingsChanged();
         }
 
-        void onOutputChanged(bool newValue)
+        void onSmoothCameraChanged(bool newValue)
         {
             settingsChanged();
         }
@@ -781,16 +779,16 @@ namespace CarriedAway.Options
             switch (AADropdown.value)
             {
                 case 0:
-                    QualitySettings.antiAliasing = 0;
+                    QualitySettings.antiAliasing = (int)AntiAliasing.Disabled;
                     break;
                 case 1:
-                    QualitySettings.antiAliasing = 1;
+                    QualitySettings.antiAliasing = (int)AntiAliasing.MultiSamplingx2;
                     break;
                 case 2:
-                    QualitySettings.antiAliasing = 4;
+                    QualitySettings.antiAliasing = (int)AntiAliasing.MultiSamplingx4;
                     break;
                 case 3:
-                    QualitySettings.antiAliasing = 8;
+                    QualitySettings.antiAliasing = (int)AntiAliasing.MultiSamplingx8;
                     break;
             }
         }
@@ -935,7 +933,7 @@ namespace CarriedAway.Options
             // Recorder height is fixed and width is height divided by the window's width/height
             // ratio. For a 1920x1080 window the ratio is about 1.778, so "low" gives (int)(512 /
             // 1.778) = 288 by 512.
-            float windowRes = (float)Screen.width / (float)Screen.height;
+            float windowRes = (float)Screen.width / Screen.height;
 
             switch (recorderDropdown.value)
             {
