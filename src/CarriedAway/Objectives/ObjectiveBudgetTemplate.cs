@@ -19,8 +19,8 @@ namespace CarriedAway.Objectives
 			input.contentType = InputField.ContentType.IntegerNumber;
 			input.characterLimit = 6;
 			input.onEndEdit.AddListener(endEdit);
-			plus.onClick.AddListener(increaseRiderCount);
-			minus.onClick.AddListener(decreaseRiderCount);
+			plus.onClick.AddListener(increaseBudget);
+			minus.onClick.AddListener(decreaseBudget);
 
 			// Plus, minus and the number field appear only on the editor list copy.
 			activateInputs(!isInPanel);
@@ -38,13 +38,13 @@ namespace CarriedAway.Objectives
 			activateInputs(true);
 		}
 
-		private void increaseRiderCount()
+		private void increaseBudget()
 		{
 			BudgetObjective.IncreaseBudget();
 			getSetting();
 		}
 
-		private void decreaseRiderCount()
+		private void decreaseBudget()
 		{
 			BudgetObjective.DecreaseBudget();
 			getSetting();
