@@ -93,8 +93,7 @@ namespace CarriedAway.Objectives
 
 		public override string ToWords ()
 		{
-			string objectiveText = string.Format ("{0}", budget);
-			return objectiveText;
+			return string.Format ("{0}", budget);
 		}
 
 	}

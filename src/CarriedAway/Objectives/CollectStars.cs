@@ -60,8 +60,7 @@ namespace CarriedAway.Objectives
 
 		public override string ToWords ()
 		{
-			string objectiveText = string.Format ("{0}/{1}", currentStarCount, totalStarCount);
-			return objectiveText;
+			return string.Format ("{0}/{1}", currentStarCount, totalStarCount);
 		}
 
 		public override void FinishObjective ()

@@ -113,8 +113,7 @@ namespace CarriedAway.Objectives
 
 		public void ToggleObjectivePanel()
 		{
-			var isVisible = objectivesPanel.activeSelf;
-			setObjectivePanelVisibility(!isVisible);
+			setObjectivePanelVisibility(!objectivesPanel.activeSelf);
 		}
 
 
@@ -358,8 +357,7 @@ namespace CarriedAway.Objectives
 			List<ObjectiveSaveOnDisk> osods = new List<ObjectiveSaveOnDisk>();
 			foreach (var v in objectives)
 			{
-				ObjectiveSaveOnDisk osod = new ObjectiveSaveOnDisk(v);
-				osods.Add(osod);
+				osods.Add(new ObjectiveSaveOnDisk(v));
 			}
 			// The objective list is written in registration order, one entry per objective, active
 			// or not.

@@ -72,8 +72,7 @@ namespace CarriedAway.Objectives
 		private void setValue(int value)
 		{
 			// A negative value shows as an empty field.
-			string valueString = value < 0 ? string.Empty : value.ToString();
-			input.text = valueString;
+			input.text = value < 0 ? string.Empty : value.ToString();
 		}
 
 

@@ -112,8 +112,7 @@ namespace CarriedAway.Objectives
 
 		public override string ToWords()
 		{
-			string word = string.Format("{0}/{1}", currentRiderCount, totalRiderCount);
-			return word;
+			return string.Format("{0}/{1}", currentRiderCount, totalRiderCount);
 		}
 	}
 }
