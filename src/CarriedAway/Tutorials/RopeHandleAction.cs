@@ -72,8 +72,7 @@ namespace CarriedAway.Tutorials
 			// Sums segment lengths, e.g. points (0,0),(3,4),(3,10) give 5 + 6 = 11.
 			for (int i = 0; i < ropeGhostPositions.Length - 1; i++)
 			{
-				float sd = Vector3.Distance(ropeGhostPositions[i], ropeGhostPositions[i + 1]);
-				length += sd;
+				length += Vector3.Distance(ropeGhostPositions[i], ropeGhostPositions[i + 1]);
 			}
 
 			// Tiles the texture once per 2 units of rope, so 11 units repeat it 5.5 times.

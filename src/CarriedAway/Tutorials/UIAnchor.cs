@@ -13,15 +13,14 @@ namespace CarriedAway.Tutorials
         {
             get
             {
-                // mHaveWeCached is never set in the code shown, so the RectTransform check runs on
+                // mHaveWeCached is never set, so the RectTransform check runs on
                 // every read.
                 if (mHaveWeCached)
                     return mCachedWorld;
 
                 // An anchor without a RectTransform is treated as a world object and goes through
                 // the main camera.
-                bool x = GetComponent<RectTransform>() == null;
-                return x;
+                return GetComponent<RectTransform>() == null;
             }
         }
         public Vector2 screenPosition
