@@ -374,10 +374,10 @@ namespace CarriedAway.Tutorials
 
                 // A link matches in either direction, so building B to A counts the same as A to
                 // B.
-                bool links = ( p1.Approx(instance.mExpectedP1) && p2.Approx(instance.mExpectedP2) ) ||
+                bool match = ( p1.Approx(instance.mExpectedP1) && p2.Approx(instance.mExpectedP2) ) ||
                              ( p2.Approx(instance.mExpectedP1) && p1.Approx(instance.mExpectedP2) );
 
-                return checkBlock(!links);
+                return checkBlock(!match);
             }
 
             //Else if we were expecting an entity
