@@ -374,24 +374,24 @@ namespace CarriedAway.Riders
             }
             else if (InputManager.GetControl(InputControl.RiderLeanForward, InputEventType.HOLD))
             {
-                RiderPose i;
+                RiderPose pose;
                 if (CurrentDirection == FacingDirection.Forward)
-                    i = RiderPose.leanForwards;
+                    pose = RiderPose.leanForwards;
                 else
-                    i = RiderPose.leanBackwards;
+                    pose = RiderPose.leanBackwards;
 
-                GotoPose(i);
+                GotoPose(pose);
                 EventManager.TriggerEvent(GameEvent.CharacterControlsUsed);
             }
             else if (InputManager.GetControl(InputControl.RiderLeanBackward, InputEventType.HOLD))
             {
-                RiderPose i;
+                RiderPose pose;
                 if (CurrentDirection == FacingDirection.Forward)
-                    i = RiderPose.leanBackwards;
+                    pose = RiderPose.leanBackwards;
                 else
-                    i = RiderPose.leanForwards;
+                    pose = RiderPose.leanForwards;
 
-                GotoPose(i);
+                GotoPose(pose);
                 EventManager.TriggerEvent(GameEvent.CharacterControlsUsed);
             }
             else
