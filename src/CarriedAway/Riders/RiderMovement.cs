@@ -40,10 +40,10 @@ namespace CarriedAway.Riders
         private void inputControls()
         {
             // A rider picked with the selection box overrides the cycled index.
-            List<RiderController> obj = SelectionBox.GetSelectedObjects<RiderController>();
-            if (obj.Count > 0)
+            List<RiderController> selected = SelectionBox.GetSelectedObjects<RiderController>();
+            if (selected.Count > 0)
             {
-                mCurrentRider = obj[0];
+                mCurrentRider = selected[0];
                 mRiderNumber = mRiders.IndexOf(mCurrentRider);
             }
 
@@ -96,24 +96,24 @@ namespace CarriedAway.Riders
             {
                 // Lean keys are screen-relative, so for a rider facing backward forward and
                 // backward lean are swapped.
-                RiderPose i;
+                RiderPose pose;
                 if (mCurrentRider.CurrentDirection == RiderController.FacingDirection.Forward)
-                    i = RiderPose.leanForwards;
+                    pose = RiderPose.leanForwards;
                 else
-                    i = RiderPose.leanBackwards;
+                    pose = RiderPose.leanBackwards;
 
-                mCurrentRider.GotoPose(i);
+                mCurrentRider.GotoPose(pose);
                 EventManager.TriggerEvent(GameEvent.CharacterControlsUsed);
             }
             else if (InputManager.GetControl(InputControl.RiderLeanBackward, InputEventType.HOLD))
             {
-                RiderPose i;
+                RiderPose pose;
                 if (mCurrentRider.CurrentDirection == RiderController.FacingDirection.Forward)
-                    i = RiderPose.leanBackwards;
+                    pose = RiderPose.leanBackwards;
                 else
-                    i = RiderPose.leanForwards;
+                    pose = RiderPose.leanForwards;
 
-                mCurrentRider.GotoPose(i);
+                mCurrentRider.GotoPose(pose);
                 EventManager.TriggerEvent(GameEvent.CharacterControlsUsed);
             }
             else
