@@ -100,21 +100,21 @@ namespace CarriedAway.Lifts
 
                 Riders.RiderController rider = gq.riders.Dequeue();
 
-                Riders.RiderController o = Riders.RiderManager.FindOriginalRider(rider);
+                Riders.RiderController template = Riders.RiderManager.FindOriginalRider(rider);
                 // The copy is parented to the lift. The queued rider is kept in originalRiders to
                 // come back at unload.
-                Riders.RiderController r = Object.Instantiate(o, lift.transform, false);
+                Riders.RiderController copy = Object.Instantiate(template, lift.transform, false);
                 Vector3 pos = SpawnPoint.position + (Vector3)riderSpawnSpacing * i;
                 pos.z = 0f;
-                r.transform.position = pos;
-                r.gameObject.SetActive(true);
+                copy.transform.position = pos;
+                copy.gameObject.SetActive(true);
                 // Passengers get a heavy mass of 500 per body part.
-                r.SetBodyPartMasses(500f);
-                r.name = "Gondola Rider";
-                r.tag = "Untagged";
-                r.SetBodyKinematic(false);
-                r.RemoveSkis();
-                gondolaRiders.Add(r);
+                copy.SetBodyPartMasses(500f);
+                copy.name = "Gondola Rider";
+                copy.tag = "Untagged";
+                copy.SetBodyKinematic(false);
+                copy.RemoveSkis();
+                gondolaRiders.Add(copy);
                 originalRiders.Add(rider);
                 gq.RemoveRiderFromQueue();
             }
