@@ -44,7 +44,7 @@ namespace CarriedAway.Lifts
         /// settings.spacing.
         /// </summary>
         private int mRopeLinkCount;
-        private int mItemMaxCount; // number of items added so far, capped by settings.maxNumberToAdd
+        private int mItemsAdded; // number of items added so far, capped by settings.maxNumberToAdd
         private bool mRopeNeedsUpdating;
         private bool mRopeItemsKinematic;
 
@@ -142,10 +142,10 @@ namespace CarriedAway.Lifts
             if (mRopeLinkCount >= settings.spacing)
             {
                 // make sure we dont exceed the number allowed
-                if (settings.maxNumberToAdd == -1 || mItemMaxCount < settings.maxNumberToAdd)
+                if (settings.maxNumberToAdd == -1 || mItemsAdded < settings.maxNumberToAdd)
                 {
                     addItem(linkPos);
-                    mItemMaxCount++;
+                    mItemsAdded++;
                 }
 
                 mRopeLinkCount = 0;
@@ -267,7 +267,7 @@ namespace CarriedAway.Lifts
             mAttachedObjects.Clear();
 
             mRopeLinkCount = 0;
-            mItemMaxCount = 0;
+            mItemsAdded = 0;
         }
 
         public void DeleteRopeItem(RopeItem ri)
