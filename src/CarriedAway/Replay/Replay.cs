@@ -11,7 +11,7 @@ namespace CarriedAway.Replay
         public int captureEveryNthFrame = 5;
         public RenderTexture replayTexture;
 
-        private int mFPSCount;
+        private int mFrameCount;
         private Texture2D mTexture;
         public bool newThreadSave;
         private Rect mSize;
@@ -34,19 +34,19 @@ namespace CarriedAway.Replay
 
         private void Update()
         {
-            mFPSCount++;
+            mFrameCount++;
             // captureEveryNthFrame must be nonzero, or the modulo throws; with 5, frames 5, 10, 15
             // are captured.
-            if (mFPSCount % captureEveryNthFrame == 0)
+            if (mFrameCount % captureEveryNthFrame == 0)
             {
                 // File name follows the frame counter, e.g. frame 10 gives frame10.png.
-                ScreenCapture.CaptureScreenshot(path + "frame" + mFPSCount + ".png", 1);
+                ScreenCapture.CaptureScreenshot(path + "frame" + mFrameCount + ".png", 1);
             }
         }
 
         void saveImage()
         {
-            File.WriteAllBytes(path + "frame" + mFPSCount + ".png", bytes);
+            File.WriteAllBytes(path + "frame" + mFrameCount + ".png", bytes);
             bytes = null;
         }
     }
