@@ -52,8 +52,7 @@ namespace CarriedAway.Simulation
 
             // Scores are only offered for campaign and workshop levels. Other levels are the
             // player's own maps.
-            bool level = MapEditor.currentMapSave.isCampaignLevel || MapEditor.currentMapSave is WorkshopSave;
-            scoreButton.interactable = level;
+            scoreButton.interactable = MapEditor.currentMapSave.isCampaignLevel || MapEditor.currentMapSave is WorkshopSave;
 
             StartCoroutine(show());
         }
