@@ -173,11 +173,11 @@ namespace CarriedAway.Simulation
 
             foreach(Objective objective in ObjectiveController.Objectives.FindAll(delegate (Objective e) { return e.active; }))
             {
-                Medal obj = Instantiate(medalPrefab, medalPanel.transform, false);
+                Medal medal = Instantiate(medalPrefab, medalPanel.transform, false);
 
-                obj.Init(objective);
+                medal.Init(objective);
 
-                medals.Add(obj);
+                medals.Add(medal);
             }
 
             StartCoroutine(showMedals());
