@@ -112,12 +112,11 @@ namespace CarriedAway.MainMenu
                     // The key includes the version, so each new version gets its own flag; an
                     // unset key reads as 1 and triggers one wipe, after which 0 is stored and
                     // saved to prevent repeats.
-                    string hashText = "CLEAR" + VersionTracker.version;
-                    int hashVal = PlayerPrefs.GetInt(hashText, 1);
-                    if (hashVal == 1)
+                    string clearKey = "CLEAR" + VersionTracker.version;
+                    if (PlayerPrefs.GetInt(clearKey, 1) == 1)
                     {
                         SettingsManager.ClearSaveDataStatic();
-                        PlayerPrefs.SetInt(hashText, 0);
+                        PlayerPrefs.SetInt(clearKey, 0);
                         PlayerPrefs.Save();
                     }
                 }
