@@ -162,18 +162,18 @@ namespace CarriedAway.Objectives
 			}
 
 			//committed objectives complete
-			bool correctfulCommittment = true;
+			bool committedComplete = true;
 			// Only committed (non-waiting) primary objectives decide whether the waiting ones may
 			// finish.
 			foreach (var o in objectives.FindAll(e => e.isObjective && !e.waitingObjective))
 			{
 
 				if (o.isObjective)
-					correctfulCommittment &= o.status == ObjectiveStatus.Complete;
+					committedComplete &= o.status == ObjectiveStatus.Complete;
 			}
 
 			//allow waiting objectives to become fullfilled if obejctives completed
-			if (correctfulCommittment)
+			if (committedComplete)
 				checkPendingObjectives();
 
 			//all committed objectives and pending objectives complete
