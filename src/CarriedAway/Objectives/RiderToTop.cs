@@ -92,10 +92,10 @@ namespace CarriedAway.Objectives
 
 		}
 
-		public static void SetRiderCount(int i)
+		public static void SetRiderCount(int count)
 		{
 			// Negative input is stored as 0.
-			instance.totalRiderCount = i <= 0 ? 0 : i;
+			instance.totalRiderCount = count <= 0 ? 0 : count;
 			instance.UpdateObjective();
 		}
 
