@@ -219,14 +219,14 @@ namespace CarriedAway.Riders
 
         public void SetLayer(string layer)
         {
-            int l = LayerMask.NameToLayer(layer);
-            gameObject.layer = l;
-            head.SetLayer(l);
-            lowerArms.SetLayer(l);
-            upperArms.SetLayer(l);
-            upperLegs.SetLayer(l);
-            lowerLegs.SetLayer(l);
-            skis.SetLayer(l);
+            int layerIndex = LayerMask.NameToLayer(layer);
+            gameObject.layer = layerIndex;
+            head.SetLayer(layerIndex);
+            lowerArms.SetLayer(layerIndex);
+            upperArms.SetLayer(layerIndex);
+            upperLegs.SetLayer(layerIndex);
+            lowerLegs.SetLayer(layerIndex);
+            skis.SetLayer(layerIndex);
         }
 
         #endregion
