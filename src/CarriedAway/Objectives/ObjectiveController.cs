@@ -113,8 +113,7 @@ namespace CarriedAway.Objectives
 
 		public void ToggleObjectivePanel()
 		{
-			var isVisible = objectivesPanel.activeSelf;
-			setObjectivePanelVisibility(!isVisible);
+			setObjectivePanelVisibility(!objectivesPanel.activeSelf);
 		}
 
 
@@ -163,18 +162,18 @@ namespace CarriedAway.Objectives
 			}
 
 			//committed objectives complete
-			bool correctfulCommittment = true;
+			bool committedComplete = true;
 			// Only committed (non-waiting) primary objectives decide whether the waiting ones may
 			// finish.
 			foreach (var o in objectives.FindAll(e => e.isObjective && !e.waitingObjective))
 			{
 
 				if (o.isObjective)
-					correctfulCommittment &= o.status == ObjectiveStatus.Complete;
+					committedComplete &= o.status == ObjectiveStatus.Complete;
 			}
 
 			//allow waiting objectives to become fullfilled if obejctives completed
-			if (correctfulCommittment)
+			if (committedComplete)
 				checkPendingObjectives();
 
 			//all committed objectives and pending objectives complete
@@ -358,8 +357,7 @@ namespace CarriedAway.Objectives
 			List<ObjectiveSaveOnDisk> osods = new List<ObjectiveSaveOnDisk>();
 			foreach (var v in objectives)
 			{
-				ObjectiveSaveOnDisk osod = new ObjectiveSaveOnDisk(v);
-				osods.Add(osod);
+				osods.Add(new ObjectiveSaveOnDisk(v));
 			}
 			// The objective list is written in registration order, one entry per objective, active
 			// or not.

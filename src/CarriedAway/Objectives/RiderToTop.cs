@@ -92,10 +92,10 @@ namespace CarriedAway.Objectives
 
 		}
 
-		public static void SetRiderCount(int i)
+		public static void SetRiderCount(int count)
 		{
 			// Negative input is stored as 0.
-			instance.totalRiderCount = i <= 0 ? 0 : i;
+			instance.totalRiderCount = count <= 0 ? 0 : count;
 			instance.UpdateObjective();
 		}
 
@@ -112,8 +112,7 @@ namespace CarriedAway.Objectives
 
 		public override string ToWords()
 		{
-			string word = string.Format("{0}/{1}", currentRiderCount, totalRiderCount);
-			return word;
+			return string.Format("{0}/{1}", currentRiderCount, totalRiderCount);
 		}
 	}
 }

@@ -219,14 +219,14 @@ namespace CarriedAway.Riders
 
         public void SetLayer(string layer)
         {
-            int l = LayerMask.NameToLayer(layer);
-            gameObject.layer = l;
-            head.SetLayer(l);
-            lowerArms.SetLayer(l);
-            upperArms.SetLayer(l);
-            upperLegs.SetLayer(l);
-            lowerLegs.SetLayer(l);
-            skis.SetLayer(l);
+            int layerIndex = LayerMask.NameToLayer(layer);
+            gameObject.layer = layerIndex;
+            head.SetLayer(layerIndex);
+            lowerArms.SetLayer(layerIndex);
+            upperArms.SetLayer(layerIndex);
+            upperLegs.SetLayer(layerIndex);
+            lowerLegs.SetLayer(layerIndex);
+            skis.SetLayer(layerIndex);
         }
 
         #endregion
@@ -374,24 +374,24 @@ namespace CarriedAway.Riders
             }
             else if (InputManager.GetControl(InputControl.RiderLeanForward, InputEventType.HOLD))
             {
-                RiderPose i;
+                RiderPose pose;
                 if (CurrentDirection == FacingDirection.Forward)
-                    i = RiderPose.leanForwards;
+                    pose = RiderPose.leanForwards;
                 else
-                    i = RiderPose.leanBackwards;
+                    pose = RiderPose.leanBackwards;
 
-                GotoPose(i);
+                GotoPose(pose);
                 EventManager.TriggerEvent(GameEvent.CharacterControlsUsed);
             }
             else if (InputManager.GetControl(InputControl.RiderLeanBackward, InputEventType.HOLD))
             {
-                RiderPose i;
+                RiderPose pose;
                 if (CurrentDirection == FacingDirection.Forward)
-                    i = RiderPose.leanBackwards;
+                    pose = RiderPose.leanBackwards;
                 else
-                    i = RiderPose.leanForwards;
+                    pose = RiderPose.leanForwards;
 
-                GotoPose(i);
+                GotoPose(pose);
                 EventManager.TriggerEvent(GameEvent.CharacterControlsUsed);
             }
             else

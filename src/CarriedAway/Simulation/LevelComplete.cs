@@ -52,8 +52,7 @@ namespace CarriedAway.Simulation
 
             // Scores are only offered for campaign and workshop levels. Other levels are the
             // player's own maps.
-            bool level = MapEditor.currentMapSave.isCampaignLevel || MapEditor.currentMapSave is WorkshopSave;
-            scoreButton.interactable = level;
+            scoreButton.interactable = MapEditor.currentMapSave.isCampaignLevel || MapEditor.currentMapSave is WorkshopSave;
 
             StartCoroutine(show());
         }
@@ -174,11 +173,11 @@ namespace CarriedAway.Simulation
 
             foreach(Objective objective in ObjectiveController.Objectives.FindAll(delegate (Objective e) { return e.active; }))
             {
-                Medal obj = Instantiate(medalPrefab, medalPanel.transform, false);
+                Medal medal = Instantiate(medalPrefab, medalPanel.transform, false);
 
-                obj.Init(objective);
+                medal.Init(objective);
 
-                medals.Add(obj);
+                medals.Add(medal);
             }
 
             StartCoroutine(showMedals());
