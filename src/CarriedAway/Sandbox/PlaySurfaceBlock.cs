@@ -169,13 +169,13 @@ namespace CarriedAway.Sandbox
 		/// </summary>
 		void formSides(float zPos, bool backFacing, List<Vector2> sidePoints, Transform parent)
 		{
-			int num = sidePoints.Count;
+			int pointCount = sidePoints.Count;
 			
-			if (num == 0) { return; }
+			if (pointCount == 0) { return; }
 			
 			List<Vector2> sidePointsTemp = new List<Vector2>(sidePoints);
 			
-			Vector2 lastPoint = sidePoints[num - 1];
+			Vector2 lastPoint = sidePoints[pointCount - 1];
 			lastPoint.y = -10;
 			sidePointsTemp.Add(lastPoint);
 			
@@ -234,9 +234,9 @@ namespace CarriedAway.Sandbox
 			mLinePoints.Clear();
 			
 			int i;
-			int num = mSlopePoints.Count;
+			int slopePointCount = mSlopePoints.Count;
 			
-			for (i = 0; i < num; i++)
+			for (i = 0; i < slopePointCount; i++)
 			{
 				// A Hard point ends the current run; i-- then revisits it so the same point also
 				// starts the next run, joining runs without a gap.
@@ -276,9 +276,9 @@ namespace CarriedAway.Sandbox
 				
 				getControlPoints(knots, out p1s, out p2s);
 				
-				int num2 = knots.Length - 1;
+				int segmentCount = knots.Length - 1;
 				
-				for (i = 0; i < num2; i++)
+				for (i = 0; i < segmentCount; i++)
 				{
 					Vector2 knot0 = curList[i];
 					Vector2 p1 = p1s[i];
@@ -357,9 +357,9 @@ namespace CarriedAway.Sandbox
 			frontTransitionPoints.Clear();
 			
 			int i;
-			int num = newFrontPoints.Count;
+			int pointCount = newFrontPoints.Count;
 			
-			for (i = 0; i < num; i++)
+			for (i = 0; i < pointCount; i++)
 			{
 				Vector3 point1 = newFrontPoints[i];
 				Vector3 point2 = new Vector2(point1.x, -100000);
@@ -367,7 +367,7 @@ namespace CarriedAway.Sandbox
 				int intersections = 0;
 				int j;
 				
-				for (j = 0; j < num - 1; j++)
+				for (j = 0; j < pointCount - 1; j++)
 				{
 					Vector3 edge1 = newFrontPoints[j];
 					Vector3 edge2 = newFrontPoints[j + 1];
@@ -387,9 +387,9 @@ namespace CarriedAway.Sandbox
 			List<Vector3> newBackPoints = new List<Vector3>(backTransitionPoints);
 			backTransitionPoints.Clear();
 			
-			num = newBackPoints.Count;
+			pointCount = newBackPoints.Count;
 			
-			for (i = 0; i < num; i++)
+			for (i = 0; i < pointCount; i++)
 			{
 				Vector3 point1 = newBackPoints[i];
 				Vector3 point2 = new Vector2(point1.x, -100000);
@@ -397,7 +397,7 @@ namespace CarriedAway.Sandbox
 				int intersections = 0;
 				int j;
 				
-				for (j = 0; j < num - 1; j++)
+				for (j = 0; j < pointCount - 1; j++)
 				{
 					Vector3 edge1 = newBackPoints[j];
 					Vector3 edge2 = newBackPoints[j + 1];
@@ -440,16 +440,16 @@ namespace CarriedAway.Sandbox
 				throw new Exception("knots null");
 			}
 		
-			int num = knots.Length - 1;
+			int segmentCount = knots.Length - 1;
 			
-			if (num < 1)
+			if (segmentCount < 1)
 			{
 				throw new Exception("At least two knot points required");
 			}
 			
 			// With two knots the control points sit at one third and two thirds of the way along,
 			// giving a straight segment.
-			if (num == 1)
+			if (segmentCount == 1)
 			{
 				p1s = new Vector2[1];
 				
@@ -464,37 +464,37 @@ namespace CarriedAway.Sandbox
 				return;
 			}
 			
-			float[] rhs = new float[num];
+			float[] rhs = new float[segmentCount];
 			int i;
 			
-			for (i = 1; i < num - 1; i++)
+			for (i = 1; i < segmentCount - 1; i++)
 			{
 				rhs[i] = 4.0f * knots[i].x + 2.0f * knots[i + 1].x;
 			}
 			
 			rhs[0] = knots[0].x + 2.0f * knots[1].x;
-			rhs[num - 1] = (8.0f * knots[num - 1].x + knots[num].x) / 2.0f;
+			rhs[segmentCount - 1] = (8.0f * knots[segmentCount - 1].x + knots[segmentCount].x) / 2.0f;
 			
 			float[] xs = getFirstControlPoints(rhs);
 			
-			for (i = 1; i < num - 1; i++)
+			for (i = 1; i < segmentCount - 1; i++)
 			{
 				rhs[i] = 4.0f * knots[i].y + 2.0f * knots[i + 1].y;
 			}
 			
 			rhs[0] = knots[0].y + 2.0f * knots[1].y;
-			rhs[num - 1] = (8.0f * knots[num - 1].y + knots[num].y) / 2.0f;
+			rhs[segmentCount - 1] = (8.0f * knots[segmentCount - 1].y + knots[segmentCount].y) / 2.0f;
 			
 			float[] ys = getFirstControlPoints(rhs);
 
-			p1s = new Vector2[num];
-			p2s = new Vector2[num];
+			p1s = new Vector2[segmentCount];
+			p2s = new Vector2[segmentCount];
 			
-			for (i = 0; i < num; i++)
+			for (i = 0; i < segmentCount; i++)
 			{
 				p1s[i] = new Vector2(xs[i], ys[i]);
 				
-				if (i < (num - 1))
+				if (i < (segmentCount - 1))
 				{
 					p2s[i] = new Vector2(2 * knots[i + 1].x - xs[i + 1], 2 * knots[i + 1].y - ys[i + 1]);
 				}
@@ -502,7 +502,7 @@ namespace CarriedAway.Sandbox
 				{
 					// For the last segment the second control point is placed midway between the
 					// end knot and the last first control point.
-					p2s[i] = new Vector2((knots[num].x + xs[num - 1]) / 2, (knots[num].y + ys[num - 1]) / 2);
+					p2s[i] = new Vector2((knots[segmentCount].x + xs[segmentCount - 1]) / 2, (knots[segmentCount].y + ys[segmentCount - 1]) / 2);
 				}
 			}
 		}
