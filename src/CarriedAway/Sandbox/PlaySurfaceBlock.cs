@@ -71,7 +71,7 @@ namespace CarriedAway.Sandbox
 				
 				// The vertex is placed on the curve segment rather than on the straight X grid, so
 				// the surface follows the slope's profile.
-				vertex = (Vector3) Vector2.Lerp(centerPoint, nextPoint, xOffset / pointSpacing);
+				vertex = Vector2.Lerp(centerPoint, nextPoint, xOffset / pointSpacing);
 			
 				int i = x * depthPS + z;
 				
