@@ -36,10 +36,10 @@ namespace CarriedAway.Sandbox
 			float tPostCurve = getTPostCurve(tPreCurve);
 
 			// Work out which point is closest for the prev block
-			int prevIndex = Mathf.RoundToInt((float)x / (float)nx * (float)mPrevBlock.backTransitionNx);
+			int prevIndex = Mathf.RoundToInt((float)x / nx * mPrevBlock.backTransitionNx);
 
 			// Work out which point is closest for the next block
-			int nextIndex = Mathf.RoundToInt((float)x / (float)nx * (float)mNextBlock.frontTransitionNx);
+			int nextIndex = Mathf.RoundToInt((float)x / nx * mNextBlock.frontTransitionNx);
 
 			Vector3 prevVec = mPrevBlock.GetBackTransitionPoint(prevIndex);
 			Vector3 nextVec = mNextBlock.GetFrontTransitionPoint(nextIndex);
