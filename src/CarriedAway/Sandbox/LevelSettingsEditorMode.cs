@@ -368,8 +368,8 @@ namespace CarriedAway.Sandbox
         {
             // Builds one heading plus one input row per limited type, in the same tower, jump, map
             // item order used for caps.
-            Text newHeading = Instantiate(ResourceSubHeading, resourcesParent, false);
-            newHeading.text = towerLanguageString.Get();
+            Text towerHeading = Instantiate(ResourceSubHeading, resourcesParent, false);
+            towerHeading.text = towerLanguageString.Get();
             string maxString = " " + resourceMaxLanguageString.Get();
             foreach (var value in ResourceManager.limitedResourceTypeSprites[GraphType.Tower])
             {
@@ -377,16 +377,16 @@ namespace CarriedAway.Sandbox
                 newInput.SetResourceType(value.Key, value.Value);
             }
 
-            Text newHeading2 = Instantiate(ResourceSubHeading, resourcesParent, false);
-            newHeading2.text = groundLanguageString.Get();
+            Text groundHeading = Instantiate(ResourceSubHeading, resourcesParent, false);
+            groundHeading.text = groundLanguageString.Get();
             foreach (var value in ResourceManager.limitedResourceTypeSprites[GraphType.Jump])
             {
                 ResourceGraphItemMaxTextBox newInput = Instantiate(maxResourceGraphItemTextInputTemplate, resourcesParent, false);
                 newInput.SetResourceType(value.Key, value.Value);
             }
 
-            Text newHeading3 = Instantiate(ResourceSubHeading, resourcesParent, false);
-            newHeading3.text = mapItemsLanguageString.Get();
+            Text mapItemsHeading = Instantiate(ResourceSubHeading, resourcesParent, false);
+            mapItemsHeading.text = mapItemsLanguageString.Get();
             foreach (var value in MapItemResourceManager.limitedResourceTypeSprites)
             {
                 ResourceMapItemTextBox newInput = Instantiate(maxResourceMapItemTextInputTemplate, resourcesParent, false);
