@@ -17,15 +17,15 @@ namespace CarriedAway.Sandbox
         public static MapItem GetMapItem(MapItemType type)
         {
             // Searches only limited-resource prefabs, so unlimited types return null.
-            MapItem i = SingletonA<MapItemResourceManager>.instance.limitedResourceItems.Find( delegate(MapItem e) { return e.type == type;  } );
+            MapItem item = SingletonA<MapItemResourceManager>.instance.limitedResourceItems.Find( delegate(MapItem e) { return e.type == type;  } );
 
-            if(i == null)
+            if(item == null)
             {
                 Debug.Log("There is no map item resource of this type!");
                 return null;
             }
 
-            return i;
+            return item;
         }
 
         public static bool CheckResource(MapItemType type)
