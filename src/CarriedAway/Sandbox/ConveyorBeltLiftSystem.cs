@@ -104,8 +104,8 @@ namespace CarriedAway.Sandbox
 
         private void createBelt()
         {
-            GameObject obj = Instantiate(beltPrefab, this.transform, false);
-            SurfaceEffector belt = obj.GetComponent<SurfaceEffector>();
+            GameObject beltObject = Instantiate(beltPrefab, this.transform, false);
+            SurfaceEffector belt = beltObject.GetComponent<SurfaceEffector>();
             // New belts extend in -x from the start, one beltSize further each. The position is
             // based on the count before adding, so the first belt sits at -beltSize.
             belt.transform.localPosition = new Vector3((belts.Count+1) * -beltSize, startingBlock.transform.localPosition.y, 0f);
