@@ -229,8 +229,8 @@ namespace CarriedAway.Sandbox {
                         // paint brush stroke.
                         UndoManager.AddUndoPoint();
                         for (i = 0; i < ghostCount; i++) {
-                            Vector3 surfacePos2 = mCurrentItem.LockPosition(surfacePos + mCurrentGhostOffsets[i]);
-                            Vector3 mousePos2 = mCurrentItem.LockPosition(mousePos + mCurrentGhostOffsets[i]);
+                            Vector3 lockedSurfacePos = mCurrentItem.LockPosition(surfacePos + mCurrentGhostOffsets[i]);
+                            Vector3 lockedMousePos = mCurrentItem.LockPosition(mousePos + mCurrentGhostOffsets[i]);
                             Vector3 vscale;
                             // The placement scale adjustment is added only in 3D. In 2D the ghost
                             // scale is used as is.
@@ -239,7 +239,7 @@ namespace CarriedAway.Sandbox {
                             } else {
                                 vscale = mCurrentItem.placementScaleAdjustment + scaleV;
                             }
-                            PlaceItem(mCurrentItem, rotation * mCurrentItem.placementRot, vscale, surfacePos2, mousePos2);
+                            PlaceItem(mCurrentItem, rotation * mCurrentItem.placementRot, vscale, lockedSurfacePos, lockedMousePos);
                         }
                         // Dropping the ghosts makes spawnGhost build a fresh set next frame, with
                         // new random brush offsets.
@@ -872,14 +872,14 @@ namespace CarriedAway.Sandbox {
             int mapLayerMask = 1 << LayerMask.NameToLayer("mapItemCollider");
             RaycastHit[] hits = Physics.RaycastAll(ray, Mathf.Infinity, mapLayerMask);
             foreach (RaycastHit hit in hits) {
-                MapItem getComp = hit.collider.gameObject.GetComponentInParent<MapItem>();
+                MapItem hitItem = hit.collider.gameObject.GetComponentInParent<MapItem>();
                 // Only the first ghost is skipped.
                 if (mCurrentGhost.Count > 0) {
-                    if (getComp == mCurrentGhost[0]) {
+                    if (hitItem == mCurrentGhost[0]) {
                         continue;
                     }
                 }
-                return getComp;
+                return hitItem;
             }
             return null;
         }
