@@ -349,18 +349,17 @@ namespace CarriedAway.Sandbox
 
         /// <summary>
         /// Limits each handle: no more than maxWidth from the other handle, and no closer than
-        /// minWidth to it or to any slope point. Despite its name halfMinWidth holds the full
-        /// minWidth.
+        /// minWidth to it or to any slope point.
         /// </summary>
         void updateLimits()
         {
-            float halfMinWidth = minWidth;
+            float minDistance = minWidth;
             // E.g. right at 20, maxWidth 50, minWidth 4, slope points at x 3 and 15: the left
             // handle can move within [-30, 3] and the right handle within [15, left + 50].
             float leftLimit = rightHandle.xPosition - maxWidth;
             float rightLimit = leftHandle.xPosition + maxWidth;
-            float minX = rightHandle.xPosition - halfMinWidth;
-            float maxX = leftHandle.xPosition + halfMinWidth;
+            float minX = rightHandle.xPosition - minDistance;
+            float maxX = leftHandle.xPosition + minDistance;
             for (int i = 0, size = slope1.slopePoints.Count; i < size; i++)
             {
                 minX = Mathf.Min(minX, slope1.slopePoints[i].x);
