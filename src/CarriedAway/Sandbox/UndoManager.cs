@@ -57,8 +57,7 @@ namespace CarriedAway.Sandbox
             if (recordNewStateWhenUndoing == true)
             {
                 recordNewStateWhenUndoing = false;
-                MapSave newState = saveState();
-                mRedoStack.Push(newState);
+                mRedoStack.Push(saveState());
             }
             else
             {
@@ -77,8 +76,7 @@ namespace CarriedAway.Sandbox
 
         private static MapSave saveState()
         {
-            MapSave state = MapEditor.TempSave();
-            return state;
+            return MapEditor.TempSave();
         }
 
         public static void Clear()
