@@ -141,8 +141,7 @@ namespace CarriedAway.Sandbox
             get
             {
                 var bounds = objectInteraction.GetBounds();
-                var halfDepth = bounds.extents.z;
-                return halfDepth;
+                return bounds.extents.z;
             }
         }
 
@@ -225,9 +224,7 @@ namespace CarriedAway.Sandbox
         /// <param name="rot">Rot.</param>
         public void SetRotation(Quaternion rot)
         {
-            Vector3 eulerRot = rot.eulerAngles;
-
-            SetRotation(eulerRot);
+            SetRotation(rot.eulerAngles);
         }
 
         public void SetRotation(Vector3 eulerRot)
