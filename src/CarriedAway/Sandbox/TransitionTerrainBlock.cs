@@ -12,8 +12,7 @@ namespace CarriedAway.Sandbox
 			get
 			{
 				// Both neighbours must be set through SetPrevNextBlocks. A null neighbour throws.
-				int nx = Mathf.Max(mPrevBlock.backTransitionNx, mNextBlock.frontTransitionNx);
-				return nx;
+				return Mathf.Max(mPrevBlock.backTransitionNx, mNextBlock.frontTransitionNx);
 			}
 		}
 
@@ -99,15 +98,13 @@ namespace CarriedAway.Sandbox
 
 		private float getTPostCurve(float tPreCurve)
 		{
-			float tPostCurve = transitionCurve.Evaluate(tPreCurve);
-			return tPostCurve;
+			return transitionCurve.Evaluate(tPreCurve);
 		}
 
 		private float getPointSpacingAtZ(int z, int Nz)
 		{
 			float pointSpacingDiff = (mNextBlock.pointSpacing - mPrevBlock.pointSpacing) / (Nz - 1);
-			float returnPointSpacing = mPrevBlock.pointSpacing + pointSpacingDiff * z;
-			return returnPointSpacing;
+			return mPrevBlock.pointSpacing + pointSpacingDiff * z;
 		}
 	}
 }
