@@ -44,9 +44,7 @@ namespace CarriedAway.Sandbox
 			
 			float height = GetHeight(realX, realZ);
 			
-			Vector3 vertex = new Vector3(realX, height, realZ);
-				
-			return vertex;
+			return new Vector3(realX, height, realZ);
 		}
 
 		public override float GetHeight(float realX, float realZ)
