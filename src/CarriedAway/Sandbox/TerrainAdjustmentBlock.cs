@@ -290,20 +290,17 @@ namespace CarriedAway.Sandbox
 
         public void Slope1EditToggleOnValueChanged()
         {
-            bool value = slope1EditToggle.isOn;
-            slope1EditState = value;
+            slope1EditState = slope1EditToggle.isOn;
         }
 
         public void Slope2EditToggleOnValueChanged()
         {
-            bool value = slope2EditToggle.isOn;
-            slope2EditState = value;
+            slope2EditState = slope2EditToggle.isOn;
         }
 
         public void Slope2LockToSlope1ToggleOnValueChanged()
         {
-            bool value = slope2LockToSlope1Toggle.isOn;
-            slope2LockToSlope1State = value;
+            slope2LockToSlope1State = slope2LockToSlope1Toggle.isOn;
         }
 
         public void SetMeshSettings(PlayTerrainPlugIn meshSettings)
