@@ -310,9 +310,7 @@ namespace CarriedAway.Sandbox
 
 		public void InstantLoadMainMenu()
 		{
-			MapSave ms = mainMenuMap;
-
-			currentMapSave = ms;
+			currentMapSave = mainMenuMap;
 
 			Graph.Clear();
 			UndoManager.Clear();
@@ -338,9 +336,7 @@ namespace CarriedAway.Sandbox
 				// Snaps to the shown position so the map is rebuilt in place, then snaps to hidden
 				// before the animated rise.
 				MapHiderShower.InstantShow();
-				MapSave ms = mainMenuMap;
-				
-				currentMapSave = ms;
+				currentMapSave = mainMenuMap;
 				
 				Graph.Clear();
 				UndoManager.Clear();
