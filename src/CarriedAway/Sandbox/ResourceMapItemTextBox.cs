@@ -52,8 +52,7 @@ namespace CarriedAway.Sandbox
         void setValue(int value)
         {
             // A negative amount is shown as an empty box.
-            string newValue = (value < 0) ? string.Empty : value.ToString();
-            input.text = newValue;
+            input.text = (value < 0) ? string.Empty : value.ToString();
         }
 
         void getSetting()
