@@ -174,8 +174,7 @@ namespace CarriedAway.Sandbox
         }
         void transferToMapSave(MapSave destination)
         {
-            LevelSettingsData lsd = transferToLSD();
-            destination.levelSettings = lsd;
+            destination.levelSettings = transferToLSD();
         }
 
         LevelSettingsData transferToLSD()
