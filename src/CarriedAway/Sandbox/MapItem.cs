@@ -345,8 +345,8 @@ namespace CarriedAway.Sandbox
             else
             {
                 // HitTest for the terrain
-                RaycastHit[] aHit = new RaycastHit[3];
-                RaycastHit[] bHit = new RaycastHit[3];
+                RaycastHit[] upHits = new RaycastHit[3];
+                RaycastHit[] downHits = new RaycastHit[3];
 
                 // Both rays start 0.005 above the point, so the downward ray still finds terrain
                 // lying exactly at the point.
@@ -359,46 +359,46 @@ namespace CarriedAway.Sandbox
                 // At most three hits per direction are examined. Their order is not guaranteed, so
                 // the nearest one is searched for. Hits on any MapItem are skipped, so items only
                 // land on map terrain.
-                int aHitCount = Physics.RaycastNonAlloc(upRay, aHit, Mathf.Infinity, layerMask);
-                int bHitCount = Physics.RaycastNonAlloc(downRay, bHit, Mathf.Infinity, layerMask);
+                int upHitCount = Physics.RaycastNonAlloc(upRay, upHits, Mathf.Infinity, layerMask);
+                int downHitCount = Physics.RaycastNonAlloc(downRay, downHits, Mathf.Infinity, layerMask);
 
-                bool aHitValid = false;
-                bool bHitValid = false;
+                bool upHitValid = false;
+                bool downHitValid = false;
                 RaycastHit closestUp = new RaycastHit();
                 RaycastHit closestDown = new RaycastHit();
 
                 int hitCountToCheck;
                 float lowestFoundDistance;
 
-                hitCountToCheck = Mathf.Min(3, aHitCount);
+                hitCountToCheck = Mathf.Min(3, upHitCount);
                 lowestFoundDistance = Mathf.Infinity;
                 for (int i = 0; i < hitCountToCheck; i++)
                 {
-                    var mapItem = aHit[i].collider.gameObject.GetComponentInParent<MapItem>();
+                    var mapItem = upHits[i].collider.gameObject.GetComponentInParent<MapItem>();
                     if (mapItem != null) { continue; }
 
-                    var candleDist = aHit[i].distance;
+                    var candleDist = upHits[i].distance;
                     if (candleDist < lowestFoundDistance)
                     {
                         lowestFoundDistance = candleDist;
-                        closestUp = aHit[i];
-                        aHitValid = true;
+                        closestUp = upHits[i];
+                        upHitValid = true;
                     }
                 }
 
-                hitCountToCheck = Mathf.Min(3, bHitCount);
+                hitCountToCheck = Mathf.Min(3, downHitCount);
                 lowestFoundDistance = Mathf.Infinity;
                 for (int i = 0; i < hitCountToCheck; i++)
                 {
-                    var mapItem = bHit[i].collider.gameObject.GetComponentInParent<MapItem>();
+                    var mapItem = downHits[i].collider.gameObject.GetComponentInParent<MapItem>();
                     if (mapItem != null) { continue; }
 
-                    var candleDist = bHit[i].distance;
+                    var candleDist = downHits[i].distance;
                     if (candleDist < lowestFoundDistance)
                     {
                         lowestFoundDistance = candleDist;
-                        closestDown = bHit[i];
-                        bHitValid = true;
+                        closestDown = downHits[i];
+                        downHitValid = true;
                     }
                 }
 
@@ -407,15 +407,15 @@ namespace CarriedAway.Sandbox
                 bool usingUpward = false;
                 bool usingDownward = false;
                 // The nearer hit wins. When both distances are equal, the downward hit is used.
-                if (aHitValid && !bHitValid)
+                if (upHitValid && !downHitValid)
                 {
                     usingUpward = true;
                 }
-                else if (!aHitValid && bHitValid)
+                else if (!upHitValid && downHitValid)
                 {
                     usingDownward = true;
                 }
-                else if (aHitValid && bHitValid)
+                else if (upHitValid && downHitValid)
                 {
                     if (closestUp.distance < closestDown.distance)
                     {
