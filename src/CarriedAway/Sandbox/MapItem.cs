@@ -377,10 +377,10 @@ namespace CarriedAway.Sandbox
                     var mapItem = upHits[i].collider.gameObject.GetComponentInParent<MapItem>();
                     if (mapItem != null) { continue; }
 
-                    var candleDist = upHits[i].distance;
-                    if (candleDist < lowestFoundDistance)
+                    var hitDistance = upHits[i].distance;
+                    if (hitDistance < lowestFoundDistance)
                     {
-                        lowestFoundDistance = candleDist;
+                        lowestFoundDistance = hitDistance;
                         closestUp = upHits[i];
                         upHitValid = true;
                     }
@@ -393,10 +393,10 @@ namespace CarriedAway.Sandbox
                     var mapItem = downHits[i].collider.gameObject.GetComponentInParent<MapItem>();
                     if (mapItem != null) { continue; }
 
-                    var candleDist = downHits[i].distance;
-                    if (candleDist < lowestFoundDistance)
+                    var hitDistance = downHits[i].distance;
+                    if (hitDistance < lowestFoundDistance)
                     {
-                        lowestFoundDistance = candleDist;
+                        lowestFoundDistance = hitDistance;
                         closestDown = downHits[i];
                         downHitValid = true;
                     }
