@@ -322,14 +322,14 @@ namespace CarriedAway.Sandbox
                 // maxHeight, so it can never leave the slope's box.
                 var clampedX = Mathf.Clamp(pointWorldPos.x, this.start.x, this.end.x);
                 var clampedY = Mathf.Clamp(pointWorldPos.y, this.minHeight, this.maxHeight);
-                var v2 = (Vector2)new Vector3(clampedX, clampedY);
-                this.slopePoints[this.mMovingPointIndex] = v2;
+                var clampedPoint = (Vector2)new Vector3(clampedX, clampedY);
+                this.slopePoints[this.mMovingPointIndex] = clampedPoint;
                 // The sound plays at most once per world unit of movement (squared distance over
                 // 1), not on every frame.
-                if (Vector2.SqrMagnitude(v2 - this.mLastSFXPosition) > 1f)
+                if (Vector2.SqrMagnitude(clampedPoint - this.mLastSFXPosition) > 1f)
                 {
                     this.playTerrainMoveSFX();
-                    this.mLastSFXPosition = v2;
+                    this.mLastSFXPosition = clampedPoint;
                 }
                 // Releasing the button ends the drag, but this frame's position is still applied
                 // first.
