@@ -338,14 +338,14 @@ namespace CarriedAway.Sandbox
                 return;
             }
 
-            var screenCurvePoints = this.mCurvePoints.Count;
+            var pointCount = this.mCurvePoints.Count;
             this.mEdgeFound = false;
             var smallestDistance = float.PositiveInfinity;
             int edgePointIndex = -1;
 
             // The last sample (the end point) is skipped so the fixed endpoint can never be
             // hovered or split.
-            for (int i = 0; i < screenCurvePoints-1; i++)
+            for (int i = 0; i < pointCount-1; i++)
             {
                 var point = this.mCurvePoints[i];
                 point.z = this.zPosition;
@@ -369,8 +369,8 @@ namespace CarriedAway.Sandbox
                 var pointFound = false;
                 smallestDistance = float.PositiveInfinity;
                 var pointIndex = 0;
-                screenCurvePoints = this.slopePoints.Count;
-                for (int i = 0; i < screenCurvePoints; i++)
+                pointCount = this.slopePoints.Count;
+                for (int i = 0; i < pointCount; i++)
                 {
                     var point = (Vector3)this.slopePoints[i];
                     point.z = this.zPosition;
