@@ -48,12 +48,12 @@ namespace CarriedAway.Sandbox
 			{
 				// The random offsets are indexed by the neighbour's column, so matching columns
 				// get the same jitter.
-				int prevInt = prevIndex * depthPS + z;
-				int nextInt = nextIndex * depthPS + z;
-				prevVec.x += mRandomOffsets[prevInt].x;
-				prevVec.z += mRandomOffsets[prevInt].y;
-				nextVec.x += mRandomOffsets[nextInt].x;
-				nextVec.z += mRandomOffsets[nextInt].y;
+				int prevOffsetIndex = prevIndex * depthPS + z;
+				int nextOffsetIndex = nextIndex * depthPS + z;
+				prevVec.x += mRandomOffsets[prevOffsetIndex].x;
+				prevVec.z += mRandomOffsets[prevOffsetIndex].y;
+				nextVec.x += mRandomOffsets[nextOffsetIndex].x;
+				nextVec.z += mRandomOffsets[nextOffsetIndex].y;
 			}
 
 			// Work out the new position, slerp or lerp, don't mind
