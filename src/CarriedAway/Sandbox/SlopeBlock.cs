@@ -322,14 +322,14 @@ namespace CarriedAway.Sandbox
                 // maxHeight, so it can never leave the slope's box.
                 var clampedX = Mathf.Clamp(pointWorldPos.x, this.start.x, this.end.x);
                 var clampedY = Mathf.Clamp(pointWorldPos.y, this.minHeight, this.maxHeight);
-                var v2 = (Vector2)new Vector3(clampedX, clampedY);
-                this.slopePoints[this.mMovingPointIndex] = v2;
+                var clampedPoint = (Vector2)new Vector3(clampedX, clampedY);
+                this.slopePoints[this.mMovingPointIndex] = clampedPoint;
                 // The sound plays at most once per world unit of movement (squared distance over
                 // 1), not on every frame.
-                if (Vector2.SqrMagnitude(v2 - this.mLastSFXPosition) > 1f)
+                if (Vector2.SqrMagnitude(clampedPoint - this.mLastSFXPosition) > 1f)
                 {
                     this.playTerrainMoveSFX();
-                    this.mLastSFXPosition = v2;
+                    this.mLastSFXPosition = clampedPoint;
                 }
                 // Releasing the button ends the drag, but this frame's position is still applied
                 // first.
@@ -338,14 +338,14 @@ namespace CarriedAway.Sandbox
                 return;
             }
 
-            var screenCurvePoints = this.mCurvePoints.Count;
+            var pointCount = this.mCurvePoints.Count;
             this.mEdgeFound = false;
             var smallestDistance = float.PositiveInfinity;
             int edgePointIndex = -1;
 
             // The last sample (the end point) is skipped so the fixed endpoint can never be
             // hovered or split.
-            for (int i = 0; i < screenCurvePoints-1; i++)
+            for (int i = 0; i < pointCount-1; i++)
             {
                 var point = this.mCurvePoints[i];
                 point.z = this.zPosition;
@@ -369,8 +369,8 @@ namespace CarriedAway.Sandbox
                 var pointFound = false;
                 smallestDistance = float.PositiveInfinity;
                 var pointIndex = 0;
-                screenCurvePoints = this.slopePoints.Count;
-                for (int i = 0; i < screenCurvePoints; i++)
+                pointCount = this.slopePoints.Count;
+                for (int i = 0; i < pointCount; i++)
                 {
                     var point = (Vector3)this.slopePoints[i];
                     point.z = this.zPosition;

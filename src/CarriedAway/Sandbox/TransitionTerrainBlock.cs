@@ -12,8 +12,7 @@ namespace CarriedAway.Sandbox
 			get
 			{
 				// Both neighbours must be set through SetPrevNextBlocks. A null neighbour throws.
-				int nx = Mathf.Max(mPrevBlock.backTransitionNx, mNextBlock.frontTransitionNx);
-				return nx;
+				return Mathf.Max(mPrevBlock.backTransitionNx, mNextBlock.frontTransitionNx);
 			}
 		}
 
@@ -36,10 +35,10 @@ namespace CarriedAway.Sandbox
 			float tPostCurve = getTPostCurve(tPreCurve);
 
 			// Work out which point is closest for the prev block
-			int prevIndex = Mathf.RoundToInt((float)x / (float)nx * (float)mPrevBlock.backTransitionNx);
+			int prevIndex = Mathf.RoundToInt((float)x / nx * mPrevBlock.backTransitionNx);
 
 			// Work out which point is closest for the next block
-			int nextIndex = Mathf.RoundToInt((float)x / (float)nx * (float)mNextBlock.frontTransitionNx);
+			int nextIndex = Mathf.RoundToInt((float)x / nx * mNextBlock.frontTransitionNx);
 
 			Vector3 prevVec = mPrevBlock.GetBackTransitionPoint(prevIndex);
 			Vector3 nextVec = mNextBlock.GetFrontTransitionPoint(nextIndex);
@@ -49,12 +48,12 @@ namespace CarriedAway.Sandbox
 			{
 				// The random offsets are indexed by the neighbour's column, so matching columns
 				// get the same jitter.
-				int prevInt = prevIndex * depthPS + z;
-				int nextInt = nextIndex * depthPS + z;
-				prevVec.x += mRandomOffsets[prevInt].x;
-				prevVec.z += mRandomOffsets[prevInt].y;
-				nextVec.x += mRandomOffsets[nextInt].x;
-				nextVec.z += mRandomOffsets[nextInt].y;
+				int prevOffsetIndex = prevIndex * depthPS + z;
+				int nextOffsetIndex = nextIndex * depthPS + z;
+				prevVec.x += mRandomOffsets[prevOffsetIndex].x;
+				prevVec.z += mRandomOffsets[prevOffsetIndex].y;
+				nextVec.x += mRandomOffsets[nextOffsetIndex].x;
+				nextVec.z += mRandomOffsets[nextOffsetIndex].y;
 			}
 
 			// Work out the new position, slerp or lerp, don't mind
@@ -99,15 +98,13 @@ namespace CarriedAway.Sandbox
 
 		private float getTPostCurve(float tPreCurve)
 		{
-			float tPostCurve = transitionCurve.Evaluate(tPreCurve);
-			return tPostCurve;
+			return transitionCurve.Evaluate(tPreCurve);
 		}
 
 		private float getPointSpacingAtZ(int z, int Nz)
 		{
 			float pointSpacingDiff = (mNextBlock.pointSpacing - mPrevBlock.pointSpacing) / (Nz - 1);
-			float returnPointSpacing = mPrevBlock.pointSpacing + pointSpacingDiff * z;
-			return returnPointSpacing;
+			return mPrevBlock.pointSpacing + pointSpacingDiff * z;
 		}
 	}
 }
