@@ -847,15 +847,11 @@ namespace CarriedAway.Sandbox {
         }
 
         public static bool IsInBlockZone(Vector3 position, float itemHalfDepth) {
-            float iPaddingAroundZZero = instance.paddingAroundZZero;
-            float iItemHalfDepth = itemHalfDepth;
             // The zone is padding plus the item's half depth on each side of z zero. Padding 1 and
             // half depth 0.5 give a bound of 1.5: z 1 is inside and z 2 is outside.
-            float paddingBound = iPaddingAroundZZero + iItemHalfDepth;
-            float plusPaddingBounds = paddingBound;
-            float minusPaddingBounds = -paddingBound;
-            float deltaPlus = plusPaddingBounds - position.z;
-            float deltaMinus = minusPaddingBounds - position.z;
+            float paddingBound = instance.paddingAroundZZero + itemHalfDepth;
+            float deltaPlus = paddingBound - position.z;
+            float deltaMinus = -paddingBound - position.z;
             // Mathf.Sign returns 1 for zero, so z exactly at +bound counts as inside and z at
             // -bound does not.
             return Mathf.Sign(deltaPlus) != Mathf.Sign(deltaMinus);

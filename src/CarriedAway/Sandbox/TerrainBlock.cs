@@ -134,9 +134,7 @@ namespace CarriedAway.Sandbox
 
 		protected Vector3 getVertex(int x, int z, float pointSpacing, float xOffset, float zOffset)
 		{
-			float __TEMP_realX;
-			float __TEMP_realZ;
-			return getVertex(x, z, pointSpacing, xOffset, zOffset, out __TEMP_realX, out __TEMP_realZ);
+			return getVertex(x, z, pointSpacing, xOffset, zOffset, out _, out _);
 		}
 
 		public abstract float GetHeight(float x, float z);
