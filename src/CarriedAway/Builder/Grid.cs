@@ -161,8 +161,7 @@ namespace CarriedAway.Builder
             Vector3 centreOffset = Vector2.one * instance.mMinorStep * 0.5f;
             // Still returns the input unchanged when the grid is off, since forceGrid is not
             // passed.
-            Vector3 pointAdjusted = PointToGrid(point - centreOffset) + centreOffset;
-            return pointAdjusted;
+            return PointToGrid(point - centreOffset) + centreOffset;
         }
 
         public static Vector3 PointToGridClosestAvailable(Vector3 point, List<Circle> circles, Vector3 originalPos)
@@ -208,11 +207,10 @@ namespace CarriedAway.Builder
             point = MathUtility.ConditionVector(point);
             // The int cast truncates toward zero, so positive and negative offsets both round
             // toward relativeCentre, e.g. step 1 maps 2.7 to 2 and -2.7 to -2.
-            float newX = (float)(int)((instance.centre.x + point.x - relativeCentre.x) / instance.mMinorStep) * instance.mMinorStep + relativeCentre.x;
-            float newY = (float)(int)((instance.centre.y + point.y - relativeCentre.y) / instance.mMinorStep) * instance.mMinorStep + relativeCentre.y;
+            float newX = (int)((instance.centre.x + point.x - relativeCentre.x) / instance.mMinorStep) * instance.mMinorStep + relativeCentre.x;
+            float newY = (int)((instance.centre.y + point.y - relativeCentre.y) / instance.mMinorStep) * instance.mMinorStep + relativeCentre.y;
             // z is always reset to 0.
-            Vector3 grifPosition = new Vector3(newX, newY, 0);
-            return grifPosition;
+            return new Vector3(newX, newY, 0);
         }
 
         private Vector3 pointToGridRoundToNearest(Vector3 point, bool onlyX = false, bool onlyY = false)
@@ -222,8 +220,7 @@ namespace CarriedAway.Builder
             float newX = Mathf.Round((instance.centre.x + point.x) / instance.mMinorStep) * instance.mMinorStep;
             float newY = Mathf.Round((instance.centre.y + point.y) / instance.mMinorStep) * instance.mMinorStep;
             // onlyX keeps the original y and onlyY keeps the original x, so only one axis snaps.
-            Vector3 gridPosition = new Vector3(onlyY ? point.x : newX, onlyX ? point.y : newY, 0);
-            return gridPosition;
+            return new Vector3(onlyY ? point.x : newX, onlyX ? point.y : newY, 0);
         }
 
         private void highlightPosition(Vector3 pos, Color colour)
