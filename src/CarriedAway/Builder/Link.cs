@@ -275,9 +275,7 @@ namespace CarriedAway.Builder
         {
             Collider2D collider = Physics2D.OverlapBox(
                 position, new Vector2(properties.width, transform.localScale.y), transform.localEulerAngles.z, MapEditor.towerCollidersLayer);
-            bool yes = (collider == null ? false : true);
-
-            return yes;
+            return (collider == null ? false : true);
         }
         #endregion
 
