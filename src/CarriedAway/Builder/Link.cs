@@ -220,24 +220,24 @@ namespace CarriedAway.Builder
 
         public override bool FromLoad(GraphItemSave save)
         {
-            LinkSave lNSave = save as LinkSave;
+            LinkSave linkSave = save as LinkSave;
             try
             {
                 // Ends are matched to existing nodes within 0.25 units of the saved position, so
                 // links that share a joint reuse one node.
-                Node node1 = Graph.GetNodeAtArea(lNSave.node1.position, 0.25f, lNSave.graphType, new List<Node>());
-                Node node2 = Graph.GetNodeAtArea(lNSave.node2.position, 0.25f, lNSave.graphType, new List<Node>());
+                Node node1 = Graph.GetNodeAtArea(linkSave.node1.position, 0.25f, linkSave.graphType, new List<Node>());
+                Node node2 = Graph.GetNodeAtArea(linkSave.node2.position, 0.25f, linkSave.graphType, new List<Node>());
 
                 if (node1 == null) {
-                    node1 = ResourceManager.GetResource<Node>(GraphItemType.Bolt, lNSave.graphType);
-                    node1.position = lNSave.node1.position;
+                    node1 = ResourceManager.GetResource<Node>(GraphItemType.Bolt, linkSave.graphType);
+                    node1.position = linkSave.node1.position;
                     Graph.AddGraphItem(node1, true);
                     node1.FinishMove();
                 }
 
                 if (node2 == null) {
-                    node2 = ResourceManager.GetResource<Node>(GraphItemType.Bolt, lNSave.graphType);
-                    node2.position = lNSave.node2.position;
+                    node2 = ResourceManager.GetResource<Node>(GraphItemType.Bolt, linkSave.graphType);
+                    node2.position = linkSave.node2.position;
                     Graph.AddGraphItem(node2, true);
                     node2.FinishMove();
                 }
