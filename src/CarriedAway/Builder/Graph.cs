@@ -72,13 +72,13 @@ namespace CarriedAway.Builder
 
         private void OnEnable()
         {
-            EventManager.StartListening(GameEvent.BuildModeEntering, getMapCollider);
+            EventManager.StartListening(GameEvent.BuildModeEntering, buildModeEntering);
             EventManager.StartListening(GameEvent.FoundationCreated, addPlacedFoundations);
         }
 
         private void OnDisable()
         {
-            EventManager.StopListening(GameEvent.BuildModeEntering, getMapCollider);
+            EventManager.StopListening(GameEvent.BuildModeEntering, buildModeEntering);
             EventManager.StopListening(GameEvent.FoundationCreated, addPlacedFoundations);
         }
 
@@ -94,7 +94,7 @@ namespace CarriedAway.Builder
             }
         }
 
-        void getMapCollider()
+        void buildModeEntering()
         {
             mNothingBroken = true;
         }
