@@ -124,10 +124,10 @@ namespace CarriedAway.Builder
         public override void SetBoltColour(Color col)
         {
             //my turrible inheritance (sorry)
-            var checkWheels = connectedItems.Find(e => e is Wheel) as Wheel;
+            var wheel = connectedItems.Find(e => e is Wheel) as Wheel;
 
-            if (checkWheels != null)
-                checkWheels.SetBoltColour(col);
+            if (wheel != null)
+                wheel.SetBoltColour(col);
 
             // Base colour is black and the tint comes only through emission, which must be enabled
             // as a keyword for the emission colour to show.
