@@ -870,11 +870,11 @@ namespace CarriedAway.Builder
 		/// </summary>
 		private void checkRopeCollisions()
 		{
-			int dividations = 20;
+			int divisions = 20;
 
-			for (int i = 0; i <= dividations; i++)
+			for (int i = 0; i <= divisions; i++)
 			{
-				float t = (float) i / dividations;
+				float t = (float) i / divisions;
 
 				Vector2 pos = Vector2.Lerp(lastKnownPosition, RopeHandle.transform.position, t);
 
