@@ -29,14 +29,14 @@ namespace CarriedAway.Builder {
 
 		void OnDisable()
 		{
-			InputManager.UnSubscribe(mUpdate, ActionPriority.High);
+			InputManager.UnSubscribe(inputControls, ActionPriority.High);
 			EventManager.StopListening(GameEvent.Camera2D, going2D);
 			EventManager.StopListening(GameEvent.Camera3D, going3D);
 		}
 
 		void going2D()
 		{
-			InputManager.Subscribe(mUpdate, ActionPriority.High);
+			InputManager.Subscribe(inputControls, ActionPriority.High);
 		}
 
 		/// <summary>
@@ -44,7 +44,7 @@ namespace CarriedAway.Builder {
 		/// </summary>
 		void going3D()
 		{
-			InputManager.UnSubscribe(mUpdate, ActionPriority.High);
+			InputManager.UnSubscribe(inputControls, ActionPriority.High);
 			marker.SetActive(false);
 		}
 
@@ -52,7 +52,7 @@ namespace CarriedAway.Builder {
 		/// The marker shows only in Jump mode, while neither editor is busy and the pointer is
 		/// within activateDistance screen units of the terrain point.
 		/// </summary>
-		void mUpdate() {
+		void inputControls() {
 			TerrainUtility.GetPointOnSlope(InputManager.worldPosition, out mPosition, out mRotation);
 			float distance = Vector2.Distance(InputManager.WorldToScreen(mPosition), InputManager.screenPosition);
 		
