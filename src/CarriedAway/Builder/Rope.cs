@@ -309,25 +309,25 @@ namespace CarriedAway.Builder {
 				//Add a hinge to the last link, to attach this new link.
 				
 				HingeJoint2D firstHinge = mFirstLink.GetComponent<HingeJoint2D>();
-				Rigidbody2D rigidbody2 = mFirstLink.GetComponent<Rigidbody2D>();
+				Rigidbody2D firstBody = mFirstLink.GetComponent<Rigidbody2D>();
 				
 				HingeJoint2D newHingeJoin = newLink.GetComponent<HingeJoint2D>();
 				
 				newRigidBody.isKinematic = kinematic;
 				
 				if (connectToStart == true) {
-					newHingeJoin.connectedBody = rigidbody2;
+					newHingeJoin.connectedBody = firstBody;
 					//Adjust the attach points
 					newHingeJoin.anchor = GetAnchorPosition (mFirstLink.transform.position, newLinkComponent.p1.position, newLinkComponent.p2.position);
 					newHingeJoin.connectedAnchor = GetAnchorPosition (newLink.transform.position, mFirstLink.p1.position, mFirstLink.p2.position);
 
 					// store velocity of the previous in link
-					newRigidBody.velocity = rigidbody2.velocity * ropeSettings.ropeLinkInheritVelocityFromPreviousLinkRatio;
+					newRigidBody.velocity = firstBody.velocity * ropeSettings.ropeLinkInheritVelocityFromPreviousLinkRatio;
 					
 				} else {
 					
 					HingeJoint2D lastHinge = mLastLink.GetComponent<HingeJoint2D>();
-					Rigidbody2D rigidbody = mLastLink.GetComponent<Rigidbody2D>();
+					Rigidbody2D lastBody = mLastLink.GetComponent<Rigidbody2D>();
 					
 					lastHinge.enabled = true;
 					
@@ -339,7 +339,7 @@ namespace CarriedAway.Builder {
 					newHingeJoin.enabled = false;
 					
 					// set velocity of the new link to simulate a constant flow of chain
-					newRigidBody.velocity = rigidbody.velocity * ropeSettings.ropeLinkInheritVelocityFromPreviousLinkRatio;
+					newRigidBody.velocity = lastBody.velocity * ropeSettings.ropeLinkInheritVelocityFromPreviousLinkRatio;
 				}
 			}
 			
