@@ -315,15 +315,15 @@ namespace CarriedAway.Selection
             {
                 // The collider may sit on a parent; only objects in mObjects, which are of a
                 // registered type, may be picked.
-                ObjectInteraction oInter = c.collider.gameObject.GetComponentInChildren<ObjectInteraction>();
+                ObjectInteraction interaction = c.collider.gameObject.GetComponentInChildren<ObjectInteraction>();
 
-                if (oInter != null && oInter.selectable && mObjects.Contains(oInter))
+                if (interaction != null && interaction.selectable && mObjects.Contains(interaction))
                 {
-                    float d = Vector2.Distance(oInter.gameObject.transform.position, InputManager.worldPosition);
+                    float d = Vector2.Distance(interaction.gameObject.transform.position, InputManager.worldPosition);
                     if (d < closestDist)
                     {
                         closestDist = d;
-                        closestInteraction = oInter;
+                        closestInteraction = interaction;
                     }
                 }
             }
