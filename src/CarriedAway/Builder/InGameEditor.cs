@@ -1064,9 +1064,9 @@ namespace CarriedAway.Builder
 
         void checkForSingleNode()
         {
-            List<GraphItem> toDelete = SelectionBox.GetSelectedObjects<GraphItem>();
+            List<GraphItem> selected = SelectionBox.GetSelectedObjects<GraphItem>();
 
-            foreach (GraphItem d in toDelete)
+            foreach (GraphItem d in selected)
             {
                 // Fixed foundations can never stay selected.
                 if (d is Foundation && ((Foundation)d).isFixed)
@@ -1077,12 +1077,12 @@ namespace CarriedAway.Builder
 
             if (!SelectionBox.SelectionBoxStarted)
             {
-                toDelete = SelectionBox.GetSelectedObjects<GraphItem>();
+                selected = SelectionBox.GetSelectedObjects<GraphItem>();
                 // Picking one node by itself also selects its connected items, but not while a box
                 // is being dragged.
-                if (toDelete.Count == 1 && toDelete[0] is Node)
+                if (selected.Count == 1 && selected[0] is Node)
                 {
-                    Node n = toDelete[0] as Node;
+                    Node n = selected[0] as Node;
                     SelectionBox.Select(n.connectedItems.ConvertAll(delegate (GraphItem e) { return e.gameObject; }), false);
                 }
             }
