@@ -587,9 +587,7 @@ namespace CarriedAway.Builder
 
 			// A wheel wrapped less than one full turn is released once its wrap passes 275
 			// degrees, which means the rope has swung back past the tangent.
-			bool removeWheel = wheel.angle > 275 && wheel.fullCircleCount < 1;
-
-			return removeWheel;
+			return wheel.angle > 275 && wheel.fullCircleCount < 1;
 		}
 
 		private void removeWheel(ManualRopeWheel wheel)
@@ -962,9 +960,7 @@ namespace CarriedAway.Builder
 
 			float radius = Vector2.Distance(centre, B);
 			
-			List<Vector2> arc = MathUtility.ArcBetweenTwoPoints(A, B, centre, radius, d, 1);
-
-			return arc;
+			return MathUtility.ArcBetweenTwoPoints(A, B, centre, radius, d, 1);
 		}
 
 		public void FlipDirection()
