@@ -249,7 +249,7 @@ namespace CarriedAway.Builder{
                 // from null would then fail, so saves should hold only limited types.
                 MapItem mi_prefab = MapItemResourceManager.GetMapItem(mi.type2);
 
-                MapItem o = (MapItem)GameObject.Instantiate(mi_prefab, mapItemBuilder, false);
+                MapItem o = GameObject.Instantiate(mi_prefab, mapItemBuilder, false);
                 o.Load(mi);
 
                 mapItems.Add(o);
@@ -259,7 +259,7 @@ namespace CarriedAway.Builder{
             {
                 MapItem mi_prefab = MapItemResourceManager.GetMapItem(mi.type2);
 
-                MapItem o = (MapItem)GameObject.Instantiate(mi_prefab, mapItemBuilder, false);
+                MapItem o = GameObject.Instantiate(mi_prefab, mapItemBuilder, false);
                 o.Load(mi);
 
                 mapItems.Add(o);
@@ -328,7 +328,7 @@ namespace CarriedAway.Builder{
         {
             if (MapItemAmount(item) > 0)
             { 
-                return (MapItem)GameObject.Instantiate(item, mapItemBuilder, false); 
+                return GameObject.Instantiate(item, mapItemBuilder, false); 
             }
 
             return null;
