@@ -249,20 +249,20 @@ namespace CarriedAway.Builder{
                 // from null would then fail, so saves should hold only limited types.
                 MapItem mi_prefab = MapItemResourceManager.GetMapItem(mi.type2);
 
-                MapItem o = GameObject.Instantiate(mi_prefab, mapItemBuilder, false);
-                o.Load(mi);
+                MapItem item = GameObject.Instantiate(mi_prefab, mapItemBuilder, false);
+                item.Load(mi);
 
-                mapItems.Add(o);
+                mapItems.Add(item);
             }
 
             foreach (MapItemOnDisk mi in saveItems.hutItemsOnDisk)
             {
                 MapItem mi_prefab = MapItemResourceManager.GetMapItem(mi.type2);
 
-                MapItem o = GameObject.Instantiate(mi_prefab, mapItemBuilder, false);
-                o.Load(mi);
+                MapItem item = GameObject.Instantiate(mi_prefab, mapItemBuilder, false);
+                item.Load(mi);
 
-                mapItems.Add(o);
+                mapItems.Add(item);
             }
 
             EventManager.TriggerEvent(GameEvent.MapEditorSettingsUpdated);
