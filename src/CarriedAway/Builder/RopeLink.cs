@@ -102,17 +102,17 @@ namespace CarriedAway.Builder
         /// </summary>
         IEnumerator ropeSpeedReport (float time)
         {
-            var mRB = GetComponent<Rigidbody2D>();
+            var body = GetComponent<Rigidbody2D>();
 
             float elapsedTime = 0;
 
-            float speed = mRB.velocity.x + mRB.velocity.y;
+            float speed = body.velocity.x + body.velocity.y;
 
             while (elapsedTime < time)
             {
                 elapsedTime += Time.deltaTime;
 
-                speed = mRB.velocity.x + mRB.velocity.y;
+                speed = body.velocity.x + body.velocity.y;
 
                 speed = Mathf.Clamp01(Mathf.Abs(speed) / topSpeed);
 
