@@ -190,9 +190,9 @@ namespace CarriedAway.Builder
 
 		public void Load()
 		{
-			bool result = MapEditor.currentMapSave != null && !(MapEditor.currentMapSave.isTutorial && !MapEditor.currentMapSave.tutorialDone);
+			bool shouldLoad = MapEditor.currentMapSave != null && !(MapEditor.currentMapSave.isTutorial && !MapEditor.currentMapSave.tutorialDone);
 
-			if (!result)
+			if (!shouldLoad)
 				return;
 
 			Load(MapEditor.currentMapSave.levelSave.ropeSaves);
