@@ -275,8 +275,8 @@ namespace CarriedAway.Builder {
 			for (int i = 0; i < mLinks.Count; i++) {
 				float dist = (float) i / (float) mLinks.Count;
 				Quaternion rot = Quaternion.Euler (0, 0, mLinks [i].transform.eulerAngles.z);
-				Vector2 speed = (Vector2)(rot * (Vector3)Vector2.right * MotorSettings.baseSpeed);
-				mLinks [i].GetComponent<Rigidbody2D> ().velocity = speed * dist;
+				Vector2 velocity = (Vector2)(rot * (Vector3)Vector2.right * MotorSettings.baseSpeed);
+				mLinks [i].GetComponent<Rigidbody2D> ().velocity = velocity * dist;
 			}
 		}
 		
