@@ -48,7 +48,7 @@ namespace CarriedAway.Builder
 
         protected override void moveTo(Vector2 position)
         {
-            var connectedLinks = new List<Circle>();
+            var circles = new List<Circle>();
             // The offset is added before snapping, so the target is the grid point nearest the
             // shifted position.
             Vector2 pos = Grid.PointToGrid(position + offset);
@@ -63,12 +63,12 @@ namespace CarriedAway.Builder
                 // Each linked neighbour allows a circle of the link's maximum length around the
                 // other end; the node may only go where every such circle overlaps.
                 var connectedItemCircle = new Circle(link.properties.maxLength, link.GetOtherNode(this).position);
-                connectedLinks.Add(connectedItemCircle);
+                circles.Add(connectedItemCircle);
             }
 
             // If the snapped point lies outside any circle the move is dropped and the node stays
             // put, so no link is stretched past its limit.
-            if (MathUtility.IsPointInsideCircles(connectedLinks, pos))
+            if (MathUtility.IsPointInsideCircles(circles, pos))
                 this.position = pos;
         }
 
