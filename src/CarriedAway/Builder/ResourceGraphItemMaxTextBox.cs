@@ -60,8 +60,7 @@ namespace CarriedAway.Builder
         void setValue(int value)
         {
             // A negative stored maximum is shown as an empty box rather than a number.
-            string newValue = (value < 0) ? string.Empty : value.ToString();
-            input.text = newValue;
+            input.text = (value < 0) ? string.Empty : value.ToString();
         }
 
         void getSetting()
