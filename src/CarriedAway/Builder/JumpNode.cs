@@ -196,8 +196,7 @@ namespace CarriedAway.Builder
 
         public override void copyUpdate()
         {
-            bool validCheck = (Physics2D.OverlapCircle(transform.position, mRadius, MapEditor.towerCollidersLayer)) ? true : false;
-            SetIsFixed(validCheck);
+            SetIsFixed((Physics2D.OverlapCircle(transform.position, mRadius, MapEditor.towerCollidersLayer)) ? true : false);
             base.copyUpdate();
         }
     }
