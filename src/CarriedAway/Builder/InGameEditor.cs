@@ -734,26 +734,26 @@ namespace CarriedAway.Builder
             }
             else if (nodes.Count == 0)
             {
-                foreach (GraphItem l in nodeAndLinks)
+                foreach (GraphItem item in nodeAndLinks)
                 {
-                    if (l is Link)
+                    if (item is Link)
                     {
-                        Link l1 = (Link)l;
-                        if (!nodes.Contains(l1.node1))
+                        Link link = (Link)item;
+                        if (!nodes.Contains(link.node1))
                         {
-                            nodes.Add(l1.node1);
+                            nodes.Add(link.node1);
                         }
-                        if (!nodes.Contains(l1.node2))
+                        if (!nodes.Contains(link.node2))
                         {
-                            nodes.Add(l1.node2);
+                            nodes.Add(link.node2);
                         }
                     }
-                    if (l is Entity)
+                    if (item is Entity)
                     {
-                        Entity l1 = (Entity)l;
-                        if (!nodes.Contains(l1.node))
+                        Entity entity = (Entity)item;
+                        if (!nodes.Contains(entity.node))
                         {
-                            nodes.Add(l1.node);
+                            nodes.Add(entity.node);
                         }
                     }
                 }
