@@ -274,7 +274,7 @@ namespace CarriedAway.Builder
 
             if (InputManager.GetControl(InputControl.SandboxToBuilder, InputEventType.DOWN, false, false))
             {
-                GameModeManager.instance.ToMapEditor(); ;
+                GameModeManager.instance.ToMapEditor();
             }
 
             if (mAreWeMassMoving)
