@@ -103,7 +103,7 @@ namespace CarriedAway.Builder
                 SetIsFixed(gridPos == preMathUtilityPosition);
             }
 
-            gridPos = overlappingBP(gridPos, searchCircles, groundPos, position);
+            gridPos = overlappingBuildPoint(gridPos, searchCircles, groundPos, position);
 
             //Free node is snapped to the grid but basically free
             if (!isFixed)

@@ -166,7 +166,7 @@ namespace CarriedAway.Builder
             }
 
             Vector2 locked = MathUtility.LockToMultipleCircles(circles, requested, transform.position);
-            place(overlappingBP(locked, circles, locked, requested));
+            place(overlappingBuildPoint(locked, circles, locked, requested));
 
             if (!firstFrame)
             {
@@ -190,7 +190,7 @@ namespace CarriedAway.Builder
         /// When a registered joint lies under the requested point and every link reaches it, the
         /// joint snaps onto it, so that FinishMove joins the two. Otherwise gridPos is kept.
         /// </summary>
-        protected Vector2 overlappingBP(Vector2 gridPos, List<Circle> circles, Vector2 groundPos, Vector2 requested)
+        protected Vector2 overlappingBuildPoint(Vector2 gridPos, List<Circle> circles, Vector2 groundPos, Vector2 requested)
         {
             Node other = Graph.GetNodeAtArea(requested, mRadius, graphType, this);
 
