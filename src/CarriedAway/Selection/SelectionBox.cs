@@ -304,18 +304,18 @@ namespace CarriedAway.Selection
             if (!additiveSelection)
                 Deselect(true);
 
-            var col = Physics2D.CircleCastAll(InputManager.worldPosition, InputManager.mouseRadius, Vector2.zero);
+            var hits = Physics2D.CircleCastAll(InputManager.worldPosition, InputManager.mouseRadius, Vector2.zero);
 
             ObjectInteraction closestInteraction = null;
             // 1000 world units is the search cap; a hit whose pivot is farther than this from the
             // cursor is never chosen.
             float closestDist = 1000;
 
-            foreach (RaycastHit2D c in col)
+            foreach (RaycastHit2D hit in hits)
             {
                 // The collider may sit on a parent; only objects in mObjects, which are of a
                 // registered type, may be picked.
-                ObjectInteraction interaction = c.collider.gameObject.GetComponentInChildren<ObjectInteraction>();
+                ObjectInteraction interaction = hit.collider.gameObject.GetComponentInChildren<ObjectInteraction>();
 
                 if (interaction != null && interaction.selectable && mObjects.Contains(interaction))
                 {
