@@ -194,8 +194,7 @@ namespace CarriedAway.Builder
 
             // The graph is saved before the mode changes to Tower, so the build mode's graph is
             // the one written to disk.
-            GraphSave graph = Graph.Save(true);
-            MapEditor.currentMapSave.levelSave.graphSave = graph;
+            MapEditor.currentMapSave.levelSave.graphSave = Graph.Save(true);
             MapEditor.currentMapSave.levelSave.inGameMapItemSave = InGameMapItemEditor.Save();
             MapEditor.currentMapSave.levelSave.ropeSaves = LiftManager.GetRopeSaves();
             MapEditor.currentMapSave.SaveToDisk();
