@@ -60,7 +60,7 @@ namespace CarriedAway.Builder
             }
         }
 
-        private bool mAreWeMassMoving
+        private bool isMassMoving
         {
             get
             {
@@ -94,7 +94,7 @@ namespace CarriedAway.Builder
             {
                 // This getter has side effects. Each time it is read, it turns box selection off
                 // while a copy, a mass move or a single-node drag is active.
-                bool ret = isCopying || mAreWeMassMoving || (mCurrentNode != null && mCurrentNode.isEditing);
+                bool ret = isCopying || isMassMoving || (mCurrentNode != null && mCurrentNode.isEditing);
                 SelectionBox.CanSelect = !ret;
                 SelectionBox.ObjectsCanBeSelected = ret ? false : SelectionBox.ObjectsCanBeSelected;
                 return ret;
@@ -276,7 +276,7 @@ namespace CarriedAway.Builder
                 GameModeManager.instance.ToMapEditor();
             }
 
-            if (mAreWeMassMoving)
+            if (isMassMoving)
             {
                 updateMoveMassNodes();
             }
