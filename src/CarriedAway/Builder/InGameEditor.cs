@@ -60,7 +60,7 @@ namespace CarriedAway.Builder
             }
         }
 
-        private bool mAreWeMassMoving
+        private bool isMassMoving
         {
             get
             {
@@ -94,7 +94,7 @@ namespace CarriedAway.Builder
             {
                 // This getter has side effects. Each time it is read, it turns box selection off
                 // while a copy, a mass move or a single-node drag is active.
-                bool ret = isCopying || mAreWeMassMoving || (mCurrentNode != null && mCurrentNode.isEditing);
+                bool ret = isCopying || isMassMoving || (mCurrentNode != null && mCurrentNode.isEditing);
                 SelectionBox.CanSelect = !ret;
                 SelectionBox.ObjectsCanBeSelected = ret ? false : SelectionBox.ObjectsCanBeSelected;
                 return ret;
@@ -194,8 +194,7 @@ namespace CarriedAway.Builder
 
             // The graph is saved before the mode changes to Tower, so the build mode's graph is
             // the one written to disk.
-            GraphSave graph = Graph.Save(true);
-            MapEditor.currentMapSave.levelSave.graphSave = graph;
+            MapEditor.currentMapSave.levelSave.graphSave = Graph.Save(true);
             MapEditor.currentMapSave.levelSave.inGameMapItemSave = InGameMapItemEditor.Save();
             MapEditor.currentMapSave.levelSave.ropeSaves = LiftManager.GetRopeSaves();
             MapEditor.currentMapSave.SaveToDisk();
@@ -274,10 +273,10 @@ namespace CarriedAway.Builder
 
             if (InputManager.GetControl(InputControl.SandboxToBuilder, InputEventType.DOWN, false, false))
             {
-                GameModeManager.instance.ToMapEditor(); ;
+                GameModeManager.instance.ToMapEditor();
             }
 
-            if (mAreWeMassMoving)
+            if (isMassMoving)
             {
                 updateMoveMassNodes();
             }
@@ -734,26 +733,26 @@ namespace CarriedAway.Builder
             }
             else if (nodes.Count == 0)
             {
-                foreach (GraphItem l in nodeAndLinks)
+                foreach (GraphItem item in nodeAndLinks)
                 {
-                    if (l is Link)
+                    if (item is Link)
                     {
-                        Link l1 = (Link)l;
-                        if (!nodes.Contains(l1.node1))
+                        Link link = (Link)item;
+                        if (!nodes.Contains(link.node1))
                         {
-                            nodes.Add(l1.node1);
+                            nodes.Add(link.node1);
                         }
-                        if (!nodes.Contains(l1.node2))
+                        if (!nodes.Contains(link.node2))
                         {
-                            nodes.Add(l1.node2);
+                            nodes.Add(link.node2);
                         }
                     }
-                    if (l is Entity)
+                    if (item is Entity)
                     {
-                        Entity l1 = (Entity)l;
-                        if (!nodes.Contains(l1.node))
+                        Entity entity = (Entity)item;
+                        if (!nodes.Contains(entity.node))
                         {
-                            nodes.Add(l1.node);
+                            nodes.Add(entity.node);
                         }
                     }
                 }
@@ -1064,9 +1063,9 @@ namespace CarriedAway.Builder
 
         void checkForSingleNode()
         {
-            List<GraphItem> toDelete = SelectionBox.GetSelectedObjects<GraphItem>();
+            List<GraphItem> selected = SelectionBox.GetSelectedObjects<GraphItem>();
 
-            foreach (GraphItem d in toDelete)
+            foreach (GraphItem d in selected)
             {
                 // Fixed foundations can never stay selected.
                 if (d is Foundation && ((Foundation)d).isFixed)
@@ -1077,12 +1076,12 @@ namespace CarriedAway.Builder
 
             if (!SelectionBox.SelectionBoxStarted)
             {
-                toDelete = SelectionBox.GetSelectedObjects<GraphItem>();
+                selected = SelectionBox.GetSelectedObjects<GraphItem>();
                 // Picking one node by itself also selects its connected items, but not while a box
                 // is being dragged.
-                if (toDelete.Count == 1 && toDelete[0] is Node)
+                if (selected.Count == 1 && selected[0] is Node)
                 {
-                    Node n = toDelete[0] as Node;
+                    Node n = selected[0] as Node;
                     SelectionBox.Select(n.connectedItems.ConvertAll(delegate (GraphItem e) { return e.gameObject; }), false);
                 }
             }

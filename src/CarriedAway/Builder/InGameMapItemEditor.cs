@@ -249,20 +249,20 @@ namespace CarriedAway.Builder{
                 // from null would then fail, so saves should hold only limited types.
                 MapItem mi_prefab = MapItemResourceManager.GetMapItem(mi.type2);
 
-                MapItem o = (MapItem)GameObject.Instantiate(mi_prefab, mapItemBuilder, false);
-                o.Load(mi);
+                MapItem item = GameObject.Instantiate(mi_prefab, mapItemBuilder, false);
+                item.Load(mi);
 
-                mapItems.Add(o);
+                mapItems.Add(item);
             }
 
             foreach (MapItemOnDisk mi in saveItems.hutItemsOnDisk)
             {
                 MapItem mi_prefab = MapItemResourceManager.GetMapItem(mi.type2);
 
-                MapItem o = (MapItem)GameObject.Instantiate(mi_prefab, mapItemBuilder, false);
-                o.Load(mi);
+                MapItem item = GameObject.Instantiate(mi_prefab, mapItemBuilder, false);
+                item.Load(mi);
 
-                mapItems.Add(o);
+                mapItems.Add(item);
             }
 
             EventManager.TriggerEvent(GameEvent.MapEditorSettingsUpdated);
@@ -328,7 +328,7 @@ namespace CarriedAway.Builder{
         {
             if (MapItemAmount(item) > 0)
             { 
-                return (MapItem)GameObject.Instantiate(item, mapItemBuilder, false); 
+                return GameObject.Instantiate(item, mapItemBuilder, false); 
             }
 
             return null;

@@ -103,7 +103,7 @@ namespace CarriedAway.Builder
                 SetIsFixed(gridPos == preMathUtilityPosition);
             }
 
-            gridPos = overlappingBP(gridPos, searchCircles, groundPos, position);
+            gridPos = overlappingBuildPoint(gridPos, searchCircles, groundPos, position);
 
             //Free node is snapped to the grid but basically free
             if (!isFixed)
@@ -196,8 +196,7 @@ namespace CarriedAway.Builder
 
         public override void copyUpdate()
         {
-            bool validCheck = (Physics2D.OverlapCircle(transform.position, mRadius, MapEditor.towerCollidersLayer)) ? true : false;
-            SetIsFixed(validCheck);
+            SetIsFixed((Physics2D.OverlapCircle(transform.position, mRadius, MapEditor.towerCollidersLayer)) ? true : false);
             base.copyUpdate();
         }
     }

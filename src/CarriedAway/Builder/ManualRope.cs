@@ -190,9 +190,9 @@ namespace CarriedAway.Builder
 
 		public void Load()
 		{
-			bool result = MapEditor.currentMapSave != null && !(MapEditor.currentMapSave.isTutorial && !MapEditor.currentMapSave.tutorialDone);
+			bool shouldLoad = MapEditor.currentMapSave != null && !(MapEditor.currentMapSave.isTutorial && !MapEditor.currentMapSave.tutorialDone);
 
-			if (!result)
+			if (!shouldLoad)
 				return;
 
 			Load(MapEditor.currentMapSave.levelSave.ropeSaves);
@@ -587,9 +587,7 @@ namespace CarriedAway.Builder
 
 			// A wheel wrapped less than one full turn is released once its wrap passes 275
 			// degrees, which means the rope has swung back past the tangent.
-			bool removeWheel = wheel.angle > 275 && wheel.fullCircleCount < 1;
-
-			return removeWheel;
+			return wheel.angle > 275 && wheel.fullCircleCount < 1;
 		}
 
 		private void removeWheel(ManualRopeWheel wheel)
@@ -870,11 +868,11 @@ namespace CarriedAway.Builder
 		/// </summary>
 		private void checkRopeCollisions()
 		{
-			int dividations = 20;
+			int divisions = 20;
 
-			for (int i = 0; i <= dividations; i++)
+			for (int i = 0; i <= divisions; i++)
 			{
-				float t = (float) i / dividations;
+				float t = (float) i / divisions;
 
 				Vector2 pos = Vector2.Lerp(lastKnownPosition, RopeHandle.transform.position, t);
 
@@ -962,9 +960,7 @@ namespace CarriedAway.Builder
 
 			float radius = Vector2.Distance(centre, B);
 			
-			List<Vector2> arc = MathUtility.ArcBetweenTwoPoints(A, B, centre, radius, d, 1);
-
-			return arc;
+			return MathUtility.ArcBetweenTwoPoints(A, B, centre, radius, d, 1);
 		}
 
 		public void FlipDirection()
