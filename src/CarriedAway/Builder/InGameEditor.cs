@@ -282,7 +282,7 @@ namespace CarriedAway.Builder
             }
             else if (mCurrentNode != null && mCurrentNode.isEditing)
             {
-                updateMoveSingleExisingNode();
+                updateMoveSingleExistingNode();
             }
 
             if (InputManager.GetControl(InputControl.DrawAndBuild, InputEventType.DOWN))
@@ -816,7 +816,7 @@ namespace CarriedAway.Builder
             InputManager.UseControl(InputControl.SelectionBox);
         }
 
-        void updateMoveSingleExisingNode()
+        void updateMoveSingleExistingNode()
         {
             if (mCurrentNode == null)
             {

@@ -841,7 +841,7 @@ namespace CarriedAway.Builder
 					if (ignoreWheel == null)
 						continue;
 
-					if (MathUtility.OverlapCirlces(wheel.position, ignoreWheel.position, wheel.radius, ignoreWheel.radius))
+					if (MathUtility.OverlapCircles(wheel.position, ignoreWheel.position, wheel.radius, ignoreWheel.radius))
 					{
 						ignore = true;
 						break;

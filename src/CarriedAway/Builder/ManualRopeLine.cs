@@ -32,7 +32,7 @@ namespace CarriedAway.Builder {
 		
 		public Vector2 GetClosestPoint(Vector2 point)
 		{
-			return MathUtility.CalculateClosetPointOnLine(point, this.point1, this.point2);
+			return MathUtility.CalculateClosestPointOnLine(point, this.point1, this.point2);
 		}
 	}
 }
