@@ -341,9 +341,9 @@ namespace CarriedAway.CameraControls
         /// The camera sits at -mZoomDistance along the rotated local Z, around the point
         /// -target.position. The target is stored negated throughout this class, which is why pan
         /// code subtracts offsets. When ignoreSmooth is true, smoothing is skipped. When
-        /// ignoreCamerLock is true, the foreground-terrain clamp is skipped. Transitions pass both.
+        /// ignoreCameraLock is true, the foreground-terrain clamp is skipped. Transitions pass both.
         /// </summary>
-        private void normalCameraUpdate(bool ignoreSmooth = false, bool ignoreCamerLock = false)
+        private void normalCameraUpdate(bool ignoreSmooth = false, bool ignoreCameraLock = false)
         {
             // The distance is worked out first, so the rotation, position and floor collision
             // below all use this frame's zoom.
@@ -362,7 +362,7 @@ namespace CarriedAway.CameraControls
             // below takes it into target.position.
             Vector3 pos = -target.position - mRotation * mTempTargetOffset;
 
-            if (mCurrentSettings.cameraLock && !ignoreCamerLock)
+            if (mCurrentSettings.cameraLock && !ignoreCameraLock)
             {
                 pos = lockFocusPositionToForegroundTerrain(pos);
             }
@@ -413,25 +413,25 @@ namespace CarriedAway.CameraControls
         /// </summary>
         private void droneUpdate()
         {
-            float camMovevFactor = 0.5f;
+            float camMoveFactor = 0.5f;
             if (InputManager.GetControl(InputControl.CameraForward, InputEventType.HOLD))
             {
-                target.position -= mRotation * (CurrentMode == CameraMode.TwoD ? Vector3.up : Vector3.forward) * camMovevFactor;
+                target.position -= mRotation * (CurrentMode == CameraMode.TwoD ? Vector3.up : Vector3.forward) * camMoveFactor;
                 InputManager.UseControl(InputControl.CameraForward);
             }
             if (InputManager.GetControl(InputControl.CameraBackward, InputEventType.HOLD))
             {
-                target.position -= mRotation * (CurrentMode == CameraMode.TwoD ? Vector3.down : Vector3.back) * camMovevFactor;
+                target.position -= mRotation * (CurrentMode == CameraMode.TwoD ? Vector3.down : Vector3.back) * camMoveFactor;
                 InputManager.UseControl(InputControl.CameraBackward);
             }
             if (InputManager.GetControl(InputControl.CameraLeft, InputEventType.HOLD))
             {
-                target.position -= mRotation * Vector3.left * camMovevFactor;
+                target.position -= mRotation * Vector3.left * camMoveFactor;
                 InputManager.UseControl(InputControl.CameraLeft);
             }
             if (InputManager.GetControl(InputControl.CameraRight, InputEventType.HOLD))
             {
-                target.position -= mRotation * Vector3.right * camMovevFactor;
+                target.position -= mRotation * Vector3.right * camMoveFactor;
                 InputManager.UseControl(InputControl.CameraRight);
             }
         }

@@ -144,7 +144,7 @@ namespace CarriedAway.Highlighting
         /// <summary>
         /// Compared by reference, so a freshly built list with the same nodes still redraws.
         /// </summary>
-        public static void TurnOnMulti(List<Node> affectedNodes, List<Node> seletedNodes, Vector3 mousePosition)
+        public static void TurnOnMulti(List<Node> affectedNodes, List<Node> selectedNodes, Vector3 mousePosition)
         {
             if (affectedNodes == DistanceHighlighter.instance.currentNodes && DistanceHighlighter.instance.mIsHighlighting)
             {
@@ -177,7 +177,7 @@ namespace CarriedAway.Highlighting
                     Node otherNode = link.GetOtherNode(individualNode);
 
                     //find all other linked nodes that are not selected
-                    if (seletedNodes.Contains(otherNode))
+                    if (selectedNodes.Contains(otherNode))
                     {
                         continue;
                     }

@@ -139,7 +139,7 @@ namespace CarriedAway.Lang
 			return keys [keyId].translations [languageId];
 		}
 
-		public Font GetFontInCurrentLangage( )
+		public Font GetFontInCurrentLanguage( )
 		{
 			return GetFontInLanguage( LanguageManager.CurrentLanguage );
 		}
