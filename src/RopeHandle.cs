@@ -263,6 +263,6 @@ using CarriedAway.Builder;
         {
             // Places the handle at the rope's second start position, pushed out along the motor
             // direction. The enum value is used as a sign or multiplier on the offset.
-            transform.position = manualRope.startPositions[1] + manualRope.startHut.handleStartOffset * (int)manualRope.startHut.motorDirection;
+            transform.position = manualRope.startPositions[1] + manualRope.startHut.handleStartOffset * manualRope.startHut.motorDirection;
         }
     }

@@ -533,7 +533,7 @@ namespace CarriedAway.Builder
             // With no Node among the selected items (none found by AddMissingNodesToList), count
             // is 0 and center becomes NaN. Only the non-node items that were selected count here;
             // their end nodes are pulled in afterwards.
-            center /= (float)count;
+            center /= count;
 
             copyParent.transform.position = Grid.PointToGrid(center, false, false, false);
 

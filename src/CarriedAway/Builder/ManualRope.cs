@@ -289,7 +289,7 @@ namespace CarriedAway.Builder
 			if (mRopeHandle != null)
 			{
 				// Puts the handle just outside the hut exit, on the side the motor faces.
-				mRopeHandle.transform.position = startPositions[1] + startHut.handleStartOffset * (float)startHut.motorDirection;
+				mRopeHandle.transform.position = startPositions[1] + startHut.handleStartOffset * startHut.motorDirection;
 				mRopeHandle.attachedToMotor = false;
 			}
 		}

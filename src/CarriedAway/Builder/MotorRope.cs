@@ -273,7 +273,7 @@ namespace CarriedAway.Builder {
 			// the first link towards base speed at the last. For example, with 4 links the factors
 			// are 0, 0.25, 0.5 and 0.75.
 			for (int i = 0; i < mLinks.Count; i++) {
-				float dist = (float) i / (float) mLinks.Count;
+				float dist = (float) i / mLinks.Count;
 				Quaternion rot = Quaternion.Euler (0, 0, mLinks [i].transform.eulerAngles.z);
 				Vector2 velocity = (Vector2)(rot * (Vector3)Vector2.right * MotorSettings.baseSpeed);
 				mLinks [i].GetComponent<Rigidbody2D> ().velocity = velocity * dist;
