@@ -1091,7 +1091,7 @@ namespace CarriedAway.CameraControls
         /// transform meanwhile. The previous lock value is restored afterwards, not forced to
         /// false.
         /// </summary>
-        IEnumerator ChangeCameraPositionAndRotation(Quaternion endRotation, Vector3 endPostion, float endFOV, float totalTime, UnityEngine.Events.UnityAction callback =null)
+        IEnumerator ChangeCameraPositionAndRotation(Quaternion endRotation, Vector3 endPosition, float endFOV, float totalTime, UnityEngine.Events.UnityAction callback =null)
         {
             bool tempCameraLock = CAMERALOCK;
             CAMERALOCK = true;
@@ -1111,7 +1111,7 @@ namespace CarriedAway.CameraControls
                 t = Mathf.SmoothStep(0.0f, 1.0f, t);
 
                 transform.rotation = Quaternion.Lerp(startRotation, endRotation, t);
-                transform.position = Vector3.Lerp(startPosition, endPostion, t);
+                transform.position = Vector3.Lerp(startPosition, endPosition, t);
                 Camera.main.fieldOfView = Mathf.Lerp(startFOV, endFOV, t);
                 outlineCamera.fieldOfView = Camera.main.fieldOfView;
 
@@ -1124,7 +1124,7 @@ namespace CarriedAway.CameraControls
             Camera.main.fieldOfView = Mathf.Lerp(startFOV, endFOV, t);
             outlineCamera.fieldOfView = Camera.main.fieldOfView;
             transform.rotation = Quaternion.Slerp(startRotation, endRotation, t);
-            transform.position = Vector3.Lerp(startPosition, endPostion, t);
+            transform.position = Vector3.Lerp(startPosition, endPosition, t);
 
             // The lock is restored before the callback runs, so the callback sees the caller's
             // lock state.
