@@ -364,7 +364,7 @@ namespace CarriedAway.Builder
 
         #endregion
 
-        #region ##### Remove grapph items #####
+        #region ##### Remove graph items #####
 
         static void removeNode(Node node)
         {

@@ -407,7 +407,7 @@ namespace CarriedAway.Sandbox {
                 if (mMapItems[i].isFloating) {
                     continue;
                 }
-                mMapItems[i].UpdatePositionNextFixedUpate();
+                mMapItems[i].UpdatePositionNextFixedUpdate();
             }
         }
 
@@ -829,8 +829,8 @@ namespace CarriedAway.Sandbox {
                         // In 3D the nearest hit that is not part of a placed item wins.
                         if (hit.distance < lowestDistance) {
                             MapItem item = hit.collider.gameObject.GetComponentInParent<MapItem>();
-                            bool isOnOhterMapItem = item != null;
-                            if (isOnOhterMapItem) {
+                            bool isOnOtherMapItem = item != null;
+                            if (isOnOtherMapItem) {
                                 continue;
                             }
                             surfacePosition = hits[i].point;

@@ -274,7 +274,7 @@ namespace CarriedAway.Sandbox
         /// <summary>
         /// Tasks UpdatePosition in the next fixed update frame
         /// </summary>
-        public void UpdatePositionNextFixedUpate()
+        public void UpdatePositionNextFixedUpdate()
         {
             // The update waits for FixedUpdate. Several requests before then collapse into one
             // UpdatePosition.
@@ -522,7 +522,7 @@ namespace CarriedAway.Sandbox
             // just set. It also replaces any surface alignment from that placement.
             SetScale(save.scale);
             SetPosition(save.position, ItemPlaceMode.Load);
-            UpdatePositionNextFixedUpate();
+            UpdatePositionNextFixedUpdate();
             SetRotation(save.rotation);
             isThisAMapItemThatWasCreatedInBuilderInsteadOfMapEditor = save.isThisAMapItemThatWasCreatedInBuilderInsteadOfMapEditor;
             objectInteraction.creationType = isThisAMapItemThatWasCreatedInBuilderInsteadOfMapEditor ? GameModeType.Builder : GameModeType.MapEditor;
