@@ -144,13 +144,15 @@ public static class SimulationScene
         MapItem<MapItem>("PoseZone", MapItemType.riderAction01, category, item =>
             Trigger(item, new Vector2(0, 1), new Vector2(2, 2)).gameObject.AddComponent<RiderPoseSetter>().pose = RiderPose.leanForwards);
         MapItem<StarMapItem>("Star", MapItemType.collectable1, category, item => Trigger(item, new Vector2(0, 1), new Vector2(1, 1)));
-        // A snow cannon: its blower swings on a motor hinge, sprays and pushes (the effector) in the run, and is reset after.
+        // A snow cannon: its blower swings on a motor hinge between its lower and upper angles (Euler angles, 0 to 360),
+        // sprays and pushes (the effector) in the run, and is reset after.
         MapItem<MapItem>("SnowCannon", MapItemType.other2, category, item =>
         {
             var root = item.AddComponent<Rigidbody2D>();
             root.isKinematic = true;
             var cannon = Add<SnowCannon>(item.transform, "SnowCannon");
             cannon.mapItem = item.GetComponent<MapItem>();
+            cannon.lowerAngle = 30;
             cannon.upperAngle = 60;
             cannon.motorRotationSpeed = 30;
             cannon.power = 50;

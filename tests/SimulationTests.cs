@@ -175,7 +175,8 @@ public class SimulationTests
 
     // A tree and a snow cannon placed on a new map, and a scenery tree placed in the 3D view: in the run the tree is
     // dynamic (the scenery tree out of the physics) and the cannon sprays, spins its fan and swings its blower on the
-    // hinge motor, turning back past its upper angle; stopping the run puts both back as placed.
+    // hinge motor, turning back past its upper angle and forward again past its lower one; stopping the run puts both
+    // back as placed.
     [Fact]
     public void TheSnowCannonAndTreeRunAndReset()
     {
@@ -197,7 +198,14 @@ public class SimulationTests
         Assert.Equal(cannon.power, cannon.physics.forceMagnitude);
         Assert.NotEqual(blowerAngle, cannon.blower.localEulerAngles.z);
         TestGame.Run("frames 100");
-        Assert.Equal(-cannon.motorRotationSpeed, cannon.GetComponentInChildren<HingeJoint2D>().motor.motorSpeed);
+        var hinge = cannon.GetComponentInChildren<HingeJoint2D>();
+        Assert.Equal(-cannon.motorRotationSpeed, hinge.motor.motorSpeed);
+        for (int frame = 0; frame < 60 && hinge.motor.motorSpeed < 0; frame++)
+        {
+            TestGame.Run("frames 1");
+        }
+        Assert.Equal(cannon.motorRotationSpeed, hinge.motor.motorSpeed);
+        Assert.InRange(cannon.blower.localEulerAngles.z, cannon.lowerAngle - 1, cannon.lowerAngle);
         TestGame.Run("key Return;frames 5");
         Assert.True(tree.GetComponentInChildren<Rigidbody2D>().isKinematic);
         Assert.Equal(treePosition, tree.transform.position);
