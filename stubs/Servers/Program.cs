@@ -2,6 +2,7 @@
 // Usage: dotnet run --project stubs/Servers [PORT] [FOLDER]  (defaults: 8080, env SERVER_DATA or ./serverdata).
 // It listens on 127.0.0.1 only and takes both direct and proxy-style requests (absolute URI in the request line), so the game's own URLs reach it through http_proxy.
 // (HttpListener matches requests by the host they name, so on 127.0.0.1 it refuses proxy-style ones; hence a plain TcpListener.)
+// A client that goes away before its answer ends its own connection only; the server goes on to the next.
 using System;
 using System.IO;
 using System.Net;
@@ -20,33 +21,40 @@ Console.WriteLine("Serving " + Path.GetFullPath(folder) + " on 127.0.0.1:" + por
 while (true)
 {
     using var client = listener.AcceptTcpClient();
-    var stream = client.GetStream();
-    var reader = new StreamReader(stream, Encoding.ASCII);
-    string[] requestLine = (reader.ReadLine() ?? "").Split(' ');
-    while (!string.IsNullOrEmpty(reader.ReadLine()))
+    try
     {
-    }
-    var url = new Uri(new Uri("http://127.0.0.1/"), requestLine.Length > 1 ? requestLine[1] : "/");
-    var query = HttpUtility.ParseQueryString(url.Query);
-    int status = 404;
-    string body = "not found";
-    if (requestLine[0] == "GET" && url.AbsolutePath == "/pullLevel.php")
-    {
-        string path = Path.Combine(folder, query["id"] + ".json");
-        if (int.TryParse(query["id"], out _) && File.Exists(path))
+        var stream = client.GetStream();
+        var reader = new StreamReader(stream, Encoding.ASCII);
+        string[] requestLine = (reader.ReadLine() ?? "").Split(' ');
+        while (!string.IsNullOrEmpty(reader.ReadLine()))
         {
-            status = 200;
-            body = File.ReadAllText(path);
         }
+        var url = new Uri(new Uri("http://127.0.0.1/"), requestLine.Length > 1 ? requestLine[1] : "/");
+        var query = HttpUtility.ParseQueryString(url.Query);
+        int status = 404;
+        string body = "not found";
+        if (requestLine[0] == "GET" && url.AbsolutePath == "/pullLevel.php")
+        {
+            string path = Path.Combine(folder, query["id"] + ".json");
+            if (int.TryParse(query["id"], out _) && File.Exists(path))
+            {
+                status = 200;
+                body = File.ReadAllText(path);
+            }
+        }
+        else if (requestLine[0] == "GET" && url.AbsolutePath == "/publishStats.php")
+        {
+            File.AppendAllText(Path.Combine(folder, "stats.txt"), url.Query.TrimStart('?') + Environment.NewLine);
+            status = 200;
+            body = "ok";
+        }
+        Console.WriteLine(requestLine[0] + " " + url + " -> " + status);
+        byte[] bytes = Encoding.UTF8.GetBytes(body);
+        stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 " + status + (status == 200 ? " OK" : " Not Found") + "\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: " + bytes.Length + "\r\nConnection: close\r\n\r\n"));
+        stream.Write(bytes);
     }
-    else if (requestLine[0] == "GET" && url.AbsolutePath == "/publishStats.php")
+    catch (IOException e)
     {
-        File.AppendAllText(Path.Combine(folder, "stats.txt"), url.Query.TrimStart('?') + Environment.NewLine);
-        status = 200;
-        body = "ok";
+        Console.WriteLine("connection dropped: " + e.Message);
     }
-    Console.WriteLine(requestLine[0] + " " + url + " -> " + status);
-    byte[] bytes = Encoding.UTF8.GetBytes(body);
-    stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 " + status + (status == 200 ? " OK" : " Not Found") + "\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: " + bytes.Length + "\r\nConnection: close\r\n\r\n"));
-    stream.Write(bytes);
 }
